@@ -1,0 +1,13 @@
+using DORVERIX.Entities;
+using System.Collections.Generic;
+
+namespace ApiManager.Response
+{
+    /// <summary>
+    /// Unit rows for inspection items.
+    /// </summary>
+    public class InspectionItems_UnitsListResponse : BaseListResponse
+    {
+        public List<InspectionItems_UnitsModel> InspectionItems_UnitsList { get; set; }
+    }
+}

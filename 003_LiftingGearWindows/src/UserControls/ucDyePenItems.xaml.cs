@@ -1,0 +1,29 @@
+using ApiManager.PCLCore;
+using ApiManager.PCLCore.Entities.Certificates;
+using LiftingGear_Windows.Classes;
+using LiftingGear_Windows.Classes.Statics;
+using LiftingGear_Windows.Classes.UXComponents;
+using LiftingGear_Windows.UserControls.CustomControls;
+using LiftingGear_Windows.ViewModels.ItemInspection;
+using LiftingGear_Windows.ViewModels.NDTTests;
+using MaterialDesignThemes.Wpf;
+using System.Windows;
+using System.Windows.Controls;
+
+namespace LiftingGear_Windows.UserControls
+{
+    /// <summary>
+    /// Interaction logic for ucDyePenItems.xaml
+    /// </summary>
+    public partial class ucDyePenItems : UserControl
+    {
+        /// <summary>
+        /// Only sets up the XAML; the export and certificate buttons and the list have no handlers
+        /// in this class.
+        /// </summary>
+        public ucDyePenItems()
+        {
+            InitializeComponent();
+        }
+    }
+}

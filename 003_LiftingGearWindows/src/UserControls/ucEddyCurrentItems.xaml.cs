@@ -1,0 +1,29 @@
+using ApiManager.PCLCore;
+using ApiManager.PCLCore.Entities.Certificates;
+using LiftingGear_Windows.Classes;
+using LiftingGear_Windows.Classes.Statics;
+using LiftingGear_Windows.Classes.UXComponents;
+using LiftingGear_Windows.UserControls.CustomControls;
+using LiftingGear_Windows.ViewModels.ItemInspection;
+using LiftingGear_Windows.ViewModels.NDTTests;
+using MaterialDesignThemes.Wpf;
+using System.Windows;
+using System.Windows.Controls;
+
+namespace LiftingGear_Windows.UserControls
+{
+    /// <summary>
+    /// Interaction logic for ucEddyCurrentItems.xaml
+    /// </summary>
+    public partial class ucEddyCurrentItems : UserControl
+    {
+        /// <summary>
+        /// Only sets up the XAML; this control has the same buttons, list and loading overlay as
+        /// the dye penetrant view.
+        /// </summary>
+        public ucEddyCurrentItems()
+        {
+            InitializeComponent();
+        }
+    }
+}

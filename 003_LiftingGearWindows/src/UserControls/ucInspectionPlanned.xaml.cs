@@ -1,0 +1,38 @@
+using System.Windows;
+using System.Windows.Controls;
+using ApiManager.Models;
+using ApiManager.PayLoads.RequestModel;
+using ApiManager.PayLoads.ResponseModel;
+using LiftingGear_Windows.Common;
+using LiftingGear_Windows.DataModel;
+using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
+using Ookii.Dialogs.Wpf;
+using System.Windows.Threading;
+using LiftingGear_Windows.ViewModels;
+using DORVERIX.Data;
+using LiftingGear_Windows.Common.Models;
+using System.Windows.Interop;
+using NLog;
+using System.Net.NetworkInformation;
+using System.Windows.Media.Animation;
+using System.Timers;
+using LiftingGear_Windows.Common.Models.InspectionModels;
+
+namespace LiftingGear_Windows.UserControls
+{
+    /// <summary>
+    /// Interaction logic for ucInspectionPlanned.xaml
+    /// </summary>
+    public partial class ucInspectionPlanned : UserControl
+    {
+        /// <summary>
+        /// InitializeComponent loads the XAML. This includes the overlay that covers both rows
+        /// while the DataContext's IsLoading is true, and the Items list beneath it.
+        /// </summary>
+        public ucInspectionPlanned()
+        {
+            InitializeComponent();
+        }
+    }
+}

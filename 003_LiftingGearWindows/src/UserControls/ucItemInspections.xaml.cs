@@ -1,0 +1,62 @@
+using LiftingGear_Windows.Classes;
+using LiftingGear_Windows.Classes.Statics;
+using LiftingGear_Windows.ViewModels;
+using System.Linq;
+using System.Windows.Controls;
+
+namespace LiftingGear_Windows.UserControls
+{
+    /// <summary>
+    /// Interaction logic for ucItemInspections.xaml
+    /// </summary>
+    public partial class ucItemInspections : UserControl
+    {
+        public ucItemInspections()
+        {
+            InitializeComponent();
+        }
+
+        private void UserControl_Loaded(object sender, System.Windows.RoutedEventArgs e)
+        {
+            // Everything is collapsed first, so only the panels chosen below end up visible.
+            cboItemTypes.Visibility = System.Windows.Visibility.Collapsed;
+            InspectionItemsPanel.Visibility =
+            QuarantineItemsPanel.Visibility =
+            RejectedItemsPanel.Visibility = System.Windows.Visibility.Collapsed;
+
+            if (DataContext != null)
+            {
+                // A direct cast, so a non-null DataContext of another type throws.
+                var viewModel = (ItemInspectionViewModel)DataContext;
+
+                // More than five selected categories shows the item-type filter and the general
+                // list, and hides Export.
+                if (viewModel.SelectedCategories.Count > 5)
+                {
+                    cboItemTypes.Visibility = System.Windows.Visibility.Visible;
+                    InspectionItemsPanel.Visibility = System.Windows.Visibility.Visible;
+                    btnExport.Visibility = System.Windows.Visibility.Collapsed;
+                }
+
+                if (viewModel.SelectedCategories.Count > 0)
+                {
+                    // Matching is on the exact first category name; the quarantine and rejected
+                    // panels show only when that name leads the selection.
+                    if (viewModel.SelectedCategories.FirstOrDefault().CategoryName == "Quarantine Items")
+                    {
+                        QuarantineItemsPanel.Visibility = System.Windows.Visibility.Visible;
+                    }
+
+                    if (viewModel.SelectedCategories.FirstOrDefault().CategoryName == "Rejected Items")
+                    {
+                        RejectedItemsPanel.Visibility = System.Windows.Visibility.Visible;
+                    }
+                }
+            }
+        }
+
+        private void btnExport_Click(object sender, System.Windows.RoutedEventArgs e)
+        {
+        }
+    }
+}

@@ -1,0 +1,21 @@
+using ApiManager.PCLCore;
+using LiftingGear_Windows.Classes;
+using LiftingGear_Windows.Classes.Statics;
+using LiftingGear_Windows.ViewModels;
+using MaterialDesignThemes.Wpf;
+using System.Windows;
+using System.Windows.Controls;
+
+namespace LiftingGear_Windows.UserControls
+{
+    public partial class ucItemTypeManufacturers : UserControl
+    {
+        /// <summary>
+        /// Only sets up the XAML; the Back button and list need wiring from outside.
+        /// </summary>
+        public ucItemTypeManufacturers()
+        {
+            InitializeComponent();
+        }
+    }
+}

@@ -1,0 +1,34 @@
+using System.Windows;
+using System.Windows.Controls;
+using ApiManager.Models;
+using ApiManager.PayLoads.RequestModel;
+using ApiManager.PayLoads.ResponseModel;
+using LiftingGear_Windows.Common;
+using LiftingGear_Windows.DataModel;
+using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
+using System.Windows.Threading;
+using LiftingGear_Windows.ViewModels;
+using DORVERIX.Data;
+using LiftingGear_Windows.Common.Models;
+using System.Windows.Media.Animation;
+using System.Timers;
+using LiftingGear_Windows.Common.Models.InspectionModels;
+
+namespace LiftingGear_Windows.UserControls
+{
+    /// <summary>
+    /// Interaction logic for ucPipeDetails.xaml
+    /// </summary>
+    public partial class ucPipeDetails : UserControl
+    {
+        /// <summary>
+        /// InitializeComponent must run before any named element such as btnBack or listItems is
+        /// touched. The list binds to the DataContext's Items.
+        /// </summary>
+        public ucPipeDetails()
+        {
+            InitializeComponent();
+        }
+    }
+}

@@ -1,0 +1,33 @@
+using System.Windows;
+using System.Windows.Controls;
+using ApiManager.Models;
+using ApiManager.PayLoads.RequestModel;
+using ApiManager.PayLoads.ResponseModel;
+using LiftingGear_Windows.Common;
+using LiftingGear_Windows.DataModel;
+using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
+using System.Windows.Threading;
+using LiftingGear_Windows.ViewModels;
+using DORVERIX.Data;
+using LiftingGear_Windows;
+using LiftingGear_Windows.Common.Models;
+using LiftingGear_Windows.Common.Models.InspectionModels;
+
+namespace LiftingGear_Windows.UserControls
+{
+    /// <summary>
+    /// Interaction logic for ucUltraSonicItems.xaml
+    /// </summary>
+    public partial class ucUltraSonicItems : UserControl
+    {
+        /// <summary>
+        /// InitializeComponent loads the XAML. The translucent overlay spans both rows and shows
+        /// while the DataContext's IsLoading is true.
+        /// </summary>
+        public ucUltraSonicItems()
+        {
+            InitializeComponent();
+        }
+    }
+}

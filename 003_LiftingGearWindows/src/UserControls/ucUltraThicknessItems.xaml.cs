@@ -1,0 +1,21 @@
+using LiftingGear_Windows.Classes;
+using LiftingGear_Windows.Models;
+using LiftingGear_Windows.ViewModels.ItemInspection;
+
+using System.Windows;
+using System.Windows.Controls;
+
+namespace LiftingGear_Windows.UserControls
+{
+    /// <summary>
+	/// Interaction logic for ucUltraThicknessItems.xaml
+	/// </summary>
+	public partial class ucUltraThicknessItems : UserControl
+    {
+        public ucUltraThicknessItems()
+        {
+            // gridLoading spans both rows, so when visible it covers buttons and list.
+            this.InitializeComponent();
+        }       
+    }
+}

@@ -1,0 +1,22 @@
+using LiftingGear_Windows.Classes;
+using LiftingGear_Windows.Models;
+using LiftingGear_Windows.ViewModels.ItemInspection;
+
+using System.Windows;
+using System.Windows.Controls;
+
+namespace LiftingGear_Windows.UserControls
+{
+    /// <summary>
+	/// Interaction logic for ucUltrasonicExaminationReport.xaml
+	/// </summary>
+	public partial class ucUltrasonicExaminationReport : UserControl
+    {
+        public ucUltrasonicExaminationReport()
+        {
+            // Builds btnBack, btnExport, listItems and gridLoading; gridLoading spans both rows,
+            // so it overlays the whole screen.
+            this.InitializeComponent();
+        }                
+    }
+}

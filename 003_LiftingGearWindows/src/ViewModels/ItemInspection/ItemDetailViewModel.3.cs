@@ -1,0 +1,423 @@
+using De.TorstenMandelkow.MetroChart;
+using DORVERIX.Entities;
+using LiftingGear_Windows.Classes;
+using LiftingGear_Windows.DAL;
+using LiftingGear_Windows.DataModel;
+using LiftingGear_Windows.Views;
+using LiftingGear_Windows.Views.Popups;
+using Newtonsoft.Json;
+using NLog;
+using RestSharp;
+using RestSharp.Authenticators;
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Net.Http;
+using System.Net.Http.Headers;
+using System.Windows;
+using System.Windows.Controls;
+
+namespace LiftingGear_Windows.ViewModels.ItemInspection
+{
+    public partial class ItemDetailViewModel : BaseViewModel
+    {
+        /// <summary>
+        /// Reloads the photo slots for the category in CurrentCategory from that category's item.
+        /// Each case resets every slot first and then fills slot N from picture N-1. Without the
+        /// reset, a slot past the end of a shorter list would keep the image from an earlier load.
+        /// PostUse, RShackle and any unlisted value have no slots, so their slots are left
+        /// unchanged.
+        /// </summary>
+        private void GetCurrentCategory()
+        {         
+            switch (this.CurrentCategory)
+            {
+                case (int)DefaultCategories.TestVisual:
+                    TestVisualPhotos.Pic1 = CommonMethods.GetBitmapImage("");
+                    TestVisualPhotos.Pic2 = CommonMethods.GetBitmapImage("");
+                    TestVisualPhotos.Pic3 = CommonMethods.GetBitmapImage("");
+                    TestVisualPhotos.Pic4 = CommonMethods.GetBitmapImage("");
+                    // The item's picture list is reloaded before it is read, so the slots reflect
+                    // pictures added or deleted since the last load.
+                    this.CurrentTestVisualItem.GetPictures();
+                    var testVisualItemsCount = this.CurrentTestVisualItem.InspectionItemPictures;
+                    // Only four slots exist here. With six pictures, indexes 0 to 3 fill Pic1 to
+                    // Pic4, and indexes 4 and 5 are not shown. With no pictures, every slot keeps
+                    // its reset value.
+                    if (testVisualItemsCount.Count > 0)
+                        TestVisualPhotos.Pic1 = CommonMethods.GetBitmapImage(testVisualItemsCount[0].PicturePath);
+                    if (testVisualItemsCount.Count > 1)
+                        TestVisualPhotos.Pic2 = CommonMethods.GetBitmapImage(testVisualItemsCount[1].PicturePath);
+                    if (testVisualItemsCount.Count > 2)
+                        TestVisualPhotos.Pic3 = CommonMethods.GetBitmapImage(testVisualItemsCount[2].PicturePath);
+                    if (testVisualItemsCount.Count > 3)
+                        TestVisualPhotos.Pic4 = CommonMethods.GetBitmapImage(testVisualItemsCount[3].PicturePath);
+                    break;
+                case (int)DefaultCategories.MPI:
+                    MpiPhotos.Pic1 = CommonMethods.GetBitmapImage("");
+                    MpiPhotos.Pic2 = CommonMethods.GetBitmapImage("");
+                    MpiPhotos.Pic3 = CommonMethods.GetBitmapImage("");
+                    MpiPhotos.Pic4 = CommonMethods.GetBitmapImage("");
+                    MpiPhotos.Pic5 = CommonMethods.GetBitmapImage("");
+                    MpiPhotos.Pic6 = CommonMethods.GetBitmapImage("");
+                    MpiPhotos.Pic7 = CommonMethods.GetBitmapImage("");
+                    MpiPhotos.Pic8 = CommonMethods.GetBitmapImage("");
+
+                    this.CurrentMpiItem.GetPictures();
+                    var mpiItemsCount = this.CurrentMpiItem.InspectionItemPictures;
+                    // This category has eight slots. Index 0 goes to Pic1 and index 7 to Pic8, and
+                    // a ninth picture or any later one is not shown. Each Count check guards its
+                    // index, so a shorter list leaves the remaining slots at the reset value.
+                    if (mpiItemsCount.Count > 0)
+                        MpiPhotos.Pic1 = CommonMethods.GetBitmapImage(mpiItemsCount[0].PicturePath);
+                    if (mpiItemsCount.Count > 1)
+                        MpiPhotos.Pic2 = CommonMethods.GetBitmapImage(mpiItemsCount[1].PicturePath);
+                    if (mpiItemsCount.Count > 2)
+                        MpiPhotos.Pic3 = CommonMethods.GetBitmapImage(mpiItemsCount[2].PicturePath);
+                    if (mpiItemsCount.Count > 3)
+                        MpiPhotos.Pic4 = CommonMethods.GetBitmapImage(mpiItemsCount[3].PicturePath);
+                    if (mpiItemsCount.Count > 4)
+                        MpiPhotos.Pic5 = CommonMethods.GetBitmapImage(mpiItemsCount[4].PicturePath);
+                    if (mpiItemsCount.Count > 5)
+                        MpiPhotos.Pic6 = CommonMethods.GetBitmapImage(mpiItemsCount[5].PicturePath);
+                    if (mpiItemsCount.Count > 6)
+                        MpiPhotos.Pic7 = CommonMethods.GetBitmapImage(mpiItemsCount[6].PicturePath);
+                    if (mpiItemsCount.Count > 7)
+                        MpiPhotos.Pic8 = CommonMethods.GetBitmapImage(mpiItemsCount[7].PicturePath);
+                    break;
+                case (int)DefaultCategories.DyePen:
+                    DyePenPhotos.Pic1 = CommonMethods.GetBitmapImage("");
+                    DyePenPhotos.Pic2 = CommonMethods.GetBitmapImage("");
+                    DyePenPhotos.Pic3 = CommonMethods.GetBitmapImage("");
+                    DyePenPhotos.Pic4 = CommonMethods.GetBitmapImage("");
+                    DyePenPhotos.Pic5 = CommonMethods.GetBitmapImage("");
+                    DyePenPhotos.Pic6 = CommonMethods.GetBitmapImage("");
+                    DyePenPhotos.Pic7 = CommonMethods.GetBitmapImage("");
+                    DyePenPhotos.Pic8 = CommonMethods.GetBitmapImage("");
+
+                    this.CurrentDyePenItem.GetPictures();
+                    var DyePenItemsCount = this.CurrentDyePenItem.InspectionItemPictures;
+                    // Eight slots, filled by the same rule as MPI. With three pictures, Pic1 to
+                    // Pic3 are filled and Pic4 to Pic8 keep the reset value.
+                    if (DyePenItemsCount.Count > 0)
+                        DyePenPhotos.Pic1 = CommonMethods.GetBitmapImage(DyePenItemsCount[0].PicturePath);
+                    if (DyePenItemsCount.Count > 1)
+                        DyePenPhotos.Pic2 = CommonMethods.GetBitmapImage(DyePenItemsCount[1].PicturePath);
+                    if (DyePenItemsCount.Count > 2)
+                        DyePenPhotos.Pic3 = CommonMethods.GetBitmapImage(DyePenItemsCount[2].PicturePath);
+                    if (DyePenItemsCount.Count > 3)
+                        DyePenPhotos.Pic4 = CommonMethods.GetBitmapImage(DyePenItemsCount[3].PicturePath);
+                    if (DyePenItemsCount.Count > 4)
+                        DyePenPhotos.Pic5 = CommonMethods.GetBitmapImage(DyePenItemsCount[4].PicturePath);
+                    if (DyePenItemsCount.Count > 5)
+                        DyePenPhotos.Pic6 = CommonMethods.GetBitmapImage(DyePenItemsCount[5].PicturePath);
+                    if (DyePenItemsCount.Count > 6)
+                        DyePenPhotos.Pic7 = CommonMethods.GetBitmapImage(DyePenItemsCount[6].PicturePath);
+                    if (DyePenItemsCount.Count > 7)
+                        DyePenPhotos.Pic8 = CommonMethods.GetBitmapImage(DyePenItemsCount[7].PicturePath);
+                    break;
+                case (int)DefaultCategories.Visual:
+                    VisualPhotos.Pic1 = CommonMethods.GetBitmapImage("");
+                    VisualPhotos.Pic2 = CommonMethods.GetBitmapImage("");
+                    VisualPhotos.Pic3 = CommonMethods.GetBitmapImage("");
+                    VisualPhotos.Pic4 = CommonMethods.GetBitmapImage("");
+
+                    this.CurrentVisualItem.GetPictures();
+                    var VisualItemCount = this.CurrentVisualItem.InspectionItemPictures;
+                    // Visual has only four slots, even though several other categories have eight.
+                    // Pictures from index 4 onward are not shown.
+                    if (VisualItemCount.Count > 0)
+                        VisualPhotos.Pic1 = CommonMethods.GetBitmapImage(VisualItemCount[0].PicturePath);
+                    if (VisualItemCount.Count > 1)
+                        VisualPhotos.Pic2 = CommonMethods.GetBitmapImage(VisualItemCount[1].PicturePath);
+                    if (VisualItemCount.Count > 2)
+                        VisualPhotos.Pic3 = CommonMethods.GetBitmapImage(VisualItemCount[2].PicturePath);
+                    if (VisualItemCount.Count > 3)
+                        VisualPhotos.Pic4 = CommonMethods.GetBitmapImage(VisualItemCount[3].PicturePath);
+                    break;
+                case (int)DefaultCategories.EddyCurrent:
+                    EddyCurrentPhotos.Pic1 = CommonMethods.GetBitmapImage("");
+                    EddyCurrentPhotos.Pic2 = CommonMethods.GetBitmapImage("");
+                    EddyCurrentPhotos.Pic3 = CommonMethods.GetBitmapImage("");
+                    EddyCurrentPhotos.Pic4 = CommonMethods.GetBitmapImage("");
+                    EddyCurrentPhotos.Pic5 = CommonMethods.GetBitmapImage("");
+                    EddyCurrentPhotos.Pic6 = CommonMethods.GetBitmapImage("");
+                    EddyCurrentPhotos.Pic7 = CommonMethods.GetBitmapImage("");
+                    EddyCurrentPhotos.Pic8 = CommonMethods.GetBitmapImage("");
+
+                    this.CurrentEddyItem.GetPictures();
+                    var EddyItemCount = this.CurrentEddyItem.InspectionItemPictures;
+                    // Eight slots, filled in list order. Pictures beyond the eighth have no slot.
+                    if (EddyItemCount.Count > 0)
+                        EddyCurrentPhotos.Pic1 = CommonMethods.GetBitmapImage(EddyItemCount[0].PicturePath);
+                    if (EddyItemCount.Count > 1)
+                        EddyCurrentPhotos.Pic2 = CommonMethods.GetBitmapImage(EddyItemCount[1].PicturePath);
+                    if (EddyItemCount.Count > 2)
+                        EddyCurrentPhotos.Pic3 = CommonMethods.GetBitmapImage(EddyItemCount[2].PicturePath);
+                    if (EddyItemCount.Count > 3)
+                        EddyCurrentPhotos.Pic4 = CommonMethods.GetBitmapImage(EddyItemCount[3].PicturePath);
+                    if (EddyItemCount.Count > 4)
+                        EddyCurrentPhotos.Pic5 = CommonMethods.GetBitmapImage(EddyItemCount[4].PicturePath);
+                    if (EddyItemCount.Count > 5)
+                        EddyCurrentPhotos.Pic6 = CommonMethods.GetBitmapImage(EddyItemCount[5].PicturePath);
+                    if (EddyItemCount.Count > 6)
+                        EddyCurrentPhotos.Pic7 = CommonMethods.GetBitmapImage(EddyItemCount[6].PicturePath);
+                    if (EddyItemCount.Count > 7)
+                        EddyCurrentPhotos.Pic8 = CommonMethods.GetBitmapImage(EddyItemCount[7].PicturePath);
+                    break;
+                case (int)DefaultCategories.UltraSonic:
+                    UltraSonicPhotos.Pic1 = CommonMethods.GetBitmapImage("");
+                    UltraSonicPhotos.Pic2 = CommonMethods.GetBitmapImage("");
+                    UltraSonicPhotos.Pic3 = CommonMethods.GetBitmapImage("");
+                    UltraSonicPhotos.Pic4 = CommonMethods.GetBitmapImage("");
+                    UltraSonicPhotos.Pic5 = CommonMethods.GetBitmapImage("");
+                    UltraSonicPhotos.Pic6 = CommonMethods.GetBitmapImage("");
+                    UltraSonicPhotos.Pic7 = CommonMethods.GetBitmapImage("");
+                    UltraSonicPhotos.Pic8 = CommonMethods.GetBitmapImage("");
+
+                    this.CurrentUltraSonicItem.GetPictures();
+                    var UltraSonicCount = this.CurrentUltraSonicItem.InspectionItemPictures;
+                    // UltraSonic has four slots, while UltraSonicReport and UltraSonicThick have
+                    // eight. Pictures from index 4 onward are not shown.
+                    if (UltraSonicCount.Count > 0)
+                        UltraSonicPhotos.Pic1 = CommonMethods.GetBitmapImage(UltraSonicCount[0].PicturePath);
+                    if (UltraSonicCount.Count > 1)
+                        UltraSonicPhotos.Pic2 = CommonMethods.GetBitmapImage(UltraSonicCount[1].PicturePath);
+                    if (UltraSonicCount.Count > 2)
+                        UltraSonicPhotos.Pic3 = CommonMethods.GetBitmapImage(UltraSonicCount[2].PicturePath);
+                    if (UltraSonicCount.Count > 3)
+                        UltraSonicPhotos.Pic4 = CommonMethods.GetBitmapImage(UltraSonicCount[3].PicturePath);
+                    break;
+                case (int)DefaultCategories.UltraSonicReport:
+                    UltraReportPhotos.Pic1 = CommonMethods.GetBitmapImage("");
+                    UltraReportPhotos.Pic2 = CommonMethods.GetBitmapImage("");
+                    UltraReportPhotos.Pic3 = CommonMethods.GetBitmapImage("");
+                    UltraReportPhotos.Pic4 = CommonMethods.GetBitmapImage("");
+                    UltraReportPhotos.Pic5 = CommonMethods.GetBitmapImage("");
+                    UltraReportPhotos.Pic6 = CommonMethods.GetBitmapImage("");
+                    UltraReportPhotos.Pic7 = CommonMethods.GetBitmapImage("");
+                    UltraReportPhotos.Pic8 = CommonMethods.GetBitmapImage("");
+
+                    this.CurrentUltraReport.GetPictures();
+                    var UltraReportCount = this.CurrentUltraReport.InspectionItemPictures;
+                    // Eight slots, filled in list order. Pictures beyond the eighth have no slot.
+                    if (UltraReportCount.Count > 0)
+                        UltraReportPhotos.Pic1 = CommonMethods.GetBitmapImage(UltraReportCount[0].PicturePath);
+                    if (UltraReportCount.Count > 1)
+                        UltraReportPhotos.Pic2 = CommonMethods.GetBitmapImage(UltraReportCount[1].PicturePath);
+                    if (UltraReportCount.Count > 2)
+                        UltraReportPhotos.Pic3 = CommonMethods.GetBitmapImage(UltraReportCount[2].PicturePath);
+                    if (UltraReportCount.Count > 3)
+                        UltraReportPhotos.Pic4 = CommonMethods.GetBitmapImage(UltraReportCount[3].PicturePath);
+                    if (UltraReportCount.Count > 4)
+                        UltraReportPhotos.Pic5 = CommonMethods.GetBitmapImage(UltraReportCount[4].PicturePath);
+                    if (UltraReportCount.Count > 5)
+                        UltraReportPhotos.Pic6 = CommonMethods.GetBitmapImage(UltraReportCount[5].PicturePath);
+                    if (UltraReportCount.Count > 6)
+                        UltraReportPhotos.Pic7 = CommonMethods.GetBitmapImage(UltraReportCount[6].PicturePath);
+                    if (UltraReportCount.Count > 7)
+                        UltraReportPhotos.Pic8 = CommonMethods.GetBitmapImage(UltraReportCount[7].PicturePath);
+                    break;
+                case (int)DefaultCategories.UltraSonicThick:
+                    UltraThickPhotos.Pic1 = CommonMethods.GetBitmapImage("");
+                    UltraThickPhotos.Pic2 = CommonMethods.GetBitmapImage("");
+                    UltraThickPhotos.Pic3 = CommonMethods.GetBitmapImage("");
+                    UltraThickPhotos.Pic4 = CommonMethods.GetBitmapImage("");
+                    UltraThickPhotos.Pic5 = CommonMethods.GetBitmapImage("");
+                    UltraThickPhotos.Pic6 = CommonMethods.GetBitmapImage("");
+                    UltraThickPhotos.Pic7 = CommonMethods.GetBitmapImage("");
+                    UltraThickPhotos.Pic8 = CommonMethods.GetBitmapImage("");
+
+                    this.CurrentUltrThickItem.GetPictures();
+                    var UltraThickCount = this.CurrentUltrThickItem.InspectionItemPictures;
+                    // Eight slots, filled in list order. Pictures beyond the eighth have no slot.
+                    if (UltraThickCount.Count > 0)
+                        UltraThickPhotos.Pic1 = CommonMethods.GetBitmapImage(UltraThickCount[0].PicturePath);
+                    if (UltraThickCount.Count > 1)
+                        UltraThickPhotos.Pic2 = CommonMethods.GetBitmapImage(UltraThickCount[1].PicturePath);
+                    if (UltraThickCount.Count > 2)
+                        UltraThickPhotos.Pic3 = CommonMethods.GetBitmapImage(UltraThickCount[2].PicturePath);
+                    if (UltraThickCount.Count > 3)
+                        UltraThickPhotos.Pic4 = CommonMethods.GetBitmapImage(UltraThickCount[3].PicturePath);
+                    if (UltraThickCount.Count > 4)
+                        UltraThickPhotos.Pic5 = CommonMethods.GetBitmapImage(UltraThickCount[4].PicturePath);
+                    if (UltraThickCount.Count > 5)
+                        UltraThickPhotos.Pic6 = CommonMethods.GetBitmapImage(UltraThickCount[5].PicturePath);
+                    if (UltraThickCount.Count > 6)
+                        UltraThickPhotos.Pic7 = CommonMethods.GetBitmapImage(UltraThickCount[6].PicturePath);
+                    if (UltraThickCount.Count > 7)
+                        UltraThickPhotos.Pic8 = CommonMethods.GetBitmapImage(UltraThickCount[7].PicturePath);
+                    break;
+                case (int)DefaultCategories.Quarantined:
+                    QuarantinePhotos.Pic1 = CommonMethods.GetBitmapImage("");
+                    QuarantinePhotos.Pic2 = CommonMethods.GetBitmapImage("");
+                    QuarantinePhotos.Pic3 = CommonMethods.GetBitmapImage("");
+                    QuarantinePhotos.Pic4 = CommonMethods.GetBitmapImage("");
+
+                    this.CurrentQuarantineItem.GetPictures();
+                    var QuarantineItemCount = this.CurrentQuarantineItem.InspectionItemPictures;
+                    // Four slots, filled in list order. Later pictures are not shown.
+                    if (QuarantineItemCount.Count > 0)
+                        QuarantinePhotos.Pic1 = CommonMethods.GetBitmapImage(QuarantineItemCount[0].PicturePath);
+                    if (QuarantineItemCount.Count > 1)
+                        QuarantinePhotos.Pic2 = CommonMethods.GetBitmapImage(QuarantineItemCount[1].PicturePath);
+                    if (QuarantineItemCount.Count > 2)
+                        QuarantinePhotos.Pic3 = CommonMethods.GetBitmapImage(QuarantineItemCount[2].PicturePath);
+                    if (QuarantineItemCount.Count > 3)
+                        QuarantinePhotos.Pic4 = CommonMethods.GetBitmapImage(QuarantineItemCount[3].PicturePath);
+                    break;
+                case (int)DefaultCategories.Rejected:
+                    RejectedPhotos.Pic1 = CommonMethods.GetBitmapImage("");
+                    RejectedPhotos.Pic2 = CommonMethods.GetBitmapImage("");
+                    RejectedPhotos.Pic3 = CommonMethods.GetBitmapImage("");
+                    RejectedPhotos.Pic4 = CommonMethods.GetBitmapImage("");
+
+                    this.CurrentRejectedItem.GetPictures();
+                    var RejectedItemCount = this.CurrentRejectedItem.InspectionItemPictures;
+                    // Four slots, filled in list order. Later pictures are not shown.
+                    if (RejectedItemCount.Count > 0)
+                        RejectedPhotos.Pic1 = CommonMethods.GetBitmapImage(RejectedItemCount[0].PicturePath);
+                    if (RejectedItemCount.Count > 1)
+                        RejectedPhotos.Pic2 = CommonMethods.GetBitmapImage(RejectedItemCount[1].PicturePath);
+                    if (RejectedItemCount.Count > 2)
+                        RejectedPhotos.Pic3 = CommonMethods.GetBitmapImage(RejectedItemCount[2].PicturePath);
+                    if (RejectedItemCount.Count > 3)
+                        RejectedPhotos.Pic4 = CommonMethods.GetBitmapImage(RejectedItemCount[3].PicturePath);
+                    break;
+                case (int)DefaultCategories.PreUse:
+                    // PreUse writes into Photos and reads CurrentItem. This is the same list that
+                    // ExecuteRemoveCranePicCommand removes pictures from.
+                    Photos.Pic1 = CommonMethods.GetBitmapImage("");
+                    Photos.Pic2 = CommonMethods.GetBitmapImage("");
+                    Photos.Pic3 = CommonMethods.GetBitmapImage("");
+                    Photos.Pic4 = CommonMethods.GetBitmapImage("");
+                    this.CurrentItem.GetPictures();
+                    var items = this.CurrentItem.InspectionItemPictures;
+                    // Four slots, filled in list order. Later pictures are not shown.
+                    if (items.Count > 0)
+                        Photos.Pic1 = CommonMethods.GetBitmapImage(items[0].PicturePath);
+                    if (items.Count > 1)
+                        Photos.Pic2 = CommonMethods.GetBitmapImage(items[1].PicturePath);
+                    if (items.Count > 2)
+                        Photos.Pic3 = CommonMethods.GetBitmapImage(items[2].PicturePath);
+                    if (items.Count > 3)
+                        Photos.Pic4 = CommonMethods.GetBitmapImage(items[3].PicturePath);
+                    break;
+                // These categories have no photo slots, so selecting them changes nothing.
+                case (int)DefaultCategories.PostUse:
+                    break;
+                case (int)DefaultCategories.RShackle:
+                    break;
+                default:
+                    break;
+            }
+        }
+
+        /// <summary>
+        /// Finds the picture row by Id. If no row matches, no event fires and the slots are not
+        /// reloaded. Any exception is logged and not rethrown.
+        /// </summary>
+        public int DeleteLocalOnly(int pictureId, bool deleteFile = true)
+        {
+            int result = 0;
+            try
+            {
+                InspectionItemPicturesModel item = new InspectionItemPictures().Get(new InspectionItemPicturesModel { Id = pictureId }).FirstOrDefault();
+                if (item != null)
+                {
+                    // When deleteFile is false, the Delete call is skipped, but subscribers are
+                    // still notified and the slots are still reloaded.
+                    if (deleteFile)
+                    {
+                        new InspectionItemPictures().Delete(pictureId);
+                    }
+
+                    // Subscribers get the model read before the Delete call, and they are notified
+                    // before the slots are reloaded.
+                    this.OnItemSynced?.Invoke(item, null);
+
+                    // This reloads only the slots of the category currently selected.
+                    GetCurrentCategory();
+                }
+            }
+            catch (Exception ex)
+            {
+                CommonMethods.LogError("Error deleting picture locally: " + ex.Message, "Inspection_Item_Pictures.DeleteLocalOnly()");
+            }
+            return result;
+        }
+
+        /// <summary>
+        /// Removes a PreUse picture by its path. obj must not be null, because calling ToString on
+        /// null throws. Only CurrentItem's list is touched.
+        /// </summary>
+        public void ExecuteRemoveCranePicCommand(object obj)
+        {
+            var picturePath = obj.ToString();
+            // Pictures are matched on path. If several share a path, only the first is removed. If
+            // none matches, nothing happens.
+            InspectionItemPicturesModel pictureItem = CurrentItem.InspectionItemPictures.FirstOrDefault(p => p.PicturePath == picturePath);
+
+            if (pictureItem != null)
+            {
+                // A picture with a positive PictureId goes through DeleteSync. It leaves the list
+                // only when DeleteSync returns more than zero. Otherwise it stays listed and no
+                // event fires.
+                if (pictureItem.PictureId > 0)
+                {
+                    int result = new InspectionItemPictures().DeleteSync(new List<InspectionItemPicturesModel>() { pictureItem });
+
+                    if (result > 0)
+                    {
+                        CurrentItem.InspectionItemPictures.Remove(pictureItem);
+                        this.OnItemSynced?.Invoke(pictureItem, null);
+                    }
+                }
+                else
+                {
+                    // A picture with PictureId zero or less is only dropped from the in-memory
+                    // list. There is no store call and no OnItemSynced event.
+                    CurrentItem.InspectionItemPictures.Remove(pictureItem);
+                }
+            }
+        }
+
+        /// <summary>
+        /// Opens the UFI unit dialog as a modal window. ShowDialog returns only after the dialog is
+        /// closed, so code after it runs once the user has finished.
+        /// </summary>
+        private void ExecuteInsepctionUnitUFIAddCommand(object obj)
+        {
+            unitDialogUFI = new LiftingGear_Windows.Views.Popups.frmUFIUnitAddDialog();
+            InspectionUnitViewModel viewModel = new InspectionUnitViewModel();
+            // This is null when SelectedCategories is empty.
+            viewModel.SelectedCategory = SelectedCategories.FirstOrDefault();
+            // On a fresh view model the removal does nothing. Removing before adding still
+            // guarantees exactly one handler, even if this code is reused with an existing view
+            // model.
+            viewModel.OnCompleted -= UnitViewModel_OnCompleted;
+            viewModel.OnCompleted += UnitViewModel_OnCompleted;
+
+            unitDialogUFI.DataContext = viewModel;
+            unitDialogUFI.ShowDialog();
+        }
+
+        /// <summary>
+        /// Same flow as the UFI dialog, using the eddy current dialog. A new view model is created
+        /// on every call, so no state carries over from a previous dialog.
+        /// </summary>
+        private void ExecuteInsepctionUnitEddyCurrentAddCommand(object obj)
+        {
+            unitDialogEddyCurrent = new LiftingGear_Windows.Views.frmEddyCurrentInspectionUnitAddDialog();
+            InspectionUnitViewModel viewModel = new InspectionUnitViewModel();
+            // This is null when SelectedCategories is empty.
+            viewModel.SelectedCategory = SelectedCategories.FirstOrDefault();
+            // Removing before adding keeps exactly one handler on the view model.
+            viewModel.OnCompleted -= UnitViewModel_OnCompleted;
+            viewModel.OnCompleted += UnitViewModel_OnCompleted;
+
+            unitDialogEddyCurrent.DataContext = viewModel;
+            unitDialogEddyCurrent.ShowDialog();
+        }
+    }
+}

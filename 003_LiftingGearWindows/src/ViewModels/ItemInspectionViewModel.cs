@@ -1,0 +1,803 @@
+using DORVERIX.Entities;
+using LiftingGear_Windows.Classes;
+using LiftingGear_Windows.DataModel;
+using LiftingGear_Windows.DAL;
+using LiftingGear_Windows.Models;
+using LiftingGear_Windows.ViewModels.ItemInspection;
+using System;
+using System.Collections.Generic;
+using System.Collections.ObjectModel;
+using System.ComponentModel;
+using System.Linq;
+using System.Windows;
+using System.Windows.Data;
+using System.Windows.Media;
+using Zentanor.RennoVo.SQLiteManager;
+using LiftingGear_Windows.Views;
+using System.Windows.Controls;
+using LiftingGear_Windows.Views.Popups;
+using iTextSharp.text.pdf;
+using iTextSharp.text;
+using Zentanor.RennoVo.Logs;
+
+namespace LiftingGear_Windows.ViewModels
+{
+    /// <summary>
+    /// ViewModel for the Item Inspection grid and associated workflow.
+    /// </summary>
+    public partial class ItemInspectionViewModel : BaseViewModel, IDisposable
+    {
+        /// <summary>
+        /// Builds the grouped source for the kit box picker. Each kit box gets one header row, and
+        /// items with no kit box follow at the end. The order of insertion is the order inside the
+        /// view before grouping by GroupLabel.
+        /// </summary>
+        private void BuildGroupedAssetInventory()
+        {
+            var groupedList = new ObservableCollection<AssetInventoryModel>();
+
+            // Add KitBox Headers and Child Items FIRST
+            var kitBoxGroups = AssetInventoryList
+                .Where(x => x.KitBoxId != null && x.KitBoxId > 0)
+                .GroupBy(x => x.KitBoxId)
+                .Select(g => new AssetInventoryModel
+                {
+                    KitBoxId = g.Key,
+                    KitBoxName = g.FirstOrDefault()?.KitBoxName,
+                    AssetName = g.FirstOrDefault()?.KitBoxName,
+                    IsKitBoxHeader = true
+                });
+
+            foreach (var kit in kitBoxGroups)
+                groupedList.Add(kit);
+
+            // Then add normal assets at the end
+            var nonKitAssets = AssetInventoryList
+                .Where(x => x.KitBoxId == null || x.KitBoxId == 0);
+
+            foreach (var asset in nonKitAssets)
+                groupedList.Add(asset);
+
+            // Grouping uses the GroupLabel property name as a string. Renaming that property on
+            // AssetInventoryModel silently removes the grouping.
+            var groupedView = new ListCollectionView(groupedList);
+            groupedView.GroupDescriptions.Add(new PropertyGroupDescription("GroupLabel"));
+            GroupedAssetInventoryList = groupedView;
+        }
+
+        private void ExecuteAddSingleKitBoxItem(object parameter)
+        {
+            if (!(parameter is AssetInventoryModel asset))
+                return;
+
+            AddAssetItemToGrid(asset);
+        }
+        /// <summary>
+        /// Adds only the ticked kit box items and closes the popup. With nothing ticked it shows a
+        /// message and keeps the popup open.
+        /// </summary>
+        private void ExecuteAddSelectedKitBoxItems(object parameter)
+        {
+            var selectedItems = KitBoxItems?
+                .Where(x => x.IsSelectedForGrid)
+                .ToList();
+
+            if (selectedItems == null || selectedItems.Count == 0)
+            {
+                frmMessageBox frm = new frmMessageBox
+                {
+                    BoxTitle = "Inspection Management System",
+                    Message = "Please select at least one item to add.",
+                    SubmitText = "OK",
+                    CancelText = ""
+                };
+                frm.ShowDialog();
+                return;
+            }
+
+            foreach (var asset in selectedItems)
+            {
+                AddAssetItemToGrid(asset);
+            }
+
+            ExecuteCloseKitBoxPopupCommand(null);
+        }
+        /// <summary>
+        /// Adds every kit box item regardless of selection. An empty or null list returns without
+        /// closing the popup.
+        /// </summary>
+        private void ExecuteAddKitBoxItemsToGrid(object parameter)
+        {
+            if (KitBoxItems == null || KitBoxItems.Count == 0)
+                return;
+
+            foreach (var asset in KitBoxItems)
+            {
+                AddAssetItemToGrid(asset);
+            }
+            ExecuteCloseKitBoxPopupCommand(null);
+        }
+        /// <summary>
+        /// Adds one asset to the top of the inspection grid. If VIEW_INSPECTIONITEMS has rows for
+        /// the asset, each row is added. Otherwise a fresh row is built from the asset. Rows whose
+        /// trimmed serial number already exists in the grid (case-insensitive) are refused with a
+        /// message. Blank serial numbers never block an add.
+        /// </summary>
+        private void AddAssetItemToGrid(AssetInventoryModel asset)
+        {
+            // Search records from VIEW_INSPECTIONITEMS
+            var records = SQLite.GetAll<ItemInspectionDataModel>(
+                "",
+                $"SELECT * FROM VIEW_INSPECTIONITEMS WHERE AssetInventoryId = {asset.AssetInventoryId}"
+            );
+
+            if (records != null && records.Count > 0)
+            {
+                // Each accepted record is inserted before the next one is checked. So two records
+                // with the same serial in one result only add the first.
+                foreach (var record in records)
+                {
+                    // ✅ Serial number check
+                    if (!string.IsNullOrWhiteSpace(record.SerialNo))
+                    {
+                        bool serialExists = ItemsCollection.Any(x =>
+                            !string.IsNullOrWhiteSpace(x.SerialNo) &&
+                            x.SerialNo.Trim().Equals(record.SerialNo.Trim(), StringComparison.OrdinalIgnoreCase));
+
+                        if (serialExists)
+                        {
+                            var msgBox = new frmMessageBox
+                            {
+                                BoxTitle = "Inspection Management System",
+                                Message = $"Item with Serial No '{record.SerialNo}' is already added in the grid.",
+                                SubmitText = "OK",
+                                CancelText = ""
+                            };
+                            msgBox.ShowDialog();
+                            // Skips just this record; the remaining records of the asset are still
+                            // tried.
+                            continue;
+                        }
+                    }
+
+                    // ✅ Normal add (only serial check, no ID check)
+                    record.Id = 0;
+                    record.SubCategoryId = 78;
+                    record.AssetManufacturerName = asset?.ManufacturerName;
+                    record.IsModified = true;
+                    record.JobNo = FetchDataParam.jobNo;
+                    // Only rows taken from existing records get today's date here, e.g.
+                    // "2024-05-07" style text. Rows built from a bare asset keep their default
+                    // InspectDate.
+                    record.InspectDate = DateTime.Now.ToString("yyyy-MM-dd");
+                    // Index 0 keeps the newest additions at the top of the grid.
+                    ItemsCollection.Insert(0, record);
+                }
+            }
+            else
+            {
+                // Create a new model if no records found
+                if (!string.IsNullOrWhiteSpace(asset.SerialNumber))
+                {
+                    bool serialExists = ItemsCollection.Any(x =>
+                        !string.IsNullOrWhiteSpace(x.SerialNo) &&
+                        x.SerialNo.Trim().Equals(asset.SerialNumber.Trim(), StringComparison.OrdinalIgnoreCase));
+
+                    if (serialExists)
+                    {
+                        var msgBox = new frmMessageBox
+                        {
+                            BoxTitle = "Inspection Management System",
+                            Message = $"Item with Serial No '{asset.SerialNumber}' is already added in the grid.",
+                            SubmitText = "OK",
+                            CancelText = ""
+                        };
+                        msgBox.ShowDialog();
+                        // In this branch there is only one candidate row, so returning ends the
+                        // add for this asset.
+                        return;
+                    }
+                }
+
+                var newItem = new ItemInspectionDataModel
+                {
+                    Id = 0,
+                    SerialNo = asset.SerialNumber,
+                    Description = asset.Description,
+                    AssetInventoryId = asset.AssetInventoryId,
+                    SubCategoryId = 78,
+                    AssetManufacturerName = asset.ManufacturerName,
+                    JobNo = FetchDataParam.jobNo,
+                    IsModified = true
+                };
+                ItemsCollection.Insert(0, newItem);
+            }
+        }
+
+        /// <summary>
+        /// Executes the AddNewItemTypeCommand: shows the item type popup for the first selected category
+        /// and reloads the item types of the kit box category once the popup completes.
+        /// </summary>
+        /// <param name="obj">Command parameter (not used in this method)</param>
+        private void ExecuteAddNewItemTypeCommand(object obj)
+        {
+            // Stays 0 when no category is selected. In that case the lookup below finds no
+            // category and passes null to ItemTypeViewModel.
+            int crntCat = 0;
+            if (SelectedCategories != null && SelectedCategories.Count > 0)
+            {
+                var firstCat = SelectedCategories.FirstOrDefault();
+                crntCat = firstCat.CategoryId;
+            }
+
+            ItemTypePopup = new frmAddEditItemType();
+            var vm = new ItemTypeViewModel(SelectedCategories.Where(x => x.CategoryId == crntCat).FirstOrDefault());
+
+            vm.CurrentModel.IsNew = true;
+            vm.PopupModel.ItemType.IsNew = true;
+            vm.OnCompleted += (sender, e) =>
+            {
+                // OnCompleted can be raised off the UI thread. Closing the window and touching
+                // bound collections must run on the dispatcher.
+                Application.Current.Dispatcher.Invoke(() =>
+                {
+                    ItemTypePopup.Close();
+                    // A null sender is how the popup reports that the save did not complete.
+                    if (sender == null)
+                    {
+                        frmMessageBox frm = new frmMessageBox()
+                        {
+                            Message = "Process Not Completed Successfully",
+                            Title = "Adding New ItemType",
+                            SubmitText = "OK",
+                            CancelText = "Cancel"
+                        };
+                        frm.ShowDialog();
+                        return;
+                    }
+                    else
+                    {
+                        var crntCatList = string.Join(",", SelectedCategories.Select(x => x.CategoryId).ToList());
+
+                        // When no category is current yet, the first selected one is used so the
+                        // reload below has a category to work with.
+                        if (CurrentCategory == 0 && SelectedCategories != null && SelectedCategories.Count > 0)
+                        {
+                            CurrentCategory = SelectedCategories.Select(x => x.CategoryId).FirstOrDefault();
+                        }
+
+                        // Only the 1049 category reloads its item types after a new type is added.
+                        // Any other category leaves ItemTypes as it was.
+                        switch (CurrentCategory)
+                        {
+                            case 1049: // KIT_BOXES
+                                var itemTypeList = SQLite.GetAll<ItemTypeModel>("", "select * from itemtype where itemtypeid in (select itemtypeid from itemtypecategory where categoryid in (" + CurrentCategory.ToString() + ")) order by name");
+
+                                // Clearing and refilling keeps the same ObservableCollection
+                                // instance, so existing bindings keep working.
+                                ItemTypes.Clear();
+                                foreach (var item in itemTypeList)
+                                {
+                                    ItemTypes.Add(item);
+                                }
+
+                                break;
+
+                            default:
+                                break;
+                        }
+                    }
+                });
+            };
+            ItemTypePopup.DataContext = vm;
+            ItemTypePopup.ShowDialog();
+        }
+
+        /// <summary>
+        /// Executes the AddNewLocationCommand and manages UI updates and feedback for adding a new location.
+        /// </summary>
+        /// <param name="obj">Command parameter (not used in this method).</param>
+        private void ExecuteAddNewLocationCommand(object obj)
+        {
+            locationPopup = new frmAddEditLocation();
+            var vm = new LocationViewModel(true);
+            vm.IsAddNew = true;
+            vm.OnCompleted += (sender, e) =>
+            {
+                Application.Current.Dispatcher.Invoke(() =>
+                {
+                    locationPopup.Close();
+                    if (sender == null)
+                    {
+                        frmMessageBox frm = new frmMessageBox()
+                        {
+                            Message = "Process Not Completed Successfully",
+                            Title = "Adding New Location",
+                            SubmitText = "OK",
+                            CancelText = "Cancel"
+                        };
+                        frm.ShowDialog();
+                        return;
+                    }
+                    else
+                    {
+                        // Reloads the full location list for the current rig rather than appending
+                        // the new one, so the alphabetical order by name is kept. Ids below 0 are
+                        // left out.
+                        var locations = new ObservableCollection<LocationModel>(SQLite.GetAll<LocationModel>("", "SELECT * FROM location l WHERE l.rigid = " + FetchDataParam.rigId + " AND l.locationid >= 0 ORDER BY l.locationname"));
+                        LocationsList.Clear();
+                        foreach (var item in locations)
+                        {
+                            LocationsList.Add(item);
+                        }
+                    }
+                });
+            };
+            locationPopup.DataContext = vm;
+            locationPopup.ShowDialog();
+        }
+        /// <summary>
+        /// Handles collection change events for the items collection
+        /// </summary>
+        /// <param name="sender">The sender of the collection change event</param>
+        /// <param name="e">Event arguments containing details of the collection change</param>
+        /// <remarks>
+        /// This method manages event subscriptions for fail/corrective action:
+        /// 1. For new items added to the collection, it subscribes to their OnFailSelected event
+        /// 2. For items removed from the collection, it unsubscribes to prevent memory leaks
+        /// </remarks>
+        private void ItemsCollection_CollectionChanged(object sender, System.Collections.Specialized.NotifyCollectionChangedEventArgs e)
+        {
+            // Items arrive here on Add, Insert and Replace, and leave on Remove and Replace. Reset
+            // gives no OldItems, so handlers of cleared items are not detached here.
+            if (e.NewItems != null)
+            {
+                foreach (ItemInspectionDataModel item in e.NewItems)
+                {
+                    // Removing before adding guarantees a single subscription if the same item
+                    // object is added again. Otherwise one Fail selection would raise the popup
+                    // twice.
+                    item.OnFailSelected -= GridItem_OnFailSelected;
+                    item.OnFailSelected += GridItem_OnFailSelected;
+                }
+            }
+
+            if (e.OldItems != null)
+            {
+                foreach (ItemInspectionDataModel item in e.OldItems)
+                {
+                    item.OnFailSelected -= GridItem_OnFailSelected;
+                }
+            }
+        }
+        /// <summary>
+        /// Opens the corrective action popup for a grid row set to Fail.
+        /// </summary>
+        private void GridItem_OnFailSelected(object sender, EventArgs e)
+        {
+            var item = sender as ItemInspectionDataModel;
+            if (item == null) return;
+            // The flag stops a second popup for the same row while one is open. It is cleared only
+            // by the back or save handlers attached below.
+            if (item.IsCorrectivePopupOpen) return;
+
+            item.IsCorrectivePopupOpen = true;
+            DetailViewModel.OpenCorrectiveActionForItem(item);
+
+            // These handlers attach to whatever CAViewModel exists after
+            // OpenCorrectiveActionForItem. They must be added after that call, not before.
+            DetailViewModel.CAViewModel.OnBackPressed += (_, __) =>
+            {
+                item.IsCorrectivePopupOpen = false;
+            };
+
+            DetailViewModel.CAViewModel.OnSaved += (_, __) =>
+            {
+                item.IsCorrectivePopupOpen = false;
+            };
+        }
+        /// <summary>
+        /// Same as the grid handler but triggered directly. It only proceeds for rows whose
+        /// Condition is exactly "Fail", and it does not check the open flag.
+        /// </summary>
+        private void GetCorrectiveAction(object sender)
+        {
+            var item = sender as ItemInspectionDataModel;
+            if (item == null) return;
+            if (item.Condition != "Fail") return;
+
+            item.IsCorrectivePopupOpen = true;
+            DetailViewModel.OpenCorrectiveActionForItem(item);
+
+            // One delegate instance serves both events, so back and save reset the same row.
+            EventHandler resetPopupFlag = (_, __) =>
+            {
+                item.IsCorrectivePopupOpen = false;
+            };
+            DetailViewModel.CAViewModel.OnBackPressed += resetPopupFlag;
+            DetailViewModel.CAViewModel.OnSaved += resetPopupFlag;
+        }
+        /// <summary>
+        /// Opens the corrective action screen for the current item.
+        /// </summary>
+        /// <param name="sender">The object that raised the event.</param>
+        /// <remarks>
+        /// Loads the latest existing corrective action of the item (by local id or item id) with its pictures,
+        /// or starts a new draft corrective action for the current job, wires up the save, sync and back handlers
+        /// and shows the corrective action screen. Errors are shown in a message box.
+        /// </remarks>
+        public void CurrentItem_OnFailSelected(object sender, EventArgs e)
+        {
+            try
+            {
+                CorrectiveActionsModel cars = null;
+                //pending corrective action exists
+                if (DetailViewModel.CurrentItem.ItemId == 0 && DetailViewModel.CurrentItem.Id > 0)
+                {
+                    // ItemId 0 with a local Id above 0 means the item exists only locally, so its
+                    // corrective actions are looked up by local id. LastOrDefault takes the last
+                    // row the query returns as the current one.
+                    cars = new CorrectiveActions().Get(new CorrectiveActionsModel { LocalItemId = DetailViewModel.CurrentItem.Id }).LastOrDefault();
+                }
+                else if (DetailViewModel.CurrentItem.ItemId > 0)
+                {
+                    cars = new CorrectiveActions().Get(new CorrectiveActionsModel { ItemID = DetailViewModel.CurrentItem.ItemId }).LastOrDefault();
+                }
+
+                //get existing
+                if (cars != null)
+                {
+                    PendingCorrectiveAction = new CorrectiveActionDataModel()
+                    {
+                        CorActionModel = cars.CopyTo<CorrectiveActionsModel>(),
+                        CorActionPictures = new CorrectiveActionsPictures().Get(new CorrectiveActionsPicturesModel { LocalCarId = cars.Id })
+                    };
+                    // A copied existing action is detached from any earlier prompt result before
+                    // editing. A new draft gets the same treatment.
+                    PendingCorrectiveAction.CorActionModel.InspectionPromptResultId = null;
+                }
+                //new corrective action
+                else
+                {
+                    PendingCorrectiveAction = new CorrectiveActionDataModel();
+                    PendingCorrectiveAction.CorActionModel.JobNo = FetchDataParam.jobNo;
+                    PendingCorrectiveAction.CorActionModel.ActiveSince = DateTime.Now;
+                    PendingCorrectiveAction.CorActionModel.InspectionPromptResultId = null;
+                }
+
+                // Draft mode is on only when no earlier corrective action was found for the item.
+                DetailViewModel.CAViewModel = new CorrectiveActionsViewModel()
+                {
+                    IsDraftMode = cars == null ? true : false,
+                    CurrentModel = PendingCorrectiveAction,
+                    ShowItemSelection = false
+                };
+
+                //before we used this module from multiple places so we need to unsubscribe first
+                DetailViewModel.CAViewModel.OnSaved -= CAViewModel_OnSaved;
+                DetailViewModel.CAViewModel.OnSynced -= CAViewModel_OnSynced;
+                DetailViewModel.CAViewModel.OnBackPressed -= CAViewModel_OnBackPressed;
+
+                DetailViewModel.CAViewModel.OnSaved += CAViewModel_OnSaved;
+                DetailViewModel.CAViewModel.OnSynced += CAViewModel_OnSynced;
+                DetailViewModel.CAViewModel.OnBackPressed += CAViewModel_OnBackPressed;
+                // This lambda reads the corActionScreen field when the save fires, not when it is
+                // attached. It closes whichever screen is current at that moment.
+                DetailViewModel.CAViewModel.OnSaved += (_, __) =>
+                {
+                    corActionScreen.Close();
+                };
+
+                DetailViewModel.CAViewModel.CurrentModel.Item = DetailViewModel.CurrentItem.CopyTo<InspectionItemModel>();
+
+                if (DetailViewModel.CAViewModel.CurrentModel.CorActionModel.CriticalityId > 0)
+                {
+                    var selectSeverity = DetailViewModel.CAViewModel.CriticalityList.FirstOrDefault(x => x.Severity.CriticalityId == DetailViewModel.CAViewModel.CurrentModel.CorActionModel.CriticalityId);
+                    if (selectSeverity != null)
+                    {
+                        DetailViewModel.CAViewModel.SelectSeverity(selectSeverity.Severity);
+                    }
+                }
+
+                // All four slots get a placeholder first, so an item with fewer than four pictures
+                // still shows empty frames. Pictures beyond the fourth are not shown.
+                DetailViewModel.CAViewModel.CurrentModel.Pic1 = CommonMethods.GetBitmapImage("", false);
+                DetailViewModel.CAViewModel.CurrentModel.Pic2 = CommonMethods.GetBitmapImage("", false);
+                DetailViewModel.CAViewModel.CurrentModel.Pic3 = CommonMethods.GetBitmapImage("", false);
+                DetailViewModel.CAViewModel.CurrentModel.Pic4 = CommonMethods.GetBitmapImage("", false);
+
+                var carImages = DetailViewModel.CAViewModel.CurrentModel.CorActionPictures;
+                if (carImages?.Count > 0) DetailViewModel.CAViewModel.CurrentModel.Pic1 = CommonMethods.GetBitmapImage(carImages[0].PicturePath, false);
+                if (carImages?.Count > 1) DetailViewModel.CAViewModel.CurrentModel.Pic2 = CommonMethods.GetBitmapImage(carImages[1].PicturePath, false);
+                if (carImages?.Count > 2) DetailViewModel.CAViewModel.CurrentModel.Pic3 = CommonMethods.GetBitmapImage(carImages[2].PicturePath, false);
+                if (carImages?.Count > 3) DetailViewModel.CAViewModel.CurrentModel.Pic4 = CommonMethods.GetBitmapImage(carImages[3].PicturePath, false);
+
+                //Show the corrective action screen
+                corActionScreen = new frmAddEditCorrectiveAction()
+                {
+                    DataContext = DetailViewModel.CAViewModel,
+                };
+                // Modal. Execution stays here until the screen closes.
+                corActionScreen.ShowDialog();
+            }
+            catch (Exception ex)
+            {
+                var messageBox = new frmMessageBox
+                {
+                    Message = "An error occurred: " + ex.Message,
+                    BoxTitle = "Inspection Management System",
+                    SubmitText = "Ok",
+                    CancelText = "Cancel"
+                };
+                messageBox.ShowDialog();
+
+            }
+        }
+        /// <summary>
+        /// Handles the OnSynced event from the CorrectiveActionsViewModel.
+        /// </summary>
+        /// <param name="sender">The object that raised the event.</param>
+        /// <param name="e">Event arguments.</param>
+        private void CAViewModel_OnSynced(object sender, EventArgs e)
+        {
+            OnItemSynced?.Invoke(sender, e);
+        }
+        /// <summary>
+        /// Handles the OnSaved event from the CorrectiveActionsViewModel and forwards it to OnItemSaved.
+        /// </summary>
+        /// <param name="sender">The object that raised the event.</param>
+        /// <param name="e">Event arguments.</param>
+        private void CAViewModel_OnSaved(object sender, EventArgs e)
+        {
+            OnItemSaved?.Invoke(sender, e);
+        }
+        /// <summary>
+        /// Handles the OnBackPressed event from the CorrectiveActionsViewModel.
+        /// Closes the current corrective action popup.
+        /// </summary>
+        /// <param name="sender">The object that raised the event.</param>
+        /// <param name="e">Event arguments.</param>
+        private void CAViewModel_OnBackPressed(object sender, EventArgs e)
+        {
+            // On back, the current item stops opening the popup from the grid and the screen
+            // closes. Without a screen this does nothing.
+            if (corActionScreen != null)
+            {
+                _currentItem.OnFailSelected -= GridItem_OnFailSelected;
+                corActionScreen.Close();
+            }
+        }
+        /// <summary>
+        /// Draws the docket header at absolute positions. PDF coordinates start at the bottom-left,
+        /// so y values are page height minus offsets. The sections below each place themselves by
+        /// fixed offsets, so calling order does not change their positions.
+        /// </summary>
+        private void LogoHeader(PdfWriter writer, Document doc, float topMargin)
+        {
+            PdfPTable header = new PdfPTable(1);
+            // WriteSelectedRows needs an absolute TotalWidth. Here it is the page width inside the
+            // margins.
+            header.TotalWidth = (doc.PageSize.Width - doc.LeftMargin - doc.RightMargin);
+            header.DefaultCell.Border = Rectangle.NO_BORDER;
+
+            PdfPCell titleCell = new PdfPCell(new Phrase("Docket Num:12547"));
+            titleCell.HorizontalAlignment = Element.ALIGN_RIGHT;
+            titleCell.VerticalAlignment = Element.ALIGN_TOP;
+            titleCell.Border = Rectangle.NO_BORDER;
+            header.AddCell(titleCell);
+
+            // The table's top edge sits topMargin points below the top of the page.
+            header.WriteSelectedRows(0, -1, doc.LeftMargin, doc.PageSize.Height - topMargin, writer.DirectContent);
+
+            iTextSharp.text.Image logo = iTextSharp.text.Image.GetInstance("Assets\\docketheader.png");
+            float imageWidth = 50f;
+            // For a 200 pt wide image on a 595 pt page this gives 200/595*50 ≈ 16.8 percent, so
+            // the scaled width is about 33.6 pt. The result grows with the image width.
+            float scalePercentage = (logo.Width / doc.PageSize.Width) * imageWidth;
+            logo.ScalePercent(scalePercentage);
+            logo.Alignment = Element.ALIGN_CENTER;
+
+            // Centres the logo within the header width. For example 36 + (523 - 33.6)/2 ≈ 280.7.
+            float x = doc.LeftMargin + (header.TotalWidth - logo.ScaledWidth) / 2;
+
+            // SetAbsolutePosition takes the image's bottom-left corner, so the full scaled height
+            // is subtracted to keep its top below the title row.
+            float y = doc.PageSize.Height - topMargin - titleCell.Height - logo.ScaledHeight;
+
+            logo.SetAbsolutePosition(x, y);
+            doc.Add(logo);
+
+
+            CreateBodySection(writer, doc);
+            CreateBodySection3(writer, doc);
+
+            CreateBodySection4(writer, doc);
+
+            CreateBodySection5(writer, doc);
+            CreateBodySection6(writer, doc);
+
+            CreateBodySection7(writer, doc);
+
+        }
+
+        private void CreateBodySection(PdfWriter writer, Document doc)
+        {
+            // Create PdfPTable for the body section with three columns
+            PdfPTable bodyTable = new PdfPTable(3);
+            // Section top edges are page height minus TopMargin minus a fixed offset minus 20. For
+            // an 842 pt page with a 36 pt margin: 721 here, 701 and 681 for the next rows, and 160
+            // and 141 for the comments row and the box near the bottom.
+            bodyTable.TotalWidth = doc.PageSize.Width - doc.LeftMargin - doc.RightMargin; // Set the total width of the table
+
+            var font = new iTextSharp.text.Font(iTextSharp.text.Font.FontFamily.HELVETICA, 8, iTextSharp.text.Font.NORMAL);
+
+            // Add content to the first cell
+            PdfPCell bodyCell1 = new PdfPCell(new iTextSharp.text.Phrase("ORDER NO # :1012", font));
+            bodyCell1.HorizontalAlignment = Element.ALIGN_LEFT;
+            bodyCell1.Border = Rectangle.BOTTOM_BORDER;
+            bodyTable.AddCell(bodyCell1);
+
+
+            // Add content to the second cell
+            PdfPCell bodyCell2 = new PdfPCell(new iTextSharp.text.Phrase("DATE:5/7/2024", font));
+            bodyCell2.HorizontalAlignment = Element.ALIGN_CENTER;
+            bodyCell2.Border = Rectangle.BOTTOM_BORDER;
+            bodyTable.AddCell(bodyCell2);
+
+            // Add content to the third cell
+            PdfPCell bodyCell3 = new PdfPCell(new iTextSharp.text.Phrase("CLIENT: Jordan Blake", font));
+            bodyCell3.HorizontalAlignment = Element.ALIGN_RIGHT;
+            bodyCell3.Border = Rectangle.BOTTOM_BORDER;
+            bodyTable.AddCell(bodyCell3);
+
+
+
+
+            // Calculate the y-coordinate for the body section
+            float bodyYPos = doc.PageSize.Height - doc.TopMargin - CalculateHeaderHeight101() - 20;
+
+            // Write the body table directly below the header
+            bodyTable.WriteSelectedRows(0, -1, doc.LeftMargin, bodyYPos, writer.DirectContent);
+        }
+        private float CalculateHeaderHeight101()
+        {
+
+            return 65; // Adjust height as needed
+        }
+        private void CreateBodySection3(PdfWriter writer, Document doc)
+        {
+            // Create PdfPTable for the body section with two columns
+            PdfPTable bodyTable = new PdfPTable(2);
+            bodyTable.TotalWidth = doc.PageSize.Width - doc.LeftMargin - doc.RightMargin; // Set the total width of the table
+            bodyTable.DefaultCell.Border = Rectangle.NO_BORDER;
+
+            var font = new iTextSharp.text.Font(iTextSharp.text.Font.FontFamily.HELVETICA, 8, iTextSharp.text.Font.NORMAL);
+
+            // Add content to the first cell
+            PdfPCell bodyCell1 = new PdfPCell(new iTextSharp.text.Phrase("JOB DESCRIPTION: AABB", font));
+            bodyCell1.HorizontalAlignment = Element.ALIGN_LEFT;
+            bodyCell1.Border = Rectangle.BOTTOM_BORDER;
+            bodyTable.AddCell(bodyCell1);
+
+
+            // Add content to the second cell
+            PdfPCell bodyCell2 = new PdfPCell(new iTextSharp.text.Phrase(""));
+            bodyCell2.HorizontalAlignment = Element.ALIGN_RIGHT;
+            bodyCell2.Border = Rectangle.BOTTOM_BORDER;
+            bodyTable.AddCell(bodyCell2);
+
+
+            // Calculate the y-coordinate for the body section
+            float bodyYPos = doc.PageSize.Height - doc.TopMargin - CalculateHeaderHeight111() - 20;
+
+            // Write the body table directly below the header
+            bodyTable.WriteSelectedRows(0, -1, doc.LeftMargin, bodyYPos, writer.DirectContent);
+        }
+
+        private float CalculateHeaderHeight111()
+        {
+            return 85; // Adjust height as needed
+        }
+        private void CreateBodySection7(PdfWriter writer, Document doc)
+        {
+            // Create PdfPTable for the body section with two columns
+            PdfPTable bodyTable = new PdfPTable(2);
+            bodyTable.TotalWidth = doc.PageSize.Width - doc.LeftMargin - doc.RightMargin; // Set the total width of the table
+            bodyTable.DefaultCell.Border = Rectangle.NO_BORDER;
+
+            var font = new iTextSharp.text.Font(iTextSharp.text.Font.FontFamily.HELVETICA, 8, iTextSharp.text.Font.NORMAL);
+
+            // Add content to the first cell
+            PdfPCell bodyCell1 = new PdfPCell(new iTextSharp.text.Phrase("LOCATION: LAHORE", font));
+            bodyCell1.HorizontalAlignment = Element.ALIGN_LEFT;
+            bodyCell1.Border = Rectangle.BOTTOM_BORDER;
+            bodyTable.AddCell(bodyCell1);
+
+
+            // Add content to the second cell
+            PdfPCell bodyCell2 = new PdfPCell(new iTextSharp.text.Phrase(""));
+            bodyCell2.HorizontalAlignment = Element.ALIGN_RIGHT;
+            bodyCell2.Border = Rectangle.BOTTOM_BORDER;
+            bodyTable.AddCell(bodyCell2);
+
+
+            // Calculate the y-coordinate for the body section
+            float bodyYPos = doc.PageSize.Height - doc.TopMargin - CalculateHeaderHeight119() - 20;
+
+            // Write the body table directly below the header
+            bodyTable.WriteSelectedRows(0, -1, doc.LeftMargin, bodyYPos, writer.DirectContent);
+        }
+
+        private float CalculateHeaderHeight119()
+        {
+            return 105; // Adjust height as needed
+        }
+        private void CreateBodySection4(PdfWriter writer, Document doc)
+        {
+            //Table 4
+
+
+            float bodyYPos1 = doc.PageSize.Height - doc.TopMargin - CalculateHeaderHeight112() - 20;
+
+            // Create a table with one cell that spans the entire page width
+            PdfPTable table1 = new PdfPTable(1);
+            // For absolute writing the TotalWidth set below decides the width; WidthPercentage
+            // applies only when the table is added to the document flow.
+            table1.WidthPercentage = 100;
+
+            // Create a cell with a fixed height
+            PdfPCell cell1 = new PdfPCell();
+            // The box is a fixed 30 pt tall whatever its content. Its 645 offset places it just
+            // under the comments row at 626.
+            cell1.FixedHeight = 30f; // Set the fixed height of 30 points
+            cell1.AddElement(new Phrase("")); // Optional: Add content if needed
+
+            // Add the cell to the table
+            table1.AddCell(cell1);
+
+            // Set the total width of the table to the page width
+            table1.TotalWidth = doc.PageSize.Width - doc.LeftMargin - doc.RightMargin;
+
+            // Write the table to the specified position
+            table1.WriteSelectedRows(0, -1, doc.LeftMargin, bodyYPos1, writer.DirectContent);
+
+
+
+
+        }
+
+        private float CalculateHeaderHeight112()
+        {
+            return 645; // Adjust height as needed
+        }
+        private void CreateBodySection5(PdfWriter writer, Document doc)
+        {
+            // Create a table with two columns for the second body section
+            PdfPTable table2 = new PdfPTable(2);
+            table2.TotalWidth = doc.PageSize.Width - doc.LeftMargin - doc.RightMargin;
+            table2.DefaultCell.Border = Rectangle.NO_BORDER;
+
+            // Add the "comments" cell
+            PdfPCell bodyCell3 = new PdfPCell(new iTextSharp.text.Phrase("COMMENTS:")) ;
+            bodyCell3.Border = Rectangle.NO_BORDER;
+            bodyCell3.HorizontalAlignment = Element.ALIGN_LEFT;
+            table2.AddCell(bodyCell3);
+
+            // Add an empty cell for alignment purposes
+            PdfPCell bodyCell4 = new PdfPCell(new Phrase(""));
+            bodyCell4.Border = Rectangle.NO_BORDER;
+            bodyCell4.HorizontalAlignment = Element.ALIGN_RIGHT;
+            table2.AddCell(bodyCell4);
+
+            // Calculate the y-coordinate for the second body section
+            float bodyYPos2 = doc.PageSize.Height - doc.TopMargin - CalculateHeaderHeight113() - 20; // Position below the first body section
+
+            // Write the second table to the PDF below the first table
+            table2.WriteSelectedRows(0, -1, doc.LeftMargin, bodyYPos2, writer.DirectContent);
+        }
+        private float CalculateHeaderHeight113()
+        {
+            return 626; // Adjust height as needed
+        }
+    }
+}

@@ -1,0 +1,983 @@
+using System;
+using Zentanor.RennoVo;
+using System.IO;
+using System.Data;
+ using System.Data.SQLite;
+
+using System.Collections.Generic;
+using System.Collections.ObjectModel;
+using System.Diagnostics;
+using System.Linq;
+
+using DORVERIX.Entities;
+using LiftingGear_Windows.Services;
+using LiftingGear_Windows.Classes;
+using LiftingGear_Windows.DataModel;
+using LiftingGear_Windows.DAL;
+using LiftingGear_Windows.Models;
+using LiftingGear_Windows.Views;
+using LiftingGear_Windows.Views.Popups;
+using System.Threading.Tasks;
+using System.Windows;
+using System.Net.Mail;
+using System.Threading;
+
+namespace LiftingGear_Windows.ViewModels
+{
+    public partial class UTMReportsViewModel : BaseViewModel, IDisposable
+    {
+
+        frmNewItemTypePopupxaml ItemTypePopup = new frmNewItemTypePopupxaml();
+        frmAddNewStructurePopup structurePopup = new frmAddNewStructurePopup();
+        frmAddNewReadingPopup readingPopup = new frmAddNewReadingPopup();
+        frmAddEditPanel panelPopup = new frmAddEditPanel();
+        frmAddEditLocation locationPopup = new frmAddEditLocation();
+        frmAddNewClassRulePopup classRulePopup = new frmAddNewClassRulePopup();
+        frmImportPanel importPanelPopup = new frmImportPanel();
+
+        // Selection Properties
+        private bool _suppressStructureChangeConfirmation = false;
+        private bool _isInternalStructureUpdate = false;
+
+        private LocationModel _selectedLocation = new LocationModel();
+
+        public ClassRuleModel NewClassRule { get; set; } = new ClassRuleModel(); // Initialized for the Add popup
+
+        public int reportID = 0;
+        public UTMReportsViewModel(List<CategoryModel> cats)
+        {
+            IsEditing = false;
+            Photos = new PhotosDataModel();
+            StandardTypes = new List<StandardTypeModel>();
+            Inspectors = new List<InspectorModel>();
+
+            // Initialize
+            ItemTypes = new List<ItemTypeModel>();
+            Structures = new List<StructureModel>();
+            ClassRules = new List<ClassRuleModel>();
+
+            ItemsList = new List<UTMReportModel>();
+            ItemsCollection = new ObservableCollection<UTMReportDataModel>();
+            OriginalList = new List<UTMReportDataModel>();
+            CurrentModel = new UTMReportDataModel();
+
+            // Init Lists
+            LocationsList = new List<LocationModel>();
+            PanelsList = new ObservableCollection<PanelModel>();
+            PanelsGroupList = new ObservableCollection<PanelGroupModel>();
+
+            SubCategories = new List<SubCategoryModel>();
+
+            // 1. Store Filters
+            SelectedCategories = cats;
+            // More than four categories get a generic title. Otherwise the first category's name
+            // is used, so the list must have at least one entry.
+            if (this.SelectedCategories.Count > 4)
+                FormTitle = "Inspection Items";
+            else
+                FormTitle = this.SelectedCategories.FirstOrDefault().CategoryName.ToUpper(); // Set Form Title based on Category
+
+            // ---------------------------------------------------------
+            // 2. GLOBAL COMPLETION LOGIC
+            // ---------------------------------------------------------
+
+            // Attach Events
+            OnCompleted += UTMViewModel_OnCompleted;
+
+            ItemsCollections = new ObservableCollection<UTMReportDataModel>();
+
+            // Commands
+            AddCommand = new RelayCommand(ExecuteAddCommand);
+            EditCommand = new RelayCommand(ExecuteEditCommand);
+            SaveCommand = new RelayCommand(ExecuteSaveCommand);
+            BackCommand = new RelayCommand(ExecuteBackCommand);
+            ViewCommand = new RelayCommand(ExecuteViewCommand);
+            DeleteCommand = new RelayCommand(ExecuteDeleteCommand);
+            DeleteReadingCommand = new RelayCommand(ExecuteDeleteReadingCommand);
+            CopyReadingCommand = new RelayCommand(ExecuteCopyReadingsCommand);
+            CopyCommand = new RelayCommand(ExecuteCopyCommand);
+            RefreshCommand = new RelayCommand(ExecuteRefreshCommand);
+            AddNewItemTypeCommand = new RelayCommand(ExecuteAddNewItemTypeCommand);
+            AddNewStructureCommand = new RelayCommand(ExecuteAddNewStructureCommand);
+            AddNewPanelCommand = new RelayCommand(ExecuteAddNewPanelCommand);
+            ImportFromExcelCommand = new RelayCommand(ExecuteImportFromExcelCommand);
+            EditItemPanelCommand = new RelayCommand(ExecuteEditPanelCommand);
+            AddNewPanelGroupCommand = new RelayCommand(ExecuteAddNewPanelGroupCommand);
+            AddNewReadingCommand = new RelayCommand(ExecuteAddNewReadingCommand);
+            AddNewClassRuleCommand = new RelayCommand(ExecuteAddNewClassRuleCommand);
+            AddNewLocationCommand = new RelayCommand(ExecuteAddNewLocationCommand);
+            GridSaveCommand = new RelayCommand(ExecuteGridSaveCommand);
+            FirstPageCommand = new RelayCommand(MoveToFirstPage);
+            PreviousPageCommand = new RelayCommand(MoveToPreviousPage);
+            NextPageCommand = new RelayCommand(MoveToNextPage);
+            LastPageCommand = new RelayCommand(MoveToLastPage);
+            AddNewDrawingCommand = new RelayCommand(ExecuteAddNewDrawing);
+            AddNewInspectionPlan = new RelayCommand(ExecuteAddNewInspectionPlan);
+            AddNewInspectionClass = new RelayCommand(ExecuteAddNewInspectionClass);
+            AddNewJobInspectionImageCommand = new RelayCommand(UploadJobInspectionFileCommand);
+            DeletePanelDrawingCommand = new RelayCommand(ExecuteDeletePanelDrawing);
+            EditPanelDrawingCommand = new RelayCommand(ExecuteEditPanelDrawing);
+            DeletePlanFileCommand = new RelayCommand(ExecuteDeletePlanFile);
+            EditPlanFileCommand = new RelayCommand(ExecuteEditPlanFile);
+            DeleteClassFileCommand = new RelayCommand(ExecuteDeleteClassFile);
+            EditClassFileCommand = new RelayCommand(ExecuteEditClassFile);
+            OpenFileCommand = new RelayCommand(ExecuteOpenFileCommand);
+
+            // Fetch Standards
+
+            StandardTypes = new StandardType().Get();
+            // Only structures with this one item type id are loaded, whatever categories are
+            // selected.
+            string structSql = "SELECT * FROM Structures WHERE ItemtypeId = 2910 ORDER BY StructureName";
+            Structures = SQLiteManager.SQLite.GetAll<StructureModel>("", structSql);
+            Inspectors = new Inspector()
+                            .Get()
+                            .OrderBy(x => x.InspectorName)
+                            .ToList();
+
+
+            // The inspector list is narrowed to the inspectors mapped to the current job. If the
+            // job has no mappings, the list ends up empty.
+            var mappings = new JobInspector().Get(new JobInspectorModel { JobNo = FetchDataParam.jobNo });
+            var allowedInspectorIds = mappings.Select(x => x.InspectorId).ToList();
+
+            Inspectors = Inspectors
+                            .Where(i => allowedInspectorIds.Contains(i.InspectorId))
+                            .ToList();
+
+            LocationsList = new Locations().GetByJob(FetchDataParam.jobNo);
+
+            // Initialize New Item Form Data
+            SelectedItemType = new ItemTypeModel();
+            SelectedStructure = new StructureModel();
+
+
+            // The category ids are joined into the SQL IN lists. An empty category list would give
+            // "IN ()", and the title logic above would already have failed on FirstOrDefault.
+            string categoryIds = string.Join(",", SelectedCategories.Select(x => x.CategoryId).ToList());
+            SubCategories = SQLiteManager.SQLite.GetAll<SubCategoryModel>("", $"select * from subcategory where categoryid in ({categoryIds}) order by name");
+
+
+            var types = SQLiteManager.SQLite.GetAll<ItemTypeModel>("", $"select * from itemtype where itemtypeid in (select itemtypeid from itemtypecategory where categoryid in ({categoryIds})) order by name");
+            ItemTypes.AddRange(types);
+
+            // Start Loading
+            LoadData();
+            LoadRepresentatives();
+        }
+
+
+        /// <summary>
+        /// A drawing is read fully into memory as Base64 and has no size limit. The model points at
+        /// the user's original file, and no local copy is made.
+        /// </summary>
+        private void ExecuteAddNewDrawing(object obj)
+        {
+            var dialog = new Microsoft.Win32.OpenFileDialog();
+            dialog.Filter = "Supported Files (*.png;*.jpg;*.jpeg;*.bmp;*.pdf;*.xls;*.xlsx)|*.png;*.jpg;*.jpeg;*.bmp;*.pdf;*.xls;*.xlsx";
+            dialog.Title = "Select DRAFT PDF/Excel";
+
+            if (dialog.ShowDialog() == true)
+            {
+                string sourcePath = dialog.FileName;
+                string fileName = System.IO.Path.GetFileName(sourcePath);
+                string ext = System.IO.Path.GetExtension(sourcePath).ToLower();
+                byte[] bytes = File.ReadAllBytes(sourcePath);
+                string serverPath = Convert.ToBase64String(bytes);
+                CurrentModel.PicturePath = sourcePath;
+                CurrentModel.PictureName = fileName;
+                CurrentModel.ImageBase64 = serverPath;
+                CurrentModel.ThumbnailPath = sourcePath;
+            }
+        }
+
+        private void ExecuteAddNewInspectionPlan(object obj)
+        {
+            var dialog = new Microsoft.Win32.OpenFileDialog();
+            dialog.Filter = "Supported Files (*.pdf;*.xls;*.xlsx)|*.pdf;*.xls;*.xlsx";
+            dialog.Title = "Select SPREADSHEET PDF/Excel";
+
+            if (dialog.ShowDialog() == true)
+            {
+                string sourcePath = dialog.FileName;
+                string fileName = System.IO.Path.GetFileName(sourcePath);
+                string ext = System.IO.Path.GetExtension(sourcePath).ToLower();
+                FileInfo fileInfo = new FileInfo(sourcePath);
+                long fileSize = fileInfo.Length;
+
+                // 🔥 10MB Limit
+                const long maxFileSize = 10 * 1024 * 1024; // 10MB
+
+                if (fileSize > maxFileSize)
+                {
+                    MessageBox.Show(
+                        $"File size exceeds the maximum limit of 10MB.\n" +
+                        $"Selected file: {Math.Round(fileSize / (1024.0 * 1024.0), 2)}MB",
+                        "File Too Large",
+                        MessageBoxButton.OK,
+                        MessageBoxImage.Warning);
+                    return;
+                }
+
+                // The folder id is chosen in a fixed order. A saved item uses its SyncId. An
+                // unsaved item reuses a SubFolderId it already has. Otherwise the new Guid becomes
+                // the SubFolderId, so later plan and class files for the same item land in the
+                // same folder.
+                string syncId = Guid.NewGuid().ToString();
+                if (string.IsNullOrWhiteSpace(CurrentModel.SyncId) && string.IsNullOrEmpty(CurrentModel.SubFolderId))
+                    CurrentModel.SubFolderId = syncId;
+                else if (string.IsNullOrWhiteSpace(CurrentModel.SyncId) && !string.IsNullOrEmpty(CurrentModel.SubFolderId))
+                    syncId = CurrentModel.SubFolderId;
+                else
+                {
+                    syncId = CurrentModel.SyncId;
+                    CurrentModel.SubFolderId = CurrentModel.SyncId;
+                }
+
+                // Unsaved items get a folder named "SFile_" plus the id. Saved items use the bare
+                // SyncId, which is the folder the edit methods also write to.
+                string folderName = string.IsNullOrWhiteSpace(CurrentModel.SyncId) ? ("SFile_" + syncId) : CurrentModel.SyncId;
+
+                // ✅ Local folder
+                string localFolder = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.Personal), "Tank", "StructureFiles", folderName);
+
+                Directory.CreateDirectory(localFolder);
+
+                string uniqueFileName = $"{Guid.NewGuid()}{ext}";
+                // The copy keeps the original file name. Picking a different file with the same
+                // name overwrites the earlier copy in the same folder, because File.Copy is called
+                // with overwrite set to true.
+                string destinationPath = Path.Combine(localFolder, fileName);
+
+                File.Copy(sourcePath, destinationPath, true);
+
+                byte[] bytes = File.ReadAllBytes(sourcePath);
+                string serverPath = Convert.ToBase64String(bytes);
+
+                // ✅ Save local path for Grid display
+                CurrentModel.PlanPath = destinationPath;
+                CurrentModel.PlanName = fileName;
+                CurrentModel.PlanFileExtension = ext;
+                CurrentModel.PlanFileSize = fileInfo.Length.ToString();
+            }
+        }
+
+        private void ExecuteAddNewInspectionClass(object obj)
+        {
+            var dialog = new Microsoft.Win32.OpenFileDialog();
+            dialog.Filter = "Supported Files (*.pdf;*.xls;*.xlsx)|*.pdf;*.xls;*.xlsx";
+            dialog.Title = "Select DRAWING PDF/Excel";
+
+            if (dialog.ShowDialog() == true)
+            {
+                string sourcePath = dialog.FileName;
+                string fileName = System.IO.Path.GetFileName(sourcePath);
+                string ext = System.IO.Path.GetExtension(sourcePath).ToLower();
+                // 🔥 10MB Limit Check
+
+                FileInfo fileInfo = new FileInfo(sourcePath);
+                long fileSize = fileInfo.Length;
+
+                // 10 MB Limit
+                const long maxFileSize = 10 * 1024 * 1024; // 10MB
+
+                if (fileSize > maxFileSize)
+                {
+                    MessageBox.Show(
+                        $"File size exceeds the maximum limit of 10MB.\n" +
+                        $"Selected file: {Math.Round(fileSize / (1024.0 * 1024.0), 2)}MB",
+                        "File Too Large",
+                        MessageBoxButton.OK,
+                        MessageBoxImage.Warning);
+                    return;
+                }
+
+                // The folder is chosen by the same rule as for plan files, so class and plan files
+                // for one item share a folder.
+                string syncId = Guid.NewGuid().ToString();
+                if (string.IsNullOrWhiteSpace(CurrentModel.SyncId) && string.IsNullOrEmpty(CurrentModel.SubFolderId))
+                    CurrentModel.SubFolderId = syncId;
+                else if (string.IsNullOrWhiteSpace(CurrentModel.SyncId) && !string.IsNullOrEmpty(CurrentModel.SubFolderId))
+                    syncId = CurrentModel.SubFolderId;
+                else
+                {
+                    syncId = CurrentModel.SyncId;
+                    CurrentModel.SubFolderId = CurrentModel.SyncId;
+                }
+
+                string folderName = string.IsNullOrWhiteSpace(CurrentModel.SyncId) ? ("SFile_" + syncId) : CurrentModel.SyncId;
+
+                // ✅ Local folder
+                string localFolder = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.Personal), "Tank", "StructureFiles", folderName);
+
+                Directory.CreateDirectory(localFolder);
+
+                string uniqueFileName = $"{Guid.NewGuid()}{ext}";
+                string destinationPath = Path.Combine(localFolder, fileName);
+
+                File.Copy(sourcePath, destinationPath, true);
+
+                byte[] bytes = File.ReadAllBytes(sourcePath);
+                string serverPath = Convert.ToBase64String(bytes);
+
+                // ✅ Save local path for Grid display
+                CurrentModel.ClassFilePath = destinationPath;
+                CurrentModel.ClassFileName = fileName;
+                CurrentModel.ClassFileExtension = ext;
+                CurrentModel.ClassFileSize = fileInfo.Length.ToString();
+            }
+        }
+
+        private void UploadJobInspectionFileCommand(object parameter)
+        {
+            try
+            {
+                // The slot name comes from the command parameter. Without one, nothing happens.
+                if (parameter == null)
+                    return;
+
+                string slot = parameter.ToString();
+
+                // Determine slot title
+                string titleString = "Unknown";
+
+                // Only Slot1 and Slot2 get a section title. Any other slot is saved under
+                // "Unknown".
+                switch (slot)
+                {
+                    case "Slot1":
+                        titleString = "Inspection Plan";
+                        break;
+
+                    case "Slot2":
+                        titleString = "Inspection Class";
+                        break;
+                }
+
+                // Open file dialog
+                var dialog = new Microsoft.Win32.OpenFileDialog
+                {
+                    Filter = "Supported Files|*.pdf;*.xlsx;*.xls|PDF Files|*.pdf|Excel Files|*.xlsx;*.xls",
+                    Title = "Select PDF or Excel File",
+                    Multiselect = false
+                };
+
+                if (dialog.ShowDialog() != true)
+                    return;
+
+                string sourcePath = dialog.FileName;
+
+                // Extension
+                string ext = Path.GetExtension(sourcePath).ToLower();
+
+                // Convert file to Base64
+                byte[] bytes = File.ReadAllBytes(sourcePath);
+                string base64 = Convert.ToBase64String(bytes);
+
+                // Create model
+                AddInspFile model = new AddInspFile
+                {
+                    AdditionalalInspId = 0,
+                    JobNo = FetchDataParam.jobNo,
+                    PdfAddInspFileBase64 = base64,
+                    FileName = Path.GetFileName(sourcePath),
+                    FileUrl = sourcePath,
+                    ThumbnailPath = sourcePath,
+                    FileExtension = ext,
+                    FileOrder = 1,
+                    SectionName = titleString,
+                    Slot = slot,
+                    SyncId = null,
+                    UserId = GetLoginParameter.UserId,
+                    FileType = ext == ".pdf" ? "PDF" : "Excel",
+                    IsUpdated = 1
+                };
+
+                // Save locally first
+                int localSaveResult = new JobInspectionFilesDAL().InsertUpdate(model);
+
+                if (localSaveResult <= 0)
+                {
+                    MessageBox.Show("File could not be saved locally.",
+                                    "Error",
+                                    MessageBoxButton.OK,
+                                    MessageBoxImage.Error);
+                    return;
+                }
+
+                try
+                {
+                    // The sync id is taken from the model's Id after the local insert.
+                    model.SyncId = model.Id.ToString();
+                    int syncResult = new JobInspectionFilesDAL().Sync(model);
+
+                    // Check sync result
+                    if (syncResult > 0)
+                    { 
+                        // Add to UI collection only if everything succeeded
+                        AddFileToCollection(model);
+                    }
+                    else
+                    {
+                        // Sync failed - show warning but still add to collection
+                        MessageBox.Show("File saved locally but not synced to server.\nSync manually later.",
+                                        "Offline Save",
+                                        MessageBoxButton.OK,
+                                        MessageBoxImage.Warning);
+
+                        // Still add to collection so user sees the file
+                        AddFileToCollection(model);
+                    }
+                }
+                catch (Exception cloudEx)
+                {
+                    // Network/HTTP error during sync
+                    model.IsUpdated = 1;
+                    // After an upload exception the record is saved again with its pending flag,
+                    // so a later sync can pick it up.
+                    new JobInspectionFilesDAL().InsertUpdate(model);
+
+                    MessageBox.Show($"File saved locally but upload failed.\nError: {cloudEx.Message}",
+                                    "Upload Failed",
+                                    MessageBoxButton.OK,
+                                    MessageBoxImage.Warning);
+
+                    // Still add to collection so user sees the file
+                    AddFileToCollection(model);
+                }
+            }
+            catch (Exception ex)
+            {
+                MessageBox.Show($"Unexpected error: {ex.Message}",
+                                "Exception",
+                                MessageBoxButton.OK,
+                                MessageBoxImage.Error);
+            }
+        }
+        private void AddFileToCollection(AddInspFile newFile)
+        {
+            // JobFiles can be null on a loaded model, so it is created on first use.
+            if (CurrentModel.JobFiles == null)
+                CurrentModel.JobFiles = new ObservableCollection<AddInspFile>();
+            // Add
+            CurrentModel.JobFiles.Add(newFile);
+
+            // Notify UI
+            OnPropertyChanged(nameof(HasFileSlot1));
+            OnPropertyChanged(nameof(HasFileSlot2));
+            OnPropertyChanged(nameof(FileSlot1));
+            OnPropertyChanged(nameof(FileSlot2));
+        }
+
+
+        private void ExecuteDeletePanelDrawing(object obj)
+        {
+            // These clear only the fields on the model. Any file copied to disk is left in place.
+            CurrentModel.PicturePath = null;
+            CurrentModel.PictureName = null;
+            CurrentModel.ImageBase64 = null;
+            CurrentModel.ThumbnailPath = null;
+        }
+        /// <summary>
+        /// This replaces the drawing the same way as adding one: no size check, and the original
+        /// path is kept.
+        /// </summary>
+        private void ExecuteEditPanelDrawing(object obj)
+        {
+            var dialog = new Microsoft.Win32.OpenFileDialog();
+            dialog.Filter = "Supported Files (*.png;*.jpg;*.jpeg;*.bmp;*.pdf;*.xls;*.xlsx)|*.png;*.jpg;*.jpeg;*.bmp;*.pdf;*.xls;*.xlsx";
+            dialog.Title = "Select Panel Drawing / PDF / Excel";
+
+            if (dialog.ShowDialog() == true)
+            {
+                string sourcePath = dialog.FileName;
+                string fileName = System.IO.Path.GetFileName(sourcePath);
+                string ext = System.IO.Path.GetExtension(sourcePath).ToLower();
+                byte[] bytes = File.ReadAllBytes(sourcePath);
+                string serverPath = Convert.ToBase64String(bytes);
+                CurrentModel.PicturePath = sourcePath;
+                CurrentModel.PictureName = fileName;
+                CurrentModel.ImageBase64 = serverPath;
+                CurrentModel.ThumbnailPath = sourcePath;
+            }
+        }
+
+
+        private void ExecuteOpenFileCommand(object obj)
+        {
+            string path = obj as string;
+
+            // A null, empty or non-string parameter is ignored without a message.
+            if (!string.IsNullOrEmpty(path))
+            {
+                try
+                {
+                    // Opens the file using the system's default application
+                    Process.Start(new ProcessStartInfo
+                    {
+                        FileName = path,
+                        UseShellExecute = true
+                    });
+                }
+                catch (Exception ex)
+                {
+                    MessageBox.Show("Unable to open file.\n" + ex.Message,
+                                    "Error",
+                                    MessageBoxButton.OK,
+                                    MessageBoxImage.Error);
+                }
+            }
+        }
+        private void ExecuteDeletePlanFile(object obj)
+        {
+            CurrentModel.PlanPath = null;
+            CurrentModel.PlanName = null;
+            // ImageBase64 is cleared here as well, the same field the panel drawing uses.
+            CurrentModel.ImageBase64 = null;
+            CurrentModel.PlanFileExtension = null;
+            CurrentModel.PlanFileSize = null;
+        }
+        private void ExecuteEditPlanFile(object obj)
+        {
+            var dialog = new Microsoft.Win32.OpenFileDialog();
+            dialog.Filter = "Supported Files (*.pdf;*.xls;*.xlsx)|*.pdf;*.xls;*.xlsx";
+            dialog.Title = "Select Plan File PDF/Excel";
+
+            if (dialog.ShowDialog() == true)
+            {
+                string sourcePath = dialog.FileName;
+                string fileName = System.IO.Path.GetFileName(sourcePath);
+                string ext = System.IO.Path.GetExtension(sourcePath).ToLower();
+                FileInfo fileInfo = new FileInfo(sourcePath);
+                long fileSize = fileInfo.Length;
+
+                // 🔥 10MB Limit
+                const long maxFileSize = 10 * 1024 * 1024; // 10MB
+
+                if (fileSize > maxFileSize)
+                {
+                    MessageBox.Show(
+                        $"File size exceeds the maximum limit of 10MB.\n" +
+                        $"Selected file: {Math.Round(fileSize / (1024.0 * 1024.0), 2)}MB",
+                        "File Too Large",
+                        MessageBoxButton.OK,
+                        MessageBoxImage.Warning);
+                    return;
+                }
+
+                // ✅ Local folder
+                string localFolder = Path.Combine(
+                    Environment.GetFolderPath(Environment.SpecialFolder.Personal),
+                    "Tank",
+                    "StructureFiles",
+                    CurrentModel.SyncId);
+
+                Directory.CreateDirectory(localFolder);
+
+                string uniqueFileName = $"{Guid.NewGuid()}{ext}";
+                string destinationPath = Path.Combine(localFolder, fileName);
+
+                File.Copy(sourcePath, destinationPath, true);
+
+                byte[] bytes = File.ReadAllBytes(sourcePath);
+                string serverPath = Convert.ToBase64String(bytes);
+
+                // ✅ Save local path for Grid display
+                CurrentModel.PlanPath = destinationPath;
+                CurrentModel.PlanName = fileName;
+                CurrentModel.PlanFileExtension = ext;
+                CurrentModel.PlanFileSize = fileInfo.Length.ToString();
+                
+            }
+        }
+        private void ExecuteDeleteClassFile(object obj)
+        {
+            CurrentModel.ClassFilePath = null;
+            CurrentModel.ClassFileName = null;
+            CurrentModel.ImageBase64 = null;
+            CurrentModel.ClassFileExtension = null;
+            CurrentModel.ClassFileSize = null;
+        }
+        private void ExecuteEditClassFile(object obj)
+        {
+            var dialog = new Microsoft.Win32.OpenFileDialog();
+            dialog.Filter = "Supported Files (*.pdf;*.xls;*.xlsx)|*.pdf;*.xls;*.xlsx";
+            dialog.Title = "Select Panel Drawing / PDF / Excel";
+
+            if (dialog.ShowDialog() == true)
+            {
+                string sourcePath = dialog.FileName;
+                string fileName = System.IO.Path.GetFileName(sourcePath);
+                string ext= System.IO.Path.GetExtension(sourcePath).ToLower();
+
+                FileInfo fileInfo = new FileInfo(sourcePath);
+                long fileSize = fileInfo.Length;    
+                // 10MB Limit
+                const long maxFileSize = 10 * 1024 * 1024;
+
+                if (fileSize > maxFileSize)
+                {
+                    MessageBox.Show(
+                        $"File size exceeds the maximum limit of 10MB.\n" +
+                        $"Selected file: {Math.Round(fileSize / (1024.0 * 1024.0), 2)}MB",
+                        "File Too Large",
+                        MessageBoxButton.OK,
+                        MessageBoxImage.Warning);
+                    return;
+                }
+
+                string localFolder = Path.Combine(
+                    Environment.GetFolderPath(Environment.SpecialFolder.Personal),
+                    "Tank",
+                    "StructureFiles",
+                    CurrentModel.SyncId);
+
+                Directory.CreateDirectory(localFolder);
+                
+
+                string uniqueFileName = $"{Guid.NewGuid()}{ext}";
+                string destinationPath = Path.Combine(localFolder, fileName);
+
+                File.Copy(sourcePath, destinationPath, true);
+
+                byte[] bytes = File.ReadAllBytes(sourcePath);
+                string serverPath = Convert.ToBase64String(bytes);
+
+
+                // ✅ Save local path for Grid display
+                CurrentModel.ClassFilePath = destinationPath;
+                CurrentModel.ClassFileName = fileName;
+                CurrentModel.ClassFileExtension = ext;
+                CurrentModel.ClassFileSize = fileInfo.Length.ToString();
+
+            }
+        }
+        private void LoadData(string query = "")
+        {
+            ShowLoader = true;
+
+            Message = "Please wait while the system is loading data...";
+            ItemsList = new List<UTMReportModel>();
+            ItemsCollection = new ObservableCollection<UTMReportDataModel>();
+            OriginalList = new List<UTMReportDataModel>();
+            // Everything below runs on a worker thread and fills ItemsCollection and OriginalList
+            // there. Both collections are replaced before the task starts, so a reload begins from
+            // empty lists.
+            Task.Factory.StartNew(() =>
+            {
+                ItemsList = new UTMReport().Get(new UTMReportModel
+                {
+                    JobNo = FetchDataParam.jobNo,
+                    Categories = SelectedCategories,
+                });
+
+
+
+                // The search match ignores case and only looks at ExaminedPart. A null
+                // ExaminedPart would throw here.
+                if (!string.IsNullOrWhiteSpace(query))
+                    ItemsList = ItemsList.Where(x => x.ExaminedPart.ToLower().Contains(query.ToLower())).ToList();
+
+                // Items are sorted newest first by id, and both collections are filled in this
+                // order.
+                ItemsList = ItemsList.OrderByDescending(x => x.UTMReportId).ToList();
+                List<PanelModel> panels;
+                // A LocationId of 0 means no location filter, so panels are taken from the whole
+                // job.
+                if (FetchDataParam.LocationId == 0)
+                    panels = new Panels().GetByJob(FetchDataParam.jobNo);
+                else
+                    panels = new Panels().GetByLocation(FetchDataParam.LocationId);
+                string catIds = string.Join(", ", SelectedCategories.Select(x => x.CategoryId));
+                var reportIds = ItemsList.Select(x => x.UTMReportId).ToList();
+
+                // If ItemsList is empty, the IN list has nothing in it, which gives "IN ()". The
+                // category ids are joined straight into the SQL text.
+                var subResults = new UTMReportCategories().GetResult(new UTMReportCategoryModel
+                {
+                    QueryString = $"SELECT * FROM UTMReportCategories WHERE UTMReportId IN ({string.Join(",", reportIds)}) AND CategoryId IN ({catIds})"
+                });
+
+                // Index 41 is where the extended property columns begin. Indexes 38 to 40 hold the
+                // fixed per-pipe values, so offset - 3 = 38, offset - 2 = 39 and offset - 1 = 40.
+                int offset = 41;
+
+                Thread.Sleep(1000);
+                // 3. Map to DataGrid
+                foreach (var x in ItemsList)
+                {
+                    var settings = subResults.Where(s => s.UTMReportId == x.UTMReportId).OrderBy(s => s.SubCategoryId).ToList();
+                    var properties = new UTMReportPropertiesDAL().Get(new UTMReportPropertiesModel
+                    {
+                        UTMReportId = x.UTMReportId
+                    });
+
+                    // LocationItemId falls back to 0 when the report's location is not among this
+                    // job's locations.
+                    LocationModel locationSelected = LocationsList.FirstOrDefault(y => y.LocationId == x.LocationId);
+
+                    // --- MAPPING START ---
+                    ObservableCollection<string> acceptableValues = new ObservableCollection<string>();
+
+                    // Check if we have valid properties for this item
+                    if (properties.Count > 0)
+                    {
+                        // 1. Define Standard Field Names
+                        acceptableValues.Add("Discharge Pipe");
+                        acceptableValues.Add("Suction Pipe");
+                        acceptableValues.Add("Relief Pipe");
+
+                        // 2. Get Extended Columns from Database (Starting after index 40)
+                        // We use string.Empty as a fallback to prevent crashes
+                        for (int k = offset; k < properties[0].Columns.Count; k++)
+                        {
+                            acceptableValues.Add(properties[0].Columns[k] ?? string.Empty);
+                        }
+                    }
+
+                    // 2. Create UI Item
+                    UTMReportDataModel tempModel = new UTMReportDataModel()
+                    {
+
+                        UTMReportId = x.UTMReportId,
+                        SyncId = x.SyncId,
+                        Date = x.ReportDate,
+                        ReportNo = x.ReportNo,
+                        ClientRef = x.ClientRef,
+                        NoOfReadings = Convert.ToInt32(x.NoOfReadings),
+                        Description = x.ExaminedPart,
+                        Standard = x.StandardType,
+                        ExaminedPart = x.ExaminedPart,
+                        TestArea = x.TestArea,
+                        StandardName = x.StandardName,
+                        CoatType = x.CoatType,
+                        CoatingBrand = x.CoatingBrand,
+                        CoatThickness = x.CoatThickness,
+                        ItemType = x.ItemType,
+                        ItemTypeId = x.ItemTypeId,
+                        SubCategories = settings.Select(a => a.SubCategoryId).ToList(),
+                        CategoryId = x.CategoryId,
+                        AssessmentMethod = x.AssessmentMethod, 
+
+                        // --- NEW FORM DATA MAPPING ---
+                        StructureId = x.StructureId,
+                        ClassRuleId = x.ClassRuleId,
+                        IsNDT = "1" == x.IsAdditionalProcedure,
+
+                        IsAutoSize = x.IsAutoGrid,
+                        Picture = x.Picture,
+                        PictureName = x.PictureName,
+                        PicturePath = x.Thumbnail,
+                        ThumbnailPath = x.Thumbnail,
+                        ImageBase64 = x.Picture,
+                        PlanImage = x.PlanImage,
+                        PlanName = x.PlanName,
+                        PlanPath = x.Plan,
+                        PlanFileExtension = x.PlanFileExtension,
+                        PlanFileSize = x.PlanFileSize,
+                        ClassFileImage = x.ClassFileImage,
+                        ClassFileName = x.ClassFileName,
+                        ClassPath = x.Class,
+                        ClassFileExtension = x.ClassFileExtension,
+                        ClassFileSize = x.ClassFileSize,
+                        LocationItemId = locationSelected?.LocationId ?? 0,
+
+                        // Panel Data
+                        PanelId = x.PanelId,
+                        DrawingNo = x.DrawingNo,
+                        VesselArea = x.VesselArea,
+                        PanelGroupId = x.PanelGroupId,
+
+                        // Inspector Data
+                        InspectorId = x.InspectorId,
+                        EmployeeNo = x.EmployeeNo,
+                        CertificationNo = x.CertificationNo,
+
+
+                        // UI Flags
+                        IsSelected = false,
+                        IsEditable = false,
+                        IsLocked = true,
+                        EnableItemOpenClose = false,
+                        AcceptableValues = acceptableValues
+                    };
+
+                    // Helper to safe-parse numeric columns
+                    string GetSafeProp(List<string> colData, int index)
+                    {
+                        // Out-of-range indexes and null cells come back as empty strings, so short
+                        // property rows do not throw. A negative index is not guarded.
+                        if (colData == null || index >= colData.Count)
+                            return string.Empty;
+                        return colData[index] ?? string.Empty;
+                    }
+
+                    // Use the helper for all columns
+                    tempModel.NominalSize = GetSafeProp(properties[0].Columns, 38);
+
+                    tempModel.DischargePipe = GetSafeProp(properties[0].Columns, offset - 3);
+                    tempModel.SectionH = GetSafeProp(properties[0].Columns, offset - 2);
+                    tempModel.SectionP = GetSafeProp(properties[0].Columns, offset - 1);
+
+                    // Rows 1 and 2 of properties are indexed without a count check. Any item with
+                    // properties must have at least three rows: discharge, suction and relief, in
+                    // that order. An item with no rows at all fails earlier, at properties[0].
+                    tempModel.SuctionPipe = GetSafeProp(properties[1].Columns, offset - 3);
+                    tempModel.EjectorSuction = GetSafeProp(properties[1].Columns, offset - 2);
+                    tempModel.EjectorDischarge = GetSafeProp(properties[1].Columns, offset - 1);
+
+                    tempModel.ReliefPipe = GetSafeProp(properties[2].Columns, offset - 3);
+                    tempModel.ReliefSizeA = GetSafeProp(properties[2].Columns, offset - 2);
+                    tempModel.ReliefSizeF = GetSafeProp(properties[2].Columns, offset - 1);
+
+                    // Safe Column Loop
+                    int dynamicColumnIndex = 0;
+                    // dynamicColumnIndex starts at 0, but acceptableValues already holds three
+                    // fixed names. For i = 41 the name is therefore acceptableValues[0],
+                    // "Discharge Pipe", and not the column header at index 41.
+                    for (int i = offset; i < properties[0].Columns.Count; i++)
+                    {
+                        // We pass the index 'i' (41, 42, 43...) directly
+                        string discVal = GetSafeProp(properties[0].Columns, i);
+                        string suctVal = GetSafeProp(properties[1].Columns, i);
+                        string reliVal = GetSafeProp(properties[2].Columns, i);
+
+                        tempModel.AddensionalProperties.Add(new UTMReportPropertiesDataModel
+                        {
+                            FileName = i.ToString(),
+                            Name = acceptableValues[dynamicColumnIndex],
+                            DischargePipe = discVal == "Y" || discVal == "P" || discVal == "N" || GetSafeProp(properties[0].Columns, 3) == "Discharge Pipe" ? discVal : string.Empty,
+                            SuctionPipe = suctVal == "Y" || suctVal == "P" || suctVal == "N" || GetSafeProp(properties[1].Columns, 3) == "Suction Pipe" ? suctVal : string.Empty,
+                            ReliefPipe = reliVal == "Y" || reliVal == "P" || reliVal == "N" || GetSafeProp(properties[2].Columns, 3) == "Relief Pipe" ? reliVal : string.Empty
+                        });
+                        dynamicColumnIndex++;
+                    }
+
+                    tempModel.AttachedPanels = new ObservableCollection<AttachedPanelModel>();
+                    var panelResult = new UTMPanels().Get(new UTMPanelModel()
+                    {
+                        UTMReportId = x.UTMReportId,
+                    });
+
+                    // Panels already stored for the report are shown as they are. With none
+                    // stored, every panel of the job, or of the chosen location, is offered
+                    // unselected.
+                    if (panelResult.Any())
+                    {
+                        tempModel.AttachedPanels = new ObservableCollection<AttachedPanelModel>(
+                            panelResult.Select(p => new AttachedPanelModel
+                            {
+                                PanelId = p.PanelId,
+                                PanelDescription = p.PanelDescription,
+                                IsSelected = p.IsSelected
+                            })
+                        );
+                    }
+                    else
+                    {
+                        tempModel.AttachedPanels = new ObservableCollection<AttachedPanelModel>();
+                        foreach (var panel in panels)
+                        {
+                            tempModel.AttachedPanels.Add(new AttachedPanelModel
+                            {
+                                PanelId = panel.PanelId,
+                                PanelDescription = panel.Description,
+                                IsSelected = false
+                            });
+                        }
+                    }
+
+                    var aadditionFilesResult = new UTMQueryRevisionFilesDAL().Get(new UTMQueryRevisionFileModel
+                    {
+                        QueryString = $"UTMReportId = { x.UTMReportId }"
+                    });
+
+                    List<UTMQueryRevisionFileItemDataModel> additionFilesDataModel = aadditionFilesResult
+                        .Select(f => new UTMQueryRevisionFileItemDataModel(f))
+                        .ToList();
+
+                    List<UTMQueryRevisionFileItemDataModel> additionalInspFilesDataModel = new List<UTMQueryRevisionFileItemDataModel>();
+
+                    tempModel.AdditionalJobFilesDataModel = additionalInspFilesDataModel;
+
+                    foreach (var file in additionFilesDataModel)
+                    {
+                        double fileSize = 0;
+
+                        if (!string.IsNullOrEmpty(file.Path) && File.Exists(file.Path))
+                        {
+                            FileInfo fi = new FileInfo(file.Path);
+                            fileSize = fi.Length;
+                        }
+
+                         
+                        List<string> slots = new List<string>();
+                        if (!string.IsNullOrEmpty(file.Path))
+                        {
+                            var nameParts = file.Path.Split('\\');
+                            var name = nameParts[nameParts.Length - 1];
+                            // A file's type is read from its file name prefix, the text before the
+                            // first underscore. A path with no underscore yields the whole name,
+                            // so it matches none of the branches.
+                            string prefix = name.Split('_')[0];
+
+                            // Names starting with Slot1 or Slot2 are tagged
+                            // AdditionalInspectionFile. Names starting with
+                            // AdditionalInspectionFile or JobInspectorFile are both tagged
+                            // JobInspectorFile. Files with any other prefix are left out of
+                            // AdditionalJobFilesDataModel.
+                            if (string.Equals(prefix, "Slot1", StringComparison.OrdinalIgnoreCase) || string.Equals(prefix, "Slot2", StringComparison.OrdinalIgnoreCase))
+                            {
+                                slots.Add("AdditionalInspectionFile");
+                                file.InspectionFileType = "AdditionalInspectionFile";
+                                file.FileName = name;
+                                tempModel.AdditionalJobFilesDataModel.Add(file);
+                            }
+                            else if (string.Equals(prefix, "AdditionalInspectionFile", StringComparison.OrdinalIgnoreCase))
+                            {
+                                slots.Add("JobInspectorFile");
+                                file.InspectionFileType = "JobInspectorFile";
+                                file.FileName = name;
+                                tempModel.AdditionalJobFilesDataModel.Add(file);
+                            }
+                            else if(string.Equals(prefix, "JobInspectorFile", StringComparison.OrdinalIgnoreCase))
+                            {
+                                slots.Add("JobInspectorFile");
+                                file.InspectionFileType = "JobInspectorFile";
+                                file.FileName = name;
+                                tempModel.AdditionalJobFilesDataModel.Add(file);
+                            }
+                        }
+                        
+                    }
+
+                        ItemsCollection.Add(tempModel);
+                    // OriginalList keeps a deep copy of each item as it was loaded, so later edits
+                    // to the grid item do not change this snapshot.
+                    OriginalList.Add(JsonManager.Clone(tempModel));
+                }
+                SubCategories = SQLiteManager.SQLite.GetAll<SubCategoryModel>("", $"select * from subcategory where categoryid in ({catIds}) order by name");
+                foreach (var item in ItemsCollection)
+                {
+                    // Each item gets its own cloned sub-category list. Setting IsSelected on one
+                    // item then does not mark the same sub-category on another item.
+                    item.SubCategoriesCollection = new List<SubCategoryModel>(
+                        SubCategories.Select(a => JsonManager.Clone(a))
+                    );
+                    foreach (var cat in item.SubCategoriesCollection)
+                    {
+                        if (item.SubCategories.Contains(cat.SubCategoryId))
+                        {
+                            cat.IsSelected = true;
+                        }
+                    }
+                }
+                // Paging is recalculated only after all items and sub-categories have been built.
+                UpdatePaging();
+                Task.Delay(2000);
+
+            });
+
+        }
+    }
+}

@@ -1,0 +1,8 @@
+using System;
+
+namespace LiftingGear_Windows.ViewModels
+{
+	public partial class UTMReportsViewModel : BaseViewModel, IDisposable
+	{
+	}
+}
