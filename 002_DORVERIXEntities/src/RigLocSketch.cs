@@ -1,4 +1,3 @@
-using DORVERIX.Common.BaseClasses;
 using System;
 
 namespace DORVERIX.Entities
