@@ -5,7 +5,6 @@ using LiftingGear_Windows.DAL;
 using LiftingGear_Windows.Models;
 using LiftingGear_Windows.Views.Inspection;
 using LiveCharts;
-using LiveCharts.Helpers;
 using LiveCharts.Wpf;
 using DORVERIX.Entities;
 using MaterialDesignThemes.Wpf;

@@ -19,7 +19,6 @@
   using Path = System.IO.Path;
   using System.Reflection.Emit;
   using MaterialDesignThemes.Wpf;
-  using LiveCharts.Definitions.Geometries;
   using LiftingGear_Windows.Models;
   using DORVERIX.Data.Entity;
   using System.Windows.Controls;
