@@ -70,6 +70,6 @@ namespace ApiManager.Requests
         /// No attribute is set, so this list serializes under the key InspectionItems_Units; if it
         /// is never assigned, it is sent as null.
         /// </summary>
-        public List<InspectionItems_UnitsModel> InspectionItems_Units { get; set; }
+        public List<InspectionItemsUnitsModel> InspectionItems_Units { get; set; }
     }
 }

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using Entities.Common;
 
 namespace ApiManager.Response {
     /// <summary>

@@ -232,6 +232,6 @@ namespace ApiManager.Response
         /// affect this payload too.
         /// </summary>
         public List<CorrectiveActionsResponse> CorrectiveActions { get; set; }
-        public List<InspectionItems_UnitsModel> InspItemsUnitList { get; set; }
+        public List<InspectionItemsUnitsModel> InspItemsUnitList { get; set; }
     }
 }

@@ -8,6 +8,6 @@ namespace ApiManager.Response
     /// </summary>
     public class InspectionItems_UnitsListResponse : BaseListResponse
     {
-        public List<InspectionItems_UnitsModel> InspectionItems_UnitsList { get; set; }
+        public List<InspectionItemsUnitsModel> InspectionItems_UnitsList { get; set; }
     }
 }

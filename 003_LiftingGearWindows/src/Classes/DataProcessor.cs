@@ -869,6 +869,23 @@ namespace LiftingGear_Windows.Classes
                 () => { return new LiftingGear_Windows.DAL.OrganizationSetting().Fetch(); });
         }
 
+        /// <summary>
+        /// Shows the user a summary when fetch completed but one or more API stages failed.
+        /// </summary>
+        private void ShowFetchCompletionSummary()
+        {
+            int warningCount = GetFetchWarningCount();
+            if (warningCount <= 0)
+                return;
+
+            string message =
+                "Fetch completed, but " + warningCount + " API warning(s) were found." + Environment.NewLine + Environment.NewLine +
+                "The application continued the fetch process and skipped the failed API stage(s)." + Environment.NewLine +
+                "Please review errlogs.txt for details:" + Environment.NewLine +
+                GetFetchErrorLogFilePath();
+            System.Windows.MessageBox.Show(message, "Fetch completed with warnings", MessageBoxButton.OK, MessageBoxImage.Warning);
+        }
+
         private bool IsInspectionItemsResumeRequested()
         {
             // Resume needs both the flag and an existing session id; without a session there is

@@ -1,4 +1,4 @@
-namespace LiftingGear_Windows.Models
+namespace DORVERIX.Entities
 {
     /// <summary>
     /// Simple id and display text pair for dropdown options, e.g. Id 3 with Value "Three Bottom".

@@ -1,11 +1,12 @@
-using DORVERIX.Entities;
-namespace LiftingGear_Windows.Models
+using Newtonsoft.Json;
+
+namespace DORVERIX.Entities
 {
     /// <summary>
     /// Bindable manufacturer record; each setter raises a change notification under the property's
     /// own name through SetProperty.
     /// </summary>
-    public class ManufacturerDataModel:BaseModel
+    public class ManufacturerModel:BaseModel
     {
         private int _manufactureid;
         public int ManufactureId
@@ -38,11 +39,18 @@ namespace LiftingGear_Windows.Models
             get { return _id; }
             set { SetProperty(ref _id, value, "Id"); }
         }
+        private bool _isnew;
+        [JsonIgnore]
+        public bool IsNew
+        {
+            get { return _isnew; }
+            set { SetProperty(ref _isnew, value, "IsNew"); }
+        }
         /// <summary>
         /// Strings start as empty rather than null, so bound text fields never receive null from a
         /// new instance.
         /// </summary>
-        public ManufacturerDataModel()
+        public ManufacturerModel()
         {
             ManufactureId = 0;
             ManufactureName = "";

@@ -1,12 +1,12 @@
 using System;
 
-namespace LiftingGear_Windows.Models
+namespace ApiManager.Requests
 {
     /// <summary>
-    /// Suspect area row shown in a popup; new instances start with name "UnKnown" and id 0 until
+    /// Suspect area row sent to the server; new instances start with name "UnKnown" and id 0 until
     /// real data is assigned.
     /// </summary>
-    public class SuspectAreaPopupModel
+    public class SuspectAreaRequestModel
     {
         public int Id { get; set; }
         public int SusAreaId { get; set; }
@@ -17,7 +17,7 @@ namespace LiftingGear_Windows.Models
         public string ModifiedBy { get; set; }
         public DateTime ModifiedOn { get; set; }
 
-        public SuspectAreaPopupModel()
+        public SuspectAreaRequestModel()
         {
             SusAreaId = 0;
             SusAreaName = "UnKnown";

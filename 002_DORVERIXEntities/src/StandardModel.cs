@@ -1,0 +1,74 @@
+using System;
+using Newtonsoft.Json;
+
+namespace DORVERIX.Entities
+{
+    /// <summary>
+    /// Standard of an item type (table Standard); Id is the local key, StandardID the server id.
+    /// </summary>
+    public class StandardModel : BaseModel
+    {
+        private int _id;
+        private int _standardID;
+        private string _name;
+        private int _itemtypeID;
+        private int _standardtypeid;
+        private bool _isNew;
+        private string _createdBy;
+        private string _modifiedBy;
+        private DateTime _createdOn;
+        private DateTime _modifiedOn;
+
+        public int Id
+        {
+            get { return _id; }
+            set { SetProperty(ref _id, value); }
+        }
+        public int StandardID
+        {
+            get { return _standardID; }
+            set { SetProperty(ref _standardID, value); }
+        }
+        public string Name
+        {
+            get { return _name; }
+            set { SetProperty(ref _name, value); }
+        }
+        public int ItemtypeID
+        {
+            get { return _itemtypeID; }
+            set { SetProperty(ref _itemtypeID, value); }
+        }
+        public int Standardtypeid
+        {
+            get { return _standardtypeid; }
+            set { SetProperty(ref _standardtypeid, value); }
+        }
+        [JsonIgnore]
+        public bool IsNew
+        {
+            get { return _isNew; }
+            set { SetProperty(ref _isNew, value); }
+        }
+        public string CreatedBy
+        {
+            get { return _createdBy; }
+            set { SetProperty(ref _createdBy, value); }
+        }
+        public string ModifiedBy
+        {
+            get { return _modifiedBy; }
+            set { SetProperty(ref _modifiedBy, value); }
+        }
+        public DateTime CreatedOn
+        {
+            get { return _createdOn; }
+            set { SetProperty(ref _createdOn, value); }
+        }
+        public DateTime ModifiedOn
+        {
+            get { return _modifiedOn; }
+            set { SetProperty(ref _modifiedOn, value); }
+        }
+    }
+}

@@ -1,0 +1,28 @@
+namespace DORVERIX.Entities
+{
+    /// <summary>
+    /// Sub-category of a category (table SubCategory), e.g. the item registers.
+    /// </summary>
+    public class SubCategoryModel : BaseModel
+    {
+        private int _id;
+        private string _name;
+        private int _categoryId;
+
+        public int Id
+        {
+            get { return _id; }
+            set { SetProperty(ref _id, value); }
+        }
+        public string Name
+        {
+            get { return _name; }
+            set { SetProperty(ref _name, value); }
+        }
+        public int CategoryId
+        {
+            get { return _categoryId; }
+            set { SetProperty(ref _categoryId, value); }
+        }
+    }
+}
