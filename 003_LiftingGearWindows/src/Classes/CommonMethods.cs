@@ -1,5 +1,4 @@
 using DORVERIX.Entities;
-using DORVERIX.Entities.UTM;
 using LiftingGear_Windows.DAL;
 using LiftingGear_Windows.Models;
 using LiftingGear_Windows.Views;

@@ -10,11 +10,8 @@ using Zentanor.RennoVo;
 using Zentanor.RennoVo.SQLiteManager;
 using Newtonsoft.Json;
 using LiftingGear_Windows.Models;
-using LiftingGear_Windows.Response;
 using LiftingGear_Windows.DAL;
 using LiftingGear_Windows.Views;
-using LiftingGear_Windows.AppSettings;
-using LiftingGear_Windows.Communication;
 using LiftingGear_Windows.ViewModels;
 using System.Windows;
 

@@ -7,7 +7,6 @@ using System.Windows;
 using System.Windows.Controls;
 using LiftingGear_Windows.Models;
 using ApiManager.Response;
-using ApiManager.RequestClasses;
 using Newtonsoft.Json.Linq;
 using Newtonsoft.Json;
 using LiftingGear_Windows.ViewModels;

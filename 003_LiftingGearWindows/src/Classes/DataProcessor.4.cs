@@ -1,7 +1,5 @@
 using ApiManager.Requests;
 using ApiManager.Response;
-using DORVERIX.Data;
-using DORVERIX.Data.DataRepository;
 using DORVERIX.Entities;
 using LiftingGear_Windows.DAL;
 using LiftingGear_Windows.Models;

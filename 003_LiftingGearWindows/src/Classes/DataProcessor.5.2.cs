@@ -1,11 +1,8 @@
 using ApiManager.Response;
-using ApiManager.RestService.RestRequest;
 using LiftingGear_Windows.DataModel;
-using DORVERIX.Data.DataModel;
 using DORVERIX.Entities;
 using LiftingGear_Windows.DAL;
 using LiftingGear_Windows.Models;
-using LiftingGear_Windows.Screens;
 using Ookii.Dialogs.Wpf;
 using System;
 using System.Collections.Generic;

@@ -16,9 +16,7 @@ using LiftingGear_Windows.DataModel;
 using LiftingGear_Windows.Views;
 using ApiManager;
 using System.Windows.Interop;
-using LiftingGear_Windows.Classes.Security;
 using System.Security.Policy;
-using LiftingGear_Windows.DAL.SQLite;
 using System.Security.Cryptography;
 
 namespace LiftingGear_Windows.Classes

@@ -8,7 +8,6 @@ using System.Windows;
 using ApiManager.Response;
 using LiftingGear_Windows.DAL;
 using LiftingGear_Windows.Models;
-using LiftingGear_Windows.Pages;
 using LiftingGear_Windows.ViewModels;
 using DORVERIX.Entities;
 #endregion

@@ -3,8 +3,6 @@ using ApiManager.Response;
 using DORVERIX.Entities;
 using LiftingGear_Windows.DAL;
 using LiftingGear_Windows.DataModel;
-using LiftingGear_Windows.Enums;
-using LiftingGear_Windows.Helpers;
 using LiftingGear_Windows.ViewModels;
 using System;
 using System.Collections.Generic;

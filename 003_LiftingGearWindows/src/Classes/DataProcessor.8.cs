@@ -19,7 +19,6 @@ using System.Threading.Tasks;
 using System.Windows;
 using System.Windows.Threading;
 using System.Xml.Serialization;
-using UserManager;
 using System.Data.Common;
 using RestSharp;
 

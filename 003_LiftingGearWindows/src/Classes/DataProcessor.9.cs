@@ -5,7 +5,6 @@ using System.Linq;
 using System.Text;
 using System.Windows;
 using ApiManager.Response;
-using LiftingGear_Windows.Services;
 using LiftingGear_Windows.DAL;
 using LiftingGear_Windows.DataModel;
 using LiftingGear_Windows.Models;

@@ -1,6 +1,5 @@
 using DORVERIX.Entities;
 using ApiManager.Response;
-using LiftingGear_Windows.API;
 using LiftingGear_Windows.DAL;
 using LiftingGear_Windows.DataModel;
 using LiftingGear_Windows.Models;

@@ -1,5 +1,4 @@
 #region Imports
-using ApiManager.Request;
 using ApiManager.Response;
 using DORVERIX.Entities;
 using LiftingGear_Windows.Classes;

@@ -1,7 +1,6 @@
 #region Imports
 using DORVERIX.Entities;
 using LiftingGear_Windows.Classes;
-using LiftingGear_Windows.Controls;
 using LiftingGear_Windows.Models;
 using Newtonsoft.Json;
 using RestSharp;

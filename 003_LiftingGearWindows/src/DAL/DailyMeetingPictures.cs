@@ -11,12 +11,10 @@ using LiftingGear_Windows.Classes;
 using LiftingGear_Windows.DataModel;
 using System.Drawing.Printing;
 using System.Drawing.Imaging;
-using LiftingGear_Windows.Forms;
 using System.Data.SQLite;
 using DORVERIX.Entities;
 using Newtonsoft.Json;
 using ApiManager.Response;
-using Zentanor.RennoVo.Utilities;
 using ApiManager.Requests;
 
 namespace LiftingGear_Windows.DAL

@@ -11,7 +11,6 @@ using LiftingGear_Windows.DataModel;
 using System.Windows.Media;
 using System.Drawing.Printing;
 using System.Drawing.Imaging;
-using LiftingGear_Windows.Forms;
 using System.Data.SQLite;
 using ApiManager.Response;
 using Newtonsoft.Json;

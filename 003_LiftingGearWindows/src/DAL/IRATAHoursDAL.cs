@@ -10,7 +10,6 @@ using System.Data.SQLite;
 using System.Linq;
 using Zentanor.RennoVo.SQLiteManager;
 using static LiftingGear_Windows.Classes.CommonMethods;
-using static LiftingGear_Windows.Classes.Data;
 
 namespace LiftingGear_Windows.DAL
 {

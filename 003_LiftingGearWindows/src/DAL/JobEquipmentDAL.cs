@@ -5,7 +5,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Zentanor.RennoVo.SQLiteManager;
-using static ApiManager.Response;
+using ApiManager.Response;
 
 namespace LiftingGear_Windows.DAL
 {

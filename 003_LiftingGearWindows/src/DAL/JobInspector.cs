@@ -4,7 +4,7 @@ using LiftingGear_Windows.Models;
 using System;
 using System.Collections.Generic;
 using Zentanor.RennoVo.SQLiteManager;
-using static ApiManager.Response;
+using ApiManager.Response;
 
 namespace LiftingGear_Windows.DAL
 {

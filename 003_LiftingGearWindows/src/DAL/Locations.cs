@@ -8,7 +8,7 @@ using System.Collections.Generic;
 using System.Data.SQLite;
 using System.Linq;
 using Zentanor.RennoVo.SQLiteManager;
-using static ApiManager.Response;
+using ApiManager.Response;
 
 namespace LiftingGear_Windows.DAL
 {

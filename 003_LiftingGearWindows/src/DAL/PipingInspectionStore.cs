@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Data.SQLite;
-using VelteVel.APIResponses.PipeVisual_Inspection_Response;
+using static VelteVel.APIResponses.PipeVisual_Inspection_Response;
 
 namespace LiftingGear_Windows.DAL
 {

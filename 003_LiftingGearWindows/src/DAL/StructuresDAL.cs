@@ -263,7 +263,7 @@ namespace LiftingGear_Windows.DAL
                         var QResult2 = ExecuteNonQuery(Query2, new SQLiteParameter("@SyncId", (object)item.SyncId));
                         string Query3 = "UPDATE PanelGroups SET StructureId = @EntityId WHERE LocalStructureId = @SyncId";
                         var QResult3 = ExecuteNonQuery(Query3, new SQLiteParameter("@EntityId", item.EntityId), new SQLiteParameter("@SyncId", (object)item.SyncId));
-                        string Query4 = "UPDATE Penals SET StructureId = @EntityId WHERE LocalStructureId = @SyncId";
+                        string Query4 = "UPDATE Panels SET StructureId = @EntityId WHERE LocalStructureId = @SyncId";
                         var QResult4 = ExecuteNonQuery(Query4, new SQLiteParameter("@EntityId", item.EntityId), new SQLiteParameter("@SyncId", (object)item.SyncId));
                         string Query6 = "UPDATE ClassRules SET StructureId = @EntityId WHERE LocalStructureId = @SyncId";
                         var QResult6 = ExecuteNonQuery(Query6, new SQLiteParameter("@EntityId", item.EntityId), new SQLiteParameter("@SyncId", (object)item.SyncId));

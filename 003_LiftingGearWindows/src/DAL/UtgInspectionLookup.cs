@@ -5,10 +5,10 @@ using System.Data;
 using System.Data.SQLite;
 using System.Linq;
 using VelteVel;
-using VelteVel.APIResponses.InternalRigLocationResponse;
-using VelteVel.APIResponses.UTG_ItemTypes_Response;
-using VelteVel.APIResponses.UTG_Manufacturer_Response;
-using VelteVel.APIResponses.UTG_Standards_Response;
+using static VelteVel.APIResponses.InternalRigLocationResponse;
+using static VelteVel.APIResponses.UTG_ItemTypes_Response;
+using static VelteVel.APIResponses.UTG_Manufacturer_Response;
+using static VelteVel.APIResponses.UTG_Standards_Response;
 
 namespace LiftingGear_Windows.DAL
 {

@@ -4,7 +4,7 @@ using System.Data.SQLite;
 using System.Threading.Tasks;
 using System.Data.Common;
 using System.Linq;
-using VelteVel.APIResponses.UTG_Item_InspectionsResponse;
+using static VelteVel.APIResponses.UTG_Item_InspectionsResponse;
 
 namespace LiftingGear_Windows.DAL
 {

@@ -11,7 +11,7 @@ using System.Windows.Controls.Primitives;
 using System.Windows.Input;
 using System.Windows.Media;
 using Newtonsoft.Json;
-using VelteVel.APIResponses.PipeVisual_Inspection_Response;
+using static VelteVel.APIResponses.PipeVisual_Inspection_Response;
 using VelteVel.Classes;
 using LiftingGear_Windows.Classes;
 using LiftingGear_Windows.DAL;

@@ -1,15 +1,10 @@
 using System.Windows;
 using System.Windows.Controls;
 
-using ApiManager.PayloadModels;
-using ApiManager.Services.ProductScanServices;
-using ApiManager.DocumentModels;
-using ApiManager.Services.AsyncServices;
 
 using LiftingGear_Windows.DataModel;
 using LiftingGear_Windows.ViewModels;
 using LiftingGear_Windows.ViewModels.ItemInspection;
-using LiftingGear_Windows.ViewModels.AdminDORVERIXModels;
 
 using Microsoft.Win32;
 using NLog;

@@ -3,13 +3,8 @@ using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
 
 
-using ApiManager.PayloadModels;
-using ApiManager.Services.ProductScanServices;
-using ApiManager.Services;
 
-using LiftingGear_Windows.DataModel.DataTableSummary;
 using LiftingGear_Windows.ViewModels;
-using LiftingGear_Windows.ViewModels.CorrectiveActions;
 
 using NLog;
 

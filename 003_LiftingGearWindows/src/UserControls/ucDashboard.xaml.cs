@@ -5,8 +5,6 @@ using System.Windows.Media;
 using System.Windows.Media.Animation;
 using De.TorstenMandelkow.MetroChart;
 using LiftingGear_Windows.ViewModels;
-using LiftingGear_Windows.Classes.Statics;
-using ApiManager.PCLCore;
 
 namespace LiftingGear_Windows.UserControls
 {

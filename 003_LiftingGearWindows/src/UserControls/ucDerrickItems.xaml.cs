@@ -1,6 +1,4 @@
-using ApiManager.PCLCore;
 using LiftingGear_Windows.Classes;
-using LiftingGear_Windows.Classes.UXComponents;
 using LiftingGear_Windows.UserControls.CustomControls;
 using LiftingGear_Windows.ViewModels.ItemInspection;
 using MaterialDesignThemes.Wpf;

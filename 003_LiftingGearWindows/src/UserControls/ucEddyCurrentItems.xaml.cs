@@ -1,11 +1,6 @@
-using ApiManager.PCLCore;
-using ApiManager.PCLCore.Entities.Certificates;
 using LiftingGear_Windows.Classes;
-using LiftingGear_Windows.Classes.Statics;
-using LiftingGear_Windows.Classes.UXComponents;
 using LiftingGear_Windows.UserControls.CustomControls;
 using LiftingGear_Windows.ViewModels.ItemInspection;
-using LiftingGear_Windows.ViewModels.NDTTests;
 using MaterialDesignThemes.Wpf;
 using System.Windows;
 using System.Windows.Controls;

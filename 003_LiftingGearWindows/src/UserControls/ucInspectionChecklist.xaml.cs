@@ -1,10 +1,7 @@
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
-using ApiManager.PCLCore;
 using LiftingGear_Windows.ViewModels.ItemInspection;
-using LiftingGear_Windows.ViewModels.NDTTests;
-using ApiManager.PCLCore.Entities;
 using System.Collections.Generic;
 using LiftingGear_Windows.DataModel;
 

@@ -1,5 +1,4 @@
 using LiftingGear_Windows.Classes;
-using LiftingGear_Windows.Classes.Statics;
 using LiftingGear_Windows.DataModel;
 using MaterialDesignThemes.Wpf;
 using Microsoft.Win32;

@@ -1,23 +1,16 @@
 using System.Windows;
 using System.Windows.Controls;
-using ApiManager.Models;
-using ApiManager.PayLoads.RequestModel;
-using ApiManager.PayLoads.ResponseModel;
-using LiftingGear_Windows.Common;
 using LiftingGear_Windows.DataModel;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using Ookii.Dialogs.Wpf;
 using System.Windows.Threading;
 using LiftingGear_Windows.ViewModels;
-using DORVERIX.Data;
-using LiftingGear_Windows.Common.Models;
 using System.Windows.Interop;
 using NLog;
 using System.Net.NetworkInformation;
 using System.Windows.Media.Animation;
 using System.Timers;
-using LiftingGear_Windows.Common.Models.InspectionModels;
 
 namespace LiftingGear_Windows.UserControls
 {

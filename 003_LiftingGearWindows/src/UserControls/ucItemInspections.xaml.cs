@@ -1,5 +1,4 @@
 using LiftingGear_Windows.Classes;
-using LiftingGear_Windows.Classes.Statics;
 using LiftingGear_Windows.ViewModels;
 using System.Linq;
 using System.Windows.Controls;

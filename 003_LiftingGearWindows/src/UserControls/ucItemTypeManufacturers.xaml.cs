@@ -1,6 +1,4 @@
-using ApiManager.PCLCore;
 using LiftingGear_Windows.Classes;
-using LiftingGear_Windows.Classes.Statics;
 using LiftingGear_Windows.ViewModels;
 using MaterialDesignThemes.Wpf;
 using System.Windows;

@@ -1,10 +1,6 @@
 using System;
 using System.Windows;
 using System.Windows.Controls;
-using ApiManager.Models;
-using ApiManager.PayLoads.RequestModel;
-using ApiManager.PayLoads.ResponseModel;
-using LiftingGear_Windows.Common;
 using LiftingGear_Windows.DataModel;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
@@ -14,10 +10,7 @@ using static LiftingGear_Windows.UserControls.ucTestAndVisual;
 using System.Windows.Controls.Primitives;
 using System.Windows.Threading;
 using LiftingGear_Windows.ViewModels;
-using DORVERIX.Data;
-using LiftingGear_Windows.Common.Models;
 using NLog;
-using LiftingGear_Windows.Common.Models.InspectionModels;
 
 namespace LiftingGear_Windows.UserControls
 {

@@ -1,21 +1,13 @@
 using System.Windows;
 using System.Windows.Controls;
-using ApiManager.Models;
-using ApiManager.PayLoads.RquestModel;
-using ApiManager.PayLoads.RequestModel;
-using ApiManager.PayLoads.ResponseModel;
-using LiftingGear_Windows.Common;
 using LiftingGear_Windows.DataModel;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using Ookii.Dialogs.Wpf;
 using System.Windows.Threading;
 using LiftingGear_Windows.ViewModels;
-using DORVERIX.Data;
-using LiftingGear_Windows.Common.Models;
 using System.Windows.Media.Animation;
 using System.Timers;
-using LiftingGear_Windows.Common.Models.InspectionModels;
 
 namespace LiftingGear_Windows.UserControls
 {

@@ -1,18 +1,11 @@
 using System.Windows;
 using System.Windows.Controls;
-using ApiManager.Models;
-using ApiManager.PayLoads.RequestModel;
-using ApiManager.PayLoads.ResponseModel;
-using LiftingGear_Windows.Common;
 using LiftingGear_Windows.DataModel;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using System.Windows.Threading;
 using LiftingGear_Windows.ViewModels;
-using DORVERIX.Data;
 using LiftingGear_Windows;
-using LiftingGear_Windows.Common.Models;
-using LiftingGear_Windows.Common.Models.InspectionModels;
 
 namespace LiftingGear_Windows.UserControls
 {

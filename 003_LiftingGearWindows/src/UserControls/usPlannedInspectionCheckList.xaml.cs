@@ -3,8 +3,6 @@ using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
 using System.Windows.Input;
 using System.Windows.Threading;
-using LiftingGear.DAL.Model;
-using LiftingGear.BL.Common.Utilities;
 using LiftingGear_Windows.ViewModels.ItemInspection;
 using Ookii.Dialogs.Wpf;
 using iTextSharp.text;

@@ -3,7 +3,6 @@ using LiftingGear_Windows.Classes;
 using LiftingGear_Windows.DataModel;
 using LiftingGear_Windows.DAL;
 using LiftingGear_Windows.Models;
-using LiftingGear_Windows.Views.Inspection;
 using LiveCharts;
 using LiveCharts.Wpf;
 using DORVERIX.Entities;

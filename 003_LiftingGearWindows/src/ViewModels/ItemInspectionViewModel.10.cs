@@ -1,13 +1,10 @@
-using DORVERIX.Data;
 using LiftingGear_Windows.Views;
 using System;
 using System.Threading.Tasks;
 using System.Windows;
-using DORVERIX.Data.Repository;
 using LiftingGear_Windows.DataModel;
 using iTextSharp.text.pdf;
 using LiftingGear_Windows.Classes;
-using DORVERIX.Data.Entity;
 using iTextSharp.text;
 using Paragraph = iTextSharp.text.Paragraph;
 using Phrase = iTextSharp.text.Phrase;
@@ -16,10 +13,7 @@ using Rectangle = iTextSharp.text.Rectangle;
 using System.Net;
 using System.IO;
 using System.Windows.Media.Effects;
-using DORVERIX.Data.Entities;
 using System.ComponentModel;
-using DORVERIX.Data.Entities.Extended;
-using iTextSharp.text.pdf.parser;
 
 namespace LiftingGear_Windows.ViewModels
 {

@@ -1,5 +1,4 @@
 using System;
-using ApiManager.JobContextService;
 using LiftingGear_Windows.DataModel;
 using LiftingGear_Windows.UserControls;
 using LiftingGear_Windows.ViewModels;
@@ -7,21 +6,16 @@ using System.IO;
 using System.Windows;
 using System.Windows.Controls;
 using System.IO.Compression;
-using LiftingGear_Windows.ViewModels.UploadViewModels;
 using Newtonsoft.Json;
 using NLog;
 using LiftingGear_Windows.Classes;
-using LiftingGear_Windows.ItemInspectionService;
 using Ookii.Dialogs.Wpf;
-using LiftingGear_Windows.Services;
-using LiftingGear_WindowsAsp.FileAccessService;
 using iTextSharp.text;
 using iTextSharp.text.pdf;
 using System.Data.SQLite;
 using System.Windows.Shapes;
 using LiftingGear_Windows.Views;
 
-using MessageBox = LiftingGear_Windows.Views.MessageBox;
 using Path = System.IO.Path;
 using Font = iTextSharp.text.Font;
 using PdfPCell = iTextSharp.text.pdf.PdfPCell;
@@ -29,7 +23,6 @@ using PdfPTable = iTextSharp.text.pdf.PdfPTable;
 using Phrase = iTextSharp.text.Phrase;
 using Rectangle = iTextSharp.text.Rectangle;
 using Image = iTextSharp.text.Image;
-using Response = ApiManager.UploadService.Response;
 using JobContextInfo = LiftingGear_Windows.Classes.JobContextInfo;
 using InspectorInfo = LiftingGear_Windows.Classes.InspectorInfo;
 

@@ -1,8 +1,6 @@
-using LiftingGear_Windows.Commands;
 using LiftingGear_Windows.DAL;
 using LiftingGear_Windows.DataModel;
 using LiftingGear_Windows.Models;
-using LiftingGear_Windows.Utils;
 using LiftingGear_Windows.Views;
 using Microsoft.Win32;
 using System;
@@ -12,16 +10,12 @@ using System.Diagnostics;
 using System.IO;
 using System.Threading.Tasks;
 using System.Windows;
-using TranData = DORVERIX.Entities.InspectionItems.InspectionTran;
 using iTextSharp.text;
 using iTextSharp.text.pdf;
 
 using WinForms = System.Windows.Data;
 using WinHorizontalAlignment = System.Windows.HorizontalAlignment;
-using DORVERIX.Entities.InspectionItems;
 using DORVERIX.Entities;
-using DORVERIX.DAL.LocationManagement;
-using LiftingGear_Windows.Models.DAL;
 using System.Security.Cryptography;
 using System.IO.Compression;
 using System.Windows.Controls;

@@ -2,7 +2,6 @@
   using System.ComponentModel;
   using System.IO;
   using System.Windows.Media;
-  using DORVERIX.Data.DataModel;
   using System.Linq;
   using System.Net.Http;
   using System.Net.Http.Headers;
@@ -15,16 +14,11 @@
   using LiftingGear_Windows.DAL;
   using LiftingGear_Windows.DataModel;
   using Ookii.Dialogs.Wpf;
-  using LiftingGear_Windows.ApiManager;
   using Path = System.IO.Path;
   using System.Reflection.Emit;
   using MaterialDesignThemes.Wpf;
   using LiftingGear_Windows.Models;
-  using DORVERIX.Data.Entity;
   using System.Windows.Controls;
-  using iTextSharp.text.log;
-  using System.Runtime.Remoting.Contexts;
-  using DORVERIX.Data;
   using Document = iTextSharp.text.Document;
   using Font = iTextSharp.text.Font;
   using Image = iTextSharp.text.Image;

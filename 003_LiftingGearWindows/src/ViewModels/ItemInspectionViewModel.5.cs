@@ -8,7 +8,6 @@ using LiftingGear_Windows.Classes;
 using LiftingGear_Windows.DataModel;
 using System.IO;
 using Newtonsoft.Json.Linq;
-using ApiManager.Request;
 using RestSharp;
 using ApiManager.Response;
 using Newtonsoft.Json;

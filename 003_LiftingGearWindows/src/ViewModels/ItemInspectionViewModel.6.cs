@@ -4,9 +4,6 @@ using LiftingGear_Windows.DAL;
 using LiftingGear_Windows.DataModel;
 using LiftingGear_Windows.Models;
 using LiftingGear_Windows.Views;
-using DORVERIX.Data;
-using DORVERIX.Data.DynamicAPI;
-using DORVERIX.Entities.LiftingGear;
 using Microsoft.Win32;
 using System;
 using System.Data.SQLite;
@@ -14,7 +11,6 @@ using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Threading.Tasks;
-using AppEnums = DORVERIX.Data.Enums;
 using LiftingGear_Windows.Classes;
 
 namespace LiftingGear_Windows.ViewModels

@@ -1,6 +1,5 @@
 using iTextSharp.text;
 using iTextSharp.text.pdf;
-using LiftingGear_Windows.Helper;
 using LiftingGear_Windows.DAL;
 using LiftingGear_Windows.Models;
 using System;
@@ -8,10 +7,6 @@ using System.Diagnostics;
 using System.Windows;
 using Microsoft.Win32;
 using Ookii.Dialogs.Wpf;
-using DORVERIX.Data.Services;
-using DORVERIX.Data.Services.Agencies;
-using DORVERIX.Data;
-using DORVERIX.Data.Services.Employees;
 
 namespace LiftingGear_Windows.ViewModels
 {

@@ -18,7 +18,6 @@ using System.Windows.Controls;
 using LiftingGear_Windows.Views.Popups;
 using iTextSharp.text.pdf;
 using iTextSharp.text;
-using Zentanor.RennoVo.Logs;
 
 namespace LiftingGear_Windows.ViewModels
 {

@@ -13,7 +13,7 @@ using System.Threading.Tasks;
 using System.Windows;
 using System.Windows.Input;
 using Zentanor.RennoVo;
-using static Zentanor.RennoVo.SQLiteManager;
+using Zentanor.RennoVo.SQLiteManager;
 
 namespace LiftingGear_Windows.ViewModels
 {

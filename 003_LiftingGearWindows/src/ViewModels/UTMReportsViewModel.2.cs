@@ -10,7 +10,6 @@ using System.Diagnostics;
 using System.Linq;
 
 using DORVERIX.Entities;
-using LiftingGear_Windows.Services;
 using LiftingGear_Windows.Classes;
 using LiftingGear_Windows.DataModel;
 using LiftingGear_Windows.DAL;

@@ -1,12 +1,7 @@
 using DORVERIX.Entities;
-using LiftingGear_Windows.Applications;
 using LiftingGear_Windows.Classes;
-using LiftingGear_Windows.CustomControls;
 using LiftingGear_Windows.DAL;
 using LiftingGear_Windows.DataModel;
-using LiftingGear_Windows.DataModel.UI;
-using LiftingGear_Windows.Threads;
-using LiftingGear_Windows.Wrappers;
 using MaterialDesignThemes.Wpf;
 using Ookii.Dialogs.Wpf;
 

@@ -1,30 +1,8 @@
-using DORVERIX.Data;
-using DORVERIX.Data.DataDapper;
-using DORVERIX.Data.DataDapper.DailyMeeting;
-using DORVERIX.Data.DataDapper.LiftingGear;
-using DORVERIX.Data.DataDapper.WorldSites;
-using DORVERIX.Data.DataSQLiteSL.Entities;
-using DORVERIX.Data.DataSQLiteSL.Entities.Companies;
-using DORVERIX.Data.DataSQLiteSL.Entities.Customers;
-using DORVERIX.Data.DataSQLiteSL.Entities.DailyMeeting;
-using DORVERIX.Data.DataSQLiteSL.Entities.Interfaces;
-using DORVERIX.Data.DataSQLiteSL.Entities.Inventory;
-using DORVERIX.Data.DataSQLiteSL.Entities.NotesTypes;
-using DORVERIX.Data.DataSQLiteSL.Entities.Tests;
-using DORVERIX.Data.DataSQLiteSL.Entities.Users;
-using DORVERIX.Data.DataSQLiteSL.Entities.WorldSites;
-using DORVERIX.Data.DataSQLiteSL.Repositories.DailyMeetings;
-using DORVERIX.Data.DataSQLiteSL.Repositories.WorldSites;
-using LiftingGear_Windows.UserControls.Settings;
 using MaterialDesignThemes.Wpf;
 using System;
 using System.Windows;
 using System.Windows.Controls;
-using DORVERIX.Data.DataSQLiteSL.GenericQuery;
 using LiftingGear_Windows.Classes;
-using DORVERIX.Data.DataDapper.WorldSites.IRATA;
-using DORVERIX.Data.DataSQLiteSL.Entities.WorldSites.IRATA;
-using DORVERIX.Data.DataSQLiteSL.Repositories.WorldSites.IRATA;
 
 
 namespace LiftingGear_Windows.UserControls.DailyMeetings

@@ -1,7 +1,6 @@
 using System;
 using System.Windows;
 using System.Windows.Controls;
-using LiftingGear_Windows.Interfaces;
 using LiftingGear_Windows.ViewModels;
 using DORVERIX.Entities;
 using NLog;

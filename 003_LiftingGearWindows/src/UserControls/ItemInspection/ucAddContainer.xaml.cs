@@ -2,9 +2,6 @@ using System;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
-using DORVERIX.Data;
-using DORVERIX.Data.Repository;
-using LiftingGear_Windows.Helper;
 using LiftingGear_Windows.ViewModels.ItemInspection;
 
 namespace LiftingGear_Windows.UserControls.ItemInspection

@@ -1,6 +1,3 @@
-using DORVERIX.Data;
-using DORVERIX.Data.Repository;
-using LiftingGear_Windows.Helper;
 using LiftingGear_Windows.ViewModels.ItemInspection;
 using System.Windows;
 using System.Windows.Controls;

@@ -1,4 +1,3 @@
-using LiftingGear_Windows.Helpers;
 using LiftingGear_Windows.ViewModels;
 using System;
 using System.Windows;

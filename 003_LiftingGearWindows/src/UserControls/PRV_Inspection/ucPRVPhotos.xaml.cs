@@ -1,6 +1,5 @@
 using DORVERIX.Entities;
 using LiftingGear_Windows.DataModel;
-using LiftingGear_Windows.Globals;
 using LiftingGear_Windows.ViewModels.ItemInspection;
 using LiftingGear_Windows.Views.Popups;
 using Microsoft.Win32;

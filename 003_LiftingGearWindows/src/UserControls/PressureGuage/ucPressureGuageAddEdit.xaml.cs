@@ -1,5 +1,3 @@
-using DORVERIX.Data.Enum;
-using LiftingGear_Windows.Globals;
 using System.Globalization;
 using System.Threading;
 using System.Windows;

@@ -1,6 +1,5 @@
 using System.Windows;
 using System.Windows.Controls;
-using LiftingGear_Windows.Interfaces;
 using LiftingGear_Windows.ViewModels;
 using DORVERIX.Entities;
 using NLog;

@@ -1,9 +1,5 @@
-using DORVERIX.Data.Repositories;
 using DORVERIX.Entities;
 using LiftingGear_Windows.DataModel;
-using LiftingGear_Windows.Domain.Mapping;
-using LiftingGear_Windows.Helper;
-using LiftingGear_Windows.SDSManagment;
 using LiftingGear_Windows.Views;
 using LiftingGear_Windows.Views.Popups;
 using Newtonsoft.Json;
@@ -17,19 +13,10 @@ using Zentanor.RennoVo;
 using System.Data;
 using System.Diagnostics;
 using System.Windows.Media;
-using LiftingGear_Windows.Forms;
-using LiftingGear_Windows.Views.frmMain;
 using System.Data.SQLite;
-using LiftingGear_Windows.DbManager.Managers;
-using LiftingGear_Windows.Service;
 using Zentanor.RennoVo.SQLiteManager;
-using LiftingGear_Windows.ServiceCaller;
 using System.Net.Http;
 using System.Diagnostics.Eventing.Reader;
-using LiftingGear_Windows.ApiCalling.Helper;
-using LiftingGear_Windows.Config;
-using DORVERIX.Data;
-using static LiftingGear_Windows.Helper.Constants;
 using System.Runtime.CompilerServices;
 namespace LiftingGear_Windows.ViewModels.ItemInspection
 {

@@ -15,7 +15,6 @@ using LiftingGear_Windows.DAL;
 using LiftingGear_Windows.Views;
 using LiftingGear_Windows.DataModel;
 using LiftingGear_Windows.Models;
-using LiftingGear_Windows.APIManager;
 
 namespace LiftingGear_Windows.ViewModels.ItemInspection
 {

@@ -1,8 +1,6 @@
 using Ookii.Dialogs.Wpf;
 using System.Diagnostics;
-using iTextSharp.awt;
 using LiveCharts.Wpf;
-using LiftingGear_Windows.ViewModels.Generic;
 using System.Data.Common;
 using De.TorstenMandelkow.MetroChart;
 using System; // Added for EventArgs
@@ -16,9 +14,7 @@ using System.Collections;
 using System.Collections.ObjectModel;
 using System.Linq;
 using System.Windows.Data;
-using LiftingGear_Windows.Models.ExportControl.ViewModel;
 using iTextSharp.text.pdf;
-using LiftingGear_Windows.Models.ExportControl.Model;
 using System.ComponentModel;
 using LiveCharts;
 using DORVERIX.Entities;

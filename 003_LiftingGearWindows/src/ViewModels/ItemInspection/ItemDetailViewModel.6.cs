@@ -4,7 +4,6 @@ using LiftingGear_Windows.DAL;
 using LiftingGear_Windows.DataModel;
 using LiftingGear_Windows.Models;
 using LiftingGear_Windows.Views;
-using LiftingGear_Windows.Windows.ItemInspection;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using Ookii.Dialogs.Wpf;
@@ -15,10 +14,7 @@ using System.Diagnostics;
 using System.Linq;
 using System.Threading.Tasks;
 using System.Windows;
-using Zentanor.RennoVo.ApiManager;
 using Zentanor.RennoVo.SQLiteManager;
-using LiftingGear_Windows.Classes.NavigationNew;
-using LiftingGear_Windows.Views.Reports;
 using System.IO.Ports;
 
 namespace LiftingGear_Windows.ViewModels.ItemInspection

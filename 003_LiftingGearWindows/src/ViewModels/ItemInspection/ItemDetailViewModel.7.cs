@@ -4,7 +4,6 @@ using LiftingGear_Windows.DAL;
 using LiftingGear_Windows.DataModel;
 using LiftingGear_Windows.Models;
 using LiftingGear_Windows.UserControls;
-using LiftingGear_Windows.UserControls.Popups;
 using LiftingGear_Windows.Views;
 using LiftingGear_Windows.Views.Popups;
 using Newtonsoft.Json;

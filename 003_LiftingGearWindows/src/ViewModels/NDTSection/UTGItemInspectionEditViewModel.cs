@@ -14,10 +14,8 @@ using LiftingGear_Windows.DAL;
 using LiftingGear_Windows.Models;
 using LiftingGear_Windows.ViewModels;
 using LiftingGear_Windows.Views;
-using LiftingGear_Windows.Views.NDTSection;
 using DORVERIX.Entities;
 using VelteVel.APIResponses;
-using VelteVel.APIResponses.ManageContractors;
 using VelteVel.Classes;
 using Microsoft.Win32;
 

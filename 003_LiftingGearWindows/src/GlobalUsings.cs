@@ -1,0 +1,1 @@
+global using SQLiteManager = Zentanor.RennoVo.SQLiteManager;
