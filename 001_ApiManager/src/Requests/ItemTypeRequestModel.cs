@@ -27,6 +27,8 @@ namespace ApiManager.Requests
         public string CreatedBy { get; set; }
         public string ModifiedBy { get; set; }
         public int SyncId { get; set; }
+        [JsonIgnore]
+        public bool IsNew { get; set; }
         
         public ItemTypeRequestModel() 
         {

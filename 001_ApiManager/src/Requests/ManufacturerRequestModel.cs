@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using Newtonsoft.Json;
 
 namespace ApiManager.Requests
 {
@@ -12,6 +13,8 @@ namespace ApiManager.Requests
         public string ManufactureName { get; set; }
         public string Address { get; set; }
         public int SyncId { get; set; }
+        [JsonIgnore]
+        public bool IsNew { get; set; }
         public List<int> ItemTypeIdList { get; set; }
         public List<ItemTypeManufacturerRequest> ItemTypeManufacturer { get; set; }
     }

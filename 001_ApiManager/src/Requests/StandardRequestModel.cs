@@ -20,6 +20,8 @@ namespace ApiManager.Requests
         public DateTime CreatedOn { get; set; }
         public DateTime ModifiedOn { get; set; }
         public int SyncId { get; set; }
+        [JsonIgnore]
+        public bool IsNew { get; set; }
         /// <summary>
         /// The audit user fields go out as "CreatedById" and "ModifiedById", in PascalCase, unlike
         /// the camelCase keys used elsewhere.

@@ -19,6 +19,8 @@ namespace ApiManager.Requests
         public DateTime CreatedOn { get; set; }
         public DateTime ModifiedOn { get; set; }
         public int SyncId { get; set; }
+        [JsonIgnore]
+        public bool IsNew { get; set; }
         [JsonProperty(PropertyName = "CreatedById")]
         public string CreatedBy { get; set; }
         [JsonProperty(PropertyName = "ModifiedById")]

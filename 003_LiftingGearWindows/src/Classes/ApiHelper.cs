@@ -62,7 +62,7 @@ namespace LiftingGear_Windows.Classes
         /// <summary>
         /// Execute and Execute2 behave identically; both go through the retry path.
         /// </summary>
-        public static T Execute<T>(string endPoint, Method apiMethod, string payload, Dictionary<string, object> parameters = null) where T : new()
+        public static T Execute<T>(string endPoint, Method apiMethod, string payload = null, Dictionary<string, object> parameters = null) where T : new()
         {
             return ExecuteWithRetry<T>(endPoint, apiMethod, payload, parameters);
         }

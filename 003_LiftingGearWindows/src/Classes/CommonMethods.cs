@@ -247,7 +247,7 @@ namespace LiftingGear_Windows.Classes
             return obj;
         }
 
-        public static void LogError(string error, string source, bool show)
+        public static void LogError(string error, string source, bool show = false)
         {
             // Each error is written both through SyncResult.SaveError and to the JSON log file.
             SyncResult sync = new SyncResult()
@@ -328,14 +328,12 @@ namespace LiftingGear_Windows.Classes
         public static SyncDetail GetSyncInfo()
         {
             SyncDetail syncInfo = new SyncDetail();
-            int totalItems = new InspectionItem().Count();
-            // Despite the argument name, these counts are subtracted from the totals, so isSynced:
-            // true returns the items still waiting to sync.
-            int notSyncedItems = new InspectionItem().Count(isSynced: true);
-            int totalUTMItems = new UTMInspectionDAL().Count();
-            int notSyncedUTMItems = new UTMInspectionDAL().Count(isSynced: true);
-            int totalTCItems = new DailyMeetingDAL().Count();
-            int notSyncedTCItems = new DailyMeetingDAL().Count(isSynced: true);
+            int totalItems = new InspectionItem().Count(false);
+            int notSyncedItems = new InspectionItem().Count(unSync: true);
+            int totalUTMItems = new UTMInspectionDAL().Count(false);
+            int notSyncedUTMItems = new UTMInspectionDAL().Count(unSync: true);
+            int totalTCItems = new DailyMeetingDAL().Count(false);
+            int notSyncedTCItems = new DailyMeetingDAL().Count(unSync: true);
 
             // UTM inspection counts are read but not added to either total.
             syncInfo.TotalItems = totalItems + totalTCItems;
@@ -345,14 +343,14 @@ namespace LiftingGear_Windows.Classes
             syncInfo.SyncedItems = syncInfo.TotalItems - notSynced;
 
 
-            int totalpics = new InspectionItemPictures().Count();
-            int notsyncpics = new InspectionItemPictures().Count(isSynced: true);
+            int totalpics = new InspectionItemPictures().Count(false);
+            int notsyncpics = new InspectionItemPictures().Count(unSync: true);
             int syncedPics = totalpics - notsyncpics;
-            int containerpics = new ContainerEquipDAL().Count();
-            int notsynccontainerpics = new ContainerEquipDAL().Count(isSynced: true);
+            int containerpics = new ContainerEquipDAL().Count(false);
+            int notsynccontainerpics = new ContainerEquipDAL().Count(unSync: true);
             int syncedContainerPics = containerpics - notsynccontainerpics;
-            int tcpics = new DailyMeetingPictures().Count();
-            int notsynctcpics = new DailyMeetingPictures().Count(isSynced: true);
+            int tcpics = new DailyMeetingPictures().Count(false);
+            int notsynctcpics = new DailyMeetingPictures().Count(unSync: true);
             int syncedtcPics = tcpics - notsynctcpics;
 
             // Item and meeting pictures share one counter; container equipment is reported on its
@@ -365,13 +363,13 @@ namespace LiftingGear_Windows.Classes
 
 
             ///Get Damage/Deficiency Rules Synced
-            syncInfo.TotalCorrectiveActions = new CorrectiveActions().Count();
-            int notsyncactions = new CorrectiveActions().Count(isSynced: true);
+            syncInfo.TotalCorrectiveActions = new CorrectiveActions().Count(false);
+            int notsyncactions = new CorrectiveActions().Count(unSync: true);
             syncInfo.SyncedCorrectiveActions = syncInfo.TotalCorrectiveActions - notsyncactions;
 
 
-            syncInfo.TotalCorrectiveActionPictures = new CorrectiveActionsPictures().Count();
-            int notsyncedCorrectiveActionPictures = new CorrectiveActionsPictures().Count(isSynced: true);
+            syncInfo.TotalCorrectiveActionPictures = new CorrectiveActionsPictures().Count(false);
+            int notsyncedCorrectiveActionPictures = new CorrectiveActionsPictures().Count(unSync: true);
             syncInfo.SyncedCorrectiveActionPictures = syncInfo.TotalCorrectiveActionPictures - notsyncedCorrectiveActionPictures;
 
 

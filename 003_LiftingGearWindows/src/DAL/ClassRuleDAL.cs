@@ -86,7 +86,7 @@ namespace LiftingGear_Windows.DAL
                     model.CreatedBy = model.CreatedBy != null ? model.CreatedBy : Models.GetLoginParameter.UserId;
                     // The new local id is written back onto the model, and only a positive id
                     // counts as a successful insert.
-                    model.LocalRuleId = SQLite.Insert<DataModel.StructureDataModel>(TABLE_NAME, model, true);
+                    model.LocalRuleId = SQLite.Insert<ClassRuleModel>(TABLE_NAME, model, true);
                     count = model.LocalRuleId > 0 ? count + 1 : count;
                 }
             }
@@ -223,7 +223,7 @@ namespace LiftingGear_Windows.DAL
             {
                 // Works on a copy so that zeroing RuleId for the request leaves the caller's
                 // models untouched.
-                var dtolist = CommonMethods.CopyToList2<ClassRuleModel>(list);
+                var dtolist = CommonMethods.CopyToList<ClassRuleModel>(list);
                 foreach (ClassRuleModel item in dtolist)
                 {
                     if (item.IsNew)

@@ -1,6 +1,6 @@
 using ApiManager.Response;
 using LiftingGear_Windows.Classes;
-using LiftingGear_Windows.DataModel;
+using DORVERIX.Entities;
 using LiftingGear_Windows.Models;
 using Newtonsoft.Json;
 using System;

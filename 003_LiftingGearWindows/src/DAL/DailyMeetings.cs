@@ -144,7 +144,7 @@ namespace LiftingGear_Windows.DAL
                 };
 
                 //Pull suspect areas from the server
-                var suspectAreaListResponse = ApiHelper.Execute<SuspectAreaListResponse>("api/SuspectArea/getSuspectAreas", RestSharp.Method.GET, JsonPayload: "", parameters: parameters);
+                var suspectAreaListResponse = ApiHelper.Execute<SuspectAreaListResponse>("api/SuspectArea/getSuspectAreas", RestSharp.Method.GET, "", parameters);
 
                 if (suspectAreaListResponse.Success)
                 {

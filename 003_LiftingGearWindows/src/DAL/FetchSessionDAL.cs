@@ -281,7 +281,7 @@ namespace LiftingGear_Windows.DAL
             {
                 new SQLiteParameter("@Id", sessionId),
                 new SQLiteParameter("@Status", "InProgress"),
-                new SQLiteParameter("@CurrentStage", string.IsNullOrWhiteSpace(currentStage) ? step.GetDisplayName() : currentStage),
+                new SQLiteParameter("@CurrentStage", string.IsNullOrWhiteSpace(currentStage) ? FetchStepHelper.GetDisplayName(step) : currentStage),
                 new SQLiteParameter("@CurrentStepIndex", (int)step),
                 new SQLiteParameter("@UpdatedOn", now)
             };
@@ -317,7 +317,7 @@ namespace LiftingGear_Windows.DAL
             {
                 new SQLiteParameter("@Id", sessionId),
                 new SQLiteParameter("@Status", "InProgress"),
-                new SQLiteParameter("@CurrentStage", string.IsNullOrWhiteSpace(currentStage) ? step.GetDisplayName() : currentStage),
+                new SQLiteParameter("@CurrentStage", string.IsNullOrWhiteSpace(currentStage) ? FetchStepHelper.GetDisplayName(step) : currentStage),
                 new SQLiteParameter("@CurrentStepIndex", (int)step),
                 new SQLiteParameter("@CurrentPage", currentPage),
                 new SQLiteParameter("@TotalPages", totalPages),
@@ -351,7 +351,7 @@ namespace LiftingGear_Windows.DAL
             List<SQLiteParameter> parameters = new List<SQLiteParameter>
             {
                 new SQLiteParameter("@Id", sessionId),
-                new SQLiteParameter("@CurrentStage", string.IsNullOrWhiteSpace(currentStage) ? step.GetDisplayName() + " completed" : currentStage),
+                new SQLiteParameter("@CurrentStage", string.IsNullOrWhiteSpace(currentStage) ? FetchStepHelper.GetDisplayName(step) + " completed" : currentStage),
                 new SQLiteParameter("@LastCompletedStepIndex", (int)step),
                 new SQLiteParameter("@UpdatedOn", DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss"))
             };

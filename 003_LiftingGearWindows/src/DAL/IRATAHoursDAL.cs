@@ -45,7 +45,7 @@ namespace LiftingGear_Windows.DAL
             catch (Exception ex)
             {
                 string message = ex.Message;
-                LogError(message: message, method: "IRATAHours.BulkInsertUpdate()", methodInvocation: false);
+                LogError(message, "IRATAHours.BulkInsertUpdate()", false);
             }
             return result;
         }
@@ -90,7 +90,7 @@ namespace LiftingGear_Windows.DAL
             catch (Exception ex)
             {
                 string message = ex.Message;
-                LogError(message: message, method: "IRATAHours.InsertUpdate()", methodInvocation: false);
+                LogError(message, "IRATAHours.InsertUpdate()", false);
             }
             return result;
         }
@@ -156,7 +156,7 @@ namespace LiftingGear_Windows.DAL
             catch (Exception ex)
             {
                 string message = ex.Message;
-                LogError(message: message, method: "IRATAHours.Get()", methodInvocation: false);
+                LogError(message, "IRATAHours.Get()", false);
             }
             return list;
         }
@@ -176,7 +176,7 @@ namespace LiftingGear_Windows.DAL
                     {
                         { "inspectorId", inspectorId }
                     };
-                var result = ApiHelper.Execute<IRATAHoursListResponse>("api/IRATAExp/getIRATAExp", method: Method.GET, parameters: parameters);
+                var result = ApiHelper.Execute<IRATAHoursListResponse>("api/IRATAExp/getIRATAExp", Method.GET, parameters: parameters);
                 if (result.Success)
                 {
                     response = result;
@@ -185,7 +185,7 @@ namespace LiftingGear_Windows.DAL
             catch (Exception ex)
             {
                 string message = ex.Message;
-                LogError(message: message, method: "IRATAHours.Fetch()", methodInvocation: false);
+                LogError(message, "IRATAHours.Fetch()", false);
             }
             return response;
         }
@@ -214,7 +214,7 @@ namespace LiftingGear_Windows.DAL
                 request.Add("InspIRATAExpList", list);
 
                 string json = JsonConvert.SerializeObject(request);
-                var result = ApiHelper.Execute<List<SyncResult>>("api/IRATAExp/saveIRATAExp", method: Method.POST, parameters: null, json: json);
+                var result = ApiHelper.Execute<List<SyncResult>>("api/IRATAExp/saveIRATAExp", Method.POST, json);
                 // Each result links the SyncId that was sent to the server's IRATAExpId.
                 foreach (SyncResult item in result)
                 {
@@ -242,7 +242,7 @@ namespace LiftingGear_Windows.DAL
             catch (Exception ex)
             {
                 string message = ex.Message;
-                LogError(message: message, method: "IRATAHours.Sync()", methodInvocation: false);
+                LogError(message, "IRATAHours.Sync()", false);
                 count = 0;
             }
             return count;
@@ -261,7 +261,7 @@ namespace LiftingGear_Windows.DAL
                 // The list is wrapped under the key "Ids", which is the name the server reads.
                 var request = new Dictionary<string, object> { { "Ids", list } };
                 string json = JsonConvert.SerializeObject(request);
-                var result = ApiHelper.Execute<List<SyncResult>>("api/IRATAExp/deleteIRATAExp", method: Method.POST, parameters: null, json: json);
+                var result = ApiHelper.Execute<List<SyncResult>>("api/IRATAExp/deleteIRATAExp", Method.POST, json);
                 foreach (SyncResult item in result)
                 {
                     if (item.ErrorOccured)
@@ -284,7 +284,7 @@ namespace LiftingGear_Windows.DAL
             catch (Exception ex)
             {
                 string message = ex.Message;
-                LogError(message: message, method: "IRATAHours.Sync()", methodInvocation: false);
+                LogError(message, "IRATAHours.Sync()", false);
                 count = -1;
             }
             return count;

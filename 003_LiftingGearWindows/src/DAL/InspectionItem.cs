@@ -319,7 +319,7 @@ namespace LiftingGear_Windows.DAL
                 };
 
                 var result = ApiHelper.Execute<BulkItemsListResponse>
-                    ("api/InspectionItems/GetItemsInBulk", Method.Get, "", param);
+                    ("api/InspectionItems/GetItemsInBulk", Method.GET, "", param);
                 if (result.Success)
                 {
                     backlog = result;
@@ -362,7 +362,7 @@ namespace LiftingGear_Windows.DAL
                     { "InspectionItemList", created }
                 };
                 string jsonString = JsonConvert.SerializeObject(param);
-                List<SyncResult> syncResults = ApiHelper.Execute<List<SyncResult>>("api/inspectionItems/saveInspectionItems", Method.Post, jsonString);
+                List<SyncResult> syncResults = ApiHelper.Execute<List<SyncResult>>("api/inspectionItems/saveInspectionItems", Method.POST, jsonString);
 
                 foreach (SyncResult item in syncResults)
                 {
@@ -465,7 +465,7 @@ namespace LiftingGear_Windows.DAL
                 };
 
                 string jsonString = JsonConvert.SerializeObject(param);
-                List<SyncResult> syncResults = ApiHelper.Execute<List<SyncResult>>("api/InspectionItems/DeleteInspectionItems", Method.Post, jsonString);
+                List<SyncResult> syncResults = ApiHelper.Execute<List<SyncResult>>("api/InspectionItems/DeleteInspectionItems", Method.POST, jsonString);
 
                 foreach (SyncResult item in syncResults)
                 {
@@ -608,7 +608,7 @@ namespace LiftingGear_Windows.DAL
                 };
 
                 string jsonString = JsonConvert.SerializeObject(param);
-                List<SyncResult> syncResults = ApiHelper.Execute<List<SyncResult>>("api/inspectionItems/SaveInspectionItemUnits", Method.Post, jsonString);
+                List<SyncResult> syncResults = ApiHelper.Execute<List<SyncResult>>("api/inspectionItems/SaveInspectionItemUnits", Method.POST, jsonString);
                 foreach (SyncResult item in syncResults)
                 {
                     if (item.ErrorOccured)

@@ -56,7 +56,7 @@ namespace LiftingGear_Windows.DAL
             catch (Exception ex)
             {
                 string message = ex.Message;
-                LogError(message: message, method: $"InternalRigLocation.BulkInsertUpdate()", methodInvocation: false);
+                LogError(message, $"InternalRigLocation.BulkInsertUpdate()", false);
             }
             return result;
         }
@@ -102,7 +102,7 @@ namespace LiftingGear_Windows.DAL
             catch (Exception ex)
             {
                 string message = ex.Message;
-                LogError(message: message, method: $"InternalRigLocation.InsertUpdate()", methodInvocation: false);
+                LogError(message, $"InternalRigLocation.InsertUpdate()", false);
             }
             return result;
         }
@@ -148,7 +148,7 @@ namespace LiftingGear_Windows.DAL
             catch (Exception ex)
             {
                 string message = ex.Message;
-                LogError(message: message, method: $"InternalRigLocation.Get()", methodInvocation: false);
+                LogError(message, $"InternalRigLocation.Get()", false);
             }
             return list;
         }
@@ -167,7 +167,7 @@ namespace LiftingGear_Windows.DAL
             {
                 Dictionary<string, object> parameters = new Dictionary<string, object>();
                 parameters.Add("rigId", rigId);
-                var result = ApiHelper.Execute<InternalRigLocationListResponse>(url: "api/locations/getAllInternalRigLocations", method: Method.GET, parameters: parameters);
+                var result = ApiHelper.Execute<InternalRigLocationListResponse>("api/locations/getAllInternalRigLocations", Method.GET, parameters: parameters);
                 if (result.Success)
                 {
                     response = result;
@@ -176,7 +176,7 @@ namespace LiftingGear_Windows.DAL
             catch (Exception ex)
             {
                 string message = ex.Message;
-                LogError(message: message, method: $"InternalRigLocation.Fetch()", methodInvocation: false);
+                LogError(message, $"InternalRigLocation.Fetch()", false);
             }
             return response;
         }
@@ -194,7 +194,7 @@ namespace LiftingGear_Windows.DAL
             try
             {
                 string json = JsonConvert.SerializeObject(request);
-                var result = ApiHelper.Execute<List<SyncResult>>("api/locations/saveLocations", method: Method.POST, parameters: null, json: json);
+                var result = ApiHelper.Execute<List<SyncResult>>("api/locations/saveLocations", Method.POST, json);
                 // Each result pairs the LocalId that was sent (SyncId) with the number the server
                 // assigned (EntityId).
                 foreach (SyncResult item in result)
@@ -235,7 +235,7 @@ namespace LiftingGear_Windows.DAL
             catch (Exception ex)
             {
                 string message = ex.Message;
-                LogError(message: message, method: $"InternalRigLocation.Sync()", methodInvocation: false);
+                LogError(message, $"InternalRigLocation.Sync()", false);
                 count = -1;
             }
             return count;

@@ -56,7 +56,7 @@ namespace LiftingGear_Windows.DAL
             catch (Exception ex)
             {
                 string message = ex.Message;
-                LogError(message: message, method: "ItemType.BulkInsertUpdate()", methodInvocation: false);
+                LogError(message, "ItemType.BulkInsertUpdate()", false);
             }
             return result;
         }
@@ -97,7 +97,7 @@ namespace LiftingGear_Windows.DAL
             catch (Exception ex)
             {
                 string message = ex.Message;
-                LogError(message: message, method: "ItemType.InsertUpdate()", methodInvocation: false);
+                LogError(message, "ItemType.InsertUpdate()", false);
             }
             return result;
         }
@@ -141,7 +141,7 @@ namespace LiftingGear_Windows.DAL
             catch (Exception ex)
             {
                 string message = ex.Message;
-                LogError(message: message, method: "ItemType.Get()", methodInvocation: false);
+                LogError(message, "ItemType.Get()", false);
                 // Unlike the other Get methods, this returns null on an exception, so callers must
                 // check for null.
                 return null;
@@ -166,7 +166,7 @@ namespace LiftingGear_Windows.DAL
             {
                 Dictionary<string, object> parameters = new Dictionary<string, object>();
                 parameters.Add("maxrecords", maxRecords);
-                var result = ApiHelper.Execute<ItemTypesListResponse>("api/ItemTypes/GetItemTypes", method: Method.GET, parameters: parameters);
+                var result = ApiHelper.Execute<ItemTypesListResponse>("api/ItemTypes/GetItemTypes", Method.GET, parameters: parameters);
                 if (result.Success)
                 {
                     response = result;
@@ -175,7 +175,7 @@ namespace LiftingGear_Windows.DAL
             catch (Exception ex)
             {
                 string message = ex.Message;
-                LogError(message: message, method: "ItemType.Fetch()", methodInvocation: false);
+                LogError(message, "ItemType.Fetch()", false);
             }
             return response;
         }
@@ -208,7 +208,7 @@ namespace LiftingGear_Windows.DAL
                 request.Add("ItemTypeCategoryList", list);
 
                 string json = JsonConvert.SerializeObject(request);
-                var result = ApiHelper.Execute<List<SyncResult>>("api/ItemTypes/SaveItemTypeForMobile", method: Method.POST, parameters: null, json: json);
+                var result = ApiHelper.Execute<List<SyncResult>>("api/ItemTypes/SaveItemTypeForMobile", Method.POST, json);
                 foreach (SyncResult item in result)
                 {
                     if (item.ErrorOccured)
@@ -241,7 +241,7 @@ namespace LiftingGear_Windows.DAL
             catch (Exception ex)
             {
                 string message = ex.Message;
-                LogError(message: message, method: "ItemType.Sync()", methodInvocation: false);
+                LogError(message, "ItemType.Sync()", false);
                 count = -1;
             }
             return count;

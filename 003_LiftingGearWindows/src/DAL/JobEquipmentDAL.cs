@@ -71,7 +71,7 @@ namespace LiftingGear_Windows.DAL
             }
             catch (Exception ex)
             {
-                CommonMethods.LogError(ex.Message, "JobEquipements.InsertUpdate()", showErrorMessage: false);
+                CommonMethods.LogError(ex.Message, "JobEquipements.InsertUpdate()", false);
             }
             return status;
         }
@@ -122,7 +122,7 @@ namespace LiftingGear_Windows.DAL
             }
             catch (Exception ex)
             {
-                CommonMethods.LogError(ex.Message, "JobEquipements.Sync()", showErrorMessage: false);
+                CommonMethods.LogError(ex.Message, "JobEquipements.Sync()", false);
                 counter = 0;
             }
             return counter;

@@ -31,7 +31,7 @@ namespace LiftingGear_Windows.DAL
             catch (Exception ex)
             {
                 var e = ex.Message;
-                CommonMethods.LogError(e, "JobInspector.BulkInsertUpdate()", showErrorMessage: false);
+                CommonMethods.LogError(e, "JobInspector.BulkInsertUpdate()", false);
             }
             return status;
         }
@@ -66,7 +66,7 @@ namespace LiftingGear_Windows.DAL
             catch (Exception ex)
             {
                 var e = ex.Message;
-                CommonMethods.LogError(e, "JobInspector.InsertUpdate()", showErrorMessage: false);
+                CommonMethods.LogError(e, "JobInspector.InsertUpdate()", false);
             }
             return status;
         }
@@ -93,7 +93,7 @@ namespace LiftingGear_Windows.DAL
             catch (Exception ex)
             {
                 var e = ex.Message;
-                CommonMethods.LogError(e, "JobInspector.Get()", showErrorMessage: false);
+                CommonMethods.LogError(e, "JobInspector.Get()", false);
             }
             return list;
         }
@@ -119,7 +119,7 @@ namespace LiftingGear_Windows.DAL
             catch (Exception ex)
             {
                 var e = ex.Message;
-                CommonMethods.LogError(e, "JobInspector.Fetch()", showErrorMessage: false);
+                CommonMethods.LogError(e, "JobInspector.Fetch()", false);
             }
             return response;
         }

@@ -215,7 +215,7 @@ namespace LiftingGear_Windows.DAL
             {
                 // Works on a copy so the changes below to SyncId and PanelId don't touch the
                 // caller's list.
-                List<PanelModel> modelList = CommonMethods.CopyToList(list);
+                List<PanelModel> modelList = CommonMethods.CopyToList<PanelModel>(list);
 
                 foreach (var item in modelList)
                 {

@@ -201,7 +201,7 @@ namespace LiftingGear_Windows.DAL
             {
                 // Works on a copy, so zeroing PanelGroupId for new rows doesn't change the
                 // caller's objects.
-                List<PanelGroupModel> modelList = CommonMethods.CopyToList2(list);
+                List<PanelGroupModel> modelList = CommonMethods.CopyToList<PanelGroupModel>(list);
 
                 foreach (var item in modelList)
                 {

@@ -56,7 +56,7 @@ namespace LiftingGear_Windows.DAL
 
                 insertedItems = SQLite.BulkInsert(TABLE_NAME, list);
             }
-            catch (Exception ex) { string msg = ex.Message; CommonMethods.LogError(msg, "StandardType.BulkInsertUpdate()", showMessage: false); }
+            catch (Exception ex) { string msg = ex.Message; CommonMethods.LogError(msg, "StandardType.BulkInsertUpdate()", false); }
             finally { }
 
             return insertedItems;
@@ -107,7 +107,7 @@ namespace LiftingGear_Windows.DAL
                     affectedRows = model.Id > 0 ? affectedRows + 1 : affectedRows;
                 }
             }
-            catch (Exception ex) { string msg = ex.Message; CommonMethods.LogError(msg, "StandardType.InsertUpdate()", showMessage: false); }
+            catch (Exception ex) { string msg = ex.Message; CommonMethods.LogError(msg, "StandardType.InsertUpdate()", false); }
             finally { }
 
             return affectedRows;
@@ -174,7 +174,7 @@ namespace LiftingGear_Windows.DAL
                 var lstStandardType = new List<StandardTypeModel>();
                 lstStandardType = SQLite.GetAll<StandardTypeModel>(TABLE_NAME, model); return lstStandardType;
             }
-            catch (Exception ex) { string msg = ex.Message; CommonMethods.LogError(msg, "StandardType.Get()", showMessage: false); return null; }
+            catch (Exception ex) { string msg = ex.Message; CommonMethods.LogError(msg, "StandardType.Get()", false); return null; }
             finally { }
         }
 
@@ -198,7 +198,7 @@ namespace LiftingGear_Windows.DAL
                 lstStandardType = SQLite.GetUnsync<StandardTypeModel>(TABLE_NAME);
                 return lstStandardType;
             }
-            catch (Exception ex) { string msg = ex.Message; CommonMethods.LogError(msg, "StandardType.GetUnsync()", showMessage: false); return null; }
+            catch (Exception ex) { string msg = ex.Message; CommonMethods.LogError(msg, "StandardType.GetUnsync()", false); return null; }
             finally { }
         }
 
@@ -229,7 +229,7 @@ namespace LiftingGear_Windows.DAL
                     response = res;
                 }
             }
-            catch (Exception ex) { string msg = ex.Message; CommonMethods.LogError(msg, "StandardType.Fetch()", showMessage: false); }
+            catch (Exception ex) { string msg = ex.Message; CommonMethods.LogError(msg, "StandardType.Fetch()", false); }
             finally { }
 
             return response;
@@ -293,7 +293,7 @@ namespace LiftingGear_Windows.DAL
                     }
                 }
             }
-            catch (Exception ex) { string msg = ex.Message; CommonMethods.LogError(msg, "StandardType.Sync()", showMessage: false); savedRecords = 0; }
+            catch (Exception ex) { string msg = ex.Message; CommonMethods.LogError(msg, "StandardType.Sync()", false); savedRecords = 0; }
             finally { }
 
             return savedRecords;

@@ -59,7 +59,7 @@ namespace LiftingGear_Windows.DAL
                 // The audit stamping above must run first, since the list is written as it stands.
                 insertedItems = SQLite.BulkInsert(TABLE_NAME, list);
             }
-            catch (Exception ex) { string msg = ex.Message; Classes.CommonMethods.LogError(msg, "Standard.BulkInsertUpdate()", showMessage: false); }
+            catch (Exception ex) { string msg = ex.Message; Classes.CommonMethods.LogError(msg, "Standard.BulkInsertUpdate()", false); }
             finally { }
 
             return insertedItems;
@@ -120,7 +120,7 @@ namespace LiftingGear_Windows.DAL
                     affectedRows = model.Id > 0 ? affectedRows + 1 : affectedRows;
                 }
             }
-            catch (Exception ex) { string msg = ex.Message; Classes.CommonMethods.LogError(msg, "Standard.InsertUpdate()", showMessage: false); }
+            catch (Exception ex) { string msg = ex.Message; Classes.CommonMethods.LogError(msg, "Standard.InsertUpdate()", false); }
             finally { }
 
             return affectedRows;
@@ -188,7 +188,7 @@ namespace LiftingGear_Windows.DAL
                 var lstStandard = new List<StandardModel>();
                 lstStandard = SQLite.GetAll<StandardModel>(TABLE_NAME, model); return lstStandard;
             }
-            catch (Exception ex) { string msg = ex.Message; Classes.CommonMethods.LogError(msg, "Standard.Get()", showMessage: false); return null; }
+            catch (Exception ex) { string msg = ex.Message; Classes.CommonMethods.LogError(msg, "Standard.Get()", false); return null; }
             finally { }
         }
 
@@ -212,7 +212,7 @@ namespace LiftingGear_Windows.DAL
                 lstStandard = SQLite.GetUnsync<StandardModel>(TABLE_NAME);
                 return lstStandard;
             }
-            catch (Exception ex) { string msg = ex.Message; Classes.CommonMethods.LogError(msg, "Standard.GetUnsync()", showMessage: false); return null; }
+            catch (Exception ex) { string msg = ex.Message; Classes.CommonMethods.LogError(msg, "Standard.GetUnsync()", false); return null; }
             finally { }
         }
 
@@ -244,7 +244,7 @@ namespace LiftingGear_Windows.DAL
                     response = res;
                 }
             }
-            catch (Exception ex) { string msg = ex.Message; Classes.CommonMethods.LogError(msg, "Standard.Fetch()", showMessage: false); }
+            catch (Exception ex) { string msg = ex.Message; Classes.CommonMethods.LogError(msg, "Standard.Fetch()", false); }
             finally { }
 
             return response;
@@ -312,7 +312,7 @@ namespace LiftingGear_Windows.DAL
                     }
                 }
             }
-            catch (Exception ex) { string msg = ex.Message; Classes.CommonMethods.LogError(msg, "Standard.Sync()", showMessage: false); savedRecords = 0; }
+            catch (Exception ex) { string msg = ex.Message; Classes.CommonMethods.LogError(msg, "Standard.Sync()", false); savedRecords = 0; }
             finally { }
 
             return savedRecords;

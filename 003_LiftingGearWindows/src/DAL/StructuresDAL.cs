@@ -93,7 +93,7 @@ namespace LiftingGear_Windows.DAL
                     model.CreatedBy = model.CreatedBy != null ? model.CreatedBy : GetLoginParameter.UserId;
                     // The local id returned by the insert is written back onto the model, so the
                     // caller sees the new id.
-                    model.LocalStructureId = SQLite.Insert<StructureDataModel>(TABLE_NAME, model, returnInsertedId: true);
+                    model.LocalStructureId = SQLite.Insert<StructureModel>(TABLE_NAME, model, returnInsertedId: true);
                     result = model.LocalStructureId > 0 ? result + 1 : result;
                 }
             }
@@ -214,7 +214,7 @@ namespace LiftingGear_Windows.DAL
             var result = 0;
             try
             {
-                var copy = CommonMethods.CopyToList2(list);
+                var copy = CommonMethods.CopyToList<StructureModel>(list);
 
                 foreach (var item in copy)
                 {

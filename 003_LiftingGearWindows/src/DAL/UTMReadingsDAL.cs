@@ -198,7 +198,7 @@ namespace LiftingGear_Windows.DAL
             var result = 0;
             try
             {
-                var copy = CommonMethods.CopyToLists(list);
+                var copy = CommonMethods.CopyToList<UTMReadingModel>(list);
 
                 foreach (var item in copy)
                 {

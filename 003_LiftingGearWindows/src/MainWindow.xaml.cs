@@ -1,0 +1,106 @@
+using LiftingGear_Windows.Classes;
+using LiftingGear_Windows.ViewModels;
+using LiftingGear_Windows.Views;
+using MaterialDesignThemes.Wpf;
+using System;
+using System.Collections.Generic;
+using System.Windows;
+using System.Windows.Controls;
+
+namespace LiftingGear_Windows
+{
+    /// <summary>
+    /// Interaction logic for MainWindow.xaml
+    /// </summary>
+    public partial class MainWindow : Window
+    {
+        /// <summary>
+        /// Alerts writes every notification here.
+        /// </summary>
+        public static Snackbar snackbar;
+
+        private MainViewModel vm;
+
+        /// <summary>
+        /// Screens covered by OpenContentScreen, the latest on top; NavigateBack returns to them.
+        /// </summary>
+        private Stack<UserControl> screens = new Stack<UserControl>();
+
+        /// <summary>
+        /// The snackbar and Application.MainWindow are set before the view model is made, because
+        /// its constructor may already start loading data that notifies and focuses this window.
+        /// </summary>
+        public MainWindow()
+        {
+            InitializeComponent();
+            // After a login, frmLogin would otherwise stay Application.MainWindow.
+            Application.Current.MainWindow = this;
+            snackbar = mainSnackbar;
+            snackbar.MessageQueue = new SnackbarMessageQueue();
+
+            vm = new MainViewModel();
+            vm.OnDataFetched += Vm_OnDataChanged;
+            vm.OnDataInitialized += Vm_OnDataChanged;
+            vm.OnDataRefresh += Vm_OnDataChanged;
+            DataContext = vm;
+        }
+
+        /// <summary>
+        /// The pushed screen keeps its state, so going back shows it as it was left.
+        /// </summary>
+        public void OpenContentScreen(UserControl screen)
+        {
+            if (ccContent.Content is UserControl current)
+                screens.Push(current);
+            ccContent.Content = screen;
+        }
+
+        /// <summary>
+        /// With nothing to go back to, the content area is emptied, since there is no home screen
+        /// yet.
+        /// </summary>
+        public void NavigateBack()
+        {
+            ccContent.Content = screens.Count > 0 ? screens.Pop() : null;
+        }
+
+        public void RefreshSyncInfo()
+        {
+            vm.SyncInfo = CommonMethods.GetSyncInfo();
+        }
+
+        /// <summary>
+        /// Screens read their data when they are created, so the current one is created again. An
+        /// editor opened over a list (something on the stack) is left alone, so an automatic sync
+        /// does not throw away unsaved input.
+        /// </summary>
+        private void Vm_OnDataChanged(object sender, EventArgs e)
+        {
+            if (ccContent.Content == null || screens.Count > 0) return;
+            ccContent.Content = Activator.CreateInstance(ccContent.Content.GetType());
+        }
+
+        /// <summary>
+        /// The selection is cleared at once, so the same entry can be chosen again; the cleared
+        /// selection raises this handler again with nothing selected.
+        /// </summary>
+        private void lbMenu_SelectionChanged(object sender, SelectionChangedEventArgs e)
+        {
+            ListBoxItem item = lbMenu.SelectedItem as ListBoxItem;
+            if (item == null) return;
+            vm.OnMenuClick(item);
+            lbMenu.SelectedItem = null;
+
+            if (item == miFetch)
+                vm.FetchCommand.Execute(null);
+            else if (item == miSync)
+                vm.SyncCommand.Execute(null);
+            else if (item == miErrorLogs)
+                new frmErrorLogs().ShowDialog();
+            else if (item == miBackupRestore)
+                new frmBackupRestore().ShowDialog();
+            else if (item == miUserGuide)
+                new OpenUserGuidePdf().OpenPdfForUserGuide();
+        }
+    }
+}

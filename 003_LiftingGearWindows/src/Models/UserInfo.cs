@@ -1,0 +1,7 @@
+namespace LiftingGear_Windows.Models
+{
+    public class UserInfo
+    {
+        public string Id { get; set; }
+    }
+}
