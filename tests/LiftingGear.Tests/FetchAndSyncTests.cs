@@ -1,0 +1,72 @@
+using System.Collections.Generic;
+using System.Data.SQLite;
+using System.Linq;
+using DORVERIX.Entities;
+using LiftingGear_Windows;
+using LiftingGear_Windows.Classes;
+using LiftingGear_Windows.DAL;
+using Xunit;
+using Zentanor.RennoVo.SQLiteManager;
+
+namespace LiftingGear.Tests
+{
+    /// <summary>
+    /// Fetch and sync steps through the program's DAL classes against the server stand-in.
+    /// </summary>
+    [Collection("server")]
+    public class FetchAndSyncTests
+    {
+        public FetchAndSyncTests(ServerStandIn server)
+        {
+            SQLiteHelper.Connect();
+            CommonMethods.SaveAppSettings("", "", server.Url);
+            Globals.BASE_URL = CommonMethods.GetAppSettings().ServerUrl;
+            new Jobs().Clear();
+            new StandardType().Clear();
+        }
+
+        [Fact]
+        public void FetchedJobsLandInTheLocalTableAndAFetchAgainReplacesThem()
+        {
+            var jobs = new Jobs();
+            var fetched = jobs.Fetch("any-user").Jobs;
+            Assert.NotEmpty(fetched);
+
+            jobs.BulkInsertUpdate(fetched);
+            jobs.BulkInsertUpdate(jobs.Fetch("any-user").Jobs);
+
+            var stored = SQLite.GetAll<JobModel>("Job");
+            Assert.Equal(fetched.Count, stored.Count);
+            Assert.Equal(fetched[0].JobNumber, stored.Single(j => j.JobNo == fetched[0].JobNo).JobNumber);
+        }
+
+        [Fact]
+        public void FetchedReferenceListIsReadThroughItsListProperty()
+        {
+            var response = new StandardType().Fetch(maxRecords: 1000);
+
+            Assert.True(response.Success);
+            Assert.NotEmpty(response.StandardTypes);
+            Assert.Equal(response.StandardTypes.Count, new StandardType().BulkInsertUpdate(response.StandardTypes));
+            Assert.Equal(response.StandardTypes.Count, new StandardType().Get().Count);
+        }
+
+        [Fact]
+        public void ChangedJobColourIsUploadedAndThenCountsAsSynced()
+        {
+            var jobs = new Jobs();
+            jobs.BulkInsertUpdate(jobs.Fetch("any-user").Jobs);
+            int jobNo = SQLite.GetAll<JobModel>("Job").First().JobNo;
+            SQLiteHelper.ExecuteQuery("UPDATE Job SET CertifiedEquipmentColor = @Color, IsUpdated = 1 WHERE JobNo = @JobNo",
+                new List<SQLiteParameter> { new SQLiteParameter("@Color", "Blue"), new SQLiteParameter("@JobNo", jobNo) });
+
+            // As DataProcessor.SyncUnsyncedJobColors sends them.
+            var unsynced = SQLite.GetUnsync<JobModel>("Job");
+            Assert.Single(unsynced);
+            Assert.Equal(1, jobs.Sync(unsynced));
+
+            Assert.Empty(SQLite.GetUnsync<JobModel>("Job"));
+            Assert.Equal("Blue", jobs.Fetch("any-user").Jobs.Single(j => j.JobNo == jobNo).CertifiedEquipmentColor);
+        }
+    }
+}
