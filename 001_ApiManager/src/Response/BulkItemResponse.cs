@@ -233,5 +233,8 @@ namespace ApiManager.Response
         /// </summary>
         public List<CorrectiveActionsResponse> CorrectiveActions { get; set; }
         public List<InspectionItemsUnitsModel> InspItemsUnitList { get; set; }
+        public List<CraneLiftingMediaModel> CraneLiftingMediaList { get; set; }
+        public List<ContainerEquipmentModel> ContainerEquipmentList { get; set; }
+        public List<UTIReadingsModel> UTIReadingList { get; set; }
     }
 }

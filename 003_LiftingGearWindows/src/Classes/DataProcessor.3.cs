@@ -181,8 +181,8 @@ namespace LiftingGear_Windows.Classes
             total += AppendPendingCount(pendingDetails, "Piping Visual", CountUtgPendingByStatus("SELECT COUNT(*) FROM UTGInspections WHERE SubCategoryId = 73 AND IFNULL(SyncStatus,'') = 'NOT SYNCED'"));
             // The pictures table is counted once for both subcategories 71 and 73.
             total += AppendPendingCount(pendingDetails, "UTG / Piping Pictures", CountUtgPendingByStatus("SELECT COUNT(*) FROM UTG_InspectionItem_Pictures WHERE IFNULL(SyncStatus,'') = 'NOT SYNCED'"));
-            total += AppendPendingSyncCount<DataModel.DailyMeetingModel>(pendingDetails, "Daily Meetings", "DailyMeeting");
-            total += AppendPendingSyncCount<DataModel.DailyMeetingPicturesModel>(pendingDetails, "Daily Meeting Pictures", "Daily_Meeting_Pictures");
+            total += AppendPendingSyncCount<DailyMeetingModel>(pendingDetails, "Daily Meetings", "DailyMeeting");
+            total += AppendPendingSyncCount<DailyMeetingPicturesModel>(pendingDetails, "Daily Meeting Pictures", "Daily_Meeting_Pictures");
             total += AppendPendingSyncCount<DORVERIX.Entities.IRATAHoursModel>(pendingDetails, "IRATA Hours", "IRATAHours");
             total += AppendPendingSyncCount<DORVERIX.Entities.WorkScopeModel>(pendingDetails, "Work Scope", "DailyWrokScope");
             total += AppendPendingSyncCount<DORVERIX.Entities.TimeSheetModel>(pendingDetails, "Time Sheet", "TimeSheet");

@@ -109,7 +109,7 @@ namespace LiftingGear_Windows.Classes
 
                 // Only page 1, with a page size of 10000, is requested to rebuild the local list
                 // after the clear.
-                var response = new Locations().Fetch(FetchDataParam.rigId, pageNo: 1, pageSize: 10000);
+                var response = new Locations().Fetch(FetchDataParam.rigId, 1, 10000);
                 if (response.LocationList.Count > 0)
                 {
                     new Locations().BulkInsertUpdate(response.LocationList);
@@ -266,11 +266,11 @@ namespace LiftingGear_Windows.Classes
             // FetchProgress's finally block. A second click during a run is therefore refused.
             if (FetchDataParam.isFetchInProgress)
             {
-                InformUI("Fetch is already running. Please wait for it to complete or cancel it from the progress window.");
+                InformUI("Fetch is already running. Please wait for it to complete or cancel it from the progress window.", false);
                 return;
             }
 
-            if (!EnsureInternetAvailableForServerOperation("Fetch", showProgress: true))
+            if (!EnsureInternetAvailableForServerOperation("Fetch", showMessage: true))
             {
                 return;
             }
@@ -357,52 +357,52 @@ namespace LiftingGear_Windows.Classes
 
                 // The order of these calls is the fetch order. Every call receives startFetchStep
                 // and breakRequest, so each step is judged against the resume point.
-                RunFetchStep(fetchSessionId, ref currentFetchStage, Models.FetchStep.SubCategories, "Fetching Sub Categories", startFetchStep, breakRequest, () => new SubCategories().FetchSubCategories());
-                RunFetchStep(fetchSessionId, ref currentFetchStage, Models.FetchStep.CorrectiveActionStatus, "Fetching Corrective Action Status", startFetchStep, breakRequest, () => new CorrectiveActionStatusModel().FetchActionStatus());
-                RunFetchStep(fetchSessionId, ref currentFetchStage, Models.FetchStep.InspectionResultOptions, "Fetching Inspection Result Options", startFetchStep, breakRequest, () => new InspectionResult().FetchInspectionResults());
-                RunFetchStep(fetchSessionId, ref currentFetchStage, Models.FetchStep.Rigs, "Fetching Rigs", startFetchStep, breakRequest, () => new Rigs().Fetch(FetchDataParam.clientId));
-                RunFetchStep(fetchSessionId, ref currentFetchStage, Models.FetchStep.JobEquipment, "Fetching Job Equipment", startFetchStep, breakRequest, () => new Job_Equipment().Fetch());
-                RunFetchStep(fetchSessionId, ref currentFetchStage, Models.FetchStep.Jobs, "Fetching Jobs", startFetchStep, breakRequest, () => new Jobs().Fetch(FetchDataParam.clientId));
-                RunFetchStep(fetchSessionId, ref currentFetchStage, Models.FetchStep.Clients, "Fetching Clients", startFetchStep, breakRequest, () => new Clients().Fetch());
-                RunFetchStep(fetchSessionId, ref currentFetchStage, Models.FetchStep.InspectionUnits, "Fetching Inspection Units", startFetchStep, breakRequest, () => new InspectionUnits().Fetch());
-                RunFetchStep(fetchSessionId, ref currentFetchStage, Models.FetchStep.CategoryTypes, "Fetching Category Types", startFetchStep, breakRequest, () => new CategoryTypes().Fetch());
-                RunFetchStep(fetchSessionId, ref currentFetchStage, Models.FetchStep.Categories, "Fetching Categories", startFetchStep, breakRequest, () => new CategoryModel().Fetch());
-                RunFetchStep(fetchSessionId, ref currentFetchStage, Models.FetchStep.ItemTypes, "Fetching Item Types", startFetchStep, breakRequest, () => new ItemType().FetchAndSaveItemType());
-                RunFetchStep(fetchSessionId, ref currentFetchStage, Models.FetchStep.ItemTypeCategories, "Fetching Item Type Categories", startFetchStep, breakRequest, () => new ItemTypeCategory().Fetch());
-                RunFetchStep(fetchSessionId, ref currentFetchStage, Models.FetchStep.InspectionPrompts, "Fetching Inspection Prompts", startFetchStep, breakRequest, () => new InspectionPrompts().Fetch());
-                RunFetchStep(fetchSessionId, ref currentFetchStage, Models.FetchStep.Criticality, "Fetching Criticality List", startFetchStep, breakRequest, () => new CriticalityModel().FetchCriticality());
-                RunFetchStep(fetchSessionId, ref currentFetchStage, Models.FetchStep.Sections, "Fetching Sections", startFetchStep, breakRequest, () => new SectionModel().FetchSections());
-                RunFetchStep(fetchSessionId, ref currentFetchStage, Models.FetchStep.Manufacturers, "Fetching Manufacturers", startFetchStep, breakRequest, () => new Manufacturer().FetchAndSaveManufacturer());
-                RunFetchStep(fetchSessionId, ref currentFetchStage, Models.FetchStep.ItemTypeManufacturers, "Fetching Item Type Manufacturers", startFetchStep, breakRequest, () => new Item_Type_Manufacturer().Fetch());
-                RunFetchStep(fetchSessionId, ref currentFetchStage, Models.FetchStep.PipeDetails, "Fetching Pipe Details", startFetchStep, breakRequest, () => new PipeDetails().FetchAndSavePipeDetails());
-                RunFetchStep(fetchSessionId, ref currentFetchStage, Models.FetchStep.PipeInspectionTools, "Fetching Pipe Inspection Tools", startFetchStep, breakRequest, () => new PipeInspectionTools().FetchAndSavePipeInspectionTools());
-                RunFetchStep(fetchSessionId, ref currentFetchStage, Models.FetchStep.StandardTypes, "Fetching Standard Types", startFetchStep, breakRequest, () => new StandardType().FetchAndStandardType());
-                RunFetchStep(fetchSessionId, ref currentFetchStage, Models.FetchStep.Standards, "Fetching Standards", startFetchStep, breakRequest, () => new StandardModel().FetchAndStandard());
+                RunFetchStep(fetchSessionId, ref currentFetchStage, Models.FetchStep.SubCategories, "Fetching Sub Categories", startFetchStep, breakRequest, () => FetchSubCategory(fetchSessionId, ref currentFetchStage, ref currentProgress, progressPerItem));
+                RunFetchStep(fetchSessionId, ref currentFetchStage, Models.FetchStep.CorrectiveActionStatus, "Fetching Corrective Action Status", startFetchStep, breakRequest, () => FetchCorrectiveActionStatus(fetchSessionId, ref currentFetchStage, ref currentProgress, progressPerItem));
+                RunFetchStep(fetchSessionId, ref currentFetchStage, Models.FetchStep.InspectionResultOptions, "Fetching Inspection Result Options", startFetchStep, breakRequest, () => FetchInspectionResultOption(fetchSessionId, ref currentFetchStage, ref currentProgress, progressPerItem));
+                RunFetchStep(fetchSessionId, ref currentFetchStage, Models.FetchStep.Rigs, "Fetching Rigs", startFetchStep, breakRequest, () => FetchRigs(fetchSessionId, ref currentFetchStage, ref currentProgress, progressPerItem));
+                RunFetchStep(fetchSessionId, ref currentFetchStage, Models.FetchStep.JobEquipment, "Fetching Job Equipment", startFetchStep, breakRequest, () => FetchJobEquipment(fetchSessionId, ref currentFetchStage, ref currentProgress, progressPerItem));
+                RunFetchStep(fetchSessionId, ref currentFetchStage, Models.FetchStep.Jobs, "Fetching Jobs", startFetchStep, breakRequest, () => FetchJobs(fetchSessionId, ref currentFetchStage, ref currentProgress, progressPerItem));
+                RunFetchStep(fetchSessionId, ref currentFetchStage, Models.FetchStep.Clients, "Fetching Clients", startFetchStep, breakRequest, () => FetchClients(fetchSessionId, ref currentFetchStage, ref currentProgress, progressPerItem));
+                RunFetchStep(fetchSessionId, ref currentFetchStage, Models.FetchStep.InspectionUnits, "Fetching Inspection Units", startFetchStep, breakRequest, () => FetchInspectionUnit(fetchSessionId, ref currentFetchStage, ref currentProgress, progressPerItem));
+                RunFetchStep(fetchSessionId, ref currentFetchStage, Models.FetchStep.CategoryTypes, "Fetching Category Types", startFetchStep, breakRequest, () => FetchCategoryTypes(fetchSessionId, ref currentFetchStage, ref currentProgress, progressPerItem));
+                RunFetchStep(fetchSessionId, ref currentFetchStage, Models.FetchStep.Categories, "Fetching Categories", startFetchStep, breakRequest, () => FetchCategories(fetchSessionId, ref currentFetchStage, ref currentProgress, progressPerItem));
+                RunFetchStep(fetchSessionId, ref currentFetchStage, Models.FetchStep.ItemTypes, "Fetching Item Types", startFetchStep, breakRequest, () => FetchItemTypes(fetchSessionId, ref currentFetchStage, ref currentProgress, progressPerItem));
+                RunFetchStep(fetchSessionId, ref currentFetchStage, Models.FetchStep.ItemTypeCategories, "Fetching Item Type Categories", startFetchStep, breakRequest, () => new ItemTypeCategory().BulkInsertUpdate(new ItemTypeCategory().Fetch(0, 0)));
+                RunFetchStep(fetchSessionId, ref currentFetchStage, Models.FetchStep.InspectionPrompts, "Fetching Inspection Prompts", startFetchStep, breakRequest, () => new InspectionPrompts().BulkInsertUpdate(new InspectionPrompts().Fetch(1, 10000).InspectionPromptList));
+                RunFetchStep(fetchSessionId, ref currentFetchStage, Models.FetchStep.Criticality, "Fetching Criticality List", startFetchStep, breakRequest, () => new Criticality().BulkInsertUpdate(new Criticality().Fetch(1, 10000).CriticalityList));
+                RunFetchStep(fetchSessionId, ref currentFetchStage, Models.FetchStep.Sections, "Fetching Sections", startFetchStep, breakRequest, () => new Sections().BulkInsertUpdate(new Sections().Fetch().SectionDatalist));
+                RunFetchStep(fetchSessionId, ref currentFetchStage, Models.FetchStep.Manufacturers, "Fetching Manufacturers", startFetchStep, breakRequest, () => new Manufacturer().BulkInsertUpdate(new Manufacturer().Fetch(1, 10000, 0, "ManufactureId", "ASC").ManufactureList));
+                RunFetchStep(fetchSessionId, ref currentFetchStage, Models.FetchStep.ItemTypeManufacturers, "Fetching Item Type Manufacturers", startFetchStep, breakRequest, () => new ItemTypeManufacturer().BulkInsertUpdate(new ItemTypeManufacturer().Fetch(1, 10000).ItemType_M_List));
+                RunFetchStep(fetchSessionId, ref currentFetchStage, Models.FetchStep.PipeDetails, "Fetching Pipe Details", startFetchStep, breakRequest, () => new PipeDetail().BulkInsertUpdate(new PipeDetail().Fetch(1, 10000).PipeDetailsList));
+                RunFetchStep(fetchSessionId, ref currentFetchStage, Models.FetchStep.PipeInspectionTools, "Fetching Pipe Inspection Tools", startFetchStep, breakRequest, () => new PipeInspectionTool().BulkInsertUpdate(new PipeInspectionTool().Fetch(GetLoginParameter.UserId, 1, 10000).PipeInspectionToolList));
+                RunFetchStep(fetchSessionId, ref currentFetchStage, Models.FetchStep.StandardTypes, "Fetching Standard Types", startFetchStep, breakRequest, () => new StandardType().BulkInsertUpdate(new StandardType().Fetch(1, 10000).StandardTypes));
+                RunFetchStep(fetchSessionId, ref currentFetchStage, Models.FetchStep.Standards, "Fetching Standards", startFetchStep, breakRequest, () => new Standards().BulkInsertUpdate(new Standards().Fetch(1, 10000).Standards));
                 // Inspectors and job inspectors form one step. If the second call throws, the
                 // first has already saved its data.
-                RunFetchStep(fetchSessionId, ref currentFetchStage, Models.FetchStep.Inspectors, "Fetching Inspectors and Job Inspectors", startFetchStep, breakRequest, () => { new Inspector().FetchAndSaveInspectors(); new JobInspector().FetchAndSaveInspectors(); });
-                RunFetchStep(fetchSessionId, ref currentFetchStage, Models.FetchStep.SuspectAreas, "Fetching Suspect Areas", startFetchStep, breakRequest, () => new LiftingGear_Windows.DAL.SuspectedAreas().FetchSuspectedAreasAfterLogin());
-                RunFetchStep(fetchSessionId, ref currentFetchStage, Models.FetchStep.AssetInventory, "Fetching Asset Inventory", startFetchStep, breakRequest, () => new AssetInventory().FetchAndSaveInspectors());
-                RunFetchStep(fetchSessionId, ref currentFetchStage, Models.FetchStep.RACategory, "Fetching RA Category", startFetchStep, breakRequest, () => new RA_Category().FetchAndSaveRA_Category());
-                RunFetchStep(fetchSessionId, ref currentFetchStage, Models.FetchStep.RAEquipType, "Fetching RA Equip Type", startFetchStep, breakRequest, () => new LiftingGear_Windows.DAL.RA_Equip_Type().FetchAndSaveRA_Equip_Type());
-                RunFetchStep(fetchSessionId, ref currentFetchStage, Models.FetchStep.CraneLiftingMedia, "Fetching Crane Lifting Media", startFetchStep, breakRequest, () => new CraneLiftingMedia().Fetch());
-                RunFetchStep(fetchSessionId, ref currentFetchStage, Models.FetchStep.UTIItems, "Fetching UTI Items", startFetchStep, breakRequest, () => new UTI_HINT_ITEM().FetchAndSave());
-                RunFetchStep(fetchSessionId, ref currentFetchStage, Models.FetchStep.InspectionItems, "Fetching Inspection Items", startFetchStep, breakRequest, () => new InspectionItem().Fetch());
-                RunFetchStep(fetchSessionId, ref currentFetchStage, Models.FetchStep.Well, "Fetching Well", startFetchStep, breakRequest, () => new Wells().FetchAndSave());
-                RunFetchStep(fetchSessionId, ref currentFetchStage, Models.FetchStep.OrganizationSettings, "Fetching Organization Settings", startFetchStep, breakRequest, () => new OrganizationSettings().FetchAndSave());
-                RunFetchStep(fetchSessionId, ref currentFetchStage, Models.FetchStep.Locations, "Fetching Locations", startFetchStep, breakRequest, () => new Locations().Fetch(FetchDataParam.rigId));
-                RunFetchStep(fetchSessionId, ref currentFetchStage, Models.FetchStep.DailyMeetings, "Fetching Daily Meetings and Work Scope", startFetchStep, breakRequest, () => new DailyMeeting().FetchAndSaveDailyMeeting());
-                RunFetchStep(fetchSessionId, ref currentFetchStage, Models.FetchStep.UTMInspections, "Fetching UTM Inspections", startFetchStep, breakRequest, () => new UTMInspection().FetchAndSave());
-                RunFetchStep(fetchSessionId, ref currentFetchStage, Models.FetchStep.UTGInspections, "Fetching UTG / Piping Visual Inspections", startFetchStep, breakRequest, () => new UTGInspectionDAL().FetchAndSave());
-                RunFetchStep(fetchSessionId, ref currentFetchStage, Models.FetchStep.SOP, "Fetching SOP and Reporting Office Options", startFetchStep, breakRequest, () => new SOP().FetchAndSaveSOP());
-                RunFetchStep(fetchSessionId, ref currentFetchStage, Models.FetchStep.IRATAHours, "Fetching IRATA Hours", startFetchStep, breakRequest, () => new IRATAHoursModel().FetchIRATAHours());
-                RunFetchStep(fetchSessionId, ref currentFetchStage, Models.FetchStep.TimeSheets, "Fetching Time Sheets", startFetchStep, breakRequest, () => new TimeSheetMasterModel().FetchTimeSheetMaster());
+                RunFetchStep(fetchSessionId, ref currentFetchStage, Models.FetchStep.Inspectors, "Fetching Inspectors and Job Inspectors", startFetchStep, breakRequest, () => { new Inspector().BulkInsertUpdate(new Inspector().Fetch(FetchDataParam.jobNo, 1, 10000).inspectorList); new JobInspector().BulkInsertUpdate(new JobInspector().Fetch(FetchDataParam.rigId, FetchDataParam.jobNo, 1, 10000).JobInspectorList); });
+                RunFetchStep(fetchSessionId, ref currentFetchStage, Models.FetchStep.SuspectAreas, "Fetching Suspect Areas", startFetchStep, breakRequest, () => new LiftingGear_Windows.DAL.SuspectedAreas().BulkInsertUpdate(new LiftingGear_Windows.DAL.SuspectedAreas().Fetch(1, 10000).suspectAreaList));
+                RunFetchStep(fetchSessionId, ref currentFetchStage, Models.FetchStep.AssetInventory, "Fetching Asset Inventory", startFetchStep, breakRequest, () => new AssetInventoryDAL().BulkInsertUpdate(new AssetInventoryDAL().Fetch(1, 10000).AssetInventoryList));
+                RunFetchStep(fetchSessionId, ref currentFetchStage, Models.FetchStep.RACategory, "Fetching RA Category", startFetchStep, breakRequest, () => new RACategoryDAL().BulkInsertUpdate(new RACategoryDAL().Fetch(1, 10000).RACategories));
+                RunFetchStep(fetchSessionId, ref currentFetchStage, Models.FetchStep.RAEquipType, "Fetching RA Equip Type", startFetchStep, breakRequest, () => new RAEquipTypeDAL().BulkInsertUpdate(new RAEquipTypeDAL().Fetch(1, 10000).RAEquipTypes));
+                RunFetchStep(fetchSessionId, ref currentFetchStage, Models.FetchStep.CraneLiftingMedia, "Fetching Crane Lifting Media", startFetchStep, breakRequest, () => new CraneLifingMediaDAL().BulkInsertUpdate(new CraneLifingMediaDAL().Fetch(1, 10000).CraneLiftingMediaList));
+                RunFetchStep(fetchSessionId, ref currentFetchStage, Models.FetchStep.UTIItems, "Fetching UTI Items", startFetchStep, breakRequest, () => new UTIItemsDAL().BulkInsertUpdate(new UTIItemsDAL().Fetch().ItemsList));
+                RunFetchStep(fetchSessionId, ref currentFetchStage, Models.FetchStep.InspectionItems, "Fetching Inspection Items", startFetchStep, breakRequest, () => FetchInspectionItems(fetchSessionId, ref currentFetchStage));
+                RunFetchStep(fetchSessionId, ref currentFetchStage, Models.FetchStep.Well, "Fetching Well", startFetchStep, breakRequest, () => new Well().BulkInsertUpdate(new Well().Fetch(FetchDataParam.rigId).WellList));
+                RunFetchStep(fetchSessionId, ref currentFetchStage, Models.FetchStep.OrganizationSettings, "Fetching Organization Settings", startFetchStep, breakRequest, () => new OrganizationSetting().BulkInsertUpdate(new OrganizationSetting().Fetch().OrganizationSettings));
+                RunFetchStep(fetchSessionId, ref currentFetchStage, Models.FetchStep.Locations, "Fetching Locations", startFetchStep, breakRequest, () => new Locations().BulkInsertUpdate(new Locations().Fetch(FetchDataParam.rigId).LocationList));
+                RunFetchStep(fetchSessionId, ref currentFetchStage, Models.FetchStep.DailyMeetings, "Fetching Daily Meetings and Work Scope", startFetchStep, breakRequest, () => FetchDailyMeetings());
+                RunFetchStep(fetchSessionId, ref currentFetchStage, Models.FetchStep.UTMInspections, "Fetching UTM Inspections", startFetchStep, breakRequest, () => new UTMInspectionDAL().BulkInsertUpdate(MapToUTMInspectionModel(new UTMInspectionDAL().Fetch(FetchDataParam.rigId, FetchDataParam.jobNo).UTM_Item_InspectionsList)));
+                RunFetchStep(fetchSessionId, ref currentFetchStage, Models.FetchStep.UTGInspections, "Fetching UTG / Piping Visual Inspections", startFetchStep, breakRequest, () => ReloadUtgAndPipingFromServer());
+                RunFetchStep(fetchSessionId, ref currentFetchStage, Models.FetchStep.SOP, "Fetching SOP and Reporting Office Options", startFetchStep, breakRequest, () => { new SOPDAL().BulkInsertUpdate(new SOPDAL().Fetch(FetchDataParam.jobNo).sopList); new OptionSetDAL().BulkInsertUpdate(new OptionSetDAL().Fetch(10000)); });
+                RunFetchStep(fetchSessionId, ref currentFetchStage, Models.FetchStep.IRATAHours, "Fetching IRATA Hours", startFetchStep, breakRequest, () => new IRATAHoursDAL().BulkInsertUpdate(new IRATAHoursDAL().Fetch(GetLoginParameter.SystemUser?.InspectorId ?? 0).InspIRATAExpList));
+                RunFetchStep(fetchSessionId, ref currentFetchStage, Models.FetchStep.TimeSheets, "Fetching Time Sheets", startFetchStep, breakRequest, () => new TimeSheetDAL().BulkInsertUpdate(new TimeSheetDAL().Fetch(FetchDataParam.jobNo).TimeSheetList));
                 // Both time-sheet calls are registered under FetchStep.TimeSheets, so master and
                 // asset fetches share one step for resume and progress.
-                RunFetchStep(fetchSessionId, ref currentFetchStage, Models.FetchStep.TimeSheets, "Fetching TimeSheet Assets", startFetchStep, breakRequest, () => new TimeSheetAssetModel().FetchTimeSheetAsset());
-                RunFetchStep(fetchSessionId, ref currentFetchStage, Models.FetchStep.InternalRigLocations, "Fetching Internal Rig Locations", startFetchStep, breakRequest, () => new InternalRigLocation().FetchAndSaveInternalRigLocation(FetchDataParam.rigId));
-                RunFetchStep(fetchSessionId, ref currentFetchStage, Models.FetchStep.TestsPerformed, "Fetching Tests Performed", startFetchStep, breakRequest, () => new TestsPerformedModel().FetchTestsPerformed());
-                RunFetchStep(fetchSessionId, ref currentFetchStage, Models.FetchStep.ItemTests, "Fetching Item Tests", startFetchStep, breakRequest, () => new TestsPerformed().FetchItemTest());
+                RunFetchStep(fetchSessionId, ref currentFetchStage, Models.FetchStep.TimeSheets, "Fetching TimeSheet Assets", startFetchStep, breakRequest, () => new TimeSheetDAL().Get(null).ForEach(ts => new TimeSheetAssetInventoryDAL().BulkInsertUpdate(new TimeSheetAssetInventoryDAL().Fetch(ts.TimeSheetId))));
+                RunFetchStep(fetchSessionId, ref currentFetchStage, Models.FetchStep.InternalRigLocations, "Fetching Internal Rig Locations", startFetchStep, breakRequest, () => new InternalRigLocation().BulkInsertUpdate(new InternalRigLocation().Fetch(FetchDataParam.rigId).InternalRigLocationList));
+                RunFetchStep(fetchSessionId, ref currentFetchStage, Models.FetchStep.TestsPerformed, "Fetching Tests Performed", startFetchStep, breakRequest, () => new TestPerformedDAL().BulkInsertUpdate(new TestPerformedDAL().Fetch().TestsList));
+                RunFetchStep(fetchSessionId, ref currentFetchStage, Models.FetchStep.ItemTests, "Fetching Item Tests", startFetchStep, breakRequest, () => new ItemTestsDAL().BulkInsertUpdate(new ItemTestsDAL().Fetch().ItemTestsList));
 
                 // API warnings do not fail the fetch. They only change the completion message, and
                 // the session is still completed.
@@ -436,7 +436,7 @@ namespace LiftingGear_Windows.Classes
                 }
 
                 CloseProgressBarSafely();
-                InformUI("Fetch was cancelled. You can resume it later from the last saved checkpoint.");
+                InformUI("Fetch was cancelled. You can resume it later from the last saved checkpoint.", false);
                 OnCancelled?.Invoke(null, null);
             }
             catch (Exception ex)
@@ -458,6 +458,72 @@ namespace LiftingGear_Windows.Classes
                 _activeFetchSessionId = 0;
                 _activeFetchStage = string.Empty;
             }
+        }
+
+        /// <summary>
+        /// Downloads the job's inspection items page by page and saves each page with its
+        /// pictures, results, corrective actions, media and readings. A page is recorded as the
+        /// last successful one only after it is saved, so a cancelled or failed fetch resumes
+        /// from the next page.
+        /// </summary>
+        private void FetchInspectionItems(int fetchSessionId, ref string currentFetchStage)
+        {
+            int startPage = GetInspectionItemsStartPage();
+            int pageSize = InspectionItemsFetchPageSize;
+            int lastSuccessfulPage = IsInspectionItemsResumeRequested() ? FetchDataParam.resumeInspectionItemsLastSuccessfulPage : 0;
+            int totalPages = IsInspectionItemsResumeRequested() ? FetchDataParam.resumeInspectionItemsTotalPages : 0;
+            int inspectionItemsTotalRecords = 0;
+            int totalItems = 0, totalItemPics = 0, totalInspResult = 0, totalResults = 0;
+            int totalCorActions = 0, totalCorActionPics = 0, totalCraneLiftingMedia = 0, totalUTIReadings = 0;
+
+            _fetchSessionDAL.UpdateResumeSupport(fetchSessionId, true);
+            int endPage = (totalPages > 0) ? totalPages : startPage;
+            for (int pageNumber = startPage; pageNumber <= endPage; pageNumber++)
+            {
+                ThrowIfFetchCancellationRequested();
+                BulkItemsListResponse inspectionItemsResponse = FetchInspectionItemsPageOrThrow(fetchSessionId, ref currentFetchStage, pageNumber, pageSize, totalPages, lastSuccessfulPage);
+                if (inspectionItemsResponse.TotalRecords > 0)
+                    inspectionItemsTotalRecords = inspectionItemsResponse.TotalRecords;
+
+                // The page count comes from the first response of a fresh run; an empty result
+                // still counts as one page.
+                if (totalPages <= 0)
+                {
+                    totalPages = Math.Max(1, CalculateTotalPages(inspectionItemsTotalRecords, pageSize));
+                    endPage = totalPages;
+                }
+
+                ThrowIfFetchCancellationRequested();
+                SaveInspectionItemsPage(fetchSessionId, ref currentFetchStage, pageNumber, totalPages, lastSuccessfulPage,
+                    inspectionItemsResponse, ref totalItems, ref totalItemPics, ref totalInspResult, ref totalResults,
+                    ref totalCorActions, ref totalCorActionPics, ref totalCraneLiftingMedia, ref totalUTIReadings);
+                ThrowIfFetchCancellationRequested();
+
+                lastSuccessfulPage = pageNumber;
+                FetchDataParam.resumeInspectionItemsLastSuccessfulPage = lastSuccessfulPage;
+                UpdateFetchSessionStage(fetchSessionId, ref currentFetchStage, "Inspection Items page " + pageNumber.ToString() + " saved successfully", pageNumber, totalPages, lastSuccessfulPage);
+            }
+            _fetchSessionDAL.UpdateResumeSupport(fetchSessionId, false);
+            FetchDataParam.ResetFetchResumeState();
+
+            InformUI(totalItems.ToString() + "/" + inspectionItemsTotalRecords.ToString() + " Inspection Items Fetched Successfully.", true);
+        }
+
+        /// <summary>
+        /// Downloads the job's daily meetings with their pictures and the project planning work
+        /// scope, replacing the rows already stored for them.
+        /// </summary>
+        private void FetchDailyMeetings()
+        {
+            List<DailyMeetingModel> dailyMeetings = new DailyMeetingDAL().Fetch(FetchDataParam.jobNo).DailyMeetingList ?? new List<DailyMeetingModel>();
+            List<DailyMeetingPicturesModel> dailyMeetingPics = dailyMeetings.Where(dm => dm.DailyMeetingPictures != null).SelectMany(dm => dm.DailyMeetingPictures).ToList();
+            RemoveExistingDailyMeetingData(dailyMeetings, dailyMeetingPics);
+            SaveListInBatches(dailyMeetings, 250, batch => new DailyMeetingDAL().BulkInsertUpdate(batch));
+            SaveListInBatches(dailyMeetingPics, 100, batch => new DailyMeetingPictures().BulkInsertUpdate(batch));
+
+            List<WorkScopeModel> workScopes = new WorkScopeDAL().Fetch(FetchDataParam.jobNo).DailyWorkScopeList ?? new List<WorkScopeModel>();
+            RemoveExistingWorkScopeData(workScopes);
+            SaveListInBatches(workScopes, 250, batch => new WorkScopeDAL().BulkInsertUpdate(batch));
         }
     }
 }
