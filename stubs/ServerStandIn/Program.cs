@@ -333,7 +333,8 @@ class StandIn
 
     /// <summary>
     /// Stores one posted record: a positive server id replaces (merges into) the stored record
-    /// with that id, otherwise the record gets a new id. Inline base64 files are kept and their
+    /// with that id (an unknown one is refused with ErrorOccured), otherwise the record gets a
+    /// new id. Inline base64 files are kept and their
     /// URLs written into the record and the result.
     /// </summary>
     JObject Save(string kind, JObject posted, string baseUrl)
@@ -342,11 +343,19 @@ class StandIn
         var id = Num(Text(posted, idField));
         var records = Records(kind);
         var record = id > 0 ? records.FirstOrDefault(o => Num(Text(o, idField)) == id) : null;
+        if (id > 0 && record == null)
+        {
+            // An update of a record the server does not hold (deleted there, or never stored) is
+            // refused, and nothing is stored.
+            var refused = Result(Text(posted, "SyncId") ?? id.ToString(), id.ToString(), kind);
+            refused["ErrorOccured"] = true;
+            refused["ErrorMessage"] = $"{kind} record {id} does not exist on the server.";
+            return refused;
+        }
         if (record == null)
         {
             records.Add(record = (JObject)posted.DeepClone());
-            if (id <= 0)
-                Set(record, idField, id = ++_lastId);
+            Set(record, idField, id = ++_lastId);
         }
         else
             record.Merge(posted, new JsonMergeSettings

@@ -277,19 +277,24 @@ namespace Zentanor.RennoVo.SQLiteManager
         }
 
         /// <summary>
-        /// Writes the server id into FIELD_NAME of the row whose SyncId is whereCondition and marks
-        /// the row synced (IsUpdated = 0, where the table has that column). retValue is not used.
+        /// Writes the server id into FIELD_NAME of the row the server's SyncId names and marks the
+        /// row synced (IsUpdated = 0, where the table has that column). The DAL Sync methods send a
+        /// new row's local key as its SyncId, whatever its stored SyncId holds, so a row with no
+        /// SyncId of its own ("0", empty or null) is found by its key; other rows by their SyncId.
+        /// retValue is not used.
         /// </summary>
         public static int UpdateSyncResult(string TABLE_NAME, string FIELD_NAME, object newValue, object whereCondition, object retValue = null)
         {
             string table = Table(TABLE_NAME);
             string synced = Columns(table).Names.Contains("IsUpdated") ? ", [IsUpdated] = 0" : "";
+            string key = Columns(table).Key;
+            string byKey = key == null ? "" : " OR ([" + key + "] = @whereCondition AND IFNULL([SyncId], '0') IN ('0', ''))";
             var parameters = new List<SQLiteParameter>
             {
                 new SQLiteParameter("@newValue", ToDb(newValue)),
                 new SQLiteParameter("@whereCondition", ToDb(whereCondition))
             };
-            return SQLiteHelper.ExecuteQuery("UPDATE [" + table + "] SET [" + FIELD_NAME.Trim() + "] = @newValue" + synced + " WHERE [SyncId] = @whereCondition", parameters);
+            return SQLiteHelper.ExecuteQuery("UPDATE [" + table + "] SET [" + FIELD_NAME.Trim() + "] = @newValue" + synced + " WHERE [SyncId] = @whereCondition" + byKey, parameters);
         }
 
         /// <summary>
