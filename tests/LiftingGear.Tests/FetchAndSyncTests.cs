@@ -6,6 +6,7 @@ using LiftingGear_Windows;
 using LiftingGear_Windows.Classes;
 using LiftingGear_Windows.DAL;
 using Xunit;
+using LiftingGear_Windows.Models;
 using Zentanor.RennoVo.SQLiteManager;
 
 namespace LiftingGear.Tests
@@ -23,6 +24,9 @@ namespace LiftingGear.Tests
             Globals.BASE_URL = CommonMethods.GetAppSettings().ServerUrl;
             new Jobs().Clear();
             new StandardType().Clear();
+            new InspectionItem().Clear();
+            new CorrectiveActions().Clear();
+            new SyncResult().SaveAll(new List<SyncResult>());
         }
 
         [Fact]
@@ -67,6 +71,52 @@ namespace LiftingGear.Tests
 
             Assert.Empty(SQLite.GetUnsync<JobModel>("Job"));
             Assert.Equal("Blue", jobs.Fetch("any-user").Jobs.Single(j => j.JobNo == jobNo).CertifiedEquipmentColor);
+        }
+            [Fact]
+        public void PagedItemDownloadReportsTotalRecordsAndLandsEveryItemOnce()
+        {
+            var items = new InspectionItem();
+            var first = items.Fetch(1, 1, 1, 1);
+            Assert.Equal(2, first.TotalRecords);
+            var second = items.Fetch(1, 1, 2, 1);
+
+            foreach (var page in new[] { first, second })
+                items.BulkInsertUpdate(CommonMethods.CopyToList<InspectionItemModel>(page.InspectionItems));
+
+            var stored = items.Get();
+            Assert.Equal(new[] { "BS-017", "WRS-001" }, stored.Select(i => i.SerialNo).OrderBy(s => s));
+            Assert.Equal(new[] { 501, 502 }, stored.Select(i => i.ItemId).OrderBy(i => i));
+        }
+
+        [Fact]
+        public void NewCorrectiveActionIsUploadedGetsItsServerIdAndCountsAsSynced()
+        {
+            var actions = new CorrectiveActions();
+            actions.InsertUpdate(new CorrectiveActionsModel { ItemID = 501 });
+            SyncDetail before = CommonMethods.GetSyncInfo();
+            Assert.Equal(1, before.TotalCorrectiveActions);
+            Assert.Equal(0, before.SyncedCorrectiveActions);
+
+            Assert.Equal(1, actions.Sync(actions.Get()));
+
+            var stored = Assert.Single(actions.Get());
+            Assert.True(stored.carID > 0);
+            Assert.Equal(0, stored.IsUpdated);
+            Assert.Equal(1, CommonMethods.GetSyncInfo().SyncedCorrectiveActions);
+        }
+
+        [Fact]
+        public void RefusedUploadLeavesTheActionUnsyncedAndKeepsTheError()
+        {
+            var actions = new CorrectiveActions();
+            actions.InsertUpdate(new CorrectiveActionsModel { carID = 999999, ItemID = 501 });
+
+            Assert.Equal(0, actions.Sync(actions.Get()));
+
+            Assert.Equal(1, actions.Count(unSync: true));
+            var error = Assert.Single(new SyncResult().GetAll());
+            Assert.True(error.ErrorOccured);
+            Assert.Contains("999999", error.ErrorMessage);
         }
     }
 }
