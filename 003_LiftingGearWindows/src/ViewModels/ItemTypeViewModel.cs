@@ -225,7 +225,7 @@ namespace LiftingGear_Windows.ViewModels
             progressBar.Show();
 
 
-            ItemTypeRequestModel apiModel = PopupModel.ItemType.CopyTo<ItemTypeRequestModel>();
+            ItemTypeRequestModel apiModel = CommonMethods.CopyTo<ItemTypeRequestModel>(PopupModel.ItemType);
             apiModel.SyncId = PopupModel.ItemType.Id;
             apiModel.CategoryId = selectedItems.Select(x => x.ID).ToList();
             apiModel.ModifiedBy = GetLoginParameter.UserId;
@@ -525,7 +525,7 @@ namespace LiftingGear_Windows.ViewModels
 
 
 
-                    ItemTypeRequestModel apiModel = PopupModel.ItemType.CopyTo<ItemTypeRequestModel>();
+                    ItemTypeRequestModel apiModel = CommonMethods.CopyTo<ItemTypeRequestModel>(PopupModel.ItemType);
                     apiModel.SyncId = PopupModel.ItemType.Id;
                     apiModel.CategoryId = selectedItems.Select(x => x.ID).ToList();
                     // The local row count plus the sync result decides the message. For one saved
