@@ -217,7 +217,7 @@ namespace LiftingGear_Windows.ViewModels
             CategoryTypes = new CategoryType().Get(null);
             AllItemTypes = new List<ItemTypeModel>();
             AllItemTypes = new ItemType().Get(null).OrderBy(x => x.Name).ToList();
-            ItemTypes = CommonMethods.CopyToList(AllItemTypes);
+            ItemTypes = CommonMethods.CopyToList<ItemTypeModel>(AllItemTypes);
             // When opened for one item type, the categories are narrowed to that type's category,
             // that type is preselected and the screen runs as a popup.
             if (_itemType != null)
