@@ -292,13 +292,26 @@ namespace LiftingGear_Windows.ViewModels
             ApplyPagination();
         }
 
+        private frmAddEditLocation AddEditForm;
+
         private void ExecuteEditCommand(object obj)
         {
+            CurrentModel = (LocationModel)obj;
+            EditMode = true;
+
+            AddEditForm = new frmAddEditLocation();
+            AddEditForm.DataContext = this;
+            AddEditForm.ShowDialog();
         }
 
         private void ExecuteAddCommand(object obj)
         {
-            
+            CurrentModel = new LocationModel();
+            EditMode = false;
+
+            AddEditForm = new frmAddEditLocation();
+            AddEditForm.DataContext = this;
+            AddEditForm.ShowDialog();
         }
 
         private void ExecuteSaveCommand(object obj)
@@ -442,6 +455,9 @@ namespace LiftingGear_Windows.ViewModels
                     {
                         // LoadData rebuilds the bound collection, so it must run on the UI thread.
                         LoadData();
+                        // Only the list opens the form itself; other callers close theirs on
+                        // OnCompleted.
+                        AddEditForm?.Close();
                     });
                     
                     // This assignment and OnCompleted run on the worker thread, so handlers of
