@@ -62,7 +62,7 @@ namespace LiftingGear_Windows.ViewModels
             BackCommand = new RelayCommand(ExecuteBackCommand);
 
             ItemsCollection = new ObservableCollection<PipeDetailModel>();
-            ItemsList = new PipeDetail().Get();
+            ItemsList = new PipeDetail().Get(null);
 
             foreach (var item in ItemsList)
             {

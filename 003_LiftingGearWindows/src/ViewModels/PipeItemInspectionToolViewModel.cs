@@ -61,7 +61,7 @@ namespace LiftingGear_Windows.ViewModels
             SaveCommand = new RelayCommand(ExecuteSaveCommand);
             BackCommand = new RelayCommand(ExecuteBackCommand);
 
-            ItemsList = new PipeInspectionTool().Get();
+            ItemsList = new PipeInspectionTool().Get(null);
 
             foreach (var item in ItemsList)
             {

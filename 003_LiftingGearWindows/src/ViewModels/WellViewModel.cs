@@ -46,7 +46,7 @@ namespace LiftingGear_Windows.ViewModels
             ItemsCollection = new ObservableCollection<WellModel>();
             // Loads every stored well into the bound collection while the view model is being
             // constructed.
-            ItemsList = new Well().Get();
+            ItemsList = new Well().Get(null);
 
             foreach (var d in ItemsList)
             {
@@ -58,7 +58,11 @@ namespace LiftingGear_Windows.ViewModels
 
         private void ExecuteEditCommand(object obj)
         {
-            
+            CurrentModel = (WellModel)obj;
+
+            frmAddEditPipeDetail window = new frmAddEditPipeDetail();
+            window.DataContext = this;
+            window.ShowDialog();
         }
 
    

@@ -34,9 +34,8 @@ namespace LiftingGear_Windows.Views
         {
             if (this.DataContext != null)
             {
-                // DataContext must be a PipeDetailViewModel or null, otherwise this cast throws on
-                // load.
-                var Vm1 = (PipeDetailViewModel)this.DataContext;
+                // The form is also opened for wells, with a WellViewModel; Vm1 is then null.
+                var Vm1 = this.DataContext as PipeDetailViewModel;
             }
         }
 
