@@ -99,6 +99,22 @@ namespace LiftingGear_Windows
                 new frmErrorLogs().ShowDialog();
             else if (item == miBackupRestore)
                 new frmBackupRestore().ShowDialog();
+            else if (item == miLocations)
+                OpenContentScreen(new UserControls.ucLocations());
+            else if (item == miItemTypes)
+                OpenContentScreen(new UserControls.ucItemTypes());
+            else if (item == miItemTypeManufacturers)
+                OpenContentScreen(new UserControls.ucItemTypeManufacturers());
+            else if (item == miStandards)
+                OpenContentScreen(new UserControls.ucStandards());
+            else if (item == miStandardTypes)
+                OpenContentScreen(new UserControls.ucStandardTypes());
+            else if (item == miPipeDetails)
+                OpenContentScreen(new UserControls.ucPipeDetails());
+            else if (item == miWells)
+                OpenContentScreen(new UserControls.ucWells());
+            else if (item == miPipeItemInspectionTools)
+                OpenContentScreen(new UserControls.ucPipeItemInspectionTools());
             else if (item == miUserGuide)
                 new OpenUserGuidePdf().OpenPdfForUserGuide();
         }

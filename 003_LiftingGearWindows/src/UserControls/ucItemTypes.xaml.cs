@@ -10,6 +10,12 @@ namespace LiftingGear_Windows.UserControls
         public ucItemTypes()
         {
             InitializeComponent();
+
+            // The list makes its own view model, so MainWindow can open it (or make it again after
+            // a fetch or sync) with the plain constructor; Back returns to the previous screen.
+            ItemTypeViewModel vm = new ItemTypeViewModel(null);
+            vm.OnBackPressed += (s, e) => ((MainWindow)Application.Current.MainWindow).NavigateBack();
+            DataContext = vm;
         }
 
         /// <summary>

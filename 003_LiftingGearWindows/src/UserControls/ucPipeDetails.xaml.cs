@@ -17,11 +17,17 @@ namespace LiftingGear_Windows.UserControls
     {
         /// <summary>
         /// InitializeComponent must run before any named element such as btnBack or listItems is
-        /// touched. The list binds to the DataContext's Items.
+        /// touched. The list binds to the view model's ItemsCollection.
         /// </summary>
         public ucPipeDetails()
         {
             InitializeComponent();
+
+            // The list makes its own view model, so MainWindow can open it (or make it again after
+            // a fetch or sync) with the plain constructor; Back returns to the previous screen.
+            PipeDetailViewModel vm = new PipeDetailViewModel();
+            vm.OnBackPressed += (s, e) => ((MainWindow)Application.Current.MainWindow).NavigateBack();
+            DataContext = vm;
         }
     }
 }

@@ -17,11 +17,17 @@ namespace LiftingGear_Windows.UserControls
     {
         /// <summary>
         /// InitializeComponent creates btnBack and listItems from the XAML, and those fields are
-        /// null until it runs. The list shows Items from the inherited DataContext.
+        /// null until it runs. The list shows the view model's ItemsCollection.
         /// </summary>
         public ucPipeItemInspectionTools()
         {
             InitializeComponent();
+
+            // The list makes its own view model, so MainWindow can open it (or make it again after
+            // a fetch or sync) with the plain constructor; Back returns to the previous screen.
+            PipeItemInspectionToolViewModel vm = new PipeItemInspectionToolViewModel();
+            vm.OnBackPressed += (s, e) => ((MainWindow)Application.Current.MainWindow).NavigateBack();
+            DataContext = vm;
         }
     }
 }

@@ -23,6 +23,12 @@ namespace LiftingGear_Windows.UserControls
         public ucStandardTypes()
         {
             InitializeComponent();
+
+            // The list makes its own view model, so MainWindow can open it (or make it again after
+            // a fetch or sync) with the plain constructor; Back returns to the previous screen.
+            StandardTypeViewModel vm = new StandardTypeViewModel();
+            vm.OnBackPressed += (s, e) => ((MainWindow)Application.Current.MainWindow).NavigateBack();
+            DataContext = vm;
         }
 
         /// <summary>

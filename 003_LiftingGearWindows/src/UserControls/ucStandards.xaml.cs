@@ -22,6 +22,12 @@ namespace LiftingGear_Windows.UserControls
         public ucStandards()
         {
             InitializeComponent();
+
+            // The list makes its own view model, so MainWindow can open it (or make it again after
+            // a fetch or sync) with the plain constructor; Back returns to the previous screen.
+            StandardsViewModel vm = new StandardsViewModel();
+            vm.OnBackPressed += (s, e) => ((MainWindow)Application.Current.MainWindow).NavigateBack();
+            DataContext = vm;
         }
 
         /// <summary>
