@@ -38,6 +38,14 @@ namespace MaterialDesignThemes.Wpf
             add => AddHandler(DeleteClickEvent, value);
             remove => RemoveHandler(DeleteClickEvent, value);
         }
+
+        /// <summary>The stand-in draws no delete icon: a click on a deletable chip is its delete click.</summary>
+        protected override void OnClick()
+        {
+            base.OnClick();
+            if (IsDeletable)
+                RaiseEvent(new RoutedEventArgs(DeleteClickEvent, this));
+        }
     }
 
     public class Snackbar : ContentControl
