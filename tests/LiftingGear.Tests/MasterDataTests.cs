@@ -1,0 +1,189 @@
+using System.Collections.Generic;
+using System.Linq;
+using ApiManager.Requests;
+using DORVERIX.Entities;
+using LiftingGear_Windows;
+using LiftingGear_Windows.Classes;
+using LiftingGear_Windows.DAL;
+using LiftingGear_Windows.ViewModels;
+using Xunit;
+using LiftingGear_Windows.Models;
+using Zentanor.RennoVo.SQLiteManager;
+
+namespace LiftingGear.Tests
+{
+    /// <summary>
+    /// The master lists and their add and edit forms. The lists whose view model opens a window as
+    /// it is made (item types, manufacturers, pipe details, pipe inspection tools) are saved here
+    /// through the DAL calls their view model's save makes.
+    /// </summary>
+    [Collection("server")]
+    public class MasterDataTests
+    {
+        public MasterDataTests(ServerStandIn server)
+        {
+            SQLiteHelper.Connect();
+            CommonMethods.SaveAppSettings("", "", server.Url);
+            Globals.BASE_URL = CommonMethods.GetAppSettings().ServerUrl;
+            new Locations().Clear();
+            new ItemType().Clear();
+            new ItemTypeCategory().Clear();
+            new Manufacturer().Clear();
+            new ItemTypeManufacturer().Clear();
+            new Standards().Clear();
+            new StandardType().Clear();
+            new SOPDAL().Clear();
+            new PipeDetail().Clear();
+            new PipeInspectionTool().Clear();
+            new Well().Clear();
+            new SyncResult().SaveAll(new List<SyncResult>());
+        }
+
+        [Fact]
+        public void LocationListFiltersByKeywordAndPages()
+        {
+            foreach (var name in new[] { "Deck A", "Pump Room", "Deck B" })
+                new Locations().InsertUpdate(new LocationModel { LocationName = name });
+
+            var vm = new LocationViewModel();
+            vm.PageSize = 2;
+            Assert.Equal(2, vm.TotalPages);
+            Assert.Equal(new[] { "Deck A", "Deck B" }, vm.ItemsCollection.Select(x => x.LocationName));
+            vm.NextPageCommand.Execute(null);
+            Assert.Equal("Pump Room", Assert.Single(vm.ItemsCollection).LocationName);
+
+            vm.Keyword = "deck";
+            Assert.Equal(1, vm.CurrentPage);
+            Assert.Equal(new[] { "Deck A", "Deck B" }, vm.ItemsCollection.Select(x => x.LocationName));
+        }
+
+        [Fact]
+        public void NewItemTypeIsSyncedWithItsCategoriesAndGetsItsServerId()
+        {
+            // As ItemTypeViewModel's save writes it and sends it.
+            var db = new ItemType();
+            var model = new ItemTypeModel { Name = "Shackle", CategoryTypeId = 1, IsNew = true };
+            Assert.Equal(1, db.InsertUpdate(model));
+            model.SyncId = model.Id.ToString();
+            model.ItemTypeID = db.GetMaxItemTypeID() + 1;
+            db.InsertUpdate(model);
+            new ItemTypeCategory().InsertUpdate(new ItemTypeCategoryModel { CategoryId = 3, ItemtypeId = model.ItemTypeID, LocalItemTypeId = model.Id });
+
+            var request = CommonMethods.CopyTo<ItemTypeRequestModel>(model);
+            request.SyncId = model.Id;
+            request.CategoryId = new List<int> { 3 };
+            Assert.Equal(1, db.Sync(new List<ItemTypeRequestModel> { request }));
+
+            var stored = Assert.Single(db.Get(null));
+            Assert.True(stored.ItemTypeID > 100000);
+            Assert.Equal(0, stored.IsUpdated);
+            Assert.Equal(stored.ItemTypeID, Assert.Single(new ItemTypeCategory().Get(null)).ItemtypeId);
+        }
+
+        [Fact]
+        public void NewManufacturerIsSyncedAndItsItemTypeLinkTakesTheServerId()
+        {
+            // As ItemTypeManufacturerViewModel's save writes it and sends it.
+            var db = new Manufacturer();
+            var model = new ManufacturerModel { ManufactureName = "Crosby", Address = "Tulsa" };
+            Assert.Equal(1, db.InsertUpdate(model));
+            model.SyncId = model.Id.ToString();
+            model.ManufactureId = db.GetMaxManufacturerID() + 1;
+            model.IsNew = true;
+            db.InsertUpdate(model);
+            new ItemTypeManufacturer().InsertUpdate(new ItemTypeManufacturerModel { ItemTypeId = 7, LocalManId = model.Id, ManufacturerId = model.ManufactureId, SyncId = model.Id.ToString() });
+
+            var request = CommonMethods.CopyTo<ManufacturerRequestModel>(model);
+            request.SyncId = model.Id;
+            request.ItemTypeIdList = new List<int> { 7 };
+            Assert.Equal(1, db.Sync(new List<ManufacturerRequestModel> { request }));
+
+            var stored = Assert.Single(db.Get(null));
+            Assert.True(stored.ManufactureId > 100000);
+            Assert.Equal(0, stored.IsUpdated);
+            Assert.Equal(stored.ManufactureId, Assert.Single(new ItemTypeManufacturer().Get(null)).ManufacturerId);
+        }
+
+        [Fact]
+        public void SavedStandardIsSyncedAndListedWithItsTypeUnderItsKeyword()
+        {
+            new StandardType().InsertUpdate(new StandardTypeModel { StandardID = 4, StandardName = "Lifting" });
+
+            var vm = new StandardsViewModel(new ItemTypeModel { ItemTypeID = 12 });
+            vm.CurrentModel.Name = "EN 13889";
+            vm.CurrentModel.Standardtypeid = 4;
+            Assert.Equal(2, vm.SaveStandard(vm.CurrentModel));
+
+            var list = new StandardsViewModel();
+            list.Keyword = "13889";
+            var row = Assert.Single(list.ItemsCollection);
+            Assert.Equal("Lifting", row.StandardType.StandardName);
+            Assert.Equal(12, row.Standard.ItemtypeID);
+            Assert.True(row.Standard.StandardID > 100000);
+            Assert.Empty(new Standards().GetUnsync());
+        }
+
+        [Fact]
+        public void SavedStandardTypeIsSyncedAndListedUnderItsKeyword()
+        {
+            var vm = new StandardTypeViewModel();
+            vm.CurrentModel.StandardName = "Offshore";
+            Assert.Equal(2, vm.SaveStandardType(vm.CurrentModel));
+
+            var list = new StandardTypeViewModel();
+            list.Keyword = "offs";
+            Assert.True(Assert.Single(list.ItemsCollection).StandardID > 100000);
+            Assert.Empty(new StandardType().GetUnsync());
+        }
+
+        [Fact]
+        public void SavedSopIsKeptForItsItemTypeAndSynced()
+        {
+            var vm = new SOPViewModel(new ItemTypeModel { ItemTypeID = 12 }, "1");
+            vm.CurrentModel.SOP = "Check the pin before each lift";
+            Assert.Equal(2, vm.SaveSOP(vm.CurrentModel));
+
+            var stored = Assert.Single(new SOPDAL().Get(new SOPModel { ItemtypeId = 12 }));
+            Assert.True(stored.SopId > 100000);
+            Assert.Equal(0, stored.IsUpdated);
+        }
+
+        [Fact]
+        public void NewPipeDetailIsSyncedAndGetsItsServerId()
+        {
+            // As PipeDetailViewModel's save writes it and sends it.
+            var model = new PipeDetailModel { PipeOD = "5", Grade = "S-135", Range = "2" };
+            Assert.Equal(1, new PipeDetail().InsertUpdate(model));
+            var request = CommonMethods.CopyTo<PipeDetailRequestModel>(model);
+            request.SyncId = model.Id;
+            Assert.Equal(1, new PipeDetail().Sync(new List<PipeDetailRequestModel> { request }));
+
+            var stored = Assert.Single(new PipeDetail().Get(null));
+            Assert.True(stored.PipeDetailId > 100000);
+            Assert.Equal("S-135", stored.Grade);
+        }
+
+        [Fact]
+        public void NewPipeInspectionToolIsSyncedAndGetsItsServerId()
+        {
+            // As PipeItemInspectionToolViewModel's save writes it and sends it.
+            var model = new PipeInspectionToolModel { Name = "EMI unit", Model = "X2" };
+            Assert.Equal(1, new PipeInspectionTool().InsertUpdate(model));
+            var request = CommonMethods.CopyTo<PipeInspectionToolRequest>(model);
+            request.SyncId = model.Id;
+            Assert.Equal(1, new PipeInspectionTool().Sync(new List<PipeInspectionToolRequest> { request }));
+
+            var stored = Assert.Single(new PipeInspectionTool().Get(null));
+            Assert.True(stored.InspectionToolId > 100000);
+            Assert.Equal("X2", stored.Model);
+        }
+
+        [Fact]
+        public void WellListShowsTheStoredWells()
+        {
+            new Well().InsertUpdate(new WellModel { WellNUmber = "W-7" });
+
+            Assert.Equal("W-7", Assert.Single(new WellViewModel().ItemsCollection).WellNUmber);
+        }
+    }
+}
