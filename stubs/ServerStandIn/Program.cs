@@ -392,6 +392,9 @@ class StandIn
                     Set(measurement, "UTGMeasurementId", ++_lastId);
                 Set(measurement, "UTGInspectionId", id);
             }
+        // As in the seed, each internal rig location has its location, which the client fetches again after a save.
+        if (kind == "INTERNAL_RIG_LOCATIONS" && !Records("LOCATIONS").Any(o => Num(Text(o, "InternalRigLocationId")) == id))
+            Records("LOCATIONS").Add(new JObject { ["LocationId"] = ++_lastId, ["LocationName"] = Get(record, "Name"), ["RigId"] = Get(record, "RigId"), ["InternalRigLocationId"] = id });
         return result;
     }
 

@@ -26,6 +26,7 @@ namespace LiftingGear.Tests
             CommonMethods.SaveAppSettings("", "", server.Url);
             Globals.BASE_URL = CommonMethods.GetAppSettings().ServerUrl;
             new Locations().Clear();
+            new InternalRigLocation().Clear();
             new ItemType().Clear();
             new ItemTypeCategory().Clear();
             new Manufacturer().Clear();
@@ -55,6 +56,28 @@ namespace LiftingGear.Tests
             vm.Keyword = "deck";
             Assert.Equal(1, vm.CurrentPage);
             Assert.Equal(new[] { "Deck A", "Deck B" }, vm.ItemsCollection.Select(x => x.LocationName));
+        }
+
+        [Fact]
+        public void AddedLocationIsUploadedAndListedAgainAfterTheRigsLocationsAreFetched()
+        {
+            // As LocationViewModel's save in add mode writes it, sends it and reloads the rig's
+            // locations from the server.
+            FetchDataParam.rigId = 1;
+            var internalLocation = new InternalRigLocationModel { Name = "Mud room" };
+            new InternalRigLocation().InsertUpdate(internalLocation);
+            new Locations().InsertUpdate(new LocationModel { LocationName = "Mud room", InternalRigLocationId = internalLocation.LocalId, LocalInternalLocationId = internalLocation.LocalId, RigId = 1 });
+            internalLocation.RigId = FetchDataParam.rigId;
+            internalLocation.SyncId = internalLocation.LocalId.ToString();
+            var request = new LocationRequestModel { InternalRigLocationList = new List<InternalRigLocationModel> { internalLocation } };
+            Assert.Equal(1, new InternalRigLocation().Sync(request));
+            new Locations().Clear();
+            new Locations().BulkInsertUpdate(new Locations().Fetch(FetchDataParam.rigId, 1, 10000).LocationList);
+
+            var vm = new LocationViewModel();
+            vm.Keyword = "mud";
+            Assert.True(Assert.Single(vm.ItemsCollection).InternalRigLocationId > 100000);
+            Assert.Empty(SQLite.GetUnsyncLocation<InternalRigLocationModel>("InternalRigLocation"));
         }
 
         [Fact]
