@@ -193,17 +193,17 @@ namespace LiftingGear_Windows.ViewModels
             {
                 SetProperty(ref _keyword, value);
 
-                // Case-insensitive substring match across the listed text columns. An empty
-                // keyword matches every row.
+                // Case-insensitive substring match across the listed text columns; a column left
+                // empty counts as "". An empty keyword matches every row.
                 List<PipeDetailModel> filteredItems = ItemsList
                     .Where(x =>
-                    x.PipeOD.ToLower().Contains(value.ToLower()) ||
-                    x.Grade.ToLower().Contains(value.ToLower()) ||
-                    x.Range.ToLower().Contains(value.ToLower()) ||
-                    x.WeightlbOrft.ToLower().Contains(value.ToLower()) ||
-                    x.NomWallThickness.ToLower().Contains(value.ToLower()) ||
-                    x.ThreadConnections.ToLower().Contains(value.ToLower()) ||
-                    x.ToolJointOD.ToLower().Contains(value.ToLower())
+                    (x.PipeOD ?? "").ToLower().Contains(value.ToLower()) ||
+                    (x.Grade ?? "").ToLower().Contains(value.ToLower()) ||
+                    (x.Range ?? "").ToLower().Contains(value.ToLower()) ||
+                    (x.WeightlbOrft ?? "").ToLower().Contains(value.ToLower()) ||
+                    (x.NomWallThickness ?? "").ToLower().Contains(value.ToLower()) ||
+                    (x.ThreadConnections ?? "").ToLower().Contains(value.ToLower()) ||
+                    (x.ToolJointOD ?? "").ToLower().Contains(value.ToLower())
                     ).ToList();
 
                 ItemsCollection.Clear();

@@ -189,9 +189,9 @@ namespace LiftingGear_Windows.ViewModels
                 SetProperty(ref _keyword, value);
 
                 // Case-insensitive match on model or name only, always filtered from the full list
-                // loaded at start.
+                // loaded at start; a field left empty matches only an empty keyword.
                 List<PipeInspectionToolModel> filteredItems = ItemsList
-                    .Where(x => x.Model.ToLower().Contains(value.ToLower()) || x.Name.ToLower().Contains(value.ToLower()))
+                    .Where(x => (x.Model ?? "").ToLower().Contains(value.ToLower()) || (x.Name ?? "").ToLower().Contains(value.ToLower()))
                     .ToList();
 
                 ItemsCollection.Clear();
