@@ -116,7 +116,7 @@ namespace LiftingGear_Windows.Classes
                         new frmMessageBox { Message = "PDF created successfully.", BoxTitle = "Inspection Management System", SubmitText = "Ok", CancelText = "Cancel" }.ShowDialog();
                         // Runs after the message box is dismissed and opens the file in the
                         // default PDF viewer.
-                        Process.Start(file);
+                        Process.Start(new ProcessStartInfo(file) { UseShellExecute = true });
                     });
                 }
                 catch (Exception ex)
