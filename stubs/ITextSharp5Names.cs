@@ -15,6 +15,11 @@ namespace iTextSharp.text
             public static BaseColor WHITE => BaseColor.White;
         }
 
+        extension(Chunk)
+        {
+            public static Chunk NEWLINE => Chunk.Newline;
+        }
+
         extension(Font)
         {
             /// <summary>iText 5's nested enum Font.FontFamily, as the port's int family values.</summary>
