@@ -99,6 +99,7 @@ namespace LiftingGear_Windows
                 new frmErrorLogs().ShowDialog();
             else if (item == miBackupRestore)
                 new frmBackupRestore().ShowDialog();
+            else if (item == miCorrectiveActions) OpenContentScreen(new UserControls.ucCorrectiveActions());
             else if (item == miUserGuide)
                 new OpenUserGuidePdf().OpenPdfForUserGuide();
         }
