@@ -115,6 +115,8 @@ namespace LiftingGear_Windows
                 OpenContentScreen(new UserControls.ucWells());
             else if (item == miPipeItemInspectionTools)
                 OpenContentScreen(new UserControls.ucPipeItemInspectionTools());
+            else if (item == miCorrectiveActions)
+                OpenContentScreen(new UserControls.ucCorrectiveActions());
             else if (item == miUserGuide)
                 new OpenUserGuidePdf().OpenPdfForUserGuide();
         }
