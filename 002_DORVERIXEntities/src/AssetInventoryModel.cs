@@ -61,6 +61,8 @@ namespace DORVERIX.Entities
         string _calRange;
         bool _isKitBoxHeader;
         bool _isSelectedForGrid;
+        string _probeType;
+        string _probeTypeSN;
         #endregion
 
         #region Public properties
@@ -355,6 +357,21 @@ namespace DORVERIX.Entities
         {
             get { return _calRange; }
             set { SetProperty(ref _calRange, value); }
+        }
+
+        /// <summary>
+        /// Probe details of eddy current equipment; AssetInventoryDAL adds their columns.
+        /// </summary>
+        public string ProbeType
+        {
+            get { return _probeType; }
+            set { SetProperty(ref _probeType, value); }
+        }
+
+        public string ProbeTypeSN
+        {
+            get { return _probeTypeSN; }
+            set { SetProperty(ref _probeTypeSN, value); }
         }
         #endregion
 
