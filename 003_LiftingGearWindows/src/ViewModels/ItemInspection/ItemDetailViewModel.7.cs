@@ -27,7 +27,7 @@ namespace LiftingGear_Windows.ViewModels.ItemInspection
         {
             unitDialogUFI = new frmUFIUnitAddDialog();
             
-            var vm = new AssetInventoryViewModel(editMode: false, editAsset: "Consumable");
+            var vm = new AssetInventoryViewModel(false, "Consumable");
             // OnCompleted is marshalled onto the UI dispatcher because the dialog and the message
             // box must be touched on the UI thread. The dialog closes for any sender, but the
             // confirmation and reload happen only when an AssetInventoryModel comes back.
