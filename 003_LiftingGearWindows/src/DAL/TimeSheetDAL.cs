@@ -177,6 +177,10 @@ namespace LiftingGear_Windows.DAL
 
                         // Copies the server TimeSheetId onto the local row that has this SyncId.
                         SQLite.UpdateSyncResult(TABLE_NAME, "TimeSheetId", item.EntityId, item.SyncId);
+                        // Asset links made before the sheet had a server id take it now, so their
+                        // own sync sends them under it.
+                        SQLiteHelper.ExecuteQuery("UPDATE TimeSheetAssetInventory SET TimeSheetId = @entityId WHERE (TimeSheetId IS NULL OR TimeSheetId = 0) AND LocalTimeSheetId IN (SELECT LocalId FROM TimeSheet WHERE TimeSheetId = @entityId)",
+                            false, true, new List<SQLiteParameter> { new SQLiteParameter("@entityId", item.EntityId) });
 
                         // Update TimeSheetId in list
                         var updated = list.FirstOrDefault(x => x.SyncId == item.SyncId);

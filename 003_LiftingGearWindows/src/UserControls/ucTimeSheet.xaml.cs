@@ -1,6 +1,7 @@
 using LiftingGear_Windows.Classes;
 using LiftingGear_Windows.Models;
 using LiftingGear_Windows.UserControls.TimeSheet;
+using LiftingGear_Windows.ViewModels;
 
 using System.Windows;
 using System.Windows.Controls;
@@ -13,11 +14,16 @@ namespace LiftingGear_Windows.UserControls
 	public partial class ucTimeSheet : UserControl
     {
         /// <summary>
-        /// Code-behind only builds the XAML; the screen's behaviour is declared there.
+        /// The list and the form share one TimeSheetViewModel: the form opens over the list on
+        /// OnAddEditPressed, and OnBackPressed goes back one screen.
         /// </summary>
         public ucTimeSheet()
         {
             this.InitializeComponent();
+            var vm = new TimeSheetViewModel();
+            vm.OnAddEditPressed += (s, e) => (Application.Current.MainWindow as MainWindow)?.OpenContentScreen(new ucAddEditTimeSheet() { DataContext = vm });
+            vm.OnBackPressed += (s, e) => (Application.Current.MainWindow as MainWindow)?.NavigateBack();
+            DataContext = vm;
         }
 
     }

@@ -383,7 +383,7 @@ namespace LiftingGear_Windows.ViewModels
             if (JobAssetInventories != null)
             {
                 foreach (var asset in JobAssetInventories)
-                    asset.IsSelected = false;
+                    asset.IsSelectedForGrid = false;
             }
 
             OnAddEditPressed?.Invoke(this, null);
@@ -431,7 +431,7 @@ namespace LiftingGear_Windows.ViewModels
                     // Resets every tick to match the stored links. This also clears ticks left
                     // over from a previous edit.
                     foreach (var asset in JobAssetInventories)
-                        asset.IsSelected = SelectedAssetIds.Contains(asset.AssetInventoryId);
+                        asset.IsSelectedForGrid = SelectedAssetIds.Contains(asset.AssetInventoryId);
                 }
 
                 OnAddEditPressed?.Invoke(this, null);
@@ -503,7 +503,7 @@ namespace LiftingGear_Windows.ViewModels
             // Save reads the IsSelected ticks on JobAssetInventories, not SelectedAssetIds. A null
             // inventory list means no links at all.
             var selectedAssetIds = JobAssetInventories?
-                .Where(x => x.IsSelected)
+                .Where(x => x.IsSelectedForGrid)
                 .Select(x => x.AssetInventoryId)
                 .ToList() ?? new List<int>();
 
@@ -1073,14 +1073,14 @@ WHERE j.JobNo = @JobNo
         {
             if (JobAssetInventories == null || JobAssetInventories.Count == 0) return;
             foreach (var asset in JobAssetInventories)
-                asset.IsSelected = true;
+                asset.IsSelectedForGrid = true;
         }
 
         private void ExecuteDeselectAllAssetsCommand(object obj)
         {
             if (JobAssetInventories == null || JobAssetInventories.Count == 0) return;
             foreach (var asset in JobAssetInventories)
-                asset.IsSelected = false;
+                asset.IsSelectedForGrid = false;
         }
     }
 }
