@@ -213,7 +213,7 @@ namespace LiftingGear_Windows.UserControls.NDTSection
             // switched to.
             EnsureUtgSketchPanelBound();
             if (e.Data.GetData(DataFormats.FileDrop) is string[] files)
-                await Media.AddFilesAsync(files, markAsSketch: true);
+                await Media.AddFilesAsync(files, isSketch: true);
         }
 
         private static void ShowAppMessage(string message)

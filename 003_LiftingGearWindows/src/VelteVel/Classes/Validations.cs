@@ -45,11 +45,12 @@ namespace VelteVel.Classes
             }
         }
         /// <summary>
-        /// Read as rig and job by UTG_Item_InspectionsApi; 0 until set.
+        /// Read as rig and job by UTG_Item_InspectionsApi: the job scope the fetch chose
+        /// (FetchDataParam), 0 until a fetch or a stored session sets it.
         /// </summary>
-        public static int ComboRigID { get; set; }
-        public static int ComboJobID { get; set; }
-        public static int ClientID { get; set; }
+        public static int ComboRigID { get => LiftingGear_Windows.Models.FetchDataParam.rigId; set => LiftingGear_Windows.Models.FetchDataParam.rigId = value; }
+        public static int ComboJobID { get => LiftingGear_Windows.Models.FetchDataParam.jobNo; set => LiftingGear_Windows.Models.FetchDataParam.jobNo = value; }
+        public static int ClientID { get => LiftingGear_Windows.Models.FetchDataParam.clientId; set => LiftingGear_Windows.Models.FetchDataParam.clientId = value; }
 
     }
 }

@@ -16,6 +16,7 @@ using System.Linq;
 using System.Threading.Tasks;
 using System.Windows;
 using DataAccess = LiftingGear_Windows.DAL.DataAccess;
+using LoginModel = VelteVel.Classes.LoginModel;
 
 namespace LiftingGear_Windows.ViewModels.NDTSection
 {

@@ -17,6 +17,7 @@ using LiftingGear_Windows.Views;
 using DORVERIX.Entities;
 using VelteVel.APIResponses;
 using VelteVel.Classes;
+using LoginModel = VelteVel.Classes.LoginModel;
 using Microsoft.Win32;
 
 namespace LiftingGear_Windows.ViewModels.NDTSection
