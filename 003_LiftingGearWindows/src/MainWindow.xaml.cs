@@ -117,6 +117,10 @@ namespace LiftingGear_Windows
                 OpenContentScreen(new UserControls.ucPipeItemInspectionTools());
             else if (item == miCorrectiveActions)
                 OpenContentScreen(new UserControls.ucCorrectiveActions());
+            else if (item == miUTGInspections)
+                OpenContentScreen(new UserControls.UTGInspectionItems());
+            else if (item == miPipingVisual)
+                OpenContentScreen(new UserControls.PipeVisualInspection());
             else if (item == miUserGuide)
                 new OpenUserGuidePdf().OpenPdfForUserGuide();
         }
