@@ -43,6 +43,14 @@ namespace LiftingGear_Windows
             vm.OnDataInitialized += Vm_OnDataChanged;
             vm.OnDataRefresh += Vm_OnDataChanged;
             DataContext = vm;
+
+            // UTG Inspections and Piping Visual show only for the organisations
+            // UtgPipingQuickActionGate lets see them; an unknown organisation is looked up first.
+            if (!UtgPipingQuickActionGate.IsVisibleNow())
+            {
+                miUTGInspections.Visibility = miPipingVisual.Visibility = Visibility.Collapsed;
+                UtgPipingQuickActionGate.EnsureKnownInBackground(() => miUTGInspections.Visibility = miPipingVisual.Visibility = Visibility.Visible);
+            }
         }
 
         /// <summary>
