@@ -43,6 +43,14 @@ namespace LiftingGear_Windows
             vm.OnDataInitialized += Vm_OnDataChanged;
             vm.OnDataRefresh += Vm_OnDataChanged;
             DataContext = vm;
+
+            // UTG Inspections and Piping Visual show only for the organisations
+            // UtgPipingQuickActionGate lets see them; an unknown organisation is looked up first.
+            if (!UtgPipingQuickActionGate.IsVisibleNow())
+            {
+                miUTGInspections.Visibility = miPipingVisual.Visibility = Visibility.Collapsed;
+                UtgPipingQuickActionGate.EnsureKnownInBackground(() => miUTGInspections.Visibility = miPipingVisual.Visibility = Visibility.Visible);
+            }
         }
 
         /// <summary>
@@ -117,6 +125,10 @@ namespace LiftingGear_Windows
                 OpenContentScreen(new UserControls.ucPipeItemInspectionTools());
             else if (item == miCorrectiveActions)
                 OpenContentScreen(new UserControls.ucCorrectiveActions());
+            else if (item == miUTGInspections)
+                OpenContentScreen(new UserControls.UTGInspectionItems());
+            else if (item == miPipingVisual)
+                OpenContentScreen(new UserControls.PipeVisualInspection());
             else if (item == miUserGuide)
                 new OpenUserGuidePdf().OpenPdfForUserGuide();
         }
