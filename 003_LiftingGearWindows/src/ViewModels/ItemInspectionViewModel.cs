@@ -336,6 +336,16 @@ namespace LiftingGear_Windows.ViewModels
             locationPopup.ShowDialog();
         }
         /// <summary>
+        /// Detaches the list and row handlers this view model attached.
+        /// </summary>
+        public void Dispose()
+        {
+            if (ItemsCollection == null) return;
+            ItemsCollection.CollectionChanged -= ItemsCollection_CollectionChanged;
+            foreach (var item in ItemsCollection)
+                item.OnFailSelected -= GridItem_OnFailSelected;
+        }
+        /// <summary>
         /// Handles collection change events for the items collection
         /// </summary>
         /// <param name="sender">The sender of the collection change event</param>

@@ -78,7 +78,7 @@ namespace LiftingGear_Windows.ViewModels.ItemInspection
         /// </summary>
         private frmAddEditItemType ItemTypePopup = new frmAddEditItemType();
         private frmAddUpdateStandards standardPopup = new frmAddUpdateStandards();
-        private frmAddNewSOP sopPopup = new frmAddNewSOP();
+        private Views.frmAddNewSOP sopPopup = new Views.frmAddNewSOP();
         private frmNewManufacturerPopup manufPopup = new frmNewManufacturerPopup();
         private frmAddNewSuspectAreaPopup susAreaPopup = new frmAddNewSuspectAreaPopup();
         private frmAddEditLocation locationPopup = new frmAddEditLocation();
