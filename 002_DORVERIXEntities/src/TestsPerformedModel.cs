@@ -46,6 +46,13 @@ namespace DORVERIX.Entities
             }
         }
 
+        private int _subCategoryId;
+        public int SubCategoryId
+        {
+            get { return _subCategoryId; }
+            set { SetProperty(ref _subCategoryId, value); }
+        }
+
         public string TestName
         {
             get

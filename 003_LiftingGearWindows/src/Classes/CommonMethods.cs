@@ -397,7 +397,7 @@ namespace LiftingGear_Windows.Classes
                 return new BitmapImage(new Uri(System.IO.Path.Combine(Environment.CurrentDirectory, "Assets", "photoadd.png"), UriKind.RelativeOrAbsolute));
             }
         }
-        public static BitmapImage GetBitmapImage(string url, bool view)
+        public static BitmapImage GetBitmapImage(string url, bool view = false)
         {
             BitmapImage bitmapImage = new BitmapImage();
             try

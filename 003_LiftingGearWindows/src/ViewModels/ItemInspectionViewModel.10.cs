@@ -54,7 +54,7 @@ namespace LiftingGear_Windows.ViewModels
                         iTextSharp.text.Font valueFont = FontFactory.GetFont("Arial", iTextSharp.text.Font.NORMAL, 7);
                         iTextSharp.text.Font valueFont5 = FontFactory.GetFont("Arial", iTextSharp.text.Font.NORMAL, 8);
                         BaseColor lightGrey = new BaseColor(240, 240, 240);
-                        BaseColor borderColor = BaseColor.BLACK;
+                        BaseColor borderColor = BaseColor.Black;
 
                         // Resets the bar before the first page, so a second export does not start
                         // from the last run's 100.
@@ -319,10 +319,9 @@ namespace LiftingGear_Windows.ViewModels
                 }
                 catch (Exception ex)
                 {
-                    new ExceptionHandling();
                     // The error is logged first, then its message is handed back to the caller in
                     // place of "Success".
-                    ExceptionHandling.logs("Item Inspection ", "ExportToPDF", ex);
+                    CommonMethods.LogError(ex.Message, "Item Inspection ExportToPDF");
                     return ex.Message;
                 }
             });
@@ -848,8 +847,8 @@ namespace LiftingGear_Windows.ViewModels
                 }
                 catch (Exception ex)
                 {
-                    new ExceptionHandling();
-                    ExceptionHandling.logs("Item Inspection ", "ExportTrueToPDF", ex);
+                    
+                    CommonMethods.LogError(ex.Message, "Item Inspection ExportTrueToPDF");
                     
                     return ex.Message;
 

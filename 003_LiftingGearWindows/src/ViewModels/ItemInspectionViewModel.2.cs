@@ -87,40 +87,40 @@ namespace LiftingGear_Windows.ViewModels
             bodyTable.WidthPercentage = 100;
 
             // Create header font with reduced size
-            Font headerFont = new Font(Font.FontFamily.HELVETICA, 7, Font.BOLD);
+            Font headerFont = new Font(Font.HELVETICA, 7, Font.BOLD);
 
             // Add header cells
-            PdfPCell cell1 = new PdfPCell(new Phrase("SI.No", headerFont)) { BackgroundColor = BaseColor.LIGHT_GRAY };
+            PdfPCell cell1 = new PdfPCell(new Phrase("SI.No", headerFont)) { BackgroundColor = BaseColor.LightGray };
             // The header must have exactly eight cells to fill one row. iText only lays out
             // complete rows, so a short row would pull data cells into the header line.
             bodyTable.AddCell(cell1);
 
-            PdfPCell cell2 = new PdfPCell(new Phrase("Details", headerFont)) { BackgroundColor = BaseColor.LIGHT_GRAY };
+            PdfPCell cell2 = new PdfPCell(new Phrase("Details", headerFont)) { BackgroundColor = BaseColor.LightGray };
             bodyTable.AddCell(cell2);
 
-            PdfPCell cell3 = new PdfPCell(new Phrase("RIW #", headerFont)) { BackgroundColor = BaseColor.LIGHT_GRAY };
+            PdfPCell cell3 = new PdfPCell(new Phrase("RIW #", headerFont)) { BackgroundColor = BaseColor.LightGray };
             bodyTable.AddCell(cell3);
 
-            PdfPCell cell4 = new PdfPCell(new Phrase("Role", headerFont)) { BackgroundColor = BaseColor.LIGHT_GRAY };
+            PdfPCell cell4 = new PdfPCell(new Phrase("Role", headerFont)) { BackgroundColor = BaseColor.LightGray };
             bodyTable.AddCell(cell4);
 
             // The "\r\n " breaks each label onto two lines, which keeps the narrow 7 pt columns
             // from widening.
-            PdfPCell cell5 = new PdfPCell(new Phrase("Start\r\n Time", headerFont)) { BackgroundColor = BaseColor.LIGHT_GRAY };
+            PdfPCell cell5 = new PdfPCell(new Phrase("Start\r\n Time", headerFont)) { BackgroundColor = BaseColor.LightGray };
             bodyTable.AddCell(cell5);
 
-            PdfPCell cell6 = new PdfPCell(new Phrase("Finish\r\n Time", headerFont)) { BackgroundColor = BaseColor.LIGHT_GRAY };
+            PdfPCell cell6 = new PdfPCell(new Phrase("Finish\r\n Time", headerFont)) { BackgroundColor = BaseColor.LightGray };
             bodyTable.AddCell(cell6);
 
-            PdfPCell cell7 = new PdfPCell(new Phrase("Meal\r\n Break", headerFont)) { BackgroundColor = BaseColor.LIGHT_GRAY };
+            PdfPCell cell7 = new PdfPCell(new Phrase("Meal\r\n Break", headerFont)) { BackgroundColor = BaseColor.LightGray };
             bodyTable.AddCell(cell7);
 
-            PdfPCell cell8 = new PdfPCell(new Phrase("Hours\r\n Claimed", headerFont)) { BackgroundColor = BaseColor.LIGHT_GRAY };
+            PdfPCell cell8 = new PdfPCell(new Phrase("Hours\r\n Claimed", headerFont)) { BackgroundColor = BaseColor.LightGray };
             bodyTable.AddCell(cell8);
 
             // Each item adds exactly eight cells, so every item is one full row. With an empty
             // ItemsCollection only the header row is drawn.
-            Font bodyFont = new Font(Font.FontFamily.HELVETICA, 7, Font.NORMAL);
+            Font bodyFont = new Font(Font.HELVETICA, 7, Font.NORMAL);
 
             // Add data rows
             foreach (var data in ItemsCollection)
@@ -235,26 +235,26 @@ namespace LiftingGear_Windows.ViewModels
             // Create a PdfPTable with 3 columns
             PdfPTable headerTable = new PdfPTable(3);
 
-            headerTable.DefaultCell.BorderColor = BaseColor.BLACK;
+            headerTable.DefaultCell.BorderColor = BaseColor.Black;
 
             // Empty placeholder cell that keeps the three-column layout. Removing it would shift
             // "DRAFT COPY" to the left column and leave the row incomplete.
             PdfPCell cell4 = new PdfPCell(new Phrase(""));
             cell4.HorizontalAlignment = Element.ALIGN_CENTER;
             cell4.VerticalAlignment = Element.ALIGN_MIDDLE;
-            cell4.BorderColor = BaseColor.BLACK;
+            cell4.BorderColor = BaseColor.Black;
             cell4.BorderWidth = 1.5f;
             headerTable.AddCell(cell4);
 
-            Font subFont = new Font(Font.FontFamily.HELVETICA, 10, Font.BOLD, BaseColor.BLACK);
+            Font subFont = new Font(Font.HELVETICA, 10, Font.BOLD, BaseColor.Black);
             PdfPCell cell = new PdfPCell(new Phrase("DRAFT COPY", subFont));
             cell.HorizontalAlignment = Element.ALIGN_CENTER; 
             cell.VerticalAlignment = Element.ALIGN_MIDDLE; 
-            cell.BorderColor = BaseColor.BLACK;
+            cell.BorderColor = BaseColor.Black;
             cell.BorderWidth = 1.5f;
             headerTable.AddCell(cell);
 
-            Font subFont1 = new Font(Font.FontFamily.HELVETICA, 8, Font.NORMAL, BaseColor.BLACK);
+            Font subFont1 = new Font(Font.HELVETICA, 8, Font.NORMAL, BaseColor.Black);
 
 
 
@@ -266,22 +266,22 @@ namespace LiftingGear_Windows.ViewModels
 
             PdfPCell cell1 = new PdfPCell(new Phrase("RigID:" + fetchDataDetails.Rig, subFont1));
             cell1.HorizontalAlignment = Element.ALIGN_LEFT;
-            cell1.BorderColor = BaseColor.BLACK;
+            cell1.BorderColor = BaseColor.Black;
             table1.AddCell(cell1);
 
             PdfPCell cell2 = new PdfPCell(new Phrase("JobID:" + fetchDataDetails.JobNo, subFont1));
             cell2.HorizontalAlignment = Element.ALIGN_LEFT;
-            cell2.BorderColor = BaseColor.BLACK;
+            cell2.BorderColor = BaseColor.Black;
             table1.AddCell(cell2);
 
             PdfPCell cell3 = new PdfPCell(new Phrase("ClientID:" + fetchDataDetails.Client, subFont1));
             cell3.HorizontalAlignment = Element.ALIGN_LEFT;
-            cell3.BorderColor = BaseColor.BLACK;
+            cell3.BorderColor = BaseColor.Black;
             table1.AddCell(cell3);
 
             // Add the second table to the third cell of the main table
             PdfPCell cell5 = new PdfPCell(table1);
-            cell5.BorderColor = BaseColor.BLACK;
+            cell5.BorderColor = BaseColor.Black;
             cell5.BorderWidth = 1.5f;
           
             headerTable.AddCell(cell5);
@@ -307,12 +307,12 @@ namespace LiftingGear_Windows.ViewModels
             table2.DefaultCell.Border = Rectangle.NO_BORDER;
             // Create a table with 1 column
 
-            PdfPCell cell6 = new PdfPCell(new Phrase("REPORT OF THOROUGH EXAMINATION AND / OR TEST OF LIFTING APPLICATION / ACCESSORY", new Font(Font.FontFamily.HELVETICA, 10, Font.BOLD, BaseColor.BLACK)));
+            PdfPCell cell6 = new PdfPCell(new Phrase("REPORT OF THOROUGH EXAMINATION AND / OR TEST OF LIFTING APPLICATION / ACCESSORY", new Font(Font.HELVETICA, 10, Font.BOLD, BaseColor.Black)));
             cell6.HorizontalAlignment = Element.ALIGN_CENTER;
             cell6.Border = Rectangle.NO_BORDER;
             table2.AddCell(cell6);
 
-            Font subFont2 = new Font(Font.FontFamily.HELVETICA, 6, Font.NORMAL, BaseColor.BLACK);
+            Font subFont2 = new Font(Font.HELVETICA, 6, Font.NORMAL, BaseColor.Black);
             PdfPCell cell7 = new PdfPCell(new Phrase("This Report complies with the requirements of the Lifting Operations and Lifting Equipment Regulations 1998,LEEA,ASNT", subFont2));
             cell7.HorizontalAlignment = Element.ALIGN_CENTER;
             
@@ -364,12 +364,12 @@ namespace LiftingGear_Windows.ViewModels
             // pairs would leave a half row that iText does not draw.
             foreach (var row in rowData)
             {
-                PdfPCell cellLeft = new PdfPCell(new Phrase(row[0], new Font(Font.FontFamily.HELVETICA, 8)));
+                PdfPCell cellLeft = new PdfPCell(new Phrase(row[0], new Font(Font.HELVETICA, 8)));
                 cellLeft.Border = Rectangle.NO_BORDER;
                 nextTable.AddCell(cellLeft);
                 nextTable.AddCell(createSpacerCell());
 
-                PdfPCell cellRight = new PdfPCell(new Phrase(row[1], new Font(Font.FontFamily.HELVETICA, 8)));
+                PdfPCell cellRight = new PdfPCell(new Phrase(row[1], new Font(Font.HELVETICA, 8)));
                 cellRight.Border = Rectangle.NO_BORDER;
                 // A bottom rule under only the value cell gives the fill-in-line look.
                 cellRight.BorderWidthBottom = 1;
@@ -435,7 +435,7 @@ namespace LiftingGear_Windows.ViewModels
             // the fixed 20 pt height has no room for.
             foreach (var row in rowData)
             {
-                PdfPCell cellLeft = new PdfPCell(new Phrase(row[0], new Font(Font.FontFamily.HELVETICA, 8)));
+                PdfPCell cellLeft = new PdfPCell(new Phrase(row[0], new Font(Font.HELVETICA, 8)));
                 cellLeft.Border = Rectangle.NO_BORDER;
                 cellLeft.HorizontalAlignment = Element.ALIGN_LEFT;
                 cellLeft.VerticalAlignment = Element.ALIGN_MIDDLE;
@@ -443,7 +443,7 @@ namespace LiftingGear_Windows.ViewModels
 
                 nextTable.AddCell(createSpacerCell());
 
-                PdfPCell cellRight = new PdfPCell(new Phrase(row[1], new Font(Font.FontFamily.HELVETICA, 8)));
+                PdfPCell cellRight = new PdfPCell(new Phrase(row[1], new Font(Font.HELVETICA, 8)));
                 cellRight.Border = Rectangle.NO_BORDER;
                 cellRight.HorizontalAlignment = Element.ALIGN_LEFT;
                 cellRight.VerticalAlignment = Element.ALIGN_MIDDLE;
@@ -482,7 +482,7 @@ namespace LiftingGear_Windows.ViewModels
             float cellHeight = 100;
 
             // Create header font with reduced size
-            Font headerFont = new Font(Font.FontFamily.HELVETICA, 9, Font.BOLD);
+            Font headerFont = new Font(Font.HELVETICA, 9, Font.BOLD);
 
             // Add header cells
             PdfPCell cell1 = new PdfPCell(new Phrase("I.D.NUMBER",headerFont));
@@ -569,7 +569,7 @@ namespace LiftingGear_Windows.ViewModels
 
             foreach (var row in rowData)
             {
-                PdfPCell cellLeft = new PdfPCell(new Phrase(row[0], new Font(Font.FontFamily.HELVETICA, 8,Font.BOLD)));
+                PdfPCell cellLeft = new PdfPCell(new Phrase(row[0], new Font(Font.HELVETICA, 8,Font.BOLD)));
                 cellLeft.Border = Rectangle.NO_BORDER;
                 cellLeft.HorizontalAlignment = Element.ALIGN_LEFT;
                 cellLeft.VerticalAlignment = Element.ALIGN_MIDDLE;
@@ -577,7 +577,7 @@ namespace LiftingGear_Windows.ViewModels
 
                 nextTable.AddCell(createSpacerCell());
 
-                PdfPCell cellRight = new PdfPCell(new Phrase(row[1], new Font(Font.FontFamily.HELVETICA, 8)));
+                PdfPCell cellRight = new PdfPCell(new Phrase(row[1], new Font(Font.HELVETICA, 8)));
                 cellRight.Border = Rectangle.NO_BORDER;
                 cellRight.HorizontalAlignment = Element.ALIGN_LEFT;
                 cellRight.VerticalAlignment = Element.ALIGN_MIDDLE;
@@ -630,7 +630,7 @@ namespace LiftingGear_Windows.ViewModels
             {
                 for (int i = 0; i < 5; i++)
                 {
-                    PdfPCell cellLeft = new PdfPCell(new Phrase(row[i], new Font(Font.FontFamily.HELVETICA, 8)));
+                    PdfPCell cellLeft = new PdfPCell(new Phrase(row[i], new Font(Font.HELVETICA, 8)));
                     cellLeft.Border = Rectangle.NO_BORDER;
                     cellLeft.HorizontalAlignment = Element.ALIGN_LEFT;
                     cellLeft.VerticalAlignment = Element.ALIGN_MIDDLE;
@@ -684,7 +684,7 @@ namespace LiftingGear_Windows.ViewModels
                 // IndexOutOfRangeException.
                 for (int i = 0; i < 5; i++)
                 {
-                    PdfPCell cellLeft = new PdfPCell(new Phrase(row[i], new Font(Font.FontFamily.HELVETICA, 8)));
+                    PdfPCell cellLeft = new PdfPCell(new Phrase(row[i], new Font(Font.HELVETICA, 8)));
                     cellLeft.Border = Rectangle.NO_BORDER;
                     cellLeft.HorizontalAlignment = Element.ALIGN_LEFT;
                     cellLeft.VerticalAlignment = Element.ALIGN_MIDDLE;

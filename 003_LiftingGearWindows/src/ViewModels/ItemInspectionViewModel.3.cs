@@ -54,8 +54,8 @@
         if (i < questions.Length)
         {
           Phrase phrase = new Phrase();
-          phrase.Add(new Chunk(questions[i], new Font(Font.FontFamily.TIMES_ROMAN, 5)));
-          phrase.Add(new Chunk(" Yes ", new Font(Font.FontFamily.TIMES_ROMAN, 6)));
+          phrase.Add(new Chunk(questions[i], new Font(Font.TIMES_ROMAN, 5)));
+          phrase.Add(new Chunk(" Yes ", new Font(Font.TIMES_ROMAN, 6)));
           string imagePath1 = System.IO.Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Assets", "check.png");
 
           Image checkImage = Image.GetInstance(imagePath1);
@@ -66,7 +66,7 @@
           // not clipped by the 5-point text line.
           phrase.Add(new Chunk(checkImage, 0, 0, true));
 
-          phrase.Add(new Chunk(" No ", new Font(Font.FontFamily.TIMES_ROMAN, 6)));
+          phrase.Add(new Chunk(" No ", new Font(Font.TIMES_ROMAN, 6)));
           string imagePath = System.IO.Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Assets", "crosscheck.png");
           Image gifImage = Image.GetInstance(imagePath);
           gifImage.ScaleToFit(10, 10); // Adjust size as needed
@@ -83,15 +83,15 @@
         if (i < nestedQuestions.Length)
         {
           Phrase phrase1 = new Phrase();
-          phrase1.Add(new Chunk(nestedQuestions[i], new Font(Font.FontFamily.TIMES_ROMAN, 6)));
-          phrase1.Add(new Chunk("         Yes ", new Font(Font.FontFamily.TIMES_ROMAN, 6)));
+          phrase1.Add(new Chunk(nestedQuestions[i], new Font(Font.TIMES_ROMAN, 6)));
+          phrase1.Add(new Chunk("         Yes ", new Font(Font.TIMES_ROMAN, 6)));
           string imagePath1 = System.IO.Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Assets", "check.png");
 
           Image checkImage = Image.GetInstance(imagePath1);
           checkImage.ScaleToFit(10, 10); // Adjust size as needed
           phrase1.Add(new Chunk(checkImage, 0, 0, true));
 
-          phrase1.Add(new Chunk("             No ", new Font(Font.FontFamily.TIMES_ROMAN, 6)));
+          phrase1.Add(new Chunk("             No ", new Font(Font.TIMES_ROMAN, 6)));
           string imagePath = System.IO.Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Assets", "crosscheck.png");
           Image gifImage = Image.GetInstance(imagePath);
           gifImage.ScaleToFit(10, 10); // Adjust size as needed
@@ -105,7 +105,7 @@
       PdfPCell singleCell = new PdfPCell(new Phrase(""));
       singleCell.FixedHeight = 120;
 
-      singleCell.BorderColor = BaseColor.BLACK;
+      singleCell.BorderColor = BaseColor.Black;
       singleCell.BorderWidthLeft = 1f;
       singleCell.BorderWidthRight = 1f;
       questionsTable.AddCell(singleCell);
@@ -116,7 +116,7 @@
       mainCell.FixedHeight = 120;
 
       mainCell.BorderWidth = 1f;
-      mainCell.BorderColor = BaseColor.BLACK;
+      mainCell.BorderColor = BaseColor.Black;
       mainTable.AddCell(mainCell);
 
       // The rows are drawn straight onto the content layer and do not move the document cursor.
@@ -192,7 +192,7 @@
       PdfPCell questionsCell = new PdfPCell(questionsTable)
       {
         BorderWidth = 1,
-        BorderColor = BaseColor.BLACK,
+        BorderColor = BaseColor.Black,
         Padding = 2
       };
       mainTable.AddCell(questionsCell);
@@ -235,7 +235,7 @@
        };
       foreach (var row in dataMatrix)
         {
-          PdfPCell cell = new PdfPCell(new Phrase(row[0], new Font(Font.FontFamily.TIMES_ROMAN, 8)));
+          PdfPCell cell = new PdfPCell(new Phrase(row[0], new Font(Font.TIMES_ROMAN, 8)));
           // The fixed height is what keeps this box inside its 35-point slot. Without it the row
           // could grow into section 8.
           cell.FixedHeight = 30;  // Mandatory to control the exact height
@@ -269,7 +269,7 @@
         {
           // The label and the answer are joined by a line break into one 7-point cell. The smaller
           // font is needed to fit two lines of the long label into 30 points.
-          PdfPCell cell = new PdfPCell(new Phrase(row[0] + "\n" + row[1], new Font(Font.FontFamily.TIMES_ROMAN, 7)));
+          PdfPCell cell = new PdfPCell(new Phrase(row[0] + "\n" + row[1], new Font(Font.TIMES_ROMAN, 7)));
           cell.FixedHeight = 30;  // Mandatory to control the exact height
           cell.HorizontalAlignment = Element.ALIGN_LEFT;
           cell.VerticalAlignment = Element.ALIGN_MIDDLE;
@@ -306,15 +306,15 @@
           cell.HorizontalAlignment = Element.ALIGN_LEFT;
           cell.VerticalAlignment = Element.ALIGN_MIDDLE;
           Phrase phrase = new Phrase();
-          phrase.Add(new Chunk(row[0], new Font(Font.FontFamily.TIMES_ROMAN, 8)));
-          phrase.Add(new Chunk("           Yes ", new Font(Font.FontFamily.TIMES_ROMAN, 8)));
+          phrase.Add(new Chunk(row[0], new Font(Font.TIMES_ROMAN, 8)));
+          phrase.Add(new Chunk("           Yes ", new Font(Font.TIMES_ROMAN, 8)));
           string imagePath1 = System.IO.Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Assets", "check.png");
 
           Image checkImage = Image.GetInstance(imagePath1);
           checkImage.ScaleToFit(10, 10); // Adjust size as needed
           phrase.Add(new Chunk(checkImage, 0, 0, true));
 
-          phrase.Add(new Chunk("                       No ", new Font(Font.FontFamily.TIMES_ROMAN, 8)));
+          phrase.Add(new Chunk("                       No ", new Font(Font.TIMES_ROMAN, 8)));
           string imagePath = System.IO.Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Assets", "crosscheck.png");
           Image gifImage = Image.GetInstance(imagePath);
           gifImage.ScaleToFit(10, 10); // Adjust size as needed
@@ -355,15 +355,15 @@
         cell.VerticalAlignment = Element.ALIGN_MIDDLE;
 
         Phrase phrase = new Phrase();
-        phrase.Add(new Chunk(row[0], new Font(Font.FontFamily.TIMES_ROMAN, 8)));
-        phrase.Add(new Chunk("           Yes ", new Font(Font.FontFamily.TIMES_ROMAN, 8)));
+        phrase.Add(new Chunk(row[0], new Font(Font.TIMES_ROMAN, 8)));
+        phrase.Add(new Chunk("           Yes ", new Font(Font.TIMES_ROMAN, 8)));
         string imagePath1 = System.IO.Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Assets", "check.png");
 
         Image checkImage = Image.GetInstance(imagePath1);
         checkImage.ScaleToFit(10, 10); // Adjust size as needed
         phrase.Add(new Chunk(checkImage, 0, 0, true));
 
-        phrase.Add(new Chunk("                       No ", new Font(Font.FontFamily.TIMES_ROMAN, 8)));
+        phrase.Add(new Chunk("                       No ", new Font(Font.TIMES_ROMAN, 8)));
         string imagePath = System.IO.Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Assets", "crosscheck.png");
         Image gifImage = Image.GetInstance(imagePath);
         gifImage.ScaleToFit(10, 10); // Adjust size as needed
@@ -407,7 +407,7 @@
         PdfPCell cell = new PdfPCell();
         if (i < questions.Length)
         {
-          cell.AddElement(new Paragraph(questions[i], new Font(Font.FontFamily.TIMES_ROMAN, 8)));
+          cell.AddElement(new Paragraph(questions[i], new Font(Font.TIMES_ROMAN, 8)));
         }
         // AddElement switches the cell to composite mode. In that mode the cell's alignment
         // settings are ignored and the paragraph decides the alignment.
@@ -419,7 +419,7 @@
         PdfPCell nestedCell = new PdfPCell();
         if (i < nestedQuestions.Length)
         {
-          nestedCell.AddElement(new Paragraph(nestedQuestions[i], new Font(Font.FontFamily.TIMES_ROMAN, 8)));
+          nestedCell.AddElement(new Paragraph(nestedQuestions[i], new Font(Font.TIMES_ROMAN, 8)));
         }
         nestedCell.HorizontalAlignment = Element.ALIGN_LEFT;
         nestedCell.VerticalAlignment = Element.ALIGN_MIDDLE;
@@ -431,7 +431,7 @@
       mainCell.FixedHeight = 120;
 
       mainCell.BorderWidth = 1f;
-      mainCell.BorderColor = BaseColor.BLACK;
+      mainCell.BorderColor = BaseColor.Black;
       mainTable.AddCell(mainCell);
 
 
@@ -453,15 +453,15 @@
       var fetchdata = fetchdata1.GetDetail();
 
       PdfPTable mainTable = new PdfPTable(1);
-      mainTable.DefaultCell.BorderColor = BaseColor.BLACK;
+      mainTable.DefaultCell.BorderColor = BaseColor.Black;
       Phrase phrase = new Phrase();
-      phrase.Add(new Chunk("DRAFT\nCERTIFICATE", new Font(Font.FontFamily.TIMES_ROMAN, 14f, Font.BOLD, BaseColor.BLACK)));
-      phrase.Add(new Chunk("\nOf Test &Thorough Examination of Lifting Gears / Appliance",new Font(Font.FontFamily.TIMES_ROMAN, 14f, Font.BOLD, BaseColor.BLACK)));
+      phrase.Add(new Chunk("DRAFT\nCERTIFICATE", new Font(Font.TIMES_ROMAN, 14f, Font.BOLD, BaseColor.Black)));
+      phrase.Add(new Chunk("\nOf Test &Thorough Examination of Lifting Gears / Appliance",new Font(Font.TIMES_ROMAN, 14f, Font.BOLD, BaseColor.Black)));
       PdfPCell cell = new PdfPCell(phrase);
 
       cell.HorizontalAlignment = Element.ALIGN_CENTER;
       cell.VerticalAlignment = Element.ALIGN_MIDDLE;
-      cell.BorderColor = BaseColor.BLACK;
+      cell.BorderColor = BaseColor.Black;
       cell.BorderWidth = 1.5f;
       cell.FixedHeight = 60;
 
@@ -593,7 +593,7 @@
       mainTable.WidthPercentage = 100;
       float fixedHeight = 20f;
       float fixedHeight1 = 100f;
-      Font boldFont = new Font(Font.FontFamily.TIMES_ROMAN, 9, Font.BOLD);
+      Font boldFont = new Font(Font.TIMES_ROMAN, 9, Font.BOLD);
 
       // Define fixed width for each column
       float[] columnWidths = { 2, 1, 3,2,3,2 };
@@ -679,7 +679,7 @@
       mainTable.WidthPercentage = 100;
       float fixedHeight = 20f;
       float fixedHeight1 = 100f;
-      Font boldFont = new Font(Font.FontFamily.TIMES_ROMAN, 9, Font.BOLD);
+      Font boldFont = new Font(Font.TIMES_ROMAN, 9, Font.BOLD);
 
 
       // Add header row
@@ -736,13 +736,13 @@
       // The inspector block is fixed at 120 points and the footer at 60, so together they take 180
       // points below the top edge.
       firstRowCell.FixedHeight = 120f;
-      firstRowCell.AddElement(new Paragraph("Name & Qualification:\nJordan Sample "+"\n\n"+"Inspector", new Font(Font.FontFamily.TIMES_ROMAN,10,Font.NORMAL)));
+      firstRowCell.AddElement(new Paragraph("Name & Qualification:\nJordan Sample "+"\n\n"+"Inspector", new Font(Font.TIMES_ROMAN,10,Font.NORMAL)));
       informationTable.AddCell(firstRowCell);
 
       // Cell with the second row
       PdfPCell secondRowCell = new PdfPCell();
       secondRowCell.FixedHeight = 60f;
-      secondRowCell.AddElement(new Paragraph("report footer statement. " + "\n" + "opyright & term condition details. " + "\n" +"details here to put at the certificates bottom.", new Font(Font.FontFamily.TIMES_ROMAN,8f, Font.NORMAL)));
+      secondRowCell.AddElement(new Paragraph("report footer statement. " + "\n" + "opyright & term condition details. " + "\n" +"details here to put at the certificates bottom.", new Font(Font.TIMES_ROMAN,8f, Font.NORMAL)));
       informationTable.AddCell(secondRowCell);
 
       // Add the information table to the document

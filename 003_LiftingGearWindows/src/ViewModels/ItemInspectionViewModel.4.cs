@@ -33,7 +33,7 @@ namespace LiftingGear_Windows.ViewModels
             FetchDataDetails FetchDataDetails = new FetchDataDetailsSession().GetDetail();
             PdfPTable header = new PdfPTable(1);
             Phrase phrase = new Phrase();
-            phrase.Add(new Chunk("DRAFT\nLOAD TEST REPORT", new iTextSharp.text.Font(iTextSharp.text.Font.FontFamily.HELVETICA, 18, iTextSharp.text.Font.BOLD, iTextSharp.text.BaseColor.BLACK)));
+            phrase.Add(new Chunk("DRAFT\nLOAD TEST REPORT", new iTextSharp.text.Font(iTextSharp.text.Font.HELVETICA, 18, iTextSharp.text.Font.BOLD, iTextSharp.text.BaseColor.Black)));
             PdfPCell cell = new PdfPCell(phrase);
             cell.HorizontalAlignment = Element.ALIGN_CENTER; // Align text to center
             cell.VerticalAlignment = Element.ALIGN_MIDDLE;   // Align text to middle
@@ -116,7 +116,7 @@ namespace LiftingGear_Windows.ViewModels
             // Set column widths
             float[] widths = { 2f, 1f, 3f, 2f, 3f };
 
-            Font headerFont = new Font(Font.FontFamily.HELVETICA, 9, Font.BOLD);
+            Font headerFont = new Font(Font.HELVETICA, 9, Font.BOLD);
 
             PdfPTable headerTable = new PdfPTable(widths);
             subheaderTable.WidthPercentage = 100;
@@ -266,7 +266,7 @@ namespace LiftingGear_Windows.ViewModels
             // The fixed 80-point height keeps the result box a known size, so the later offsets
             // (90 and 170 below the grid) can be fixed numbers. Text that does not fit is clipped.
             resultCell.FixedHeight = 80; // Set fixed height
-            resultCell.AddElement(new Paragraph("Inspection Result / Remarks:\nSatisfactory \n\nComments:\nFunction test performed", new iTextSharp.text.Font(iTextSharp.text.Font.FontFamily.HELVETICA, 10, iTextSharp.text.Font.NORMAL)));
+            resultCell.AddElement(new Paragraph("Inspection Result / Remarks:\nSatisfactory \n\nComments:\nFunction test performed", new iTextSharp.text.Font(iTextSharp.text.Font.HELVETICA, 10, iTextSharp.text.Font.NORMAL)));
             inspectionResultTable.AddCell(resultCell);
             inspectionResultTable.TotalWidth = doc.PageSize.Width - doc.LeftMargin - doc.RightMargin;
             // Write Inspection Result / Remarks table
@@ -295,10 +295,10 @@ namespace LiftingGear_Windows.ViewModels
             var Cell2 = new PdfPCell();
             Cell2.FixedHeight = height;
 
-            Cell1.AddElement(new Paragraph("Name    :    Alex Morgan\nQualification     :     Inspector", new iTextSharp.text.Font(iTextSharp.text.Font.FontFamily.HELVETICA, 10, iTextSharp.text.Font.NORMAL)));
+            Cell1.AddElement(new Paragraph("Name    :    Alex Morgan\nQualification     :     Inspector", new iTextSharp.text.Font(iTextSharp.text.Font.HELVETICA, 10, iTextSharp.text.Font.NORMAL)));
             // InspectDate is concatenated with its default string form, so the printed date format
             // follows the value's ToString.
-            Cell2.AddElement(new Paragraph("Sign: \n\nDate:" + data.InspectDate+"", new iTextSharp.text.Font(iTextSharp.text.Font.FontFamily.HELVETICA, 10, iTextSharp.text.Font.NORMAL)));
+            Cell2.AddElement(new Paragraph("Sign: \n\nDate:" + data.InspectDate+"", new iTextSharp.text.Font(iTextSharp.text.Font.HELVETICA, 10, iTextSharp.text.Font.NORMAL)));
          
 
             subtable.AddCell(Cell1);
@@ -327,12 +327,12 @@ namespace LiftingGear_Windows.ViewModels
             // any longer text.
             subTable1_Cell1.FixedHeight = 25;
             
-            subTable1_Cell1.AddElement(new Paragraph("Name & Address of the Employer   :    Sample Industrial Park, XYZ", new iTextSharp.text.Font(iTextSharp.text.Font.FontFamily.HELVETICA, 9, iTextSharp.text.Font.NORMAL)));
+            subTable1_Cell1.AddElement(new Paragraph("Name & Address of the Employer   :    Sample Industrial Park, XYZ", new iTextSharp.text.Font(iTextSharp.text.Font.HELVETICA, 9, iTextSharp.text.Font.NORMAL)));
             footerTable1.AddCell(subTable1_Cell1);
 
             var subTable2_Cell1 = new PdfPCell();
             subTable2_Cell1.FixedHeight = 40;
-            subTable2_Cell1.AddElement(new Paragraph("report footer statement.\ncopyright & term condition details.\ndetails here to put at the certificates bottom", new iTextSharp.text.Font(iTextSharp.text.Font.FontFamily.HELVETICA, 7, iTextSharp.text.Font.NORMAL)));
+            subTable2_Cell1.AddElement(new Paragraph("report footer statement.\ncopyright & term condition details.\ndetails here to put at the certificates bottom", new iTextSharp.text.Font(iTextSharp.text.Font.HELVETICA, 7, iTextSharp.text.Font.NORMAL)));
 
             footerTable1.AddCell(subTable2_Cell1);
 

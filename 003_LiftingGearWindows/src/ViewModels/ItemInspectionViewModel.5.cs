@@ -162,21 +162,21 @@ namespace LiftingGear_Windows.ViewModels
                     }
 
                     // Row 1: Customer & Date of Inspection  
-                    AddCellWithBorderAndBg(customerTable, "Customer:", bold, 0, BaseColor.LIGHT_GRAY);
+                    AddCellWithBorderAndBg(customerTable, "Customer:", bold, 0, BaseColor.LightGray);
                     AddCellWithBorder(customerTable, jobContext.ClientName ?? "NA", normal);
-                    AddCellWithBorderAndBg(customerTable, "Date of Inspection:", bold, 0, BaseColor.LIGHT_GRAY);
+                    AddCellWithBorderAndBg(customerTable, "Date of Inspection:", bold, 0, BaseColor.LightGray);
                     AddCellWithBorder(customerTable, formattedDate ?? "", normal);
 
                     // Row 2  
-                    AddCellWithBorderAndBg(customerTable, "Work Order No.:", bold, 0, BaseColor.LIGHT_GRAY);
+                    AddCellWithBorderAndBg(customerTable, "Work Order No.:", bold, 0, BaseColor.LightGray);
                     AddCellWithBorder(customerTable, jobContext.WONumber ?? "NA", normal);
-                    AddCellWithBorderAndBg(customerTable, "Inspection Report No.:", bold, 0, BaseColor.LIGHT_GRAY);
+                    AddCellWithBorderAndBg(customerTable, "Inspection Report No.:", bold, 0, BaseColor.LightGray);
                     AddCellWithBorder(customerTable, jobContext.JobNumber ?? "NA", normal);
 
                     // Row 3  
-                    AddCellWithBorderAndBg(customerTable, "Purchased Order No.:", bold, 0, BaseColor.LIGHT_GRAY);
+                    AddCellWithBorderAndBg(customerTable, "Purchased Order No.:", bold, 0, BaseColor.LightGray);
                     AddCellWithBorder(customerTable, jobContext.PoNumber ?? "NA", normal);
-                    AddCellWithBorderAndBg(customerTable, "Work Location:", bold, 0, BaseColor.LIGHT_GRAY);
+                    AddCellWithBorderAndBg(customerTable, "Work Location:", bold, 0, BaseColor.LightGray);
                     AddCellWithBorder(customerTable, jobContext.RigName ?? "NA", normal);
 
                     doc.Add(customerTable);
@@ -189,7 +189,7 @@ namespace LiftingGear_Windows.ViewModels
                     };
                     typeTable.SetWidths(new float[] { 25f, 75f });
 
-                    AddCellWithBorderAndBg(typeTable, "Type of Inspection: ", bold, 0, BaseColor.LIGHT_GRAY);
+                    AddCellWithBorderAndBg(typeTable, "Type of Inspection: ", bold, 0, BaseColor.LightGray);
                     // The "Type of Inspection" cell takes its text from the record's Comments
                     // field.
                     AddCellWithBorder(typeTable, rec.Comments ?? "NONE", normal);
@@ -213,10 +213,10 @@ namespace LiftingGear_Windows.ViewModels
                     {
                         PdfPCell cell = new PdfPCell(new Phrase(headerText, smallBold))
                         {
-                            BackgroundColor = BaseColor.LIGHT_GRAY,
+                            BackgroundColor = BaseColor.LightGray,
                             HorizontalAlignment = Element.ALIGN_CENTER,
                             Padding = 4f,
-                            BorderColor = BaseColor.BLACK
+                            BorderColor = BaseColor.Black
                         };
                         equipmentTable.AddCell(cell);
                     }
@@ -225,7 +225,7 @@ namespace LiftingGear_Windows.ViewModels
                     var idCell = new PdfPCell(new Phrase(rec.SerialNo ?? "NA", normal))
                     {
                         Padding = 4f,
-                        BorderColor = BaseColor.BLACK
+                        BorderColor = BaseColor.Black
                     };
                     equipmentTable.AddCell(idCell);
 
@@ -234,15 +234,15 @@ namespace LiftingGear_Windows.ViewModels
                     {
                         Padding = 4f,
                         HorizontalAlignment = Element.ALIGN_CENTER,
-                        BorderColor = BaseColor.BLACK
+                        BorderColor = BaseColor.Black
                     };
                     equipmentTable.AddCell(qtyCell);
 
                     // Description  
-                    var descCell = new PdfPCell() { Padding = 4f, BorderColor = BaseColor.BLACK };
+                    var descCell = new PdfPCell() { Padding = 4f, BorderColor = BaseColor.Black };
                     // Item type and description share one phrase, separated by a line break.
                     descCell.AddElement(new Phrase(rec.ItemTypeName + "\n" + rec.Description, normal));
-                    descCell.AddElement(Chunk.NEWLINE);
+                    descCell.AddElement(Chunk.Newline);
 
                     Phrase phraseColorCode = new Phrase();
                     phraseColorCode.Add(new Chunk("Color Code: ", smallBold));
@@ -273,7 +273,7 @@ namespace LiftingGear_Windows.ViewModels
                     {
                         Padding = 4f,
                         HorizontalAlignment = Element.ALIGN_CENTER,
-                        BorderColor = BaseColor.BLACK
+                        BorderColor = BaseColor.Black
                     };
                     equipmentTable.AddCell(swlCell);
 
@@ -283,7 +283,7 @@ namespace LiftingGear_Windows.ViewModels
                     {
                         Padding = 4f,
                         HorizontalAlignment = Element.ALIGN_CENTER,
-                        BorderColor = BaseColor.BLACK
+                        BorderColor = BaseColor.Black
                     };
                     equipmentTable.AddCell(proofCell);
 
@@ -317,7 +317,7 @@ namespace LiftingGear_Windows.ViewModels
                     // details sit on one row.
                     mpiTable.SetWidths(new float[] { 14f, 14f, 14f, 14f, 14f, 14f, 14f });
 
-                    AddCellWithBorderAndBg(mpiTable, "MPI Details", smallBold, 0, BaseColor.LIGHT_GRAY);
+                    AddCellWithBorderAndBg(mpiTable, "MPI Details", smallBold, 0, BaseColor.LightGray);
                     AddCellWithBorder(mpiTable, "Done By:", smallBold);
                     // A blank company is printed as "Inspector on Duty" rather than "NA".
                     var mpiCompany = string.IsNullOrWhiteSpace(rec.MPICompany) ? "Inspector on Duty" : rec.MPICompany;
@@ -346,7 +346,7 @@ namespace LiftingGear_Windows.ViewModels
                     // Same seven-column layout as the MPI row.
                     testerTable.SetWidths(new float[] { 14f, 14f, 14f, 14f, 14f, 14f, 14f });
 
-                    AddCellWithBorderAndBg(testerTable, "Manufacture or Tester Name", smallBold, 0, BaseColor.LIGHT_GRAY);
+                    AddCellWithBorderAndBg(testerTable, "Manufacture or Tester Name", smallBold, 0, BaseColor.LightGray);
                     AddCellWithBorder(testerTable, "Done By:", smallBold);
                     var testerCompany = string.IsNullOrWhiteSpace(rec.TesterCompany) ? "Inspector on Duty" : rec.TesterCompany;
                     AddCellWithBorder(testerTable, testerCompany, normal);
@@ -401,9 +401,9 @@ namespace LiftingGear_Windows.ViewModels
                     PdfPCell q1Cell = new PdfPCell(new Phrase("Is this the first examination after installation or assembly at new site or location?", smallNormal))
                     {
                         Colspan = 2,
-                        BackgroundColor = BaseColor.LIGHT_GRAY,
+                        BackgroundColor = BaseColor.LightGray,
                         Padding = 4f,
-                        BorderColor = BaseColor.BLACK
+                        BorderColor = BaseColor.Black
                     };
                     leftFailures.AddCell(q1Cell);
                     // The installation answers are always written with the fixed values passed
@@ -415,9 +415,9 @@ namespace LiftingGear_Windows.ViewModels
                     PdfPCell q2Cell = new PdfPCell(new Phrase("If the answer to the above question is YES then has the equipment been installed correctly?", smallNormal))
                     {
                         Colspan = 2,
-                        BackgroundColor = BaseColor.LIGHT_GRAY,
+                        BackgroundColor = BaseColor.LightGray,
                         Padding = 4f,
-                        BorderColor = BaseColor.BLACK
+                        BorderColor = BaseColor.Black
                     };
                     leftFailures.AddCell(q2Cell);
                     AddYesNoCell(leftFailures, "Yes", true);
@@ -431,9 +431,9 @@ namespace LiftingGear_Windows.ViewModels
                     PdfPCell headerCell = new PdfPCell(new Phrase("Was the examination carried out:", smallNormal))
                     {
                         Colspan = 3,
-                        BackgroundColor = BaseColor.LIGHT_GRAY,
+                        BackgroundColor = BaseColor.LightGray,
                         Padding = 4f,
-                        BorderColor = BaseColor.BLACK
+                        BorderColor = BaseColor.Black
                     };
                     rightFailures.AddCell(headerCell);
 
@@ -449,7 +449,7 @@ namespace LiftingGear_Windows.ViewModels
                     PdfPCell leftSection = new PdfPCell(leftFailures)
                     {
                         BorderWidth = 1f,
-                        BorderColor = BaseColor.BLACK,
+                        BorderColor = BaseColor.Black,
                         Padding = 2f
                     };
 
@@ -457,7 +457,7 @@ namespace LiftingGear_Windows.ViewModels
                     PdfPCell rightSection = new PdfPCell(rightFailures)
                     {
                         BorderWidth = 1f,
-                        BorderColor = BaseColor.BLACK,
+                        BorderColor = BaseColor.Black,
                         Padding = 2f
                     };
 

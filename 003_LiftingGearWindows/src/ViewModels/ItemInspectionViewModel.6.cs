@@ -257,7 +257,7 @@ namespace LiftingGear_Windows.ViewModels
             foreach (var h in headers)
             {
                 var hc = CreateCell(h, smallBold, Element.ALIGN_CENTER);
-                hc.BackgroundColor = BaseColor.LIGHT_GRAY;
+                hc.BackgroundColor = BaseColor.LightGray;
                 hc.Border = Rectangle.BOX;
                 mainTable.AddCell(hc);
             }
@@ -579,7 +579,7 @@ namespace LiftingGear_Windows.ViewModels
                     foreach (var h in headers)
                     {
                         var hc = CreateCell(h, smallBold, Element.ALIGN_CENTER);
-                        hc.BackgroundColor = BaseColor.LIGHT_GRAY;
+                        hc.BackgroundColor = BaseColor.LightGray;
                         hc.Border = Rectangle.BOX;
                         table.AddCell(hc);
                     }
@@ -965,9 +965,9 @@ namespace LiftingGear_Windows.ViewModels
                 col3Table.AddCell(CreateCell(info.CertifiedEquipmentColor ?? "NA", valueFont, Element.ALIGN_LEFT));
 
                 col3Table.AddCell(CreateCell("Equipment:", labelFont, Element.ALIGN_RIGHT));
-                // Interpolation turns a null EquipmentName into "", which CreateCell then prints
-                // as "N/A".
-                col3Table.AddCell(CreateCell($"{equInfo.EquipmentName}", valueFont, Element.ALIGN_LEFT));
+                // The first job equipment's name; interpolation turns a missing one into "", which
+                // CreateCell then prints as "N/A".
+                col3Table.AddCell(CreateCell($"{equInfo.FirstOrDefault()?.AssetName}", valueFont, Element.ALIGN_LEFT));
 
                 col3Cell.AddElement(col3Table);
                 headerTable.AddCell(col3Cell);
@@ -1022,8 +1022,6 @@ namespace LiftingGear_Windows.ViewModels
                     HeaderRows = 1,
                     KeepTogether = false,     // allow splitting if too long
                     SplitLate = true,
-                    SplittableCells = true,
-                    PaddingTop = 0f,          // reduce space above table
                     SpacingBefore = 0f        // reduce space before table
                 };
 
@@ -1053,7 +1051,7 @@ namespace LiftingGear_Windows.ViewModels
                 foreach (var h in headers)
                 {
                     var hc = CreateCell(h, smallBold, Element.ALIGN_CENTER);
-                    hc.BackgroundColor = BaseColor.LIGHT_GRAY;
+                    hc.BackgroundColor = BaseColor.LightGray;
                     hc.Border = Rectangle.BOX;
                     tbl.AddCell(hc);
                 }

@@ -373,11 +373,11 @@ namespace LiftingGear_Windows.ViewModels
                     // anything else prints the upper-cased comment followed by "Write-Off".
                     if (test.Comments.ToLower() == "pass")
                     {
-                        AddCellWithBorderAndBg(mainLayoutTable, test.Result ?? "-", smallBold, Element.ALIGN_CENTER, iTextSharp.text.BaseColor.LIGHT_GRAY, colspan: 5);
+                        AddCellWithBorderAndBg(mainLayoutTable, test.Result ?? "-", smallBold, Element.ALIGN_CENTER, iTextSharp.text.BaseColor.LightGray, colspan: 5);
                     }
                     else
                     {
-                        AddCellWithBorderAndBg(mainLayoutTable, $"{test.Comments?.ToUpper()} Write-Off", smallBold, Element.ALIGN_CENTER, iTextSharp.text.BaseColor.LIGHT_GRAY, colspan: 5);
+                        AddCellWithBorderAndBg(mainLayoutTable, $"{test.Comments?.ToUpper()} Write-Off", smallBold, Element.ALIGN_CENTER, iTextSharp.text.BaseColor.LightGray, colspan: 5);
                     }
 
                     // Empty full-width rows act as vertical spacing before the additional
@@ -423,7 +423,7 @@ namespace LiftingGear_Windows.ViewModels
                             Padding = 5f,
                             PaddingBottom = 5f,
                             Border = PdfPCell.BOX,
-                            BorderColor = BaseColor.LIGHT_GRAY,
+                            BorderColor = BaseColor.LightGray,
                             BorderWidth = 1.2f,
                             VerticalAlignment = Element.ALIGN_TOP
                         });
@@ -431,7 +431,7 @@ namespace LiftingGear_Windows.ViewModels
                         {
                             Padding = 5f,
                             Border = PdfPCell.BOX,
-                            BorderColor = BaseColor.LIGHT_GRAY,
+                            BorderColor = BaseColor.LightGray,
                             BorderWidth = 1.2f,
                             PaddingBottom = 5f,
                             VerticalAlignment = Element.ALIGN_TOP
@@ -503,7 +503,7 @@ namespace LiftingGear_Windows.ViewModels
                     };
 
                     mainLayoutTable.AddCell(containerCell);
-                    AddCellWithBorderAndBg(mainLayoutTable, test.Result ?? "-", smallBold, Element.ALIGN_CENTER, iTextSharp.text.BaseColor.LIGHT_GRAY, colspan: 5);
+                    AddCellWithBorderAndBg(mainLayoutTable, test.Result ?? "-", smallBold, Element.ALIGN_CENTER, iTextSharp.text.BaseColor.LightGray, colspan: 5);
                     // Each item adds its own table and then forces a new page, so every item
                     // starts on a fresh page.
                     doc.Add(mainLayoutTable);
@@ -768,12 +768,12 @@ namespace LiftingGear_Windows.ViewModels
             // The top margin of 120 points is the largest of the certificate layouts.
             Document doc = new Document(PageSize.A4, 36, 36, 120, 50);
             BaseColor lightGrey = new BaseColor(240, 240, 240);
-            BaseColor borderColor = BaseColor.BLACK;
+            BaseColor borderColor = BaseColor.Black;
 
-            Font headerFont = FontFactory.GetFont("Helvetica-Bold", 10, BaseColor.BLACK);
-            Font valueFont = FontFactory.GetFont("Helvetica", 10, BaseColor.BLACK);
-            Font mainHeadingFont = FontFactory.GetFont("Helvetica-Bold", 16, BaseColor.BLACK);
-            Font footerFont = FontFactory.GetFont("Helvetica-Oblique", 8, BaseColor.GRAY);
+            Font headerFont = FontFactory.GetFont("Helvetica-Bold", 10, BaseColor.Black);
+            Font valueFont = FontFactory.GetFont("Helvetica", 10, BaseColor.Black);
+            Font mainHeadingFont = FontFactory.GetFont("Helvetica-Bold", 16, BaseColor.Black);
+            Font footerFont = FontFactory.GetFont("Helvetica-Oblique", 8, BaseColor.Gray);
 
             PdfWriter writer = PdfWriter.GetInstance(doc, new FileStream(dlg.FileName, FileMode.Create));
             writer.PageEvent = new CertificatePageEvent(logoUrl, "MAGNETIC PARTICLE TEST REPORT");
@@ -828,12 +828,12 @@ namespace LiftingGear_Windows.ViewModels
 
             Document doc = new Document(PageSize.A4, 36, 36, 80, 50);
             BaseColor lightGrey = new BaseColor(240, 240, 240);
-            BaseColor borderColor = BaseColor.BLACK;
+            BaseColor borderColor = BaseColor.Black;
 
-            Font headerFont = FontFactory.GetFont("Helvetica-Bold", 8, BaseColor.BLACK);
-            Font valueFont = FontFactory.GetFont("Helvetica", 8, BaseColor.BLACK);
-            Font mainHeadingFont = FontFactory.GetFont("Helvetica-Bold", 16, BaseColor.BLACK);
-            Font footerFont = FontFactory.GetFont("Helvetica-Oblique", 6, BaseColor.GRAY);
+            Font headerFont = FontFactory.GetFont("Helvetica-Bold", 8, BaseColor.Black);
+            Font valueFont = FontFactory.GetFont("Helvetica", 8, BaseColor.Black);
+            Font mainHeadingFont = FontFactory.GetFont("Helvetica-Bold", 16, BaseColor.Black);
+            Font footerFont = FontFactory.GetFont("Helvetica-Oblique", 6, BaseColor.Gray);
 
             PdfWriter writer = PdfWriter.GetInstance(doc, new FileStream(dlg.FileName, FileMode.Create));
             // Loaded once per export. Every page shows the same company address and report issue
@@ -1175,7 +1175,7 @@ namespace LiftingGear_Windows.ViewModels
         {
             PdfPCell questionCell = new PdfPCell(new Phrase(question, font))
             {
-                BorderColor = BaseColor.BLACK,
+                BorderColor = BaseColor.Black,
                 Padding = 4
             };
             table.AddCell(questionCell);
@@ -1219,7 +1219,7 @@ namespace LiftingGear_Windows.ViewModels
             }
 
             cell.AddElement(phrase);
-            cell.BorderColor = BaseColor.BLACK;
+            cell.BorderColor = BaseColor.Black;
             cell.Padding = 4;
         }
 
@@ -1233,7 +1233,7 @@ namespace LiftingGear_Windows.ViewModels
                 Padding = 5f,
                 HorizontalAlignment = alignment,
                 BorderWidth = 1f,
-                BorderColor = BaseColor.BLACK,
+                BorderColor = BaseColor.Black,
                 Colspan = colspan
             };
 
@@ -1288,7 +1288,7 @@ namespace LiftingGear_Windows.ViewModels
             PdfPCell cell = new PdfPCell(ph)
             {
                 BorderWidth = 1f,
-                BorderColor = BaseColor.BLACK,
+                BorderColor = BaseColor.Black,
                 Padding = 5f,
                 HorizontalAlignment = Element.ALIGN_LEFT
             };

@@ -80,7 +80,7 @@ namespace LiftingGear_Windows.ViewModels
             tableLogoTitle.AddCell(logoCell);
 
             // Title cell (centered)
-            PdfPCell titleCell = new PdfPCell(new Phrase(title, new Font(Font.FontFamily.HELVETICA, 14, Font.BOLD, BaseColor.BLACK)));
+            PdfPCell titleCell = new PdfPCell(new Phrase(title, new Font(Font.HELVETICA, 14, Font.BOLD, BaseColor.Black)));
             titleCell.HorizontalAlignment = Element.ALIGN_CENTER;
             titleCell.VerticalAlignment = Element.ALIGN_MIDDLE;
             titleCell.Border = PdfPCell.NO_BORDER;
@@ -107,8 +107,8 @@ namespace LiftingGear_Windows.ViewModels
             PdfPTable leftTable = new PdfPTable(1);
             leftTable.WidthPercentage = 100;
 
-            Font boldFont = new Font(Font.FontFamily.HELVETICA, 10, Font.BOLD);
-            Font normalFont = new Font(Font.FontFamily.HELVETICA, 10, Font.NORMAL);
+            Font boldFont = new Font(Font.HELVETICA, 10, Font.BOLD);
+            Font normalFont = new Font(Font.HELVETICA, 10, Font.NORMAL);
 
             Phrase rigCell = new Phrase();
             rigCell.Add(new Chunk("RigID: ", boldFont));
@@ -208,7 +208,7 @@ namespace LiftingGear_Windows.ViewModels
             PdfPTable leftColumnTable = new PdfPTable(1);
             leftColumnTable.DefaultCell.Border = Rectangle.NO_BORDER;
 
-            Font labelFont = new Font(Font.FontFamily.HELVETICA, 8, Font.NORMAL, BaseColor.BLACK);
+            Font labelFont = new Font(Font.HELVETICA, 8, Font.NORMAL, BaseColor.Black);
 
             // No separator space after the colon, unlike the other layout, and a null value
             // becomes an empty string through concatenation.
@@ -236,10 +236,10 @@ namespace LiftingGear_Windows.ViewModels
             PdfPCell titlecell = new PdfPCell();
             titlecell.HorizontalAlignment = Element.ALIGN_CENTER; // center horizontally
             titlecell.VerticalAlignment = Element.ALIGN_MIDDLE;   // center vertically
-            titlecell.BorderColor = BaseColor.BLACK;
+            titlecell.BorderColor = BaseColor.Black;
             // Only the title cell keeps a border; every other cell sets NO_BORDER explicitly.
             titlecell.BorderWidth = 1.5f;
-            Phrase phrase = new Phrase(title, new Font(Font.FontFamily.HELVETICA, 14, Font.BOLD, BaseColor.BLACK));
+            Phrase phrase = new Phrase(title, new Font(Font.HELVETICA, 14, Font.BOLD, BaseColor.Black));
             titlecell.Phrase = phrase;
             titlecell.Colspan = 3; // spans three columns
             headerTable.AddCell(titlecell);

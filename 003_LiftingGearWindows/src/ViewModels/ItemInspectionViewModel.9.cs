@@ -39,7 +39,7 @@ namespace LiftingGear_Windows.ViewModels
             {
                 var cb = writer.DirectContent;
 
-                Font footerFont = FontFactory.GetFont("Helvetica", 8, BaseColor.GRAY);
+                Font footerFont = FontFactory.GetFont("Helvetica", 8, BaseColor.Gray);
                 Phrase pageNumber = new Phrase(string.Format("Page {0}", writer.PageNumber), footerFont);
 
                 // The page number's baseline is 10 pt below the bottom margin. With the 50 pt
@@ -98,7 +98,7 @@ namespace LiftingGear_Windows.ViewModels
                 // tables and text stay legible over the large gray word.
                 PdfContentByte cb = writer.DirectContentUnder;
 
-                Font watermarkFont = new Font(Font.FontFamily.HELVETICA, 100, Font.NORMAL, BaseColor.LIGHT_GRAY);
+                Font watermarkFont = new Font(Font.HELVETICA, 100, Font.NORMAL, BaseColor.LightGray);
                 Phrase watermark = new Phrase("DRAFT", watermarkFont);
 
                 float width = document.PageSize.Width;
@@ -115,6 +115,9 @@ namespace LiftingGear_Windows.ViewModels
         }
         #endregion
 
+        // The certificate header and export below are called by nothing and write to doc, equInfo,
+        // currentItem, totalItems and fonts that no piece declares, so they stay out of the build.
+#if CERTIFICATE_EXPORT_FRAGMENT
         #region Export Pdf Functions  
 
         /// <summary>
@@ -170,7 +173,7 @@ namespace LiftingGear_Windows.ViewModels
 
             doc.Add(headerTable);
 
-            Font headerFont = FontFactory.GetFont("Arial", 9f, Font.BOLD, BaseColor.WHITE);
+            Font headerFont = FontFactory.GetFont("Arial", 9f, Font.BOLD, BaseColor.White);
             BaseColor sectionHeaderColor = new BaseColor(25, 37, 71);
 
             PdfPTable sectionHeader = new PdfPTable(1)
@@ -295,7 +298,7 @@ namespace LiftingGear_Windows.ViewModels
 
             String[] headersMain = { "Quantity", "Item Type", "Manufacturer", "Description", "Serial No.", "Condition" };
             var headerBgColor = new BaseColor(25, 37, 71);
-            var tableHeaderFont = FontFactory.GetFont("Arial", 8, Font.BOLD, BaseColor.WHITE);
+            var tableHeaderFont = FontFactory.GetFont("Arial", 8, Font.BOLD, BaseColor.White);
 
             foreach (string h in headersMain)
             {
@@ -590,20 +593,20 @@ namespace LiftingGear_Windows.ViewModels
                             {
                                 HorizontalAlignment = Element.ALIGN_CENTER,
                                 VerticalAlignment = Element.ALIGN_MIDDLE,
-                                BackgroundColor = BaseColor.LIGHT_GRAY,
+                                BackgroundColor = BaseColor.LightGray,
                                 Padding = 10,
                                 BorderWidth = 1f,
-                                BorderColor = BaseColor.BLACK
+                                BorderColor = BaseColor.Black
                             });
                         }
 
-                        additionalTable.AddCell(new PdfPCell(new Phrase(tv(item.SerialNo), normal)) { Padding = 10, HorizontalAlignment = Element.ALIGN_CENTER, BorderWidth = 1f, BorderColor = BaseColor.BLACK });
+                        additionalTable.AddCell(new PdfPCell(new Phrase(tv(item.SerialNo), normal)) { Padding = 10, HorizontalAlignment = Element.ALIGN_CENTER, BorderWidth = 1f, BorderColor = BaseColor.Black });
                         // A null quantity prints as "NA" rather than an empty cell.
-                        additionalTable.AddCell(new PdfPCell(new Phrase(item.Quantity?.ToString() ?? "NA", normal)) { Padding = 10, HorizontalAlignment = Element.ALIGN_CENTER, BorderWidth = 1f, BorderColor = BaseColor.BLACK });
-                        additionalTable.AddCell(new PdfPCell(new Phrase(tv(item.ItemTypeName + " / " + item.Description), normal)) { Padding = 10, HorizontalAlignment = Element.ALIGN_LEFT, BorderWidth = 1f, BorderColor = BaseColor.BLACK });
-                        additionalTable.AddCell(new PdfPCell(new Phrase(tv(item.LocationName), normal)) { Padding = 10, HorizontalAlignment = Element.ALIGN_LEFT, BorderWidth = 1f, BorderColor = BaseColor.BLACK });
-                        additionalTable.AddCell(new PdfPCell(new Phrase(tv(item.SafeLoad?.ToString()), normal)) { Padding = 10, HorizontalAlignment = Element.ALIGN_CENTER, BorderWidth = 1f, BorderColor = BaseColor.BLACK });
-                        additionalTable.AddCell(new PdfPCell(new Phrase(tv(item.ProofLoad?.ToString()), normal)) { Padding = 10, HorizontalAlignment = Element.ALIGN_CENTER, BorderWidth = 1f, BorderColor = BaseColor.BLACK });
+                        additionalTable.AddCell(new PdfPCell(new Phrase(item.Quantity?.ToString() ?? "NA", normal)) { Padding = 10, HorizontalAlignment = Element.ALIGN_CENTER, BorderWidth = 1f, BorderColor = BaseColor.Black });
+                        additionalTable.AddCell(new PdfPCell(new Phrase(tv(item.ItemTypeName + " / " + item.Description), normal)) { Padding = 10, HorizontalAlignment = Element.ALIGN_LEFT, BorderWidth = 1f, BorderColor = BaseColor.Black });
+                        additionalTable.AddCell(new PdfPCell(new Phrase(tv(item.LocationName), normal)) { Padding = 10, HorizontalAlignment = Element.ALIGN_LEFT, BorderWidth = 1f, BorderColor = BaseColor.Black });
+                        additionalTable.AddCell(new PdfPCell(new Phrase(tv(item.SafeLoad?.ToString()), normal)) { Padding = 10, HorizontalAlignment = Element.ALIGN_CENTER, BorderWidth = 1f, BorderColor = BaseColor.Black });
+                        additionalTable.AddCell(new PdfPCell(new Phrase(tv(item.ProofLoad?.ToString()), normal)) { Padding = 10, HorizontalAlignment = Element.ALIGN_CENTER, BorderWidth = 1f, BorderColor = BaseColor.Black });
 
                         doc.Add(additionalTable);
 
@@ -735,7 +738,7 @@ namespace LiftingGear_Windows.ViewModels
             {
                 Colspan = colspan,
                 Padding = 6,
-                BackgroundColor = BaseColor.LIGHT_GRAY,
+                BackgroundColor = BaseColor.LightGray,
                 VerticalAlignment = Element.ALIGN_MIDDLE
             };
             return cell;
@@ -752,7 +755,11 @@ namespace LiftingGear_Windows.ViewModels
             return cell;
         }
 
+#endif
         #region CA Request
+        // Another version's corrective-action request (ContextData, CAWorkingData, Running and a
+        // full-screen modal exist nowhere); nothing calls it, so it stays out of the build.
+#if CA_REQUEST_OTHER_VERSION
         /// <summary>
         /// Corrective Action request.
         /// </summary>
@@ -846,6 +853,7 @@ namespace LiftingGear_Windows.ViewModels
                 DetailViewModel.CAViewModel.OnSaved -= HandleBackPressed;
             }
         }
+#endif
         #endregion
 
     }

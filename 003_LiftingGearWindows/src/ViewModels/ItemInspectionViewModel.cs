@@ -26,6 +26,55 @@ namespace LiftingGear_Windows.ViewModels
     /// </summary>
     public partial class ItemInspectionViewModel : BaseViewModel, IDisposable
     {
+        #region Properties
+
+        private ObservableCollection<ItemInspectionDataModel> _itemsCollection = new ObservableCollection<ItemInspectionDataModel>();
+        private List<ItemInspectionDataModel> _originalList = new List<ItemInspectionDataModel>();
+        private ItemDetailViewModel _detailViewModel;
+        private List<CategoryModel> _selectedCategories = new List<CategoryModel>();
+        private int _currentCategory;
+        private int _selectedSubCategory;
+        private ItemInspectionDataModel _currentItem;
+        private ObservableCollection<ItemTypeModel> _itemTypes = new ObservableCollection<ItemTypeModel>();
+        private ItemTypeModel _selectedItemType;
+        private ObservableCollection<LocationModel> _locationsList = new ObservableCollection<LocationModel>();
+        private ObservableCollection<AssetInventoryModel> _assetInventoryList = new ObservableCollection<AssetInventoryModel>();
+        private ObservableCollection<AssetInventoryModel> _kitBoxItems = new ObservableCollection<AssetInventoryModel>();
+        private ICollectionView _groupedAssetInventoryList;
+        private bool _isKitBoxPopupOpen;
+        private CorrectiveActionDataModel _pendingCorrectiveAction;
+
+        /// <summary>The rows the list shows: OriginalList narrowed by the item-type filter.</summary>
+        public ObservableCollection<ItemInspectionDataModel> ItemsCollection { get => _itemsCollection; set => SetProperty(ref _itemsCollection, value); }
+        /// <summary>Every item of the selected categories, as loaded from the local database.</summary>
+        public List<ItemInspectionDataModel> OriginalList { get => _originalList; set => SetProperty(ref _originalList, value); }
+        public ItemDetailViewModel DetailViewModel { get => _detailViewModel; set => SetProperty(ref _detailViewModel, value); }
+        public List<CategoryModel> SelectedCategories { get => _selectedCategories; set => SetProperty(ref _selectedCategories, value); }
+        public int CurrentCategory { get => _currentCategory; set => SetProperty(ref _currentCategory, value); }
+        public int SelectedSubCategory { get => _selectedSubCategory; set => SetProperty(ref _selectedSubCategory, value); }
+        public ItemInspectionDataModel CurrentItem { get => _currentItem; set => SetProperty(ref _currentItem, value); }
+        public ObservableCollection<ItemTypeModel> ItemTypes { get => _itemTypes; set => SetProperty(ref _itemTypes, value); }
+        /// <summary>The item-type filter of the list; null shows every item.</summary>
+        public ItemTypeModel SelectedItemType { get => _selectedItemType; set { SetProperty(ref _selectedItemType, value); FilterItems(); } }
+        public ObservableCollection<LocationModel> LocationsList { get => _locationsList; set => SetProperty(ref _locationsList, value); }
+        public ObservableCollection<AssetInventoryModel> AssetInventoryList { get => _assetInventoryList; set => SetProperty(ref _assetInventoryList, value); }
+        public ObservableCollection<AssetInventoryModel> KitBoxItems { get => _kitBoxItems; set => SetProperty(ref _kitBoxItems, value); }
+        public ICollectionView GroupedAssetInventoryList { get => _groupedAssetInventoryList; set => SetProperty(ref _groupedAssetInventoryList, value); }
+        public bool IsKitBoxPopupOpen { get => _isKitBoxPopupOpen; set => SetProperty(ref _isKitBoxPopupOpen, value); }
+        public CorrectiveActionDataModel PendingCorrectiveAction { get => _pendingCorrectiveAction; set => SetProperty(ref _pendingCorrectiveAction, value); }
+        /// <summary>The date range the certificates and registers are written for.</summary>
+        public DateFilterModel DateFilter { get; set; } = new DateFilterModel();
+
+        public event EventHandler OnItemSaved;
+        public event EventHandler OnItemSynced;
+
+        private frmAddEditItemType ItemTypePopup;
+        private frmAddEditLocation locationPopup;
+        private frmAddEditCorrectiveAction corActionScreen;
+        private frmProgressBar progressBar;
+
+        #endregion
+
         /// <summary>
         /// Builds the grouped source for the kit box picker. Each kit box gets one header row, and
         /// items with no kit box follow at the end. The order of insertion is the order inside the
@@ -164,7 +213,7 @@ namespace LiftingGear_Windows.ViewModels
                     record.SubCategoryId = 78;
                     record.AssetManufacturerName = asset?.ManufacturerName;
                     record.IsModified = true;
-                    record.JobNo = FetchDataParam.jobNo;
+                    record.JobNo = FetchDataParam.jobNo.ToString();
                     // Only rows taken from existing records get today's date here, e.g.
                     // "2024-05-07" style text. Rows built from a bare asset keep their default
                     // InspectDate.
@@ -206,7 +255,7 @@ namespace LiftingGear_Windows.ViewModels
                     AssetInventoryId = asset.AssetInventoryId,
                     SubCategoryId = 78,
                     AssetManufacturerName = asset.ManufacturerName,
-                    JobNo = FetchDataParam.jobNo,
+                    JobNo = FetchDataParam.jobNo.ToString(),
                     IsModified = true
                 };
                 ItemsCollection.Insert(0, newItem);
@@ -458,7 +507,7 @@ namespace LiftingGear_Windows.ViewModels
                 {
                     PendingCorrectiveAction = new CorrectiveActionDataModel()
                     {
-                        CorActionModel = cars.CopyTo<CorrectiveActionsModel>(),
+                        CorActionModel = CommonMethods.CopyTo<CorrectiveActionsModel>(cars),
                         CorActionPictures = new CorrectiveActionsPictures().Get(new CorrectiveActionsPicturesModel { LocalCarId = cars.Id })
                     };
                     // A copied existing action is detached from any earlier prompt result before
@@ -638,7 +687,7 @@ namespace LiftingGear_Windows.ViewModels
             // and 141 for the comments row and the box near the bottom.
             bodyTable.TotalWidth = doc.PageSize.Width - doc.LeftMargin - doc.RightMargin; // Set the total width of the table
 
-            var font = new iTextSharp.text.Font(iTextSharp.text.Font.FontFamily.HELVETICA, 8, iTextSharp.text.Font.NORMAL);
+            var font = new iTextSharp.text.Font(iTextSharp.text.Font.HELVETICA, 8, iTextSharp.text.Font.NORMAL);
 
             // Add content to the first cell
             PdfPCell bodyCell1 = new PdfPCell(new iTextSharp.text.Phrase("ORDER NO # :1012", font));
@@ -680,7 +729,7 @@ namespace LiftingGear_Windows.ViewModels
             bodyTable.TotalWidth = doc.PageSize.Width - doc.LeftMargin - doc.RightMargin; // Set the total width of the table
             bodyTable.DefaultCell.Border = Rectangle.NO_BORDER;
 
-            var font = new iTextSharp.text.Font(iTextSharp.text.Font.FontFamily.HELVETICA, 8, iTextSharp.text.Font.NORMAL);
+            var font = new iTextSharp.text.Font(iTextSharp.text.Font.HELVETICA, 8, iTextSharp.text.Font.NORMAL);
 
             // Add content to the first cell
             PdfPCell bodyCell1 = new PdfPCell(new iTextSharp.text.Phrase("JOB DESCRIPTION: AABB", font));
@@ -714,7 +763,7 @@ namespace LiftingGear_Windows.ViewModels
             bodyTable.TotalWidth = doc.PageSize.Width - doc.LeftMargin - doc.RightMargin; // Set the total width of the table
             bodyTable.DefaultCell.Border = Rectangle.NO_BORDER;
 
-            var font = new iTextSharp.text.Font(iTextSharp.text.Font.FontFamily.HELVETICA, 8, iTextSharp.text.Font.NORMAL);
+            var font = new iTextSharp.text.Font(iTextSharp.text.Font.HELVETICA, 8, iTextSharp.text.Font.NORMAL);
 
             // Add content to the first cell
             PdfPCell bodyCell1 = new PdfPCell(new iTextSharp.text.Phrase("LOCATION: LAHORE", font));

@@ -129,7 +129,7 @@ namespace LiftingGear_Windows.ViewModels.ItemInspection
                 {
                     CurrentItem.CorrectiveActionDataModel = new CorrectiveActionDataModel
                     {
-                        CorActionModel = cAModelMatch.CopyTo<CorrectiveActionsModel>(),
+                        CorActionModel = CommonMethods.CopyTo<CorrectiveActionsModel>(cAModelMatch),
                         CorActionPictures = new CorrectiveActionsPictures().Get(new CorrectiveActionsPicturesModel
                         { LocalCarId = cAModelMatch.Id })
                     };

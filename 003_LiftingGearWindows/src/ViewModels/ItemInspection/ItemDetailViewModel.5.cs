@@ -108,7 +108,7 @@ namespace LiftingGear_Windows.ViewModels.ItemInspection
                     // This keeps a type chosen on another category's panel from being picked up.
                     if (combo.IsVisible)
                     {
-                        ItemTypeModel t = combo.ReadSelectedItemType();
+                        ItemTypeModel t = combo.MySelectedItem as ItemTypeModel;
                         // A type counts only when ItemTypeID or Id is positive, so an empty
                         // placeholder selection is skipped and the search continues into the
                         // combo's own children.

@@ -29,7 +29,7 @@ namespace LiftingGear_Windows.ViewModels.ItemInspection
             if (CurrentItem == null) { return; }
             InspectionItem db = new InspectionItem();
             // Set before the copy so the moved record belongs to the job currently loaded.
-            CurrentItem.JobNo = FetchDataParam.jobNo;
+            CurrentItem.JobNo = FetchDataParam.jobNo.ToString();
             // The check covers both registers, so a serial already in either one blocks the move
             // before anything is written.
             if (SerialExistsInTestOrVisual(db, CurrentItem.SerialNo))
@@ -200,7 +200,7 @@ namespace LiftingGear_Windows.ViewModels.ItemInspection
             CurrentItem = CurrentQuarantineItem;
             if (CurrentItem == null) { return; }
             InspectionItem db = new InspectionItem();
-            CurrentItem.JobNo = FetchDataParam.jobNo;
+            CurrentItem.JobNo = FetchDataParam.jobNo.ToString();
             if (SerialExistsInTestOrVisual(db, CurrentItem.SerialNo))
             {
                 new Views.frmMessageBox()

@@ -9,6 +9,7 @@ using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Linq;
+using System.Windows.Input;
 using Zentanor.RennoVo.SQLiteManager;
 
 namespace LiftingGear_Windows.ViewModels.ItemInspection
@@ -85,6 +86,286 @@ namespace LiftingGear_Windows.ViewModels.ItemInspection
 
         private Manufacturer manuDB = new Manufacturer();
         private ItemType ITDB = new ItemType();
+
+        #region Properties
+
+        private ItemInspectionDataModel _currentItem;
+        /// <summary>
+        /// The item on the form; a row set to Fail opens its corrective action form.
+        /// </summary>
+        public ItemInspectionDataModel CurrentItem
+        {
+            get => _currentItem;
+            set
+            {
+                if (_currentItem != null) _currentItem.OnFailSelected -= CurrentItem_OnFailSelected;
+                SetProperty(ref _currentItem, value);
+                if (_currentItem != null) _currentItem.OnFailSelected += CurrentItem_OnFailSelected;
+            }
+        }
+        private ItemInspectionDataModel _currentTestVisualItem;
+        public ItemInspectionDataModel CurrentTestVisualItem { get => _currentTestVisualItem; set => SetProperty(ref _currentTestVisualItem, value); }
+        public ObservableCollection<TestsPerformedModel> TestsPerformedList { get => _testsPerformedList; set => SetProperty(ref _testsPerformedList, value); }
+        public ObservableCollection<TestsPerformedModel> LinkedTests { get => _linkedTests; set => SetProperty(ref _linkedTests, value); }
+        private List<ItemTypeModel> _itemTypesTestVisual;
+        public List<ItemTypeModel> ItemTypesTestVisual { get => _itemTypesTestVisual; set => SetProperty(ref _itemTypesTestVisual, value); }
+        private List<ItemTypeModel> _itemTypesMPI;
+        public List<ItemTypeModel> ItemTypesMPI { get => _itemTypesMPI; set => SetProperty(ref _itemTypesMPI, value); }
+        private List<ItemTypeModel> _itemTypesDyePen;
+        public List<ItemTypeModel> ItemTypesDyePen { get => _itemTypesDyePen; set => SetProperty(ref _itemTypesDyePen, value); }
+        private List<ItemTypeModel> _itemTypesVisual;
+        public List<ItemTypeModel> ItemTypesVisual { get => _itemTypesVisual; set => SetProperty(ref _itemTypesVisual, value); }
+        private List<ItemTypeModel> _itemTypesUltraSonic;
+        public List<ItemTypeModel> ItemTypesUltraSonic { get => _itemTypesUltraSonic; set => SetProperty(ref _itemTypesUltraSonic, value); }
+        private List<ItemTypeModel> _itemTypesEddyCurrent;
+        public List<ItemTypeModel> ItemTypesEddyCurrent { get => _itemTypesEddyCurrent; set => SetProperty(ref _itemTypesEddyCurrent, value); }
+        private List<ItemTypeModel> _itemTypesRejected;
+        public List<ItemTypeModel> ItemTypesRejected { get => _itemTypesRejected; set => SetProperty(ref _itemTypesRejected, value); }
+        private List<ItemTypeModel> _itemTypesQuarantine;
+        public List<ItemTypeModel> ItemTypesQuarantine { get => _itemTypesQuarantine; set => SetProperty(ref _itemTypesQuarantine, value); }
+        private List<ItemTypeModel> _itemTypesAnomalyVisual;
+        public List<ItemTypeModel> ItemTypesAnomalyVisual { get => _itemTypesAnomalyVisual; set => SetProperty(ref _itemTypesAnomalyVisual, value); }
+        private List<ItemTypeModel> _itemTypesUltraReport;
+        public List<ItemTypeModel> ItemTypesUltraReport { get => _itemTypesUltraReport; set => SetProperty(ref _itemTypesUltraReport, value); }
+        private List<ItemTypeModel> _itemTypesUltraThick;
+        public List<ItemTypeModel> ItemTypesUltraThick { get => _itemTypesUltraThick; set => SetProperty(ref _itemTypesUltraThick, value); }
+        private ObservableCollection<ItemTypeModel> _itemTypes;
+        public ObservableCollection<ItemTypeModel> ItemTypes { get => _itemTypes; set => SetProperty(ref _itemTypes, value); }
+        private ItemTypeModel _selectedItemType;
+        public ItemTypeModel SelectedItemType { get => _selectedItemType; set => SetProperty(ref _selectedItemType, value); }
+        private ItemTypeModel _selectedItemTypeAnomalyVisual;
+        public ItemTypeModel SelectedItemTypeAnomalyVisual { get => _selectedItemTypeAnomalyVisual; set => SetProperty(ref _selectedItemTypeAnomalyVisual, value); }
+        private ItemTypeModel _selectedItemTypeTestVisual;
+        public ItemTypeModel SelectedItemTypeTestVisual { get => _selectedItemTypeTestVisual; set => SetProperty(ref _selectedItemTypeTestVisual, value); }
+        private ItemTypeModel _selectedItemTypeMPI;
+        public ItemTypeModel SelectedItemTypeMPI { get => _selectedItemTypeMPI; set => SetProperty(ref _selectedItemTypeMPI, value); }
+        private ItemTypeModel _selectedItemTypeEddyCurrent;
+        public ItemTypeModel SelectedItemTypeEddyCurrent { get => _selectedItemTypeEddyCurrent; set => SetProperty(ref _selectedItemTypeEddyCurrent, value); }
+        private ItemTypeModel _selectedItemTypeDyePen;
+        public ItemTypeModel SelectedItemTypeDyePen { get => _selectedItemTypeDyePen; set => SetProperty(ref _selectedItemTypeDyePen, value); }
+        private ItemTypeModel _selectedVisualItemType;
+        public ItemTypeModel SelectedVisualItemType { get => _selectedVisualItemType; set => SetProperty(ref _selectedVisualItemType, value); }
+        private ItemTypeModel _selectedUltraSonicItemType;
+        public ItemTypeModel SelectedUltraSonicItemType { get => _selectedUltraSonicItemType; set => SetProperty(ref _selectedUltraSonicItemType, value); }
+        private ItemTypeModel _selectedItemTypeUltraThick;
+        public ItemTypeModel SelectedItemTypeUltraThick { get => _selectedItemTypeUltraThick; set => SetProperty(ref _selectedItemTypeUltraThick, value); }
+        private ItemTypeModel _selectedItemTypeUltraReport;
+        public ItemTypeModel SelectedItemTypeUltraReport { get => _selectedItemTypeUltraReport; set => SetProperty(ref _selectedItemTypeUltraReport, value); }
+        private ItemTypeModel _selectedItemTypeRejected;
+        public ItemTypeModel SelectedItemTypeRejected { get => _selectedItemTypeRejected; set => SetProperty(ref _selectedItemTypeRejected, value); }
+        private ItemTypeModel _selectedItemTypeQuarantine;
+        public ItemTypeModel SelectedItemTypeQuarantine { get => _selectedItemTypeQuarantine; set => SetProperty(ref _selectedItemTypeQuarantine, value); }
+        private List<InspectionUnitModel> _inspectionUnitsTestVisual;
+        public List<InspectionUnitModel> InspectionUnitsTestVisual { get => _inspectionUnitsTestVisual; set => SetProperty(ref _inspectionUnitsTestVisual, value); }
+        private List<InspectionUnitModel> _inspectionUnitsMPI;
+        public List<InspectionUnitModel> InspectionUnitsMPI { get => _inspectionUnitsMPI; set => SetProperty(ref _inspectionUnitsMPI, value); }
+        private List<InspectionUnitModel> _inspectionUnitsDyePen;
+        public List<InspectionUnitModel> InspectionUnitsDyePen { get => _inspectionUnitsDyePen; set => SetProperty(ref _inspectionUnitsDyePen, value); }
+        private List<InspectionUnitModel> _inspectionUnitsVisual;
+        public List<InspectionUnitModel> InspectionUnitsVisual { get => _inspectionUnitsVisual; set => SetProperty(ref _inspectionUnitsVisual, value); }
+        private List<InspectionUnitModel> _inspectionUnitsUltraSonic;
+        public List<InspectionUnitModel> InspectionUnitsUltraSonic { get => _inspectionUnitsUltraSonic; set => SetProperty(ref _inspectionUnitsUltraSonic, value); }
+        private List<InspectionUnitModel> _inspectionUnitsEddyCurrent;
+        public List<InspectionUnitModel> InspectionUnitsEddyCurrent { get => _inspectionUnitsEddyCurrent; set => SetProperty(ref _inspectionUnitsEddyCurrent, value); }
+        private List<InspectionUnitModel> _inspectionUnitsRejected;
+        public List<InspectionUnitModel> InspectionUnitsRejected { get => _inspectionUnitsRejected; set => SetProperty(ref _inspectionUnitsRejected, value); }
+        private List<InspectionUnitModel> _inspectionUnitsQuarantine;
+        public List<InspectionUnitModel> InspectionUnitsQuarantine { get => _inspectionUnitsQuarantine; set => SetProperty(ref _inspectionUnitsQuarantine, value); }
+        private List<ManufacturerModel> _manufacturersListTestVisual;
+        public List<ManufacturerModel> ManufacturersListTestVisual { get => _manufacturersListTestVisual; set => SetProperty(ref _manufacturersListTestVisual, value); }
+        private List<ManufacturerModel> _manufacturersListMPI;
+        public List<ManufacturerModel> ManufacturersListMPI { get => _manufacturersListMPI; set => SetProperty(ref _manufacturersListMPI, value); }
+        private List<ManufacturerModel> _manufacturersListDyePen;
+        public List<ManufacturerModel> ManufacturersListDyePen { get => _manufacturersListDyePen; set => SetProperty(ref _manufacturersListDyePen, value); }
+        private List<ManufacturerModel> _manufacturersListVisual;
+        public List<ManufacturerModel> ManufacturersListVisual { get => _manufacturersListVisual; set => SetProperty(ref _manufacturersListVisual, value); }
+        private List<ManufacturerModel> _manufacturersListUltraSonic;
+        public List<ManufacturerModel> ManufacturersListUltraSonic { get => _manufacturersListUltraSonic; set => SetProperty(ref _manufacturersListUltraSonic, value); }
+        private List<ManufacturerModel> _manufacturersListEddyCurrent;
+        public List<ManufacturerModel> ManufacturersListEddyCurrent { get => _manufacturersListEddyCurrent; set => SetProperty(ref _manufacturersListEddyCurrent, value); }
+        private List<ManufacturerModel> _manufacturersListRejected;
+        public List<ManufacturerModel> ManufacturersListRejected { get => _manufacturersListRejected; set => SetProperty(ref _manufacturersListRejected, value); }
+        private List<ManufacturerModel> _manufacturersListQuarantine;
+        public List<ManufacturerModel> ManufacturersListQuarantine { get => _manufacturersListQuarantine; set => SetProperty(ref _manufacturersListQuarantine, value); }
+        private List<ManufacturerModel> _manufacturersListUltraReport;
+        public List<ManufacturerModel> ManufacturersListUltraReport { get => _manufacturersListUltraReport; set => SetProperty(ref _manufacturersListUltraReport, value); }
+        private List<ManufacturerModel> _manufacturersListUltraThick;
+        public List<ManufacturerModel> ManufacturersListUltraThick { get => _manufacturersListUltraThick; set => SetProperty(ref _manufacturersListUltraThick, value); }
+        private List<ManufacturerModel> _manufacturers;
+        public List<ManufacturerModel> Manufacturers { get => _manufacturers; set => SetProperty(ref _manufacturers, value); }
+        private List<StandardModel> _standardsTestVisual;
+        public List<StandardModel> StandardsTestVisual { get => _standardsTestVisual; set => SetProperty(ref _standardsTestVisual, value); }
+        private List<StandardModel> _standardsContainer;
+        public List<StandardModel> StandardsContainer { get => _standardsContainer; set => SetProperty(ref _standardsContainer, value); }
+        private List<StandardModel> _standardsMPI;
+        public List<StandardModel> StandardsMPI { get => _standardsMPI; set => SetProperty(ref _standardsMPI, value); }
+        private List<StandardModel> _standardsEddyCurrent;
+        public List<StandardModel> StandardsEddyCurrent { get => _standardsEddyCurrent; set => SetProperty(ref _standardsEddyCurrent, value); }
+        private List<StandardModel> _standardsRopeAccess;
+        public List<StandardModel> StandardsRopeAccess { get => _standardsRopeAccess; set => SetProperty(ref _standardsRopeAccess, value); }
+        private List<StandardModel> _standardsDyePen;
+        public List<StandardModel> StandardsDyePen { get => _standardsDyePen; set => SetProperty(ref _standardsDyePen, value); }
+        private List<StandardModel> _standardsVisual;
+        public List<StandardModel> StandardsVisual { get => _standardsVisual; set => SetProperty(ref _standardsVisual, value); }
+        private List<StandardModel> _standardsUltraSonic;
+        public List<StandardModel> StandardsUltraSonic { get => _standardsUltraSonic; set => SetProperty(ref _standardsUltraSonic, value); }
+        private List<StandardModel> _standardsUltraReport;
+        public List<StandardModel> StandardsUltraReport { get => _standardsUltraReport; set => SetProperty(ref _standardsUltraReport, value); }
+        private List<StandardModel> _standardsUltraThick;
+        public List<StandardModel> StandardsUltraThick { get => _standardsUltraThick; set => SetProperty(ref _standardsUltraThick, value); }
+        private List<StandardModel> _standardsAnomalyVisual;
+        public List<StandardModel> StandardsAnomalyVisual { get => _standardsAnomalyVisual; set => SetProperty(ref _standardsAnomalyVisual, value); }
+        private List<StandardModel> _standardsRejected;
+        public List<StandardModel> StandardsRejected { get => _standardsRejected; set => SetProperty(ref _standardsRejected, value); }
+        private List<StandardModel> _standardsQuarantine;
+        public List<StandardModel> StandardsQuarantine { get => _standardsQuarantine; set => SetProperty(ref _standardsQuarantine, value); }
+        private List<StandardModel> _standards;
+        public List<StandardModel> Standards { get => _standards; set => SetProperty(ref _standards, value); }
+        private List<SOPModel> _sOPs;
+        public List<SOPModel> SOPs { get => _sOPs; set => SetProperty(ref _sOPs, value); }
+        private List<SuspectAreaModel> _suspectAreas;
+        public List<SuspectAreaModel> SuspectAreas { get => _suspectAreas; set => SetProperty(ref _suspectAreas, value); }
+        private List<InspectorModel> _inspectors;
+        public List<InspectorModel> Inspectors { get => _inspectors; set => SetProperty(ref _inspectors, value); }
+        private ObservableCollection<LocationModel> _locationsList;
+        public ObservableCollection<LocationModel> LocationsList { get => _locationsList; set => SetProperty(ref _locationsList, value); }
+        private List<string> _criterias;
+        public List<string> Criterias { get => _criterias; set => SetProperty(ref _criterias, value); }
+        private List<string> _detectionMediaList;
+        public List<string> DetectionMediaList { get => _detectionMediaList; set => SetProperty(ref _detectionMediaList, value); }
+        private List<string> _itemValidity;
+        public List<string> ItemValidity { get => _itemValidity; set => SetProperty(ref _itemValidity, value); }
+        private List<string> _results;
+        public List<string> Results { get => _results; set => SetProperty(ref _results, value); }
+        private List<string> _statuses;
+        public List<string> Statuses { get => _statuses; set => SetProperty(ref _statuses, value); }
+        private List<string> _techniqueList;
+        public List<string> TechniqueList { get => _techniqueList; set => SetProperty(ref _techniqueList, value); }
+        private List<string> _mPICurrentList;
+        public List<string> MPICurrentList { get => _mPICurrentList; set => SetProperty(ref _mPICurrentList, value); }
+        private List<string> _mPIDetectionMediaList;
+        public List<string> MPIDetectionMediaList { get => _mPIDetectionMediaList; set => SetProperty(ref _mPIDetectionMediaList, value); }
+        private List<string> _mPIStrengths;
+        public List<string> MPIStrengths { get => _mPIStrengths; set => SetProperty(ref _mPIStrengths, value); }
+        private List<string> _mPITechniqueList;
+        public List<string> MPITechniqueList { get => _mPITechniqueList; set => SetProperty(ref _mPITechniqueList, value); }
+        private List<string> _mPITypes;
+        public List<string> MPITypes { get => _mPITypes; set => SetProperty(ref _mPITypes, value); }
+        private List<string> _yesNoOptions;
+        public List<string> YesNoOptions { get => _yesNoOptions; set => SetProperty(ref _yesNoOptions, value); }
+        private ObservableCollection<AssetInventoryModel> _linkedNDTAssets;
+        public ObservableCollection<AssetInventoryModel> LinkedNDTAssets { get => _linkedNDTAssets; set => SetProperty(ref _linkedNDTAssets, value); }
+        private ObservableCollection<AssetInventoryModel> _linkedConsumableAssets;
+        public ObservableCollection<AssetInventoryModel> LinkedConsumableAssets { get => _linkedConsumableAssets; set => SetProperty(ref _linkedConsumableAssets, value); }
+        private ObservableCollection<AssetInventoryModel> _consumableAssetInventoryList;
+        public ObservableCollection<AssetInventoryModel> ConsumableAssetInventoryList { get => _consumableAssetInventoryList; set => SetProperty(ref _consumableAssetInventoryList, value); }
+        private ObservableCollection<InspectionItemPicturesModel> _anomalyPhotos;
+        public ObservableCollection<InspectionItemPicturesModel> AnomalyPhotos { get => _anomalyPhotos; set => SetProperty(ref _anomalyPhotos, value); }
+        private PhotosDataModel _photos;
+        public PhotosDataModel Photos { get => _photos; set => SetProperty(ref _photos, value); }
+        private PhotosDataModel _testVisualPhotos;
+        public PhotosDataModel TestVisualPhotos { get => _testVisualPhotos; set => SetProperty(ref _testVisualPhotos, value); }
+        private PhotosDataModel _mpiPhotos;
+        public PhotosDataModel MpiPhotos { get => _mpiPhotos; set => SetProperty(ref _mpiPhotos, value); }
+        private PhotosDataModel _dyePenPhotos;
+        public PhotosDataModel DyePenPhotos { get => _dyePenPhotos; set => SetProperty(ref _dyePenPhotos, value); }
+        private PhotosDataModel _visualPhotos;
+        public PhotosDataModel VisualPhotos { get => _visualPhotos; set => SetProperty(ref _visualPhotos, value); }
+        private PhotosDataModel _eddyCurrentPhotos;
+        public PhotosDataModel EddyCurrentPhotos { get => _eddyCurrentPhotos; set => SetProperty(ref _eddyCurrentPhotos, value); }
+        private PhotosDataModel _ultraSonicPhotos;
+        public PhotosDataModel UltraSonicPhotos { get => _ultraSonicPhotos; set => SetProperty(ref _ultraSonicPhotos, value); }
+        private PhotosDataModel _ultraReportPhotos;
+        public PhotosDataModel UltraReportPhotos { get => _ultraReportPhotos; set => SetProperty(ref _ultraReportPhotos, value); }
+        private PhotosDataModel _ultraThickPhotos;
+        public PhotosDataModel UltraThickPhotos { get => _ultraThickPhotos; set => SetProperty(ref _ultraThickPhotos, value); }
+        private PhotosDataModel _quarantinePhotos;
+        public PhotosDataModel QuarantinePhotos { get => _quarantinePhotos; set => SetProperty(ref _quarantinePhotos, value); }
+        private PhotosDataModel _rejectedPhotos;
+        public PhotosDataModel RejectedPhotos { get => _rejectedPhotos; set => SetProperty(ref _rejectedPhotos, value); }
+        private ItemInspectionDataModel _currentMpiItem;
+        public ItemInspectionDataModel CurrentMpiItem { get => _currentMpiItem; set => SetProperty(ref _currentMpiItem, value); }
+        private ItemInspectionDataModel _currentDyePenItem;
+        public ItemInspectionDataModel CurrentDyePenItem { get => _currentDyePenItem; set => SetProperty(ref _currentDyePenItem, value); }
+        private ItemInspectionDataModel _currentVisualItem;
+        public ItemInspectionDataModel CurrentVisualItem { get => _currentVisualItem; set => SetProperty(ref _currentVisualItem, value); }
+        private ItemInspectionDataModel _currentEddyItem;
+        public ItemInspectionDataModel CurrentEddyItem { get => _currentEddyItem; set => SetProperty(ref _currentEddyItem, value); }
+        private ItemInspectionDataModel _currentUltraSonicItem;
+        public ItemInspectionDataModel CurrentUltraSonicItem { get => _currentUltraSonicItem; set => SetProperty(ref _currentUltraSonicItem, value); }
+        private ItemInspectionDataModel _currentUltraReport;
+        public ItemInspectionDataModel CurrentUltraReport { get => _currentUltraReport; set => SetProperty(ref _currentUltraReport, value); }
+        private ItemInspectionDataModel _currentUltrThickItem;
+        public ItemInspectionDataModel CurrentUltrThickItem { get => _currentUltrThickItem; set => SetProperty(ref _currentUltrThickItem, value); }
+        private ItemInspectionDataModel _currentQuarantineItem;
+        public ItemInspectionDataModel CurrentQuarantineItem { get => _currentQuarantineItem; set => SetProperty(ref _currentQuarantineItem, value); }
+        private ItemInspectionDataModel _currentRejectedItem;
+        public ItemInspectionDataModel CurrentRejectedItem { get => _currentRejectedItem; set => SetProperty(ref _currentRejectedItem, value); }
+        private ObservableCollection<UTIItemsModel> _uTIItemsList;
+        public ObservableCollection<UTIItemsModel> UTIItemsList { get => _uTIItemsList; set => SetProperty(ref _uTIItemsList, value); }
+        private ObservableCollection<UTIReadingsModel> _uTIReadingsCollection;
+        public ObservableCollection<UTIReadingsModel> UTIReadingsCollection { get => _uTIReadingsCollection; set => SetProperty(ref _uTIReadingsCollection, value); }
+        private ObservableCollection<ContainerEquipmentModel> _wSConItemsCollection;
+        public ObservableCollection<ContainerEquipmentModel> WSConItemsCollection { get => _wSConItemsCollection; set => SetProperty(ref _wSConItemsCollection, value); }
+        private List<JobModel> _reportingOffices;
+        public List<JobModel> ReportingOffices { get => _reportingOffices; set => SetProperty(ref _reportingOffices, value); }
+        private JobModel _selectedReportingOffice;
+        public JobModel SelectedReportingOffice { get => _selectedReportingOffice; set => SetProperty(ref _selectedReportingOffice, value); }
+        private int _currentCategory;
+        public int CurrentCategory { get => _currentCategory; set => SetProperty(ref _currentCategory, value); }
+        private List<CategoryModel> _selectedCategories;
+        public List<CategoryModel> SelectedCategories { get => _selectedCategories; set => SetProperty(ref _selectedCategories, value); }
+        private bool _canSave;
+        public bool CanSave { get => _canSave; set => SetProperty(ref _canSave, value); }
+        public CorrectiveActionsViewModel CAViewModel { get; set; }
+        public ICommand SaveCommand { get; set; }
+        public ICommand SaveCommand2 { get; set; }
+        public ICommand GridSaveCommand { get; set; }
+        public ICommand MoveToTestCommand { get; set; }
+        public ICommand MoveToVisualCommand { get; set; }
+        public ICommand InsepctionUnitAddCommand { get; set; }
+        public ICommand AddNewItemTypeCommand { get; set; }
+        public ICommand AddNewManufacturerCommand { get; set; }
+        public ICommand AddNewRAManufacturerCommand { get; set; }
+        public ICommand AddNewSuspectAreaCommand { get; set; }
+        public ICommand SaveAndCreateCACCommand { get; set; }
+        public ICommand AddNewSOPCommand { get; set; }
+        public ICommand AddNewStandardTypeCommand { get; set; }
+        public ICommand AddNewLocationCommand { get; set; }
+        public ICommand RemovePicCommand { get; set; }
+        public ICommand RemoveCranePicCommand { get; set; }
+        public ICommand InsepctionUnitEddyCurrentAddCommand { get; set; }
+        public ICommand InsepctionUnitUFIAddCommand { get; set; }
+        public ICommand ShowCorrectiveActionCommand { get; set; }
+        public ICommand RemoveUTAssetCommand { get; set; }
+        public ICommand RemoveTransducerAssetCommand { get; set; }
+        public ICommand AddNewUTAssetCommand { get; set; }
+        public ICommand AddNewTransducerAssetCommand { get; set; }
+        public ICommand AddConRowCommand { get; set; }
+        public ICommand DeleteConRowCommand { get; set; }
+        public ICommand AddNewAssetCommand { get; set; }
+        public ICommand AddNDTAssetToJobCommand { get; set; }
+        public ICommand AddConsumableAssetToJobCommand { get; set; }
+        public ICommand AddNewConsumableAssetCommand { get; set; }
+        public ICommand AddNewUTIItemCommand { get; set; }
+        public ICommand AddUTIReadingRowCommand { get; set; }
+        public ICommand DeleteUTIReadingRowCommand { get; set; }
+        public ICommand RemoveTestCommand { get; set; }
+
+        public event EventHandler OnItemSaved;
+        public event EventHandler OnItemSynced;
+        public event EventHandler OnCompleted;
+
+        private frmAddEditCorrectiveAction corActionScreen;
+        private Views.frmInspectionUnitAddDialog unitDialog;
+        private Views.frmEddyCurrentInspectionUnitAddDialog unitDialogEddyCurrent;
+        private Views.Popups.frmUFIUnitAddDialog unitDialogUFI;
+        private DAL.InspectionUnit inspectionUnit;
+        private Classes.CustomUnitComparer comparer;
+        private List<StandardModel> _allStandardsListTestVisual;
+
+        #endregion
+
         /// <summary>
         /// Reads FetchDataParam.jobNo for the inspector filter and the office, location and asset
         /// loads, so that value must be set before this view model is built.
