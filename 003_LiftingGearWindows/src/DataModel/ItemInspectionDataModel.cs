@@ -190,6 +190,192 @@ namespace LiftingGear_Windows.DataModel
             set { SetProperty(ref _observation, value); }
         }
 
+        #region Report fields (not columns of ItemMaster; shown in the PDF reports)
+
+        private string _reportRef;
+        public string ReportRef
+        {
+            get { return _reportRef; }
+            set { SetProperty(ref _reportRef, value); }
+        }
+
+        private string _clientId;
+        public string ClientId
+        {
+            get { return _clientId; }
+            set { SetProperty(ref _clientId, value); }
+        }
+
+        private string _unintendedGap;
+        public string UnintendedGap
+        {
+            get { return _unintendedGap; }
+            set { SetProperty(ref _unintendedGap, value); }
+        }
+
+        private string _tagExpireDate;
+        public string TagExpireDate
+        {
+            get { return _tagExpireDate; }
+            set { SetProperty(ref _tagExpireDate, value); }
+        }
+
+        private string _colourCode;
+        public string ColourCode
+        {
+            get { return _colourCode; }
+            set { SetProperty(ref _colourCode, value); }
+        }
+
+        private string _sizeName;
+        public string SizeName
+        {
+            get { return _sizeName; }
+            set { SetProperty(ref _sizeName, value); }
+        }
+
+        private string _installation;
+        public string Installation
+        {
+            get { return _installation; }
+            set { SetProperty(ref _installation, value); }
+        }
+
+        private string _batchNumber;
+        public string BatchNumber
+        {
+            get { return _batchNumber; }
+            set { SetProperty(ref _batchNumber, value); }
+        }
+
+        private string _batchNo;
+        public string BatchNo
+        {
+            get { return _batchNo; }
+            set { SetProperty(ref _batchNo, value); }
+        }
+
+        private string _cleanerBatchNo;
+        public string CleanerBatchNo
+        {
+            get { return _cleanerBatchNo; }
+            set { SetProperty(ref _cleanerBatchNo, value); }
+        }
+
+        private string _detectionMedia;
+        public string DetectionMedia
+        {
+            get { return _detectionMedia; }
+            set { SetProperty(ref _detectionMedia, value); }
+        }
+
+        private string _temperature;
+        public string Temperature
+        {
+            get { return _temperature; }
+            set { SetProperty(ref _temperature, value); }
+        }
+
+        private string _preperation;
+        public string Preperation
+        {
+            get { return _preperation; }
+            set { SetProperty(ref _preperation, value); }
+        }
+
+        private string _consumables;
+        public string Consumables
+        {
+            get { return _consumables; }
+            set { SetProperty(ref _consumables, value); }
+        }
+
+        private string _makeType;
+        public string MakeType
+        {
+            get { return _makeType; }
+            set { SetProperty(ref _makeType, value); }
+        }
+
+        private string _dwellTime;
+        public string DwellTime
+        {
+            get { return _dwellTime; }
+            set { SetProperty(ref _dwellTime, value); }
+        }
+
+        private string _removalMethod;
+        public string RemovalMethod
+        {
+            get { return _removalMethod; }
+            set { SetProperty(ref _removalMethod, value); }
+        }
+
+        private string _devTime;
+        public string DevTime
+        {
+            get { return _devTime; }
+            set { SetProperty(ref _devTime, value); }
+        }
+
+        private string _lightIntensity;
+        public string LightIntensity
+        {
+            get { return _lightIntensity; }
+            set { SetProperty(ref _lightIntensity, value); }
+        }
+
+        private string _lightMeterSN;
+        public string LightMeterSN
+        {
+            get { return _lightMeterSN; }
+            set { SetProperty(ref _lightMeterSN, value); }
+        }
+
+        private string _mPICompany;
+        public string MPICompany
+        {
+            get { return _mPICompany; }
+            set { SetProperty(ref _mPICompany, value); }
+        }
+
+        private string _mPICertNum;
+        public string MPICertNum
+        {
+            get { return _mPICertNum; }
+            set { SetProperty(ref _mPICertNum, value); }
+        }
+
+        private string _mPICertDate;
+        public string MPICertDate
+        {
+            get { return _mPICertDate; }
+            set { SetProperty(ref _mPICertDate, value); }
+        }
+
+        private string _testerCompany;
+        public string TesterCompany
+        {
+            get { return _testerCompany; }
+            set { SetProperty(ref _testerCompany, value); }
+        }
+
+        private string _dateNextThExam;
+        public string DateNextThExam
+        {
+            get { return _dateNextThExam; }
+            set { SetProperty(ref _dateNextThExam, value); }
+        }
+
+        private string _examParticulars;
+        public string ExamParticulars
+        {
+            get { return _examParticulars; }
+            set { SetProperty(ref _examParticulars, value); }
+        }
+
+        #endregion
+
         /// <summary>
         /// Reloads InspectionItemPictures with the item's local picture rows.
         /// </summary>

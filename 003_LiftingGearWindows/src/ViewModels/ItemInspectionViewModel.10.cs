@@ -77,6 +77,14 @@ namespace LiftingGear_Windows.ViewModels
                             // quarter of the page width.
                             infoTable.SetWidths(new float[] { 25f, 25f, 25f, 25f });
 
+                            void AddInfoRow(string label1, string value1, string label2, string value2)
+                            {
+                                infoTable.AddCell(new PdfPCell(new Phrase(label1, headerFont)) { Padding = 4 });
+                                infoTable.AddCell(new PdfPCell(new Phrase(value1, valueFont)) { Padding = 4 });
+                                infoTable.AddCell(new PdfPCell(new Phrase(label2, headerFont)) { Padding = 4 });
+                                infoTable.AddCell(new PdfPCell(new Phrase(value2, valueFont)) { Padding = 4 });
+                            }
+
 
                             // This is fetched again for every item. Any change to the job context
                             // during the export will show up on later pages.
@@ -853,6 +861,71 @@ namespace LiftingGear_Windows.ViewModels
                     return ex.Message;
 
                 }
+            });
+        }
+        #endregion
+
+        #region Report cells
+        /// <summary>
+        /// Null or blank text prints as "NA".
+        /// </summary>
+        private static string Tx(string value) => tx(value);
+        private static string SafeText(string value) => tx(value);
+
+        private static PdfPCell HeaderCell(string text)
+        {
+            return new PdfPCell(new Phrase(text, FontFactory.GetFont("Arial", 9f, iTextSharp.text.Font.BOLD)))
+            {
+                BackgroundColor = new BaseColor(240, 240, 240),
+                Padding = 5
+            };
+        }
+
+        private static PdfPCell ValueCell(string text)
+        {
+            return new PdfPCell(new Phrase(text, FontFactory.GetFont("Arial", 8f, iTextSharp.text.Font.NORMAL))) { Padding = 5 };
+        }
+
+        /// <summary>
+        /// A signature box: the title, the name, the qualification level and the date.
+        /// </summary>
+        private static PdfPTable InspectorBox(string title, string name, string level, string date)
+        {
+            var bold = FontFactory.GetFont("Arial", 8f, iTextSharp.text.Font.BOLD);
+            var normal = FontFactory.GetFont("Arial", 8f, iTextSharp.text.Font.NORMAL);
+            PdfPTable box = new PdfPTable(1) { WidthPercentage = 100 };
+            box.AddCell(new PdfPCell(new Phrase(title, bold)) { Border = 0 });
+            box.AddCell(new PdfPCell(new Phrase(name, normal)) { Border = 0 });
+            box.AddCell(new PdfPCell(new Phrase(level, normal)) { Border = 0 });
+            box.AddCell(new PdfPCell(new Phrase(date, normal)) { Border = 0 });
+            return box;
+        }
+
+        /// <summary>
+        /// One ticked box per option; no options gives an empty table.
+        /// </summary>
+        private static PdfPTable CreateOptionsTable(string[] options)
+        {
+            var normal = FontFactory.GetFont("Arial", 8f, iTextSharp.text.Font.NORMAL);
+            PdfPTable table = new PdfPTable(2) { WidthPercentage = 100 };
+            table.SetWidths(new float[] { 10f, 90f });
+            foreach (var option in options)
+            {
+                table.AddCell(new PdfPCell(new Phrase("☑", normal)) { Border = 0, Padding = 2 });
+                table.AddCell(new PdfPCell(new Phrase(tx(option), normal)) { Border = 0, Padding = 2 });
+            }
+            return table;
+        }
+
+        /// <summary>
+        /// Sets the progress window's value on the UI thread; the exports run on a worker thread.
+        /// </summary>
+        private void ProgressBarStatusChanges(int progress)
+        {
+            Application.Current.Dispatcher.Invoke(() =>
+            {
+                if (progressBar != null)
+                    progressBar.Progress = progress;
             });
         }
         #endregion

@@ -687,5 +687,11 @@ namespace LiftingGear_Windows.ViewModels
 
             doc.Add(footerTable);
         }
+
+        /// <summary>
+        /// Null or blank text prints as "NA".
+        /// </summary>
+        internal static string tx(string value) => string.IsNullOrWhiteSpace(value) ? "NA" : value;
+        private static string ty(string value) => tx(value);
     }
 }

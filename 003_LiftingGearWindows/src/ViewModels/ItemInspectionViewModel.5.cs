@@ -670,6 +670,8 @@ namespace LiftingGear_Windows.ViewModels
             System.Diagnostics.Process.Start(dlg.FileName);
         }
 
+        // Called by nothing; the test and visual register writers it hands on to exist in no piece.
+#if REGISTER_DISPATCH_FRAGMENT
         /// <summary>
         /// Sends the register request to a generator chosen by the selected subcategory's name.
         /// </summary>
@@ -727,5 +729,6 @@ namespace LiftingGear_Windows.ViewModels
                 MessageBox.Show("Unsupported subcategory.");
             }
         }
+#endif
     }
 }

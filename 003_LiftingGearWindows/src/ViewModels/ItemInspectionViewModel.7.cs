@@ -741,6 +741,8 @@ namespace LiftingGear_Windows.ViewModels
             }
         }
 
+        // Called by nothing; its pages come from WriteMagneticParticlePages, which no piece holds.
+#if MPI_REPORT_FRAGMENT
         /// <summary>
         /// Writes one Magnetic Particle Test Report section per item, and opens the file if it
         /// exists after closing. The page content comes from WriteMagneticParticlePages, which runs
@@ -802,6 +804,7 @@ namespace LiftingGear_Windows.ViewModels
                 });
             }
         }
+#endif
 
         /// <summary>
         /// Writes one Eddy Current Inspection Certificate page per item, using job details loaded

@@ -35,6 +35,37 @@ namespace LiftingGear_Windows.ViewModels
         /// </summary>
         public partial class CertificateHeaderEvent : PdfPageEventHelper
         {
+            private readonly string _logoPath;
+            private readonly string _title;
+            private readonly JobContextInfo _jobInfo;
+
+            public CertificateHeaderEvent(string logoPath, string title, JobContextInfo jobInfo)
+            {
+                _logoPath = logoPath;
+                _title = title;
+                _jobInfo = jobInfo;
+            }
+
+            /// <summary>
+            /// The logo (when its file exists) and the title above the top margin, then the page
+            /// number in the footer.
+            /// </summary>
+            public override void OnEndPage(PdfWriter writer, iTextSharp.text.Document document)
+            {
+                var cb = writer.DirectContent;
+                if (!string.IsNullOrEmpty(_logoPath) && File.Exists(_logoPath))
+                {
+                    var logo = iTextSharp.text.Image.GetInstance(_logoPath);
+                    logo.ScaleToFit(80f, 40f);
+                    logo.SetAbsolutePosition(document.LeftMargin, document.PageSize.Height - 50f);
+                    cb.AddImage(logo);
+                }
+                Font titleFont = FontFactory.GetFont("Helvetica-Bold", 14, BaseColor.Black);
+                ColumnText.ShowTextAligned(cb, Element.ALIGN_CENTER, new Phrase(_title, titleFont),
+                    document.PageSize.Width / 2, document.PageSize.Height - 40f, 0);
+                AddPageFooter(writer, document);
+            }
+
             private void AddPageFooter(PdfWriter writer, iTextSharp.text.Document document)
             {
                 var cb = writer.DirectContent;

@@ -75,6 +75,46 @@ namespace LiftingGear_Windows.ViewModels
 
         #endregion
 
+        #region List
+
+        /// <summary>
+        /// Shows the items of OriginalList whose item type is the selected one; with no type
+        /// selected, every item.
+        /// </summary>
+        public void FilterItems()
+        {
+            var typeId = SelectedItemType == null ? 0 : (SelectedItemType.ItemTypeID != 0 ? SelectedItemType.ItemTypeID : SelectedItemType.Id);
+            var rows = (OriginalList ?? new List<ItemInspectionDataModel>()).Where(x => typeId == 0 || x.ItemType == typeId);
+            ItemsCollection.Clear();
+            foreach (var row in rows)
+                ItemsCollection.Add(row);
+        }
+
+        /// <summary>
+        /// The items whose inspection date falls in DateFilter; with no range set, all of them.
+        /// </summary>
+        private List<ItemInspectionDataModel> ApplyDateFilterToList(List<ItemInspectionDataModel> list)
+        {
+            if (list == null) return new List<ItemInspectionDataModel>();
+            if (DateFilter == null || !DateFilter.IsFilterActive) return list.ToList();
+            return list.Where(x => DateFilter.Matches(x.InspectDate)).ToList();
+        }
+
+        /// <summary>
+        /// The name of the sub-category with this id, or "" when there is none.
+        /// </summary>
+        private string GetSubCategoryNameById(int subCategoryId)
+        {
+            return new SubCategory().Get(new SubCategoryModel { Id = subCategoryId }).FirstOrDefault()?.Name ?? "";
+        }
+
+        private void ExecuteCloseKitBoxPopupCommand(object obj)
+        {
+            IsKitBoxPopupOpen = false;
+        }
+
+        #endregion
+
         /// <summary>
         /// Builds the grouped source for the kit box picker. Each kit box gets one header row, and
         /// items with no kit box follow at the end. The order of insertion is the order inside the
