@@ -54,7 +54,7 @@ namespace LiftingGear_Windows.ViewModels
                         iTextSharp.text.Font valueFont = FontFactory.GetFont("Arial", iTextSharp.text.Font.NORMAL, 7);
                         iTextSharp.text.Font valueFont5 = FontFactory.GetFont("Arial", iTextSharp.text.Font.NORMAL, 8);
                         BaseColor lightGrey = new BaseColor(240, 240, 240);
-                        BaseColor borderColor = BaseColor.Black;
+                        BaseColor borderColor = BaseColor.BLACK;
 
                         // Resets the bar before the first page, so a second export does not start
                         // from the last run's 100.

@@ -257,7 +257,7 @@ namespace LiftingGear_Windows.ViewModels
             foreach (var h in headers)
             {
                 var hc = CreateCell(h, smallBold, Element.ALIGN_CENTER);
-                hc.BackgroundColor = BaseColor.LightGray;
+                hc.BackgroundColor = BaseColor.LIGHT_GRAY;
                 hc.Border = Rectangle.BOX;
                 mainTable.AddCell(hc);
             }
@@ -579,7 +579,7 @@ namespace LiftingGear_Windows.ViewModels
                     foreach (var h in headers)
                     {
                         var hc = CreateCell(h, smallBold, Element.ALIGN_CENTER);
-                        hc.BackgroundColor = BaseColor.LightGray;
+                        hc.BackgroundColor = BaseColor.LIGHT_GRAY;
                         hc.Border = Rectangle.BOX;
                         table.AddCell(hc);
                     }
@@ -1051,7 +1051,7 @@ namespace LiftingGear_Windows.ViewModels
                 foreach (var h in headers)
                 {
                     var hc = CreateCell(h, smallBold, Element.ALIGN_CENTER);
-                    hc.BackgroundColor = BaseColor.LightGray;
+                    hc.BackgroundColor = BaseColor.LIGHT_GRAY;
                     hc.Border = Rectangle.BOX;
                     tbl.AddCell(hc);
                 }

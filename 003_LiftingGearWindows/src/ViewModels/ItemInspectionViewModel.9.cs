@@ -70,7 +70,7 @@ namespace LiftingGear_Windows.ViewModels
             {
                 var cb = writer.DirectContent;
 
-                Font footerFont = FontFactory.GetFont("Helvetica", 8, BaseColor.Gray);
+                Font footerFont = FontFactory.GetFont("Helvetica", 8, BaseColor.GRAY);
                 Phrase pageNumber = new Phrase(string.Format("Page {0}", writer.PageNumber), footerFont);
 
                 // The page number's baseline is 10 pt below the bottom margin. With the 50 pt
@@ -129,7 +129,7 @@ namespace LiftingGear_Windows.ViewModels
                 // tables and text stay legible over the large gray word.
                 PdfContentByte cb = writer.DirectContentUnder;
 
-                Font watermarkFont = new Font(Font.HELVETICA, 100, Font.NORMAL, BaseColor.LightGray);
+                Font watermarkFont = new Font(Font.FontFamily.HELVETICA, 100, Font.NORMAL, BaseColor.LIGHT_GRAY);
                 Phrase watermark = new Phrase("DRAFT", watermarkFont);
 
                 float width = document.PageSize.Width;
@@ -204,7 +204,7 @@ namespace LiftingGear_Windows.ViewModels
 
             doc.Add(headerTable);
 
-            Font headerFont = FontFactory.GetFont("Arial", 9f, Font.BOLD, BaseColor.White);
+            Font headerFont = FontFactory.GetFont("Arial", 9f, Font.BOLD, BaseColor.WHITE);
             BaseColor sectionHeaderColor = new BaseColor(25, 37, 71);
 
             PdfPTable sectionHeader = new PdfPTable(1)
@@ -329,7 +329,7 @@ namespace LiftingGear_Windows.ViewModels
 
             String[] headersMain = { "Quantity", "Item Type", "Manufacturer", "Description", "Serial No.", "Condition" };
             var headerBgColor = new BaseColor(25, 37, 71);
-            var tableHeaderFont = FontFactory.GetFont("Arial", 8, Font.BOLD, BaseColor.White);
+            var tableHeaderFont = FontFactory.GetFont("Arial", 8, Font.BOLD, BaseColor.WHITE);
 
             foreach (string h in headersMain)
             {
@@ -624,20 +624,20 @@ namespace LiftingGear_Windows.ViewModels
                             {
                                 HorizontalAlignment = Element.ALIGN_CENTER,
                                 VerticalAlignment = Element.ALIGN_MIDDLE,
-                                BackgroundColor = BaseColor.LightGray,
+                                BackgroundColor = BaseColor.LIGHT_GRAY,
                                 Padding = 10,
                                 BorderWidth = 1f,
-                                BorderColor = BaseColor.Black
+                                BorderColor = BaseColor.BLACK
                             });
                         }
 
-                        additionalTable.AddCell(new PdfPCell(new Phrase(tv(item.SerialNo), normal)) { Padding = 10, HorizontalAlignment = Element.ALIGN_CENTER, BorderWidth = 1f, BorderColor = BaseColor.Black });
+                        additionalTable.AddCell(new PdfPCell(new Phrase(tv(item.SerialNo), normal)) { Padding = 10, HorizontalAlignment = Element.ALIGN_CENTER, BorderWidth = 1f, BorderColor = BaseColor.BLACK });
                         // A null quantity prints as "NA" rather than an empty cell.
-                        additionalTable.AddCell(new PdfPCell(new Phrase(item.Quantity?.ToString() ?? "NA", normal)) { Padding = 10, HorizontalAlignment = Element.ALIGN_CENTER, BorderWidth = 1f, BorderColor = BaseColor.Black });
-                        additionalTable.AddCell(new PdfPCell(new Phrase(tv(item.ItemTypeName + " / " + item.Description), normal)) { Padding = 10, HorizontalAlignment = Element.ALIGN_LEFT, BorderWidth = 1f, BorderColor = BaseColor.Black });
-                        additionalTable.AddCell(new PdfPCell(new Phrase(tv(item.LocationName), normal)) { Padding = 10, HorizontalAlignment = Element.ALIGN_LEFT, BorderWidth = 1f, BorderColor = BaseColor.Black });
-                        additionalTable.AddCell(new PdfPCell(new Phrase(tv(item.SafeLoad?.ToString()), normal)) { Padding = 10, HorizontalAlignment = Element.ALIGN_CENTER, BorderWidth = 1f, BorderColor = BaseColor.Black });
-                        additionalTable.AddCell(new PdfPCell(new Phrase(tv(item.ProofLoad?.ToString()), normal)) { Padding = 10, HorizontalAlignment = Element.ALIGN_CENTER, BorderWidth = 1f, BorderColor = BaseColor.Black });
+                        additionalTable.AddCell(new PdfPCell(new Phrase(item.Quantity?.ToString() ?? "NA", normal)) { Padding = 10, HorizontalAlignment = Element.ALIGN_CENTER, BorderWidth = 1f, BorderColor = BaseColor.BLACK });
+                        additionalTable.AddCell(new PdfPCell(new Phrase(tv(item.ItemTypeName + " / " + item.Description), normal)) { Padding = 10, HorizontalAlignment = Element.ALIGN_LEFT, BorderWidth = 1f, BorderColor = BaseColor.BLACK });
+                        additionalTable.AddCell(new PdfPCell(new Phrase(tv(item.LocationName), normal)) { Padding = 10, HorizontalAlignment = Element.ALIGN_LEFT, BorderWidth = 1f, BorderColor = BaseColor.BLACK });
+                        additionalTable.AddCell(new PdfPCell(new Phrase(tv(item.SafeLoad?.ToString()), normal)) { Padding = 10, HorizontalAlignment = Element.ALIGN_CENTER, BorderWidth = 1f, BorderColor = BaseColor.BLACK });
+                        additionalTable.AddCell(new PdfPCell(new Phrase(tv(item.ProofLoad?.ToString()), normal)) { Padding = 10, HorizontalAlignment = Element.ALIGN_CENTER, BorderWidth = 1f, BorderColor = BaseColor.BLACK });
 
                         doc.Add(additionalTable);
 
@@ -769,7 +769,7 @@ namespace LiftingGear_Windows.ViewModels
             {
                 Colspan = colspan,
                 Padding = 6,
-                BackgroundColor = BaseColor.LightGray,
+                BackgroundColor = BaseColor.LIGHT_GRAY,
                 VerticalAlignment = Element.ALIGN_MIDDLE
             };
             return cell;

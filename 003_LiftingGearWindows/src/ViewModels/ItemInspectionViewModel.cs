@@ -727,7 +727,7 @@ namespace LiftingGear_Windows.ViewModels
             // and 141 for the comments row and the box near the bottom.
             bodyTable.TotalWidth = doc.PageSize.Width - doc.LeftMargin - doc.RightMargin; // Set the total width of the table
 
-            var font = new iTextSharp.text.Font(iTextSharp.text.Font.HELVETICA, 8, iTextSharp.text.Font.NORMAL);
+            var font = new iTextSharp.text.Font(iTextSharp.text.Font.FontFamily.HELVETICA, 8, iTextSharp.text.Font.NORMAL);
 
             // Add content to the first cell
             PdfPCell bodyCell1 = new PdfPCell(new iTextSharp.text.Phrase("ORDER NO # :1012", font));
@@ -769,7 +769,7 @@ namespace LiftingGear_Windows.ViewModels
             bodyTable.TotalWidth = doc.PageSize.Width - doc.LeftMargin - doc.RightMargin; // Set the total width of the table
             bodyTable.DefaultCell.Border = Rectangle.NO_BORDER;
 
-            var font = new iTextSharp.text.Font(iTextSharp.text.Font.HELVETICA, 8, iTextSharp.text.Font.NORMAL);
+            var font = new iTextSharp.text.Font(iTextSharp.text.Font.FontFamily.HELVETICA, 8, iTextSharp.text.Font.NORMAL);
 
             // Add content to the first cell
             PdfPCell bodyCell1 = new PdfPCell(new iTextSharp.text.Phrase("JOB DESCRIPTION: AABB", font));
@@ -803,7 +803,7 @@ namespace LiftingGear_Windows.ViewModels
             bodyTable.TotalWidth = doc.PageSize.Width - doc.LeftMargin - doc.RightMargin; // Set the total width of the table
             bodyTable.DefaultCell.Border = Rectangle.NO_BORDER;
 
-            var font = new iTextSharp.text.Font(iTextSharp.text.Font.HELVETICA, 8, iTextSharp.text.Font.NORMAL);
+            var font = new iTextSharp.text.Font(iTextSharp.text.Font.FontFamily.HELVETICA, 8, iTextSharp.text.Font.NORMAL);
 
             // Add content to the first cell
             PdfPCell bodyCell1 = new PdfPCell(new iTextSharp.text.Phrase("LOCATION: LAHORE", font));
