@@ -59,6 +59,13 @@ namespace DORVERIX.Entities
             get { return _criticalityId; }
             set { SetProperty(ref _criticalityId, value); }
         }
+        private int _jobNo;
+        /// <summary>The job a new draft action is raised in; Corrective_Actions has no such column.</summary>
+        public int JobNo
+        {
+            get { return _jobNo; }
+            set { SetProperty(ref _jobNo, value); }
+        }
         public int Status
         {
             get { return _status; }

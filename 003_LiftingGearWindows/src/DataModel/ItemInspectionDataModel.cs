@@ -2,6 +2,8 @@ using DORVERIX.Entities;
 using LiftingGear_Windows.Classes;
 using LiftingGear_Windows.DAL;
 using System;
+using System.Data.SQLite;
+using Zentanor.RennoVo.SQLiteManager;
 using System.Collections.Generic;
 
 namespace LiftingGear_Windows.DataModel
@@ -375,6 +377,33 @@ namespace LiftingGear_Windows.DataModel
         }
 
         #endregion
+
+        private CorrectiveActionDataModel _correctiveActionDataModel;
+        public CorrectiveActionDataModel CorrectiveActionDataModel
+        {
+            get { return _correctiveActionDataModel; }
+            set { SetProperty(ref _correctiveActionDataModel, value); }
+        }
+
+        private List<ManufacturerModel> _manufacturersListRopeAccess = new List<ManufacturerModel>();
+        /// <summary>The manufacturers of the row's item type, for the rope access grid.</summary>
+        public List<ManufacturerModel> ManufacturersListRopeAccess
+        {
+            get { return _manufacturersListRopeAccess; }
+            set { SetProperty(ref _manufacturersListRopeAccess, value); }
+        }
+
+        /// <summary>
+        /// Reloads ManufacturersListRopeAccess with the manufacturers linked to the row's item type,
+        /// by server id or, for one not yet synced, by local id.
+        /// </summary>
+        public void LoadManufacturers()
+        {
+            ManufacturersListRopeAccess = SQLite.GetAll<ManufacturerModel>("",
+                "SELECT * FROM manufacturer WHERE (ManufactureId != 0 AND ManufactureId IN (SELECT manufacturerid FROM item_type_manufacturer WHERE itemtypeid = @itemType)) " +
+                "OR (ManufactureId = 0 AND Id IN (SELECT LocalManId FROM item_type_manufacturer WHERE itemtypeid = @itemType)) ORDER BY manufacturename",
+                new SQLiteParameter("@itemType", ItemType));
+        }
 
         /// <summary>
         /// Reloads InspectionItemPictures with the item's local picture rows.

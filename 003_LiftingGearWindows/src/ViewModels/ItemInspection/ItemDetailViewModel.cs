@@ -9,6 +9,7 @@ using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Linq;
+using System.Windows;
 using System.Windows.Input;
 using Zentanor.RennoVo.SQLiteManager;
 
@@ -627,5 +628,252 @@ namespace LiftingGear_Windows.ViewModels.ItemInspection
             // Suspect areas are fetched without a filter and replace the empty list made earlier.
             SuspectAreas = new SuspectedAreas().Get(null);
         }
+            #region Save and commands
+
+        /// <summary>
+        /// The item on the form of the current category's tab; the general detail item for any
+        /// category without a tab of its own.
+        /// </summary>
+        private ItemInspectionDataModel ItemForCurrentCategory()
+        {
+            switch (CurrentCategory)
+            {
+                case (int)ItemCategoryType.TestAndVisual: return CurrentTestVisualItem ?? CurrentItem;
+                case (int)ItemCategoryType.MagneticParticle: return CurrentMpiItem ?? CurrentItem;
+                case (int)ItemCategoryType.DyePenetrant: return CurrentDyePenItem ?? CurrentItem;
+                case (int)ItemCategoryType.Visual: return CurrentVisualItem ?? CurrentItem;
+                case (int)ItemCategoryType.ElectromagneticConductivity: return CurrentEddyItem ?? CurrentItem;
+                case (int)ItemCategoryType.Quarantine: return CurrentQuarantineItem ?? CurrentItem;
+                case (int)ItemCategoryType.Rejected: return CurrentRejectedItem ?? CurrentItem;
+                case (int)ItemCategoryType.UltraSonic: return CurrentUltraSonicItem ?? CurrentItem;
+                case (int)ItemCategoryType.UltraReport: return CurrentUltraReport ?? CurrentItem;
+                case (int)ItemCategoryType.UltraThickness: return CurrentUltrThickItem ?? CurrentItem;
+                default: return CurrentItem;
+            }
+        }
+
+        private void ExecuteSaveCommand(object obj)
+        {
+            SaveItem(ItemForCurrentCategory());
+        }
+
+        private void ExecuteSaveCommand2(object obj)
+        {
+            SaveItem(CurrentItem);
+        }
+
+        /// <summary>
+        /// Saves the item, then opens its corrective action form.
+        /// </summary>
+        private void ExecuteSaveAndCreateCACommand(object obj)
+        {
+            _openCAAfterSave = true;
+            ExecuteSaveCommand(obj);
+        }
+
+        /// <summary>
+        /// Saves the item locally with its pictures and linked assets; Sync uploads it. An item
+        /// type and a serial number are required, and a new item whose serial is already in its
+        /// sub-category is refused (InspectionItem.IsExists).
+        /// </summary>
+        private void SaveItem(ItemInspectionDataModel target)
+        {
+            if (target == null) return;
+            if (target.ItemType == 0 || string.IsNullOrWhiteSpace(target.SerialNo))
+            {
+                new Views.frmMessageBox { Message = "Please select the item type and enter the serial number.", BoxTitle = "Inspection Management System", SubmitText = "Ok", CancelText = "" }.ShowDialog();
+                return;
+            }
+
+            // The sub-category comes from the category the form was opened for.
+            if (target.SubCategoryId == 0)
+                target.SubCategoryId = SelectedCategories?.FirstOrDefault(x => x.CategoryId == CurrentCategory)?.SubCategoryId
+                                       ?? SelectedCategories?.FirstOrDefault()?.SubCategoryId ?? 0;
+
+            InspectionItem db = new InspectionItem();
+            if (target.Id <= 0 && db.IsExists(target.SerialNo, target.SubCategoryId))
+            {
+                new Views.frmMessageBox { Message = "An item with this serial number already exists.", BoxTitle = "Inspection Management System", SubmitText = "Ok", CancelText = "" }.ShowDialog();
+                return;
+            }
+
+            target.JobNo = FetchDataParam.jobNo.ToString();
+            var item = target.CopyTo<InspectionItemModel>();
+            if (db.InsertUpdate(item) <= 0)
+            {
+                new Views.frmMessageBox { Message = "Process Failed. Try Again Later", BoxTitle = "Inspection Management System", SubmitText = "Ok", CancelText = "" }.ShowDialog();
+                return;
+            }
+            target.Id = item.Id;
+
+            if (target.InspectionItemPictures != null)
+            {
+                foreach (var pic in target.InspectionItemPictures)
+                {
+                    // Only new pictures or ones flagged as updated are written.
+                    if (pic.Id == 0 || pic.IsUpdated > 0)
+                    {
+                        pic.ItemMasterId = item.Id;
+                        new InspectionItemPictures().InsertUpdate(pic);
+                    }
+                }
+            }
+
+            var links = LinkedNDTAssets.Concat(LinkedConsumableAssets)
+                .Select(a => new InspectionItemsUnitsModel { AssetInventoryId = a.AssetInventoryId }).ToList();
+            db.SaveInspectionItemsUnits(item.Id, item.ItemId, links);
+
+            OnItemSaved?.Invoke(item, null);
+
+            if (_openCAAfterSave)
+            {
+                _openCAAfterSave = false;
+                OpenCorrectiveActionForItem(target);
+            }
+            else
+            {
+                new Views.frmMessageBox { Message = "Item Saved Successfully.", BoxTitle = "Inspection Management System", SubmitText = "Ok", CancelText = "" }.ShowDialog();
+            }
+            OnCompleted?.Invoke(item, null);
+        }
+
+        /// <summary>
+        /// Opens the corrective action form for the item, as a Fail selection on it does.
+        /// </summary>
+        public void OpenCorrectiveActionForItem(ItemInspectionDataModel item)
+        {
+            CurrentItem_OnFailSelected(item, EventArgs.Empty);
+        }
+
+        /// <summary>
+        /// The inspection units of the category, in unit serial order.
+        /// </summary>
+        private List<InspectionUnitModel> FetchLatestValue(int categoryId)
+        {
+            return (inspectionUnit ?? new InspectionUnit()).Get(new InspectionUnitModel { CategoryId = categoryId })
+                .OrderBy(u => u.UnitSerialNumber, comparer ?? new CustomUnitComparer())
+                .ToList();
+        }
+
+        /// <summary>
+        /// Saves the crane lifting media rows handed in by the grid.
+        /// </summary>
+        private void ExecuteCraneMediaSaveCommand(object obj)
+        {
+            if (obj is IEnumerable<CraneLiftingMediaModel> rows)
+            {
+                var dal = new CraneLifingMediaDAL();
+                foreach (var row in rows)
+                    dal.InsertUpdate(row);
+            }
+        }
+
+        #endregion
+
+        #region Assets
+
+        private static bool IsConsumable(AssetInventoryModel asset)
+        {
+            return string.Equals(asset.TypesofAsset, "Consumable", StringComparison.OrdinalIgnoreCase)
+                || string.Equals(asset.Category, "Consumable", StringComparison.OrdinalIgnoreCase);
+        }
+
+        /// <summary>
+        /// The job's consumable assets, to choose from.
+        /// </summary>
+        private void LoadAssetInventories()
+        {
+            ConsumableAssetInventoryList = new ObservableCollection<AssetInventoryModel>(
+                new AssetInventoryDAL().GetByJobNo(FetchDataParam.jobNo).Where(IsConsumable));
+        }
+
+        /// <summary>
+        /// The assets linked to the current item (InspectionItems_Units), split into NDT equipment
+        /// and consumables.
+        /// </summary>
+        private void LoadNDTAssetInventories()
+        {
+            if (_isLoadingAssets) return;
+            _isLoadingAssets = true;
+            try
+            {
+                LinkedNDTAssets.Clear();
+                LinkedConsumableAssets.Clear();
+                if (CurrentItem == null || CurrentItem.Id <= 0) return;
+                var links = SQLite.GetAll<InspectionItemsUnitsModel>("", "SELECT * FROM InspectionItems_Units WHERE LocalItemId = @id",
+                    new System.Data.SQLite.SQLiteParameter("@id", CurrentItem.Id));
+                var dal = new AssetInventoryDAL();
+                foreach (var link in links.Where(l => l.AssetInventoryId.HasValue))
+                {
+                    var asset = dal.GetById(link.AssetInventoryId.Value);
+                    if (asset == null) continue;
+                    if (IsConsumable(asset)) LinkedConsumableAssets.Add(asset);
+                    else LinkedNDTAssets.Add(asset);
+                }
+            }
+            finally
+            {
+                _isLoadingAssets = false;
+            }
+        }
+
+        /// <summary>
+        /// Opens the asset form for a new NDT asset of the given type.
+        /// </summary>
+        private void ExecuteAddNewNDTAsset(string assetType)
+        {
+            unitDialogUFI = new frmUFIUnitAddDialog();
+            var vm = new AssetInventoryViewModel(editMode: false, editAsset: assetType);
+            vm.OnCompleted += (sender, e) => Application.Current.Dispatcher.Invoke(() =>
+            {
+                unitDialogUFI.Close();
+                if (sender is AssetInventoryModel createdAsset && !LinkedNDTAssets.Any(x => x.AssetInventoryId == createdAsset.AssetInventoryId))
+                    LinkedNDTAssets.Add(createdAsset);
+            });
+            unitDialogUFI.DataContext = vm;
+            unitDialogUFI.ShowDialog();
+        }
+
+        private void ExecuteAddNewAsset(object obj)
+        {
+            ExecuteAddNewNDTAsset(obj as string);
+        }
+
+        private void ExecuteAddNDTAssetToJob(object obj)
+        {
+            if (obj is AssetInventoryModel asset && !LinkedNDTAssets.Any(x => x.AssetInventoryId == asset.AssetInventoryId))
+                LinkedNDTAssets.Add(asset);
+        }
+
+        private void ExecuteAddConsumableAssetToJob(object obj)
+        {
+            if (obj is AssetInventoryModel asset && !LinkedConsumableAssets.Any(x => x.AssetInventoryId == asset.AssetInventoryId))
+                LinkedConsumableAssets.Add(asset);
+        }
+
+        private void ExecuteRemoveUTAsset(AssetInventoryModel asset)
+        {
+            if (asset != null) LinkedNDTAssets.Remove(asset);
+        }
+
+        private void ExecuteRemoveTransducerAsset(AssetInventoryModel asset)
+        {
+            if (asset != null) LinkedNDTAssets.Remove(asset);
+        }
+
+        private void ExecuteAddConRow(object obj)
+        {
+            if (WSConItemsCollection == null)
+                WSConItemsCollection = new ObservableCollection<ContainerEquipmentModel>();
+            WSConItemsCollection.Add(new ContainerEquipmentModel());
+        }
+
+        private void ExecuteDeleteConRow(object obj)
+        {
+            if (obj is ContainerEquipmentModel row)
+                WSConItemsCollection?.Remove(row);
+        }
+
+        #endregion
     }
 }
