@@ -117,6 +117,12 @@ namespace LiftingGear_Windows
                 OpenContentScreen(new UserControls.ucPipeItemInspectionTools());
             else if (item == miCorrectiveActions)
                 OpenContentScreen(new UserControls.ucCorrectiveActions());
+            else if (item == miInspectionItems)
+                OpenContentScreen(new UserControls.ucItemInspections { DataContext = new ItemInspectionViewModel(new DAL.Category().Get(null)) });
+            else if (item == miQuarantineItems)
+                OpenContentScreen(new UserControls.ucItemInspections { DataContext = new ItemInspectionViewModel(new DAL.Category().Get(null).FindAll(x => x.CategoryName == "Quarantine Items")) });
+            else if (item == miRejectedItems)
+                OpenContentScreen(new UserControls.ucItemInspections { DataContext = new ItemInspectionViewModel(new DAL.Category().Get(null).FindAll(x => x.CategoryName == "Rejected Items")) });
             else if (item == miUserGuide)
                 new OpenUserGuidePdf().OpenPdfForUserGuide();
         }

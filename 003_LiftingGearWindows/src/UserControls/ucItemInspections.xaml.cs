@@ -1,5 +1,7 @@
 using LiftingGear_Windows.Classes;
+using LiftingGear_Windows.DataModel;
 using LiftingGear_Windows.ViewModels;
+using System.Windows;
 using System.Linq;
 using System.Windows.Controls;
 
@@ -56,6 +58,31 @@ namespace LiftingGear_Windows.UserControls
 
         private void btnExport_Click(object sender, System.Windows.RoutedEventArgs e)
         {
+        }
+
+        private void btnBack_Click(object sender, System.Windows.RoutedEventArgs e)
+        {
+            ((MainWindow)System.Windows.Application.Current.MainWindow).NavigateBack();
+        }
+
+        /// <summary>
+        /// Add and Edit open the add/edit host over the list, on this list's view model.
+        /// </summary>
+        private void btnAdd_Click(object sender, System.Windows.RoutedEventArgs e)
+        {
+            OpenHost(null);
+        }
+
+        private void btnEdit_Click(object sender, System.Windows.RoutedEventArgs e)
+        {
+            OpenHost((sender as FrameworkElement)?.DataContext as ItemInspectionDataModel);
+        }
+
+        private void OpenHost(ItemInspectionDataModel row)
+        {
+            if (!(DataContext is ItemInspectionViewModel viewModel)) return;
+            viewModel.OpenItem(row);
+            ((MainWindow)System.Windows.Application.Current.MainWindow).OpenContentScreen(new ucAddEditItemInspection { DataContext = viewModel });
         }
     }
 }

@@ -67,6 +67,11 @@ namespace LiftingGear_Windows.ViewModels
 
         public event EventHandler OnItemSaved;
         public event EventHandler OnItemSynced;
+        /// <summary>Raised with the saved item; the host shows its checklist.</summary>
+        public event EventHandler GotoChecklist;
+
+        private InspectionChecklistViewModel _checklistViewModel;
+        public InspectionChecklistViewModel ChecklistViewModel { get => _checklistViewModel; set => SetProperty(ref _checklistViewModel, value); }
 
         private frmAddEditItemType ItemTypePopup;
         private frmAddEditLocation locationPopup;
@@ -76,6 +81,78 @@ namespace LiftingGear_Windows.ViewModels
         #endregion
 
         #region List
+
+        /// <summary>
+        /// The list for the categories a menu entry stands for; the first one is the current
+        /// category. Loads the items and the item types of the filter.
+        /// </summary>
+        public ItemInspectionViewModel(List<CategoryModel> categories)
+        {
+            SelectedCategories = categories ?? new List<CategoryModel>();
+            CurrentCategory = SelectedCategories.Select(x => x.CategoryId).FirstOrDefault();
+            ItemsCollection.CollectionChanged += ItemsCollection_CollectionChanged;
+            LoadItemTypes();
+            LoadItems();
+        }
+
+        /// <summary>
+        /// The item types of the selected categories, for the filter.
+        /// </summary>
+        private void LoadItemTypes()
+        {
+            var ids = SelectedCategories.Select(x => x.CategoryId).Distinct().ToList();
+            var names = ids.Select((id, i) => "@c" + i).ToList();
+            var parameters = ids.Select((id, i) => new System.Data.SQLite.SQLiteParameter("@c" + i, id)).ToArray();
+            var list = ids.Count == 0 ? new List<ItemTypeModel>() : SQLite.GetAll<ItemTypeModel>("",
+                "SELECT * FROM itemtype WHERE itemtypeid IN (SELECT itemtypeid FROM itemtypecategory WHERE categoryid IN (" + string.Join(",", names) + ")) ORDER BY name", parameters);
+            ItemTypes = new ObservableCollection<ItemTypeModel>(list);
+        }
+
+        /// <summary>
+        /// Reads the items of the selected categories' sub-categories from VIEW_INSPECTIONITEMS,
+        /// newest first, with their item type and location names, then applies the filter.
+        /// </summary>
+        public void LoadItems()
+        {
+            var subCategories = SelectedCategories.Select(x => x.SubCategoryId).Distinct().ToList();
+            var names = subCategories.Select((id, i) => "@s" + i).ToList();
+            var parameters = subCategories.Select((id, i) => new System.Data.SQLite.SQLiteParameter("@s" + i, id)).ToArray();
+            var rows = subCategories.Count == 0 ? new List<ItemInspectionDataModel>() : SQLite.GetAll<ItemInspectionDataModel>("",
+                "SELECT v.*, it.Name AS ItemTypeName, l.LocationName AS LocationName FROM VIEW_INSPECTIONITEMS v " +
+                "LEFT JOIN ItemType it ON it.ItemTypeID = v.ItemType LEFT JOIN Location l ON l.LocationId = v.LocationId " +
+                "WHERE v.SubCategoryId IN (" + string.Join(",", names) + ") ORDER BY v.Id DESC", parameters);
+            foreach (var row in rows)
+                row.CategoryId = SelectedCategories.FirstOrDefault(x => x.SubCategoryId == row.SubCategoryId)?.CategoryId ?? CurrentCategory;
+            OriginalList = rows;
+            FilterItems();
+        }
+
+        /// <summary>
+        /// Readies the detail view model for the add/edit host: a new item of the current
+        /// category, or a copy of the row being edited. A saved item reloads the list and opens
+        /// its checklist.
+        /// </summary>
+        public void OpenItem(ItemInspectionDataModel row)
+        {
+            if (DetailViewModel == null)
+            {
+                DetailViewModel = new ItemDetailViewModel(SelectedCategories);
+                DetailViewModel.OnItemSaved += (sender, e) =>
+                {
+                    LoadItems();
+                    OnItemSaved?.Invoke(sender, e);
+                    GotoChecklist?.Invoke(sender, e);
+                };
+            }
+            DetailViewModel.CurrentCategory = CurrentCategory;
+            var item = row == null ? new ItemInspectionDataModel { SubCategoryId = SelectedCategories.FirstOrDefault()?.SubCategoryId ?? 0, CategoryId = CurrentCategory }
+                                   : CommonMethods.CopyTo<ItemInspectionDataModel>(row);
+            item.GetPictures();
+            if (CurrentCategory == (int)ItemCategoryType.Quarantine) DetailViewModel.CurrentQuarantineItem = item;
+            else if (CurrentCategory == (int)ItemCategoryType.Rejected) DetailViewModel.CurrentRejectedItem = item;
+            DetailViewModel.CurrentItem = item;
+            ChecklistViewModel = null;
+        }
 
         /// <summary>
         /// Shows the items of OriginalList whose item type is the selected one; with no type

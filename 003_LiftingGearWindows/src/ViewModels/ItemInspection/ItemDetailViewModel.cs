@@ -262,27 +262,27 @@ namespace LiftingGear_Windows.ViewModels.ItemInspection
         public ObservableCollection<AssetInventoryModel> ConsumableAssetInventoryList { get => _consumableAssetInventoryList; set => SetProperty(ref _consumableAssetInventoryList, value); }
         private ObservableCollection<InspectionItemPicturesModel> _anomalyPhotos;
         public ObservableCollection<InspectionItemPicturesModel> AnomalyPhotos { get => _anomalyPhotos; set => SetProperty(ref _anomalyPhotos, value); }
-        private PhotosDataModel _photos;
+        private PhotosDataModel _photos = new PhotosDataModel();
         public PhotosDataModel Photos { get => _photos; set => SetProperty(ref _photos, value); }
-        private PhotosDataModel _testVisualPhotos;
+        private PhotosDataModel _testVisualPhotos = new PhotosDataModel();
         public PhotosDataModel TestVisualPhotos { get => _testVisualPhotos; set => SetProperty(ref _testVisualPhotos, value); }
-        private PhotosDataModel _mpiPhotos;
+        private PhotosDataModel _mpiPhotos = new PhotosDataModel();
         public PhotosDataModel MpiPhotos { get => _mpiPhotos; set => SetProperty(ref _mpiPhotos, value); }
-        private PhotosDataModel _dyePenPhotos;
+        private PhotosDataModel _dyePenPhotos = new PhotosDataModel();
         public PhotosDataModel DyePenPhotos { get => _dyePenPhotos; set => SetProperty(ref _dyePenPhotos, value); }
-        private PhotosDataModel _visualPhotos;
+        private PhotosDataModel _visualPhotos = new PhotosDataModel();
         public PhotosDataModel VisualPhotos { get => _visualPhotos; set => SetProperty(ref _visualPhotos, value); }
-        private PhotosDataModel _eddyCurrentPhotos;
+        private PhotosDataModel _eddyCurrentPhotos = new PhotosDataModel();
         public PhotosDataModel EddyCurrentPhotos { get => _eddyCurrentPhotos; set => SetProperty(ref _eddyCurrentPhotos, value); }
-        private PhotosDataModel _ultraSonicPhotos;
+        private PhotosDataModel _ultraSonicPhotos = new PhotosDataModel();
         public PhotosDataModel UltraSonicPhotos { get => _ultraSonicPhotos; set => SetProperty(ref _ultraSonicPhotos, value); }
-        private PhotosDataModel _ultraReportPhotos;
+        private PhotosDataModel _ultraReportPhotos = new PhotosDataModel();
         public PhotosDataModel UltraReportPhotos { get => _ultraReportPhotos; set => SetProperty(ref _ultraReportPhotos, value); }
-        private PhotosDataModel _ultraThickPhotos;
+        private PhotosDataModel _ultraThickPhotos = new PhotosDataModel();
         public PhotosDataModel UltraThickPhotos { get => _ultraThickPhotos; set => SetProperty(ref _ultraThickPhotos, value); }
-        private PhotosDataModel _quarantinePhotos;
+        private PhotosDataModel _quarantinePhotos = new PhotosDataModel();
         public PhotosDataModel QuarantinePhotos { get => _quarantinePhotos; set => SetProperty(ref _quarantinePhotos, value); }
-        private PhotosDataModel _rejectedPhotos;
+        private PhotosDataModel _rejectedPhotos = new PhotosDataModel();
         public PhotosDataModel RejectedPhotos { get => _rejectedPhotos; set => SetProperty(ref _rejectedPhotos, value); }
         private ItemInspectionDataModel _currentMpiItem;
         public ItemInspectionDataModel CurrentMpiItem { get => _currentMpiItem; set => SetProperty(ref _currentMpiItem, value); }
@@ -823,7 +823,7 @@ namespace LiftingGear_Windows.ViewModels.ItemInspection
         private void ExecuteAddNewNDTAsset(string assetType)
         {
             unitDialogUFI = new frmUFIUnitAddDialog();
-            var vm = new AssetInventoryViewModel(editMode: false, editAsset: assetType);
+            var vm = new AssetInventoryViewModel(false, assetType);
             vm.OnCompleted += (sender, e) => Application.Current.Dispatcher.Invoke(() =>
             {
                 unitDialogUFI.Close();
@@ -872,6 +872,111 @@ namespace LiftingGear_Windows.ViewModels.ItemInspection
         {
             if (obj is ContainerEquipmentModel row)
                 WSConItemsCollection?.Remove(row);
+        }
+
+        #endregion
+            #region Pictures
+
+        /// <summary>
+        /// The photo slots of the current category's tab.
+        /// </summary>
+        private PhotosDataModel PhotosForCurrentCategory()
+        {
+            switch (CurrentCategory)
+            {
+                case (int)ItemCategoryType.TestAndVisual: return TestVisualPhotos ?? Photos;
+                case (int)ItemCategoryType.MagneticParticle: return MpiPhotos ?? Photos;
+                case (int)ItemCategoryType.DyePenetrant: return DyePenPhotos ?? Photos;
+                case (int)ItemCategoryType.Visual: return VisualPhotos ?? Photos;
+                case (int)ItemCategoryType.ElectromagneticConductivity: return EddyCurrentPhotos ?? Photos;
+                case (int)ItemCategoryType.Quarantine: return QuarantinePhotos ?? Photos;
+                case (int)ItemCategoryType.Rejected: return RejectedPhotos ?? Photos;
+                case (int)ItemCategoryType.UltraSonic: return UltraSonicPhotos ?? Photos;
+                case (int)ItemCategoryType.UltraReport: return UltraReportPhotos ?? Photos;
+                case (int)ItemCategoryType.UltraThickness: return UltraThickPhotos ?? Photos;
+                default: return Photos;
+            }
+        }
+
+        /// <summary>
+        /// Asks for an image file for the slot (1 based).
+        /// </summary>
+        public void SelectPicture(int index)
+        {
+            Microsoft.Win32.OpenFileDialog dlg = new Microsoft.Win32.OpenFileDialog();
+            dlg.Filter = "Image Only(*.jpg; *.jpeg; *.gif; *.bmp; *.png)|*.jpg; *.jpeg; *.gif; *.bmp; *.png";
+
+            dlg.ShowDialog();
+
+            if (!string.IsNullOrEmpty(dlg.FileName))
+            {
+                AddPhoto(index, dlg.FileName);
+            }
+        }
+
+        /// <summary>
+        /// Dropped files fill consecutive slots from the target slot up to slot 8; the rest are
+        /// ignored.
+        /// </summary>
+        public void DropPictures(int index, string[] files)
+        {
+            for (int i = 0; i < files.Length && index + i <= 8; i++)
+            {
+                AddPhoto(index + i, files[i]);
+            }
+        }
+
+        /// <summary>
+        /// Copies the picture into the Photos folder with a 200 by 200 thumbnail, and puts it in
+        /// the slot of the current item: a slot already holding a picture is replaced, otherwise
+        /// the picture is added after the others. Saving the item writes it.
+        /// </summary>
+        private void AddPhoto(int index, string filePath)
+        {
+            var target = ItemForCurrentCategory();
+            if (target == null) return;
+
+            string IMAGE_DIR = Globals.BASE_DIR + "Photos\\";
+            string IMAGE_THUMBS_DIR = IMAGE_DIR + "thumbs\\";
+            if (!System.IO.Directory.Exists(IMAGE_THUMBS_DIR))
+                System.IO.Directory.CreateDirectory(IMAGE_THUMBS_DIR);
+
+            var picture = IMAGE_DIR + System.IO.Path.GetFileName(filePath);
+            if (!string.Equals(System.IO.Path.GetFullPath(filePath), System.IO.Path.GetFullPath(picture), StringComparison.OrdinalIgnoreCase))
+                System.IO.File.Copy(filePath, picture, true);
+
+            var thumb = IMAGE_THUMBS_DIR + System.IO.Path.GetFileNameWithoutExtension(filePath) + "_thumb.png";
+            var img = CommonMethods.resizeImage(new System.Drawing.Bitmap(picture), new System.Windows.Size(200, 200));
+            img.Save(thumb, System.Drawing.Imaging.ImageFormat.Png);
+
+            if (target.InspectionItemPictures == null) target.InspectionItemPictures = new List<InspectionItemPicturesModel>();
+            if (target.InspectionItemPictures.Count > index - 1)
+            {
+                var selectedModel = target.InspectionItemPictures[index - 1];
+                selectedModel.PicturePath = picture;
+                selectedModel.ThumbnailPath = thumb;
+                selectedModel.Picture = System.IO.Path.GetFileName(picture);
+                selectedModel.IsUpdated = 1;
+            }
+            else
+            {
+                target.InspectionItemPictures.Add(new InspectionItemPicturesModel { ItemMasterId = target.Id, ItemId = target.ItemId, PicturePath = picture, ThumbnailPath = thumb, Picture = System.IO.Path.GetFileName(picture), IsUpdated = 1 });
+            }
+
+            var slots = PhotosForCurrentCategory();
+            if (slots == null) return;
+            var image = CommonMethods.GetBitmapImage(picture);
+            switch (index)
+            {
+                case 1: slots.Pic1 = image; break;
+                case 2: slots.Pic2 = image; break;
+                case 3: slots.Pic3 = image; break;
+                case 4: slots.Pic4 = image; break;
+                case 5: slots.Pic5 = image; break;
+                case 6: slots.Pic6 = image; break;
+                case 7: slots.Pic7 = image; break;
+                case 8: slots.Pic8 = image; break;
+            }
         }
 
         #endregion
