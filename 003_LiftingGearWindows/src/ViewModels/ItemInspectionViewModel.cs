@@ -26,6 +26,172 @@ namespace LiftingGear_Windows.ViewModels
     /// </summary>
     public partial class ItemInspectionViewModel : BaseViewModel, IDisposable
     {
+        #region Properties
+
+        private ObservableCollection<ItemInspectionDataModel> _itemsCollection = new ObservableCollection<ItemInspectionDataModel>();
+        private List<ItemInspectionDataModel> _originalList = new List<ItemInspectionDataModel>();
+        private ItemDetailViewModel _detailViewModel;
+        private List<CategoryModel> _selectedCategories = new List<CategoryModel>();
+        private int _currentCategory;
+        private int _selectedSubCategory;
+        private ItemInspectionDataModel _currentItem;
+        private ObservableCollection<ItemTypeModel> _itemTypes = new ObservableCollection<ItemTypeModel>();
+        private ItemTypeModel _selectedItemType;
+        private ObservableCollection<LocationModel> _locationsList = new ObservableCollection<LocationModel>();
+        private ObservableCollection<AssetInventoryModel> _assetInventoryList = new ObservableCollection<AssetInventoryModel>();
+        private ObservableCollection<AssetInventoryModel> _kitBoxItems = new ObservableCollection<AssetInventoryModel>();
+        private ICollectionView _groupedAssetInventoryList;
+        private bool _isKitBoxPopupOpen;
+        private CorrectiveActionDataModel _pendingCorrectiveAction;
+
+        /// <summary>The rows the list shows: OriginalList narrowed by the item-type filter.</summary>
+        public ObservableCollection<ItemInspectionDataModel> ItemsCollection { get => _itemsCollection; set => SetProperty(ref _itemsCollection, value); }
+        /// <summary>Every item of the selected categories, as loaded from the local database.</summary>
+        public List<ItemInspectionDataModel> OriginalList { get => _originalList; set => SetProperty(ref _originalList, value); }
+        public ItemDetailViewModel DetailViewModel { get => _detailViewModel; set => SetProperty(ref _detailViewModel, value); }
+        public List<CategoryModel> SelectedCategories { get => _selectedCategories; set => SetProperty(ref _selectedCategories, value); }
+        public int CurrentCategory { get => _currentCategory; set => SetProperty(ref _currentCategory, value); }
+        public int SelectedSubCategory { get => _selectedSubCategory; set => SetProperty(ref _selectedSubCategory, value); }
+        public ItemInspectionDataModel CurrentItem { get => _currentItem; set => SetProperty(ref _currentItem, value); }
+        public ObservableCollection<ItemTypeModel> ItemTypes { get => _itemTypes; set => SetProperty(ref _itemTypes, value); }
+        /// <summary>The item-type filter of the list; null shows every item.</summary>
+        public ItemTypeModel SelectedItemType { get => _selectedItemType; set { SetProperty(ref _selectedItemType, value); FilterItems(); } }
+        public ObservableCollection<LocationModel> LocationsList { get => _locationsList; set => SetProperty(ref _locationsList, value); }
+        public ObservableCollection<AssetInventoryModel> AssetInventoryList { get => _assetInventoryList; set => SetProperty(ref _assetInventoryList, value); }
+        public ObservableCollection<AssetInventoryModel> KitBoxItems { get => _kitBoxItems; set => SetProperty(ref _kitBoxItems, value); }
+        public ICollectionView GroupedAssetInventoryList { get => _groupedAssetInventoryList; set => SetProperty(ref _groupedAssetInventoryList, value); }
+        public bool IsKitBoxPopupOpen { get => _isKitBoxPopupOpen; set => SetProperty(ref _isKitBoxPopupOpen, value); }
+        public CorrectiveActionDataModel PendingCorrectiveAction { get => _pendingCorrectiveAction; set => SetProperty(ref _pendingCorrectiveAction, value); }
+        /// <summary>The date range the certificates and registers are written for.</summary>
+        public DateFilterModel DateFilter { get; set; } = new DateFilterModel();
+
+        public event EventHandler OnItemSaved;
+        public event EventHandler OnItemSynced;
+        /// <summary>Raised with the saved item; the host shows its checklist.</summary>
+        public event EventHandler GotoChecklist;
+
+        private InspectionChecklistViewModel _checklistViewModel;
+        public InspectionChecklistViewModel ChecklistViewModel { get => _checklistViewModel; set => SetProperty(ref _checklistViewModel, value); }
+
+        private frmAddEditItemType ItemTypePopup;
+        private frmAddEditLocation locationPopup;
+        private frmAddEditCorrectiveAction corActionScreen;
+        private frmProgressBar progressBar;
+
+        #endregion
+
+        #region List
+
+        /// <summary>
+        /// The list for the categories a menu entry stands for; the first one is the current
+        /// category. Loads the items and the item types of the filter.
+        /// </summary>
+        public ItemInspectionViewModel(List<CategoryModel> categories)
+        {
+            SelectedCategories = categories ?? new List<CategoryModel>();
+            CurrentCategory = SelectedCategories.Select(x => x.CategoryId).FirstOrDefault();
+            ItemsCollection.CollectionChanged += ItemsCollection_CollectionChanged;
+            LoadItemTypes();
+            LoadItems();
+        }
+
+        /// <summary>
+        /// The item types of the selected categories, for the filter.
+        /// </summary>
+        private void LoadItemTypes()
+        {
+            var ids = SelectedCategories.Select(x => x.CategoryId).Distinct().ToList();
+            var names = ids.Select((id, i) => "@c" + i).ToList();
+            var parameters = ids.Select((id, i) => new System.Data.SQLite.SQLiteParameter("@c" + i, id)).ToArray();
+            var list = ids.Count == 0 ? new List<ItemTypeModel>() : SQLite.GetAll<ItemTypeModel>("",
+                "SELECT * FROM itemtype WHERE itemtypeid IN (SELECT itemtypeid FROM itemtypecategory WHERE categoryid IN (" + string.Join(",", names) + ")) ORDER BY name", parameters);
+            ItemTypes = new ObservableCollection<ItemTypeModel>(list);
+        }
+
+        /// <summary>
+        /// Reads the items of the selected categories' sub-categories from VIEW_INSPECTIONITEMS,
+        /// newest first, with their item type and location names, then applies the filter.
+        /// </summary>
+        public void LoadItems()
+        {
+            var subCategories = SelectedCategories.Select(x => x.SubCategoryId).Distinct().ToList();
+            var names = subCategories.Select((id, i) => "@s" + i).ToList();
+            var parameters = subCategories.Select((id, i) => new System.Data.SQLite.SQLiteParameter("@s" + i, id)).ToArray();
+            var rows = subCategories.Count == 0 ? new List<ItemInspectionDataModel>() : SQLite.GetAll<ItemInspectionDataModel>("",
+                "SELECT v.*, it.Name AS ItemTypeName, l.LocationName AS LocationName FROM VIEW_INSPECTIONITEMS v " +
+                "LEFT JOIN ItemType it ON it.ItemTypeID = v.ItemType LEFT JOIN Location l ON l.LocationId = v.LocationId " +
+                "WHERE v.SubCategoryId IN (" + string.Join(",", names) + ") ORDER BY v.Id DESC", parameters);
+            foreach (var row in rows)
+                row.CategoryId = SelectedCategories.FirstOrDefault(x => x.SubCategoryId == row.SubCategoryId)?.CategoryId ?? CurrentCategory;
+            OriginalList = rows;
+            FilterItems();
+        }
+
+        /// <summary>
+        /// Readies the detail view model for the add/edit host: a new item of the current
+        /// category, or a copy of the row being edited. A saved item reloads the list and opens
+        /// its checklist.
+        /// </summary>
+        public void OpenItem(ItemInspectionDataModel row)
+        {
+            if (DetailViewModel == null)
+            {
+                DetailViewModel = new ItemDetailViewModel(SelectedCategories);
+                DetailViewModel.OnItemSaved += (sender, e) =>
+                {
+                    LoadItems();
+                    OnItemSaved?.Invoke(sender, e);
+                    GotoChecklist?.Invoke(sender, e);
+                };
+            }
+            DetailViewModel.CurrentCategory = CurrentCategory;
+            var item = row == null ? new ItemInspectionDataModel { SubCategoryId = SelectedCategories.FirstOrDefault()?.SubCategoryId ?? 0, CategoryId = CurrentCategory }
+                                   : CommonMethods.CopyTo<ItemInspectionDataModel>(row);
+            item.GetPictures();
+            if (CurrentCategory == (int)ItemCategoryType.Quarantine) DetailViewModel.CurrentQuarantineItem = item;
+            else if (CurrentCategory == (int)ItemCategoryType.Rejected) DetailViewModel.CurrentRejectedItem = item;
+            DetailViewModel.CurrentItem = item;
+            ChecklistViewModel = null;
+        }
+
+        /// <summary>
+        /// Shows the items of OriginalList whose item type is the selected one; with no type
+        /// selected, every item.
+        /// </summary>
+        public void FilterItems()
+        {
+            var typeId = SelectedItemType == null ? 0 : (SelectedItemType.ItemTypeID != 0 ? SelectedItemType.ItemTypeID : SelectedItemType.Id);
+            var rows = (OriginalList ?? new List<ItemInspectionDataModel>()).Where(x => typeId == 0 || x.ItemType == typeId);
+            ItemsCollection.Clear();
+            foreach (var row in rows)
+                ItemsCollection.Add(row);
+        }
+
+        /// <summary>
+        /// The items whose inspection date falls in DateFilter; with no range set, all of them.
+        /// </summary>
+        private List<ItemInspectionDataModel> ApplyDateFilterToList(List<ItemInspectionDataModel> list)
+        {
+            if (list == null) return new List<ItemInspectionDataModel>();
+            if (DateFilter == null || !DateFilter.IsFilterActive) return list.ToList();
+            return list.Where(x => DateFilter.Matches(x.InspectDate)).ToList();
+        }
+
+        /// <summary>
+        /// The name of the sub-category with this id, or "" when there is none.
+        /// </summary>
+        private string GetSubCategoryNameById(int subCategoryId)
+        {
+            return new SubCategory().Get(new SubCategoryModel { Id = subCategoryId }).FirstOrDefault()?.Name ?? "";
+        }
+
+        private void ExecuteCloseKitBoxPopupCommand(object obj)
+        {
+            IsKitBoxPopupOpen = false;
+        }
+
+        #endregion
+
         /// <summary>
         /// Builds the grouped source for the kit box picker. Each kit box gets one header row, and
         /// items with no kit box follow at the end. The order of insertion is the order inside the
@@ -164,7 +330,7 @@ namespace LiftingGear_Windows.ViewModels
                     record.SubCategoryId = 78;
                     record.AssetManufacturerName = asset?.ManufacturerName;
                     record.IsModified = true;
-                    record.JobNo = FetchDataParam.jobNo;
+                    record.JobNo = FetchDataParam.jobNo.ToString();
                     // Only rows taken from existing records get today's date here, e.g.
                     // "2024-05-07" style text. Rows built from a bare asset keep their default
                     // InspectDate.
@@ -206,7 +372,7 @@ namespace LiftingGear_Windows.ViewModels
                     AssetInventoryId = asset.AssetInventoryId,
                     SubCategoryId = 78,
                     AssetManufacturerName = asset.ManufacturerName,
-                    JobNo = FetchDataParam.jobNo,
+                    JobNo = FetchDataParam.jobNo.ToString(),
                     IsModified = true
                 };
                 ItemsCollection.Insert(0, newItem);
@@ -336,6 +502,16 @@ namespace LiftingGear_Windows.ViewModels
             locationPopup.ShowDialog();
         }
         /// <summary>
+        /// Detaches the list and row handlers this view model attached.
+        /// </summary>
+        public void Dispose()
+        {
+            if (ItemsCollection == null) return;
+            ItemsCollection.CollectionChanged -= ItemsCollection_CollectionChanged;
+            foreach (var item in ItemsCollection)
+                item.OnFailSelected -= GridItem_OnFailSelected;
+        }
+        /// <summary>
         /// Handles collection change events for the items collection
         /// </summary>
         /// <param name="sender">The sender of the collection change event</param>
@@ -448,7 +624,7 @@ namespace LiftingGear_Windows.ViewModels
                 {
                     PendingCorrectiveAction = new CorrectiveActionDataModel()
                     {
-                        CorActionModel = cars.CopyTo<CorrectiveActionsModel>(),
+                        CorActionModel = CommonMethods.CopyTo<CorrectiveActionsModel>(cars),
                         CorActionPictures = new CorrectiveActionsPictures().Get(new CorrectiveActionsPicturesModel { LocalCarId = cars.Id })
                     };
                     // A copied existing action is detached from any earlier prompt result before
