@@ -135,6 +135,22 @@ namespace LiftingGear_Windows
                 OpenContentScreen(new UserControls.ucItemInspections { DataContext = new ItemInspectionViewModel(new DAL.Category().Get(null).FindAll(x => x.CategoryName == "Quarantine Items")) });
             else if (item == miRejectedItems)
                 OpenContentScreen(new UserControls.ucItemInspections { DataContext = new ItemInspectionViewModel(new DAL.Category().Get(null).FindAll(x => x.CategoryName == "Rejected Items")) });
+            else if (item == miTestAndVisual)
+                OpenContentScreen(new UserControls.ucTestAndVisual { DataContext = new ItemInspectionViewModel(new DAL.Category().Get(null).FindAll(x => x.CategoryId == (int)ItemCategoryType.TestAndVisual || x.CategoryName.Trim() == "Load Test")) });
+            else if (item == miMPIItems)
+                OpenContentScreen(new UserControls.ucMPISItems { DataContext = new ItemInspectionViewModel(new DAL.Category().Get(null).FindAll(x => x.CategoryId == (int)ItemCategoryType.MagneticParticle)) });
+            else if (item == miDyePenItems)
+                OpenContentScreen(new UserControls.ucDyePenItems { DataContext = new ItemInspectionViewModel(new DAL.Category().Get(null).FindAll(x => x.CategoryId == (int)ItemCategoryType.DyePenetrant)) });
+            else if (item == miVisualItems)
+                OpenContentScreen(new UserControls.ucVisualItems { DataContext = new ItemInspectionViewModel(new DAL.Category().Get(null).FindAll(x => x.CategoryId == (int)ItemCategoryType.Visual)) });
+            else if (item == miEddyCurrentItems)
+                OpenContentScreen(new UserControls.ucEddyCurrentItems { DataContext = new ItemInspectionViewModel(new DAL.Category().Get(null).FindAll(x => x.CategoryId == (int)ItemCategoryType.ElectromagneticConductivity)) });
+            else if (item == miUltraSonicItems)
+                OpenContentScreen(new UserControls.ucUltraSonicItems { DataContext = new ItemInspectionViewModel(new DAL.Category().Get(null).FindAll(x => x.CategoryId == (int)ItemCategoryType.UltraSonic)) });
+            else if (item == miUltrasonicExaminationReport)
+                OpenContentScreen(new UserControls.ucUltrasonicExaminationReport { DataContext = new ItemInspectionViewModel(new DAL.Category().Get(null).FindAll(x => x.CategoryId == (int)ItemCategoryType.UltraReport)) });
+            else if (item == miUltraThicknessItems)
+                OpenContentScreen(new UserControls.ucUltraThicknessItems { DataContext = new ItemInspectionViewModel(new DAL.Category().Get(null).FindAll(x => x.CategoryId == (int)ItemCategoryType.UltraThickness)) });
             else if (item == miUserGuide)
                 new OpenUserGuidePdf().OpenPdfForUserGuide();
         }

@@ -369,6 +369,24 @@ namespace LiftingGear_Windows.DataModel
             set { SetProperty(ref _dateNextThExam, value); }
         }
 
+        private int _nextExamDuration;
+        /// <summary>
+        /// Months to the next thorough examination, from the period chosen on the form; setting it
+        /// puts the next examination that many months after the last thorough examination (or,
+        /// with none, the inspection date).
+        /// </summary>
+        public int NextExamDuration
+        {
+            get { return _nextExamDuration; }
+            set
+            {
+                SetProperty(ref _nextExamDuration, value);
+                var from = !string.IsNullOrEmpty(DateLastThInspection) ? DateLastThInspection : InspectDate;
+                if (value > 0 && DateTime.TryParse(from, out DateTime date))
+                    DateNextThExam = date.AddMonths(value).ToString("dd-MMM-yyyy", System.Globalization.CultureInfo.InvariantCulture);
+            }
+        }
+
         private string _examParticulars;
         public string ExamParticulars
         {

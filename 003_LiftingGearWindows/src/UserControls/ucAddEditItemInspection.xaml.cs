@@ -32,12 +32,36 @@ namespace LiftingGear_Windows.UserControls
             itemsdetail.DataContext = vm.DetailViewModel;
             quarantine.DataContext = vm.DetailViewModel;
             rejected.DataContext = vm.DetailViewModel;
+            testvisualdetail.DataContext = vm.DetailViewModel;
+            mpi.DataContext = vm.DetailViewModel;
+            dyepen.DataContext = vm.DetailViewModel;
+            visual.DataContext = vm.DetailViewModel;
+            eddycurrent.DataContext = vm.DetailViewModel;
+            ultrasonic.DataContext = vm.DetailViewModel;
+            ultrareport.DataContext = vm.DetailViewModel;
+            ultrathickness.DataContext = vm.DetailViewModel;
             vm.GotoChecklist += Vm_GotoChecklist;
 
             if (vm.CurrentCategory == (int)ItemCategoryType.Quarantine)
                 tabQuarantine.IsSelected = true;
             else if (vm.CurrentCategory == (int)ItemCategoryType.Rejected)
                 tabRejected.IsSelected = true;
+            else if (vm.CurrentCategory == (int)ItemCategoryType.TestAndVisual)
+                tabTestVisualItem.IsSelected = true;
+            else if (vm.CurrentCategory == (int)ItemCategoryType.MagneticParticle)
+                tabMPIS.IsSelected = true;
+            else if (vm.CurrentCategory == (int)ItemCategoryType.DyePenetrant)
+                tabDyePen.IsSelected = true;
+            else if (vm.CurrentCategory == (int)ItemCategoryType.Visual)
+                tabVisual.IsSelected = true;
+            else if (vm.CurrentCategory == (int)ItemCategoryType.ElectromagneticConductivity)
+                tabEddyCurrent.IsSelected = true;
+            else if (vm.CurrentCategory == (int)ItemCategoryType.UltraSonic)
+                tabUltraSonic.IsSelected = true;
+            else if (vm.CurrentCategory == (int)ItemCategoryType.UltraReport)
+                tabUltraReport.IsSelected = true;
+            else if (vm.CurrentCategory == (int)ItemCategoryType.UltraThickness)
+                tabUltraThickReport.IsSelected = true;
             else
                 tabItemDetail.IsSelected = true;
         }

@@ -13,12 +13,27 @@ namespace LiftingGear_Windows.UserControls
     public partial class ucDyePenItems : UserControl
     {
         /// <summary>
-        /// Only sets up the XAML; the export and certificate buttons and the list have no handlers
-        /// in this class.
+        /// Only sets up the XAML; the export and certificate buttons have no handlers in this
+        /// class.
         /// </summary>
         public ucDyePenItems()
         {
             InitializeComponent();
+        }
+
+        private void btnBack_Click(object sender, RoutedEventArgs e)
+        {
+            ItemCategoryList.Back();
+        }
+
+        private void btnAdd_Click(object sender, RoutedEventArgs e)
+        {
+            ItemCategoryList.OpenHost(DataContext, null);
+        }
+
+        private void btnEdit_Click(object sender, RoutedEventArgs e)
+        {
+            ItemCategoryList.OpenHost(DataContext, ItemCategoryList.RowOf(sender));
         }
     }
 }

@@ -23,5 +23,20 @@ namespace LiftingGear_Windows.UserControls
         {
             InitializeComponent();
         }
+
+        private void btnBack_Click(object sender, RoutedEventArgs e)
+        {
+            ItemCategoryList.Back();
+        }
+
+        private void btnAdd_Click(object sender, RoutedEventArgs e)
+        {
+            ItemCategoryList.OpenHost(DataContext, null);
+        }
+
+        private void btnEdit_Click(object sender, RoutedEventArgs e)
+        {
+            ItemCategoryList.OpenHost(DataContext, ItemCategoryList.RowOf(sender));
+        }
     }
 }

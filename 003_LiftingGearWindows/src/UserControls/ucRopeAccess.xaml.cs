@@ -79,5 +79,20 @@ namespace LiftingGear_Windows.UserControls
                 rows.IsModified = true;
             }
         }
+
+        private void btnBack_Click(object sender, RoutedEventArgs e)
+        {
+            ItemCategoryList.Back();
+        }
+
+        private void btnAdd_Click(object sender, RoutedEventArgs e)
+        {
+            ItemCategoryList.OpenHost(DataContext, null);
+        }
+
+        private void btnEdit_Click(object sender, RoutedEventArgs e)
+        {
+            ItemCategoryList.OpenHost(DataContext, ItemCategoryList.RowOf(sender));
+        }
     }
 }

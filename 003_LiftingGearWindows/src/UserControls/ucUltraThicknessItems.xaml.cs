@@ -16,6 +16,21 @@ namespace LiftingGear_Windows.UserControls
         {
             // gridLoading spans both rows, so when visible it covers buttons and list.
             this.InitializeComponent();
-        }       
+        }
+
+        private void btnBack_Click(object sender, RoutedEventArgs e)
+        {
+            ItemCategoryList.Back();
+        }
+
+        private void btnAdd_Click(object sender, RoutedEventArgs e)
+        {
+            ItemCategoryList.OpenHost(DataContext, null);
+        }
+
+        private void btnEdit_Click(object sender, RoutedEventArgs e)
+        {
+            ItemCategoryList.OpenHost(DataContext, ItemCategoryList.RowOf(sender));
+        }
     }
 }

@@ -17,6 +17,21 @@ namespace LiftingGear_Windows.UserControls
             // Builds btnBack, btnExport, listItems and gridLoading; gridLoading spans both rows,
             // so it overlays the whole screen.
             this.InitializeComponent();
-        }                
+        }
+
+        private void btnBack_Click(object sender, RoutedEventArgs e)
+        {
+            ItemCategoryList.Back();
+        }
+
+        private void btnAdd_Click(object sender, RoutedEventArgs e)
+        {
+            ItemCategoryList.OpenHost(DataContext, null);
+        }
+
+        private void btnEdit_Click(object sender, RoutedEventArgs e)
+        {
+            ItemCategoryList.OpenHost(DataContext, ItemCategoryList.RowOf(sender));
+        }
     }
 }

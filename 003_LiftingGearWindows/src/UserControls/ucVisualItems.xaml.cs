@@ -16,12 +16,26 @@ namespace LiftingGear_Windows.UserControls
     public partial class ucVisualItems : UserControl
     {
         /// <summary>
-        /// All behaviour of this view comes from its XAML markup and bindings; the code-behind only
-        /// builds the element tree.
+        /// The list comes from its XAML bindings; Back, Add and Edit are handled below.
         /// </summary>
         public ucVisualItems()
         {
             InitializeComponent();
+        }
+
+        private void btnBack_Click(object sender, RoutedEventArgs e)
+        {
+            ItemCategoryList.Back();
+        }
+
+        private void btnAdd_Click(object sender, RoutedEventArgs e)
+        {
+            ItemCategoryList.OpenHost(DataContext, null);
+        }
+
+        private void btnEdit_Click(object sender, RoutedEventArgs e)
+        {
+            ItemCategoryList.OpenHost(DataContext, ItemCategoryList.RowOf(sender));
         }
     }
 }

@@ -150,7 +150,16 @@ namespace LiftingGear_Windows.ViewModels
             item.GetPictures();
             if (CurrentCategory == (int)ItemCategoryType.Quarantine) DetailViewModel.CurrentQuarantineItem = item;
             else if (CurrentCategory == (int)ItemCategoryType.Rejected) DetailViewModel.CurrentRejectedItem = item;
+            else if (CurrentCategory == (int)ItemCategoryType.TestAndVisual) DetailViewModel.CurrentTestVisualItem = item;
+            else if (CurrentCategory == (int)ItemCategoryType.MagneticParticle) DetailViewModel.CurrentMpiItem = item;
+            else if (CurrentCategory == (int)ItemCategoryType.DyePenetrant) DetailViewModel.CurrentDyePenItem = item;
+            else if (CurrentCategory == (int)ItemCategoryType.Visual) DetailViewModel.CurrentVisualItem = item;
+            else if (CurrentCategory == (int)ItemCategoryType.ElectromagneticConductivity) DetailViewModel.CurrentEddyItem = item;
+            else if (CurrentCategory == (int)ItemCategoryType.UltraSonic) DetailViewModel.CurrentUltraSonicItem = item;
+            else if (CurrentCategory == (int)ItemCategoryType.UltraReport) DetailViewModel.CurrentUltraReport = item;
+            else if (CurrentCategory == (int)ItemCategoryType.UltraThickness) DetailViewModel.CurrentUltrThickItem = item;
             DetailViewModel.CurrentItem = item;
+            if (CurrentCategory == (int)ItemCategoryType.UltraThickness) DetailViewModel.LoadUTIReadingsForCurrentItem();
             ChecklistViewModel = null;
         }
 
@@ -161,10 +170,23 @@ namespace LiftingGear_Windows.ViewModels
         public void FilterItems()
         {
             var typeId = SelectedItemType == null ? 0 : (SelectedItemType.ItemTypeID != 0 ? SelectedItemType.ItemTypeID : SelectedItemType.Id);
-            var rows = (OriginalList ?? new List<ItemInspectionDataModel>()).Where(x => typeId == 0 || x.ItemType == typeId);
+            var rows = (OriginalList ?? new List<ItemInspectionDataModel>()).Where(x => typeId == 0 || x.ItemType == typeId)
+                .Where(x => _displayMode == 0 || (_displayMode == 2) == !string.IsNullOrWhiteSpace(x.Result));
             ItemsCollection.Clear();
             foreach (var row in rows)
                 ItemsCollection.Add(row);
+        }
+
+        private int _displayMode;
+
+        /// <summary>
+        /// The test and visual list's filter: 0 all items, 1 pending (no result yet), 2 completed
+        /// (a result given); the item-type filter still applies.
+        /// </summary>
+        public void FilterItems(int displayMode)
+        {
+            _displayMode = displayMode;
+            FilterItems();
         }
 
         /// <summary>

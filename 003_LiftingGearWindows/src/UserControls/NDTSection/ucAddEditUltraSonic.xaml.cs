@@ -17,7 +17,7 @@ namespace LiftingGear_Windows.UserControls.NDTSection
         }
 
         /// <summary>
-        /// Each Image's Tag holds its picture slot, 0 to 7 in the XAML. For example, the Tag string
+        /// Each Image's Tag holds its picture slot, 1 to 8 in the XAML. For example, the Tag string
         /// "3" converts to slot 3.
         /// </summary>
         private void Image_MouseDown(object sender, MouseButtonEventArgs e)

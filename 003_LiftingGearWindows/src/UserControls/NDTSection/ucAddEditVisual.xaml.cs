@@ -17,7 +17,7 @@ namespace LiftingGear_Windows.UserControls.NDTSection
         }
 
         /// <summary>
-        /// The Tag is the picture slot, 0 to 7, as on the ultrasonic screen.
+        /// The Tag is the picture slot, 1 to 8, as on the ultrasonic screen.
         /// </summary>
         private void Image_MouseDown(object sender, MouseButtonEventArgs e)
         {

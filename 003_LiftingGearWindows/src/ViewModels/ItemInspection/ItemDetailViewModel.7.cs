@@ -22,6 +22,13 @@ namespace LiftingGear_Windows.ViewModels.ItemInspection
 {
     public partial class ItemDetailViewModel : BaseViewModel
     {
+        private string _displayMode;
+        /// <summary>
+        /// The test and visual tab's sub-category id as text; it decides which of the tab's fields
+        /// show (TestVisualFieldsDisplayConverter).
+        /// </summary>
+        public string DisplayMode { get => _displayMode; set => SetProperty(ref _displayMode, value); }
+
         #region Methods
         private void ExecuteAddNewConsumableAsset(object obj)
         {
@@ -142,6 +149,24 @@ namespace LiftingGear_Windows.ViewModels.ItemInspection
             // This is raised after every confirmed delete, including rows that were never stored.
             OnItemSynced?.Invoke(this, null);
 
+        }
+
+        /// <summary>
+        /// Writes the readings rows changed on the grid under the saved ultrasonic thickness item
+        /// (local and server id, and the server id of each row's UTI item); Sync uploads them.
+        /// </summary>
+        private void SaveUTIReadings(InspectionItemModel model)
+        {
+            if (UTIReadingsCollection == null) return;
+            var dal = new UTIReadingsDAL();
+            foreach (var reading in UTIReadingsCollection.Where(x => x.IsModified || x.LocalUTIReadingId <= 0))
+            {
+                reading.LocalItemId = model.Id;
+                reading.ItemId = model.ItemId > 0 ? model.ItemId : (int?)null;
+                var utiItem = UTIItemsList?.FirstOrDefault(u => u.LocalUTIItemId == reading.LocalUTIItemId);
+                if (utiItem != null && utiItem.UTIItemId > 0) reading.UTIItemId = utiItem.UTIItemId;
+                if (dal.InsertUpdate(reading) > 0) reading.IsModified = false;
+            }
         }
 
         public void LoadUTIReadingsForCurrentItem()

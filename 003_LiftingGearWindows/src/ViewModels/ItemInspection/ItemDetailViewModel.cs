@@ -722,6 +722,7 @@ namespace LiftingGear_Windows.ViewModels.ItemInspection
             var links = LinkedNDTAssets.Concat(LinkedConsumableAssets)
                 .Select(a => new InspectionItemsUnitsModel { AssetInventoryId = a.AssetInventoryId }).ToList();
             db.SaveInspectionItemsUnits(item.Id, item.ItemId, links);
+            if (CurrentCategory == (int)ItemCategoryType.UltraThickness) SaveUTIReadings(item);
 
             OnItemSaved?.Invoke(item, null);
 

@@ -1,0 +1,38 @@
+using LiftingGear_Windows.DataModel;
+using LiftingGear_Windows.ViewModels;
+using System.Windows;
+
+namespace LiftingGear_Windows.UserControls
+{
+    /// <summary>
+    /// Back, Add and Edit of the category lists (test and visual, MPI, dye pen, visual, eddy
+    /// current, ultrasonic, the two ultrasonic reports): each list's DataContext is the
+    /// ItemInspectionViewModel of its category.
+    /// </summary>
+    internal static class ItemCategoryList
+    {
+        public static void Back()
+        {
+            ((MainWindow)Application.Current.MainWindow).NavigateBack();
+        }
+
+        /// <summary>
+        /// Opens the add/edit host over the list, on the list's view model: a new item when row
+        /// is null, else the row; the host shows the category's tab.
+        /// </summary>
+        public static void OpenHost(object dataContext, ItemInspectionDataModel row)
+        {
+            if (!(dataContext is ItemInspectionViewModel viewModel)) return;
+            viewModel.OpenItem(row);
+            ((MainWindow)Application.Current.MainWindow).OpenContentScreen(new ucAddEditItemInspection { DataContext = viewModel });
+        }
+
+        /// <summary>
+        /// The row of the Edit button that was clicked.
+        /// </summary>
+        public static ItemInspectionDataModel RowOf(object sender)
+        {
+            return (sender as FrameworkElement)?.DataContext as ItemInspectionDataModel;
+        }
+    }
+}
