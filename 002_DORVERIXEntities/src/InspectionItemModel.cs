@@ -53,6 +53,20 @@ namespace DORVERIX.Entities
         private int _sopId;
         private int? _standardId;
         private int _susAreaId;
+        private string _dateNextThExam;
+        private string _technique;
+        private string _current;
+        private string _detectionMedia;
+        private string _dwellTime;
+        private string _devTime;
+        private string _probe;
+        private string _frequency;
+        private string _gain;
+        private string _calibration;
+        private string _relativeSensitivity;
+        private string _material;
+        private string _testProcedureNumber;
+        private string _observation;
         private string _createdBy;
         private string _modifiedBy;
         private DateTime _createdOn;
@@ -284,6 +298,77 @@ namespace DORVERIX.Entities
         {
             get { return _susAreaId; }
             set { SetProperty(ref _susAreaId, value); }
+        }
+        // Test and visual and NDT fields of the item forms (the upload carries them).
+        public string DateNextThExam
+        {
+            get { return _dateNextThExam; }
+            set { SetProperty(ref _dateNextThExam, value); }
+        }
+        public string Technique
+        {
+            get { return _technique; }
+            set { SetProperty(ref _technique, value); }
+        }
+        public string Current
+        {
+            get { return _current; }
+            set { SetProperty(ref _current, value); }
+        }
+        public string DetectionMedia
+        {
+            get { return _detectionMedia; }
+            set { SetProperty(ref _detectionMedia, value); }
+        }
+        public string DwellTime
+        {
+            get { return _dwellTime; }
+            set { SetProperty(ref _dwellTime, value); }
+        }
+        public string DevTime
+        {
+            get { return _devTime; }
+            set { SetProperty(ref _devTime, value); }
+        }
+        public string Probe
+        {
+            get { return _probe; }
+            set { SetProperty(ref _probe, value); }
+        }
+        public string Frequency
+        {
+            get { return _frequency; }
+            set { SetProperty(ref _frequency, value); }
+        }
+        public string Gain
+        {
+            get { return _gain; }
+            set { SetProperty(ref _gain, value); }
+        }
+        public string Calibration
+        {
+            get { return _calibration; }
+            set { SetProperty(ref _calibration, value); }
+        }
+        public string RelativeSensitivity
+        {
+            get { return _relativeSensitivity; }
+            set { SetProperty(ref _relativeSensitivity, value); }
+        }
+        public string Material
+        {
+            get { return _material; }
+            set { SetProperty(ref _material, value); }
+        }
+        public string TestProcedureNumber
+        {
+            get { return _testProcedureNumber; }
+            set { SetProperty(ref _testProcedureNumber, value); }
+        }
+        public string Observation
+        {
+            get { return _observation; }
+            set { SetProperty(ref _observation, value); }
         }
         [JsonProperty("CreatedById")]
         public string CreatedBy

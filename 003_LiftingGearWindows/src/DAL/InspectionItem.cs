@@ -412,8 +412,8 @@ namespace LiftingGear_Windows.DAL
                         // to the local Id, so it parses as the local row id.
                         long localItemId = Convert.ToInt64(item.SyncId, CultureInfo.InvariantCulture);
 
-                        // Pictures, results, lifting media, corrective actions, units and
-                        // container equipment rows hold the local id as ItemMasterId or
+                        // Pictures, results, lifting media, corrective actions, units, container
+                        // equipment and UTI readings rows hold the local id as ItemMasterId or
                         // LocalItemId; each is repointed to the server id here so later syncs of
                         // those children send the server's ItemId.
                         string query = $"Update Inspection_Item_Pictures Set ItemId = {entityId} where ItemMasterId = {localItemId};";
@@ -440,6 +440,9 @@ namespace LiftingGear_Windows.DAL
 
                         string itemIdContainerEquipmentUpdateQuery = $"UPDATE ContainerEquipment SET ItemId = {entityId} WHERE LocalItemId = {localItemId};";
                         SQLiteHelper.ExecuteQuery(itemIdContainerEquipmentUpdateQuery);
+
+                        SQLiteHelper.ExecuteQuery("UPDATE UTIReadings SET ItemId = @itemId WHERE LocalItemId = @localItemId;",
+                            new List<SQLiteParameter> { new SQLiteParameter("@itemId", entityId), new SQLiteParameter("@localItemId", localItemId) });
 
                     }
                 }

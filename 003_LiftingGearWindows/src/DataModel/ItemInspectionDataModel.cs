@@ -108,26 +108,8 @@ namespace LiftingGear_Windows.DataModel
             set { SetProperty(ref _quantity, value); }
         }
 
-        private string _material;
-        public string Material
-        {
-            get { return _material; }
-            set { SetProperty(ref _material, value); }
-        }
 
-        private string _testProcedureNumber;
-        public string TestProcedureNumber
-        {
-            get { return _testProcedureNumber; }
-            set { SetProperty(ref _testProcedureNumber, value); }
-        }
 
-        private string _technique;
-        public string Technique
-        {
-            get { return _technique; }
-            set { SetProperty(ref _technique, value); }
-        }
 
         private string _type;
         public string Type
@@ -136,40 +118,10 @@ namespace LiftingGear_Windows.DataModel
             set { SetProperty(ref _type, value); }
         }
 
-        private string _calibration;
-        public string Calibration
-        {
-            get { return _calibration; }
-            set { SetProperty(ref _calibration, value); }
-        }
 
-        private string _probe;
-        public string Probe
-        {
-            get { return _probe; }
-            set { SetProperty(ref _probe, value); }
-        }
 
-        private string _relativeSensitivity;
-        public string RelativeSensitivity
-        {
-            get { return _relativeSensitivity; }
-            set { SetProperty(ref _relativeSensitivity, value); }
-        }
 
-        private string _current;
-        public string Current
-        {
-            get { return _current; }
-            set { SetProperty(ref _current, value); }
-        }
 
-        private string _gain;
-        public string Gain
-        {
-            get { return _gain; }
-            set { SetProperty(ref _gain, value); }
-        }
 
         private string _phase;
         public string Phase
@@ -178,19 +130,7 @@ namespace LiftingGear_Windows.DataModel
             set { SetProperty(ref _phase, value); }
         }
 
-        private string _frequency;
-        public string Frequency
-        {
-            get { return _frequency; }
-            set { SetProperty(ref _frequency, value); }
-        }
 
-        private string _observation;
-        public string Observation
-        {
-            get { return _observation; }
-            set { SetProperty(ref _observation, value); }
-        }
 
         #region Report fields (not columns of ItemMaster; shown in the PDF reports)
 
@@ -264,12 +204,6 @@ namespace LiftingGear_Windows.DataModel
             set { SetProperty(ref _cleanerBatchNo, value); }
         }
 
-        private string _detectionMedia;
-        public string DetectionMedia
-        {
-            get { return _detectionMedia; }
-            set { SetProperty(ref _detectionMedia, value); }
-        }
 
         private string _temperature;
         public string Temperature
@@ -299,12 +233,6 @@ namespace LiftingGear_Windows.DataModel
             set { SetProperty(ref _makeType, value); }
         }
 
-        private string _dwellTime;
-        public string DwellTime
-        {
-            get { return _dwellTime; }
-            set { SetProperty(ref _dwellTime, value); }
-        }
 
         private string _removalMethod;
         public string RemovalMethod
@@ -313,12 +241,6 @@ namespace LiftingGear_Windows.DataModel
             set { SetProperty(ref _removalMethod, value); }
         }
 
-        private string _devTime;
-        public string DevTime
-        {
-            get { return _devTime; }
-            set { SetProperty(ref _devTime, value); }
-        }
 
         private string _lightIntensity;
         public string LightIntensity
@@ -362,12 +284,6 @@ namespace LiftingGear_Windows.DataModel
             set { SetProperty(ref _testerCompany, value); }
         }
 
-        private string _dateNextThExam;
-        public string DateNextThExam
-        {
-            get { return _dateNextThExam; }
-            set { SetProperty(ref _dateNextThExam, value); }
-        }
 
         private int _nextExamDuration;
         /// <summary>

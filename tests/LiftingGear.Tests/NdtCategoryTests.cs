@@ -1,0 +1,137 @@
+using System.Collections.Generic;
+using System.Linq;
+using DORVERIX.Entities;
+using LiftingGear_Windows;
+using LiftingGear_Windows.Classes;
+using LiftingGear_Windows.DAL;
+using LiftingGear_Windows.DataModel;
+using LiftingGear_Windows.Models;
+using LiftingGear_Windows.ViewModels;
+using Zentanor.RennoVo.SQLiteManager;
+using Xunit;
+
+namespace LiftingGear.Tests
+{
+    /// <summary>
+    /// Test and visual and NDT category lists through ItemInspectionViewModel. ItemDetailViewModel
+    /// makes its popup windows when it is built and its save shows a message box, so a tab's save
+    /// goes through the calls SaveItem makes (CopyTo, InsertUpdate; for UT thickness the readings
+    /// through UTIReadingsDAL, as SaveUTIReadings writes them).
+    /// </summary>
+    [Collection("server")]
+    public class NdtCategoryTests
+    {
+        public NdtCategoryTests(ServerStandIn server)
+        {
+            SQLiteHelper.Connect();
+            CommonMethods.SaveAppSettings("", "", server.Url);
+            Globals.BASE_URL = CommonMethods.GetAppSettings().ServerUrl;
+            FetchDataParam.jobNo = 7001;
+            new InspectionItem().Clear();
+            new UTIReadingsDAL().Clear();
+            new SyncResult().SaveAll(new List<SyncResult>());
+        }
+
+        private static List<CategoryModel> Category(int categoryId, int subCategoryId) =>
+            new List<CategoryModel> { new CategoryModel { CategoryId = categoryId, SubCategoryId = subCategoryId } };
+
+        /// <summary>The tab's item saved as ItemDetailViewModel.SaveItem saves it.</summary>
+        private static ItemInspectionDataModel Save(ItemInspectionDataModel form)
+        {
+            var item = form.CopyTo<InspectionItemModel>();
+            Assert.True(new InspectionItem().InsertUpdate(item) > 0);
+            form.Id = item.Id;
+            return form;
+        }
+
+        private static ItemInspectionDataModel Form(string serial, int subCategory) =>
+            new ItemInspectionDataModel { SerialNo = serial, ItemType = 11, SubCategoryId = subCategory, JobNo = "7001" };
+
+        [Theory]
+        [InlineData(2, 102, "Technique", "Yoke")]
+        [InlineData(3, 103, "DwellTime", "10 min")]
+        [InlineData(4, 104, "Observation", "No visible defects")]
+        [InlineData(5, 105, "Probe", "Pencil probe 100 kHz")]
+        [InlineData(1050, 150, "Calibration", "IIW V1 block")]
+        [InlineData(1052, 152, "Material", "Carbon steel")]
+        public void CategoryFieldIsSavedWithTheItemAndShownInTheCategoryList(int categoryId, int subCategoryId, string field, string value)
+        {
+            var form = Form("NDT-" + categoryId, subCategoryId);
+            typeof(ItemInspectionDataModel).GetProperty(field).SetValue(form, value);
+            Save(form);
+            Save(Form("OTHER-1", 999));
+
+            var row = new ItemInspectionViewModel(Category(categoryId, subCategoryId)).ItemsCollection.Single();
+            Assert.Equal("NDT-" + categoryId, row.SerialNo);
+            Assert.Equal(value, typeof(ItemInspectionDataModel).GetProperty(field).GetValue(row));
+            Assert.Equal(value, typeof(InspectionItemModel).GetProperty(field).GetValue(SQLite.GetUnsync<InspectionItemModel>("ItemMaster").First(x => x.Id == form.Id)));
+        }
+
+        [Fact]
+        public void TestAndVisualNextExamFollowsThePeriodFromTheLastThoroughExamination()
+        {
+            var form = Form("TV-1", 2);
+            form.InspectDate = "2026-03-01";
+            form.DateLastThInspection = "2026-01-15";
+            form.NextExamDuration = 12;
+            Assert.Equal("15-Jan-2027", form.DateNextThExam);
+            Save(form);
+
+            var row = new ItemInspectionViewModel(Category(1, 2)).ItemsCollection.Single();
+            Assert.Equal("15-Jan-2027", row.DateNextThExam);
+
+            // Without a last thorough examination the period counts from the inspection date; with
+            // no date at all there is nothing to count from.
+            var noLast = new ItemInspectionDataModel { InspectDate = "2026-03-01", NextExamDuration = 6 };
+            Assert.Equal("01-Sep-2026", noLast.DateNextThExam);
+            Assert.Null(new ItemInspectionDataModel { NextExamDuration = 6 }.DateNextThExam);
+        }
+
+        [Fact]
+        public void TestAndVisualListShowsAllPendingOrCompletedItems()
+        {
+            Save(Form("TV-PENDING", 2));
+            var done = Form("TV-DONE", 2);
+            done.Result = "Accepted";
+            Save(done);
+
+            var vm = new ItemInspectionViewModel(Category(1, 2));
+            vm.FilterItems(1);
+            Assert.Equal(new[] { "TV-PENDING" }, vm.ItemsCollection.Select(x => x.SerialNo));
+            vm.FilterItems(2);
+            Assert.Equal(new[] { "TV-DONE" }, vm.ItemsCollection.Select(x => x.SerialNo));
+            // A reload after a save keeps the chosen filter.
+            vm.LoadItems();
+            Assert.Equal(new[] { "TV-DONE" }, vm.ItemsCollection.Select(x => x.SerialNo));
+            vm.FilterItems(0);
+            Assert.Equal(2, vm.ItemsCollection.Count);
+        }
+
+        [Fact]
+        public void UltrasonicThicknessReadingsAreSavedWithTheItemAndUploadedBySync()
+        {
+            var item = Save(Form("UT-1", 153));
+            var dal = new UTIReadingsDAL();
+            var reading = new UTIReadingsModel { LocalItemId = item.Id, ThicknessA = 10.2m, ThicknessB = 9.8m, MinAllowedThickness = 8.0m };
+            Assert.Equal(1, dal.InsertUpdate(reading));
+
+            var saved = Assert.Single(dal.GetByLocalItemId(item.Id));
+            Assert.Equal(9.8m, saved.MinGaugedThickness);
+            Assert.Equal(1, dal.Count(true));
+
+            Assert.Equal(1, dal.Sync(SQLite.GetUnsync<UTIReadingsModel>("UTIReadings")));
+            Assert.True(Assert.Single(dal.GetByLocalItemId(item.Id)).UTIReadingId > 0);
+            Assert.Equal(0, dal.Count(true));
+        }
+
+        [Fact]
+        public void SerialAlreadyInTheCategoryIsRefusedButFreeInAnother()
+        {
+            Save(Form("MPI 7", 102));
+            var db = new InspectionItem();
+
+            Assert.True(db.IsExists("mpi7", 102));
+            Assert.False(db.IsExists("mpi7", 103));
+        }
+    }
+}
