@@ -151,6 +151,8 @@ namespace LiftingGear_Windows
                 OpenContentScreen(new UserControls.ucUltrasonicExaminationReport { DataContext = new ItemInspectionViewModel(new DAL.Category().Get(null).FindAll(x => x.CategoryId == (int)ItemCategoryType.UltraReport)) });
             else if (item == miUltraThicknessItems)
                 OpenContentScreen(new UserControls.ucUltraThicknessItems { DataContext = new ItemInspectionViewModel(new DAL.Category().Get(null).FindAll(x => x.CategoryId == (int)ItemCategoryType.UltraThickness)) });
+            else if (item == miInspectionPlanned)
+                OpenContentScreen(new UserControls.ucInspectionPlanned { DataContext = new ItemInspectionViewModel(new DAL.Category().Get(null)) });
             else if (item == miUserGuide)
                 new OpenUserGuidePdf().OpenPdfForUserGuide();
         }

@@ -1,6 +1,7 @@
 using LiftingGear_Windows.DataModel;
 using LiftingGear_Windows.ViewModels;
 using System.Windows;
+using System.Windows.Controls;
 
 namespace LiftingGear_Windows.UserControls
 {
@@ -18,13 +19,16 @@ namespace LiftingGear_Windows.UserControls
 
         /// <summary>
         /// Opens the add/edit host over the list, on the list's view model: a new item when row
-        /// is null, else the row; the host shows the category's tab.
+        /// is null, else the row. The host is ucAddEditItemInspection, which shows the category's
+        /// tab, unless the list names its own.
         /// </summary>
-        public static void OpenHost(object dataContext, ItemInspectionDataModel row)
+        public static void OpenHost(object dataContext, ItemInspectionDataModel row, UserControl host = null)
         {
             if (!(dataContext is ItemInspectionViewModel viewModel)) return;
             viewModel.OpenItem(row);
-            ((MainWindow)Application.Current.MainWindow).OpenContentScreen(new ucAddEditItemInspection { DataContext = viewModel });
+            host = host ?? new ucAddEditItemInspection();
+            host.DataContext = viewModel;
+            ((MainWindow)Application.Current.MainWindow).OpenContentScreen(host);
         }
 
         /// <summary>

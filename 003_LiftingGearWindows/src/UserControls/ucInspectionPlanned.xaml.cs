@@ -21,11 +21,29 @@ namespace LiftingGear_Windows.UserControls
     {
         /// <summary>
         /// InitializeComponent loads the XAML. This includes the overlay that covers both rows
-        /// while the DataContext's IsLoading is true, and the Items list beneath it.
+        /// while the DataContext's IsLoading is true, and the item list beneath it.
         /// </summary>
         public ucInspectionPlanned()
         {
             InitializeComponent();
+        }
+
+        private void btnBack_Click(object sender, RoutedEventArgs e)
+        {
+            ItemCategoryList.Back();
+        }
+
+        /// <summary>
+        /// Add and Edit open the planned inspection host, with its detail and checklist tabs.
+        /// </summary>
+        private void btnAdd_Click(object sender, RoutedEventArgs e)
+        {
+            ItemCategoryList.OpenHost(DataContext, null, new NDTSection.ucAddEditPlanned());
+        }
+
+        private void btnEdit_Click(object sender, RoutedEventArgs e)
+        {
+            ItemCategoryList.OpenHost(DataContext, ItemCategoryList.RowOf(sender), new NDTSection.ucAddEditPlanned());
         }
     }
 }

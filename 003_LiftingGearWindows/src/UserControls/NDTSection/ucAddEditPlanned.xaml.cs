@@ -41,9 +41,15 @@ namespace LiftingGear_Windows.UserControls.NDTSection
         {
             if(vm != null)
             {
-                vm.ChecklistViewModel = new ItemInspection.InspectionChecklistViewModel(((sender) as DORVERIX.Entities.InspectionItemModel));
+                vm.ChecklistViewModel = new ViewModels.ItemInspection.InspectionChecklistViewModel(((sender) as DORVERIX.Entities.InspectionItemModel));
             }
             tabChecklist.IsSelected = true;
+        }
+
+        private void btnBack_Click(object sender, RoutedEventArgs e)
+        {
+            if (vm != null) vm.GotoChecklist -= Vm_GotoChecklist;
+            ((MainWindow)Application.Current.MainWindow).NavigateBack();
         }
     }
 }
