@@ -24,5 +24,25 @@ namespace DORVERIX.Entities
             get { return _categoryId; }
             set { SetProperty(ref _categoryId, value); }
         }
+
+        private bool _isSelected;
+
+        /// <summary>
+        /// The sub category's id under the name the UTM report rows use.
+        /// </summary>
+        [Newtonsoft.Json.JsonIgnore]
+        public int SubCategoryId
+        {
+            get { return Id; }
+            set { Id = value; }
+        }
+        /// <summary>
+        /// Ticked on a UTM report row when the report is in this sub category.
+        /// </summary>
+        public bool IsSelected
+        {
+            get { return _isSelected; }
+            set { SetProperty(ref _isSelected, value); }
+        }
     }
 }

@@ -1,3 +1,7 @@
+using System;
+using System.Collections.Generic;
+using System.Collections.ObjectModel;
+using System.Linq;
 using Newtonsoft.Json;
 
 namespace DORVERIX.Entities
@@ -377,5 +381,412 @@ namespace DORVERIX.Entities
             get { return _modifiedOn; }
             set { SetProperty(ref _modifiedOn, value); }
         }
+        #region Readings grid
+
+        private string _thickness1Text;
+        private string _thickness2Text;
+        private string _thickness3Text;
+        private string _thickness4Text;
+        private string _thickness5Text;
+        private string _thickness6Text;
+        private string _thickness7Text;
+        private string _thickness8Text;
+        private string _thickness9Text;
+        private string _thickness10Text;
+        private string _thickness11Text;
+        private string _thickness12Text;
+        private string _thickness13Text;
+        private string _thickness14Text;
+        private string _thickness15Text;
+        private string _thickness16Text;
+        private string _thickness17Text;
+        private string _thickness18Text;
+        private string _thickness19Text;
+        private string _thickness20Text;
+        private string _thickness21Text;
+        private string _thickness22Text;
+        private string _thickness23Text;
+        private string _thickness24Text;
+        private string _thickness25Text;
+        private string _thickness26Text;
+        private string _thickness27Text;
+        private string _thickness28Text;
+        private string _thickness29Text;
+        private string _thickness30Text;
+        private string _thickness31Text;
+        private string _thickness32Text;
+        private string _thickness33Text;
+        private string _thickness34Text;
+        private string _thickness35Text;
+        private string _thickness36Text;
+        private string _thickness37Text;
+        private string _thickness38Text;
+        private string _thickness39Text;
+        private string _thickness40Text;
+        private decimal? _groupAverageThickness;
+        private decimal? _groupAverageThickness_F;
+
+        /// <summary>
+        /// Typed text of each reading cell. Text that reads as a decimal sets the reading, blank
+        /// text clears it, and any other text leaves the reading as it was.
+        /// </summary>
+        [JsonIgnore]
+        public string Thickness1Text
+        {
+            get { return _thickness1Text; }
+            set { if (SetProperty(ref _thickness1Text, value)) Thickness1 = ReadingFromText(value, Thickness1); }
+        }
+        [JsonIgnore]
+        public string Thickness2Text
+        {
+            get { return _thickness2Text; }
+            set { if (SetProperty(ref _thickness2Text, value)) Thickness2 = ReadingFromText(value, Thickness2); }
+        }
+        [JsonIgnore]
+        public string Thickness3Text
+        {
+            get { return _thickness3Text; }
+            set { if (SetProperty(ref _thickness3Text, value)) Thickness3 = ReadingFromText(value, Thickness3); }
+        }
+        [JsonIgnore]
+        public string Thickness4Text
+        {
+            get { return _thickness4Text; }
+            set { if (SetProperty(ref _thickness4Text, value)) Thickness4 = ReadingFromText(value, Thickness4); }
+        }
+        [JsonIgnore]
+        public string Thickness5Text
+        {
+            get { return _thickness5Text; }
+            set { if (SetProperty(ref _thickness5Text, value)) Thickness5 = ReadingFromText(value, Thickness5); }
+        }
+        [JsonIgnore]
+        public string Thickness6Text
+        {
+            get { return _thickness6Text; }
+            set { if (SetProperty(ref _thickness6Text, value)) Thickness6 = ReadingFromText(value, Thickness6); }
+        }
+        [JsonIgnore]
+        public string Thickness7Text
+        {
+            get { return _thickness7Text; }
+            set { if (SetProperty(ref _thickness7Text, value)) Thickness7 = ReadingFromText(value, Thickness7); }
+        }
+        [JsonIgnore]
+        public string Thickness8Text
+        {
+            get { return _thickness8Text; }
+            set { if (SetProperty(ref _thickness8Text, value)) Thickness8 = ReadingFromText(value, Thickness8); }
+        }
+        [JsonIgnore]
+        public string Thickness9Text
+        {
+            get { return _thickness9Text; }
+            set { if (SetProperty(ref _thickness9Text, value)) Thickness9 = ReadingFromText(value, Thickness9); }
+        }
+        [JsonIgnore]
+        public string Thickness10Text
+        {
+            get { return _thickness10Text; }
+            set { if (SetProperty(ref _thickness10Text, value)) Thickness10 = ReadingFromText(value, Thickness10); }
+        }
+        [JsonIgnore]
+        public string Thickness11Text
+        {
+            get { return _thickness11Text; }
+            set { if (SetProperty(ref _thickness11Text, value)) Thickness11 = ReadingFromText(value, Thickness11); }
+        }
+        [JsonIgnore]
+        public string Thickness12Text
+        {
+            get { return _thickness12Text; }
+            set { if (SetProperty(ref _thickness12Text, value)) Thickness12 = ReadingFromText(value, Thickness12); }
+        }
+        [JsonIgnore]
+        public string Thickness13Text
+        {
+            get { return _thickness13Text; }
+            set { if (SetProperty(ref _thickness13Text, value)) Thickness13 = ReadingFromText(value, Thickness13); }
+        }
+        [JsonIgnore]
+        public string Thickness14Text
+        {
+            get { return _thickness14Text; }
+            set { if (SetProperty(ref _thickness14Text, value)) Thickness14 = ReadingFromText(value, Thickness14); }
+        }
+        [JsonIgnore]
+        public string Thickness15Text
+        {
+            get { return _thickness15Text; }
+            set { if (SetProperty(ref _thickness15Text, value)) Thickness15 = ReadingFromText(value, Thickness15); }
+        }
+        [JsonIgnore]
+        public string Thickness16Text
+        {
+            get { return _thickness16Text; }
+            set { if (SetProperty(ref _thickness16Text, value)) Thickness16 = ReadingFromText(value, Thickness16); }
+        }
+        [JsonIgnore]
+        public string Thickness17Text
+        {
+            get { return _thickness17Text; }
+            set { if (SetProperty(ref _thickness17Text, value)) Thickness17 = ReadingFromText(value, Thickness17); }
+        }
+        [JsonIgnore]
+        public string Thickness18Text
+        {
+            get { return _thickness18Text; }
+            set { if (SetProperty(ref _thickness18Text, value)) Thickness18 = ReadingFromText(value, Thickness18); }
+        }
+        [JsonIgnore]
+        public string Thickness19Text
+        {
+            get { return _thickness19Text; }
+            set { if (SetProperty(ref _thickness19Text, value)) Thickness19 = ReadingFromText(value, Thickness19); }
+        }
+        [JsonIgnore]
+        public string Thickness20Text
+        {
+            get { return _thickness20Text; }
+            set { if (SetProperty(ref _thickness20Text, value)) Thickness20 = ReadingFromText(value, Thickness20); }
+        }
+        [JsonIgnore]
+        public string Thickness21Text
+        {
+            get { return _thickness21Text; }
+            set { if (SetProperty(ref _thickness21Text, value)) Thickness21 = ReadingFromText(value, Thickness21); }
+        }
+        [JsonIgnore]
+        public string Thickness22Text
+        {
+            get { return _thickness22Text; }
+            set { if (SetProperty(ref _thickness22Text, value)) Thickness22 = ReadingFromText(value, Thickness22); }
+        }
+        [JsonIgnore]
+        public string Thickness23Text
+        {
+            get { return _thickness23Text; }
+            set { if (SetProperty(ref _thickness23Text, value)) Thickness23 = ReadingFromText(value, Thickness23); }
+        }
+        [JsonIgnore]
+        public string Thickness24Text
+        {
+            get { return _thickness24Text; }
+            set { if (SetProperty(ref _thickness24Text, value)) Thickness24 = ReadingFromText(value, Thickness24); }
+        }
+        [JsonIgnore]
+        public string Thickness25Text
+        {
+            get { return _thickness25Text; }
+            set { if (SetProperty(ref _thickness25Text, value)) Thickness25 = ReadingFromText(value, Thickness25); }
+        }
+        [JsonIgnore]
+        public string Thickness26Text
+        {
+            get { return _thickness26Text; }
+            set { if (SetProperty(ref _thickness26Text, value)) Thickness26 = ReadingFromText(value, Thickness26); }
+        }
+        [JsonIgnore]
+        public string Thickness27Text
+        {
+            get { return _thickness27Text; }
+            set { if (SetProperty(ref _thickness27Text, value)) Thickness27 = ReadingFromText(value, Thickness27); }
+        }
+        [JsonIgnore]
+        public string Thickness28Text
+        {
+            get { return _thickness28Text; }
+            set { if (SetProperty(ref _thickness28Text, value)) Thickness28 = ReadingFromText(value, Thickness28); }
+        }
+        [JsonIgnore]
+        public string Thickness29Text
+        {
+            get { return _thickness29Text; }
+            set { if (SetProperty(ref _thickness29Text, value)) Thickness29 = ReadingFromText(value, Thickness29); }
+        }
+        [JsonIgnore]
+        public string Thickness30Text
+        {
+            get { return _thickness30Text; }
+            set { if (SetProperty(ref _thickness30Text, value)) Thickness30 = ReadingFromText(value, Thickness30); }
+        }
+        [JsonIgnore]
+        public string Thickness31Text
+        {
+            get { return _thickness31Text; }
+            set { if (SetProperty(ref _thickness31Text, value)) Thickness31 = ReadingFromText(value, Thickness31); }
+        }
+        [JsonIgnore]
+        public string Thickness32Text
+        {
+            get { return _thickness32Text; }
+            set { if (SetProperty(ref _thickness32Text, value)) Thickness32 = ReadingFromText(value, Thickness32); }
+        }
+        [JsonIgnore]
+        public string Thickness33Text
+        {
+            get { return _thickness33Text; }
+            set { if (SetProperty(ref _thickness33Text, value)) Thickness33 = ReadingFromText(value, Thickness33); }
+        }
+        [JsonIgnore]
+        public string Thickness34Text
+        {
+            get { return _thickness34Text; }
+            set { if (SetProperty(ref _thickness34Text, value)) Thickness34 = ReadingFromText(value, Thickness34); }
+        }
+        [JsonIgnore]
+        public string Thickness35Text
+        {
+            get { return _thickness35Text; }
+            set { if (SetProperty(ref _thickness35Text, value)) Thickness35 = ReadingFromText(value, Thickness35); }
+        }
+        [JsonIgnore]
+        public string Thickness36Text
+        {
+            get { return _thickness36Text; }
+            set { if (SetProperty(ref _thickness36Text, value)) Thickness36 = ReadingFromText(value, Thickness36); }
+        }
+        [JsonIgnore]
+        public string Thickness37Text
+        {
+            get { return _thickness37Text; }
+            set { if (SetProperty(ref _thickness37Text, value)) Thickness37 = ReadingFromText(value, Thickness37); }
+        }
+        [JsonIgnore]
+        public string Thickness38Text
+        {
+            get { return _thickness38Text; }
+            set { if (SetProperty(ref _thickness38Text, value)) Thickness38 = ReadingFromText(value, Thickness38); }
+        }
+        [JsonIgnore]
+        public string Thickness39Text
+        {
+            get { return _thickness39Text; }
+            set { if (SetProperty(ref _thickness39Text, value)) Thickness39 = ReadingFromText(value, Thickness39); }
+        }
+        [JsonIgnore]
+        public string Thickness40Text
+        {
+            get { return _thickness40Text; }
+            set { if (SetProperty(ref _thickness40Text, value)) Thickness40 = ReadingFromText(value, Thickness40); }
+        }
+
+        /// <summary>
+        /// The average of the row's group (same PanelGroupId), or of the row alone without a group.
+        /// </summary>
+        [JsonIgnore]
+        public decimal? GroupAverageThickness
+        {
+            get { return _groupAverageThickness; }
+            set { SetProperty(ref _groupAverageThickness, value); }
+        }
+        [JsonIgnore]
+        public decimal? GroupAverageThickness_F
+        {
+            get { return _groupAverageThickness_F; }
+            set { SetProperty(ref _groupAverageThickness_F, value); }
+        }
+
+        /// <summary>
+        /// Every reading row of the report, for the group averages.
+        /// </summary>
+        [JsonIgnore]
+        public List<UTMReadingModel> AllReadings { get; set; }
+        [JsonIgnore]
+        public ClassRuleModel SelectedClassRule { get; set; }
+        [JsonIgnore]
+        public ObservableCollection<PanelModel> PanelsList { get; set; }
+        [JsonIgnore]
+        public StructureModel SelectedStructure { get; set; }
+
+        /// <summary>
+        /// True when a reading cell holds text that is not a decimal number.
+        /// </summary>
+        [JsonIgnore]
+        public bool HasInvalidReading
+        {
+            get { return new[] { Thickness1Text, Thickness2Text, Thickness3Text, Thickness4Text, Thickness5Text, Thickness6Text, Thickness7Text, Thickness8Text, Thickness9Text, Thickness10Text, Thickness11Text, Thickness12Text, Thickness13Text, Thickness14Text, Thickness15Text, Thickness16Text, Thickness17Text, Thickness18Text, Thickness19Text, Thickness20Text, Thickness21Text, Thickness22Text, Thickness23Text, Thickness24Text, Thickness25Text, Thickness26Text, Thickness27Text, Thickness28Text, Thickness29Text, Thickness30Text, Thickness31Text, Thickness32Text, Thickness33Text, Thickness34Text, Thickness35Text, Thickness36Text, Thickness37Text, Thickness38Text, Thickness39Text, Thickness40Text }.Any(t => !string.IsNullOrWhiteSpace(t) && !decimal.TryParse(t, out _)); }
+        }
+
+        private static decimal? ReadingFromText(string text, decimal? current)
+        {
+            if (string.IsNullOrWhiteSpace(text))
+                return null;
+            return decimal.TryParse(text, out decimal value) ? value : current;
+        }
+
+        /// <summary>
+        /// Web + Flange stiffeners take Thickness1-20 as web and Thickness21-40 as flange readings;
+        /// every other structure uses all forty as web readings.
+        /// </summary>
+        private bool HasFlange
+        {
+            get { return SelectedStructure?.ComponentType == "Stiffeners" && SelectedStructure?.StiffenerType == "Web + Flange"; }
+        }
+
+        private decimal?[] Readings
+        {
+            get { return new decimal?[] { Thickness1, Thickness2, Thickness3, Thickness4, Thickness5, Thickness6, Thickness7, Thickness8, Thickness9, Thickness10, Thickness11, Thickness12, Thickness13, Thickness14, Thickness15, Thickness16, Thickness17, Thickness18, Thickness19, Thickness20, Thickness21, Thickness22, Thickness23, Thickness24, Thickness25, Thickness26, Thickness27, Thickness28, Thickness29, Thickness30, Thickness31, Thickness32, Thickness33, Thickness34, Thickness35, Thickness36, Thickness37, Thickness38, Thickness39, Thickness40 }; }
+        }
+
+        private PanelModel Panel
+        {
+            get { return PanelsList?.FirstOrDefault(p => p.PanelId == PanelId && PanelId > 0); }
+        }
+
+        /// <summary>
+        /// Average of the readings above 0, the limit (as built less the corrosion allowance, or
+        /// the panel's reassessment thickness without an allowance) and the wastage against the as
+        /// built thickness.
+        /// </summary>
+        private static void Calculate(IEnumerable<decimal?> readings, decimal? asBuilt, decimal? reassessment, decimal? allowance,
+            out decimal? average, out decimal? limit, out decimal? wastage)
+        {
+            var taken = readings.Where(r => r.HasValue && r.Value > 0).Select(r => r.Value).ToList();
+            average = taken.Any() ? Math.Round(taken.Average(), 2) : (decimal?)null;
+            limit = asBuilt > 0 && allowance > 0 ? Math.Round(asBuilt.Value * (100 - allowance.Value) / 100, 2) : reassessment;
+            wastage = asBuilt > 0 && average.HasValue ? Math.Round((asBuilt.Value - average.Value) * 100 / asBuilt.Value, 2) : (decimal?)null;
+        }
+
+        public void CalculateFields()
+        {
+            Calculate(HasFlange ? Readings.Take(20) : Readings, Panel?.AsBuiltThickness, Panel?.ReassessmentThickness, CorrosionAllowancePercent,
+                out decimal? average, out decimal? limit, out decimal? wastage);
+            AverageThickness = average;
+            LimitThickness = limit;
+            AverageWastagePercent = wastage;
+        }
+
+        public void CalculateFlangeFields()
+        {
+            if (!HasFlange)
+                return;
+            Calculate(Readings.Skip(20), Panel?.AsBuiltThickness_F, Panel?.ReassessmentThickness_F, CorrosionAllowancePercent_F,
+                out decimal? average, out decimal? limit, out decimal? wastage);
+            AverageThickness_F = average;
+            LimitThickness_F = limit;
+            AverageWastagePercent_F = wastage;
+        }
+
+        public void CalculateGroupAverages(List<UTMReadingModel> all)
+        {
+            CalculateFields();
+            GroupAverageThickness = GroupAverage(all, r => r.AverageThickness);
+        }
+
+        public void CalculateFlangeGroupAverages(List<UTMReadingModel> all)
+        {
+            CalculateFlangeFields();
+            GroupAverageThickness_F = GroupAverage(all, r => r.AverageThickness_F);
+        }
+
+        private decimal? GroupAverage(List<UTMReadingModel> all, Func<UTMReadingModel, decimal?> value)
+        {
+            var group = PanelGroupId > 0 ? all.Where(r => r.PanelGroupId == PanelGroupId) : new[] { this };
+            var values = group.Select(value).Where(v => v.HasValue).Select(v => v.Value).ToList();
+            return values.Any() ? Math.Round(values.Average(), 2) : (decimal?)null;
+        }
+
+        #endregion
     }
 }

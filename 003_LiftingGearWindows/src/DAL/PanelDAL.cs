@@ -126,6 +126,23 @@ namespace LiftingGear_Windows.DAL
         }
 
         /// <summary>
+        /// Panels carry no job column: the local database holds the fetched job's panels, so this
+        /// gives every panel.
+        /// </summary>
+        public List<PanelModel> GetByJob(int jobNo)
+        {
+            return Get();
+        }
+
+        /// <summary>
+        /// Panels carry no location column, so this gives every panel, as GetByJob does.
+        /// </summary>
+        public List<PanelModel> GetByLocation(int locationId)
+        {
+            return Get();
+        }
+
+        /// <summary>
         /// Matches the name exactly, across all structures. Single quotes are doubled so a name
         /// such as O'Neil stays inside the SQL literal.
         /// </summary>

@@ -10,6 +10,7 @@ namespace LiftingGear_Windows.Models
         public static Int32 rigId { get; set; }
         public static Int32 jobNo { get; set; }
         public static Int32 clientId { get; set; }
+        public static Int32 LocationId { get; set; }
         public static Int32 fetchSessionId { get; set; }
         public static Boolean hasIncompleteFetchSession { get; set; }
         public static Boolean isFetchInProgress { get; set; }

@@ -27,5 +27,12 @@ namespace LiftingGear_Windows.Strings
             stream.Close();
             return Encoding.UTF8.GetString(stream.ToArray());
         }
+        /// <summary>
+        /// A deep copy made by serializing and reading back.
+        /// </summary>
+        public static T Clone<T>(T t)
+        {
+            return Deserialize<T>(Serializer(t));
+        }
     }
 }

@@ -299,7 +299,9 @@ namespace LiftingGear_Windows.ViewModels
                         CurrentModel.SyncId = CurrentModel.LocalPanelId.ToString();
                         CurrentModel.PanelId = GetPanelIDMax() + 1;
                         // SelectedStructure must be set here, otherwise this line throws on the
-                        // background thread.
+                        // background thread. The structure is stored under both ids, as a panel
+                        // group is, since the panel lists filter on StructureId.
+                        CurrentModel.StructureId = SelectedStructure.StructureId;
                         CurrentModel.LocalStructureId = SelectedStructure.LocalStructureId;
                         CurrentModel.IsNew = true;
                         db.InsertUpdate(CurrentModel);
@@ -317,7 +319,7 @@ namespace LiftingGear_Windows.ViewModels
                     });
 
                     // A copy is sent to Sync, with its SyncId set from the local id.
-                    var model = CommonMethods.CopyTo(CurrentModel);
+                    var model = CommonMethods.CopyTo<PanelModel>(CurrentModel);
                     model.SyncId = CurrentModel.LocalPanelId.ToString();
 
                     // result is at least 1 after a successful insert. A total of 2 or more
@@ -395,7 +397,7 @@ namespace LiftingGear_Windows.ViewModels
                     if (result > 0)
                     {
                         success++;
-                        var model = CommonMethods.CopyTo(rec);
+                        var model = CommonMethods.CopyTo<PanelModel>(rec);
                         model.SyncId = rec.LocalPanelId.ToString();
                         result += db.Sync(new List<PanelModel>() { model }, false);
                         // A panel counts as synced only when its own insert and its own sync both
@@ -496,7 +498,7 @@ namespace LiftingGear_Windows.ViewModels
                             }
 
                             success++;
-                            var model = CommonMethods.CopyTo(rec);
+                            var model = CommonMethods.CopyTo<PanelModel>(rec);
                             model.SyncId = rec.LocalPanelId.ToString();
                             // The same rule as for a single save applies: a total of 2 or more
                             // means the insert and the sync both succeeded.

@@ -14,12 +14,14 @@ using LiftingGear_Windows.Classes;
 using LiftingGear_Windows.DataModel;
 using LiftingGear_Windows.DAL;
 using LiftingGear_Windows.Models;
+using LiftingGear_Windows.Strings;
 using LiftingGear_Windows.Views;
 using LiftingGear_Windows.Views.Popups;
 using System.Threading.Tasks;
 using System.Windows;
 using System.Net.Mail;
 using System.Threading;
+using System.Windows.Input;
 
 namespace LiftingGear_Windows.ViewModels
 {
@@ -121,6 +123,10 @@ namespace LiftingGear_Windows.ViewModels
             DeleteClassFileCommand = new RelayCommand(ExecuteDeleteClassFile);
             EditClassFileCommand = new RelayCommand(ExecuteEditClassFile);
             OpenFileCommand = new RelayCommand(ExecuteOpenFileCommand);
+            ImportPanelCommand = new RelayCommand(ExecuteImportPanelCommand);
+            SaveStructureCommand = new RelayCommand(ExecuteSaveStructureCommand);
+            SaveClassRuleCommand = new RelayCommand(ExecuteSaveClassRuleCommand);
+            AddReadingRowCommand = new RelayCommand(ExecuteAddReadingRowCommand);
 
             // Fetch Standards
 
@@ -144,7 +150,7 @@ namespace LiftingGear_Windows.ViewModels
                             .Where(i => allowedInspectorIds.Contains(i.InspectorId))
                             .ToList();
 
-            LocationsList = new Locations().GetByJob(FetchDataParam.jobNo);
+            LocationsList = new Locations().GetByRig();
 
             // Initialize New Item Form Data
             SelectedItemType = new ItemTypeModel();
@@ -664,7 +670,7 @@ namespace LiftingGear_Windows.ViewModels
             // empty lists.
             Task.Factory.StartNew(() =>
             {
-                ItemsList = new UTMReport().Get(new UTMReportModel
+                ItemsList = new UTMReportsDAL().Get(new UTMReportModel
                 {
                     JobNo = FetchDataParam.jobNo,
                     Categories = SelectedCategories,
@@ -684,9 +690,9 @@ namespace LiftingGear_Windows.ViewModels
                 // A LocationId of 0 means no location filter, so panels are taken from the whole
                 // job.
                 if (FetchDataParam.LocationId == 0)
-                    panels = new Panels().GetByJob(FetchDataParam.jobNo);
+                    panels = new PanelDAL().GetByJob(FetchDataParam.jobNo);
                 else
-                    panels = new Panels().GetByLocation(FetchDataParam.LocationId);
+                    panels = new PanelDAL().GetByLocation(FetchDataParam.LocationId);
                 string catIds = string.Join(", ", SelectedCategories.Select(x => x.CategoryId));
                 var reportIds = ItemsList.Select(x => x.UTMReportId).ToList();
 
@@ -739,6 +745,7 @@ namespace LiftingGear_Windows.ViewModels
                     {
 
                         UTMReportId = x.UTMReportId,
+                        LocalUTMReportId = x.LocalUTMReportId,
                         SyncId = x.SyncId,
                         Date = x.ReportDate,
                         ReportNo = x.ReportNo,
@@ -753,7 +760,7 @@ namespace LiftingGear_Windows.ViewModels
                         CoatingBrand = x.CoatingBrand,
                         CoatThickness = x.CoatThickness,
                         ItemType = x.ItemType,
-                        ItemTypeId = x.ItemTypeId,
+                        ItemTypeId = x.ItemTypeID,
                         SubCategories = settings.Select(a => a.SubCategoryId).ToList(),
                         CategoryId = x.CategoryId,
                         AssessmentMethod = x.AssessmentMethod, 
@@ -950,10 +957,10 @@ namespace LiftingGear_Windows.ViewModels
                         
                     }
 
-                        ItemsCollection.Add(tempModel);
+                        Application.Current.Dispatcher.Invoke(() => ItemsCollection.Add(tempModel));
                     // OriginalList keeps a deep copy of each item as it was loaded, so later edits
                     // to the grid item do not change this snapshot.
-                    OriginalList.Add(JsonManager.Clone(tempModel));
+                    OriginalList.Add(JSon.Clone(tempModel));
                 }
                 SubCategories = SQLiteManager.SQLite.GetAll<SubCategoryModel>("", $"select * from subcategory where categoryid in ({catIds}) order by name");
                 foreach (var item in ItemsCollection)
@@ -961,7 +968,7 @@ namespace LiftingGear_Windows.ViewModels
                     // Each item gets its own cloned sub-category list. Setting IsSelected on one
                     // item then does not mark the same sub-category on another item.
                     item.SubCategoriesCollection = new List<SubCategoryModel>(
-                        SubCategories.Select(a => JsonManager.Clone(a))
+                        SubCategories.Select(a => JSon.Clone(a))
                     );
                     foreach (var cat in item.SubCategoriesCollection)
                     {
@@ -978,5 +985,658 @@ namespace LiftingGear_Windows.ViewModels
             });
 
         }
+        #region Commands
+
+        public ICommand SaveStructureCommand { get; set; }
+        public ICommand SaveClassRuleCommand { get; set; }
+        public ICommand AddReadingRowCommand { get; set; }
+
+        /// <summary>
+        /// The structure being entered in the new structure popup.
+        /// </summary>
+        public StructureModel NewStructure { get; set; } = new StructureModel();
+
+        /// <summary>
+        /// The reading row being entered in the new reading popup.
+        /// </summary>
+        public UTMReportDataModel NewReading { get; set; }
+
+        /// <summary>
+        /// The current report's job files by slot (Slot1 inspection plan, Slot2 inspection class),
+        /// the latest of each.
+        /// </summary>
+        public AddInspFile FileSlot1 => CurrentModel?.JobFiles?.LastOrDefault(f => f.Slot == "Slot1");
+        public AddInspFile FileSlot2 => CurrentModel?.JobFiles?.LastOrDefault(f => f.Slot == "Slot2");
+        public bool HasFileSlot1 => FileSlot1 != null;
+        public bool HasFileSlot2 => FileSlot2 != null;
+
+        private readonly List<UTMReadingModel> _deletedReadings = new List<UTMReadingModel>();
+
+        private void ExecuteAddCommand(object obj)
+        {
+            IsEditing = false;
+            _deletedReadings.Clear();
+            CurrentModel = new UTMReportDataModel() { Date = DateTime.Now.ToString("yyyy-MM-dd") };
+            _isInternalStructureUpdate = true;
+            SelectedStructure = null;
+            _isInternalStructureUpdate = false;
+            OnPropertyChanged(nameof(PreviewSource));
+            SelectedClassRule = null;
+            SelectedLocation = null;
+            ItemsCollections = new ObservableCollection<UTMReportDataModel>();
+            GetJobFiles();
+            OnPropertyChanged(nameof(CurrentModel));
+            OnAddEditPressed?.Invoke(this, EventArgs.Empty);
+        }
+
+        private void ExecuteEditCommand(object obj)
+        {
+            if (!(obj is UTMReportDataModel row))
+                return;
+            LoadReport(row);
+            OnAddEditPressed?.Invoke(this, EventArgs.Empty);
+        }
+
+        private void ExecuteViewCommand(object obj)
+        {
+            ExecuteEditCommand(obj);
+        }
+
+        /// <summary>
+        /// Opens the form with a copy of the report and its readings, saved as a new report.
+        /// </summary>
+        private void ExecuteCopyCommand(object obj)
+        {
+            if (!(obj is UTMReportDataModel row))
+                return;
+            LoadReport(row);
+            IsEditing = false;
+            CurrentModel.LocalUTMReportId = 0;
+            CurrentModel.UTMReportId = 0;
+            CurrentModel.ReportId = 0;
+            CurrentModel.SyncId = null;
+            foreach (var reading in ItemsCollections)
+                ResetReadingIds(reading.ReadingModel);
+            OnAddEditPressed?.Invoke(this, EventArgs.Empty);
+        }
+
+        /// <summary>
+        /// Puts a saved report and its readings into the form.
+        /// </summary>
+        public void LoadReport(UTMReportDataModel row)
+        {
+            IsEditing = true;
+            _deletedReadings.Clear();
+            CurrentModel = row;
+            ItemsCollections = new ObservableCollection<UTMReportDataModel>();
+            _suppressStructureChangeConfirmation = true;
+            var readings = GetPanelUTMData(row.ReportId, row.StructureId, row.ClassRuleId, row.LocalUTMReportId);
+            _suppressStructureChangeConfirmation = false;
+            ItemsCollections = new ObservableCollection<UTMReportDataModel>(readings);
+            SelectedLocation = LocationsList.FirstOrDefault(l => l.LocationId == row.LocationItemId) ?? SelectedLocation;
+            OnPropertyChanged(nameof(CurrentModel));
+        }
+
+        private void ExecuteBackCommand(object obj)
+        {
+            OnBackPressed?.Invoke(this, EventArgs.Empty);
+        }
+
+        private void ExecuteRefreshCommand(object obj)
+        {
+            LoadData();
+        }
+
+        private void ExecuteSaveCommand(object obj)
+        {
+            string message = SaveReport();
+            if (message != null)
+            {
+                MessageBox.Show(message, "UTM Report", MessageBoxButton.OK, MessageBoxImage.Warning);
+                return;
+            }
+            if (SyncReport() <= 0)
+                new Alerts().ShowNotification("Report saved. Sync it later from the main window when the server is reachable.", false);
+            IsItemSaved = true;
+            LoadData();
+            OnItemSaved?.Invoke(this, EventArgs.Empty);
+            OnBackPressed?.Invoke(this, EventArgs.Empty);
+        }
+
+        private void ExecuteGridSaveCommand(object obj)
+        {
+            ExecuteSaveCommand(obj);
+        }
+
+        /// <summary>
+        /// Checks the form and saves the report with its readings locally; returns the message for
+        /// the user when a check fails, otherwise null.
+        /// </summary>
+        public string SaveReport()
+        {
+            if (SelectedStructure == null || SelectedStructure.StructureId <= 0)
+                return "Please select a Structure.";
+            if (SelectedLocation == null || (SelectedLocation.LocationId == 0 && SelectedLocation.LocalInternalLocationId == 0))
+                return "Please select a Location.";
+            if (ItemsCollections.Any(r => r.ReadingModel != null && r.ReadingModel.HasInvalidReading))
+                return "Readings must be decimal numbers.";
+            if (ItemsCollections.Any(r => r.SelectedPanel == null || r.SelectedPanel.PanelId == 0))
+                return "Please select a Panel for every reading.";
+
+            var dal = new UTMReportsDAL();
+            var report = (CurrentModel.LocalUTMReportId > 0 ? dal.Get(new UTMReportModel { LocalUTMReportId = CurrentModel.LocalUTMReportId }).FirstOrDefault() : null)
+                ?? new UTMReportModel { IsNew = true };
+            report.StructureId = SelectedStructure.StructureId;
+            report.LocalStructureId = SelectedStructure.LocalStructureId;
+            report.ClassRuleId = SelectedClassRule?.RuleId ?? CurrentModel.ClassRuleId;
+            report.LocationId = SelectedLocation.LocationId;
+            report.CategoryId = SelectedCategories?.FirstOrDefault()?.CategoryId ?? 0;
+            report.ItemTypeID = 2910;
+            report.ReportDate = CurrentModel.Date;
+            report.ReportNo = CurrentModel.ReportNo;
+            report.ClientRef = CurrentModel.ClientRef;
+            report.ExaminedPart = CurrentModel.ExaminedPart;
+            report.TestArea = CurrentModel.TestArea;
+            report.DrawingNo = CurrentModel.DrawingNo;
+            report.VesselArea = CurrentModel.VesselArea;
+            report.InspectorId = CurrentModel.InspectorId;
+            report.NoOfReadings = ItemsCollections.Count.ToString();
+            report.PicturePath = CurrentModel.PicturePath;
+            report.PictureName = CurrentModel.PictureName;
+            report.Thumbnail = CurrentModel.ThumbnailPath;
+            report.ThumbnailPath = CurrentModel.ThumbnailPath;
+            report.PlanPath = CurrentModel.PlanPath;
+            report.Plan = CurrentModel.PlanPath;
+            report.PlanName = CurrentModel.PlanName;
+            report.PlanFileExtension = CurrentModel.PlanFileExtension;
+            report.PlanFileSize = CurrentModel.PlanFileSize;
+            report.ClassFilePath = CurrentModel.ClassFilePath;
+            report.Class = CurrentModel.ClassFilePath;
+            report.ClassFileName = CurrentModel.ClassFileName;
+            report.ClassFileExtension = CurrentModel.ClassFileExtension;
+            report.ClassFileSize = CurrentModel.ClassFileSize;
+            if (dal.InsertUpdate(report) <= 0)
+                return "Failed to save the record. Please see the error logs.";
+            _savedReport = report;
+            CurrentModel.LocalUTMReportId = report.LocalUTMReportId;
+
+            var readingsDal = new UTMReadingsDAL();
+            foreach (var row in ItemsCollections)
+            {
+                var reading = row.ReadingModel;
+                reading.LocalReportId = report.LocalUTMReportId;
+                reading.ReportId = report.ReportId;
+                reading.PanelId = row.SelectedPanel.PanelId;
+                reading.PanelGroupId = row.SelectedPanelGroup?.PanelGroupId;
+                reading.StructureName = SelectedStructure.StructureName;
+                readingsDal.InsertUpdate(reading);
+            }
+            return null;
+        }
+
+        private UTMReportModel _savedReport;
+
+        /// <summary>
+        /// Uploads the report saved last, then its readings and the readings removed from it;
+        /// returns the number of reports the server took.
+        /// </summary>
+        public int SyncReport()
+        {
+            if (_savedReport == null)
+                return 0;
+            int synced = new UTMReportsDAL().Sync(new List<UTMReportModel> { _savedReport });
+            if (synced <= 0)
+                return synced;
+            var readings = ItemsCollections.Select(r => r.ReadingModel).ToList();
+            foreach (var reading in readings)
+                reading.ReportId = _savedReport.ReportId;
+            new UTMReadingsDAL().Sync(readings);
+            var deleted = _deletedReadings.Where(r => r.ReadingId > 0).Select(r => new DeletedItem { Id = r.ReadingId }).ToList();
+            if (deleted.Any())
+                new UTMReadingsDAL().SyncDelete(deleted);
+            _deletedReadings.Clear();
+            return synced;
+        }
+
+        private void ExecuteDeleteCommand(object obj)
+        {
+            if (!(obj is UTMReportDataModel row))
+                return;
+            if (MessageBox.Show("Delete this report?", "UTM Report", MessageBoxButton.YesNo, MessageBoxImage.Question) != MessageBoxResult.Yes)
+                return;
+            var dal = new UTMReportsDAL();
+            var report = dal.Get(new UTMReportModel { LocalUTMReportId = row.LocalUTMReportId }).FirstOrDefault();
+            if (report == null)
+                return;
+            dal.Delete(report);
+            if (report.ReportId > 0)
+                dal.SyncDelete(new List<DeletedItem> { new DeletedItem { Id = report.ReportId } });
+            LoadData();
+        }
+
+        /// <summary>
+        /// Opens the new reading popup; its Add button puts the row into the readings grid.
+        /// </summary>
+        private void ExecuteAddNewReadingCommand(object obj)
+        {
+            NewReading = new UTMReportDataModel() { ReadingModel = new UTMReadingModel() { IsNew = true } };
+            readingPopup = new frmAddNewReadingPopup() { DataContext = this };
+            readingPopup.ShowDialog();
+        }
+
+        private void ExecuteAddReadingRowCommand(object obj)
+        {
+            AddReadingRow(NewReading);
+            readingPopup.Close();
+        }
+
+        /// <summary>
+        /// Adds a reading row to the form for the current structure and class rule and works out
+        /// its averages.
+        /// </summary>
+        public void AddReadingRow(UTMReportDataModel row)
+        {
+            row.ReadingModel.SelectedStructure = SelectedStructure;
+            row.ReadingModel.SelectedClassRule = SelectedClassRule;
+            row.ReadingModel.PanelsList = PanelsList;
+            row.ReadingModel.PanelId = row.SelectedPanel?.PanelId;
+            row.ReadingModel.PanelGroupId = row.SelectedPanelGroup?.PanelGroupId;
+            ItemsCollections.Add(row);
+            RecalculateReadings();
+        }
+
+        /// <summary>
+        /// Adds a copy of each given row (one row or the grid's selected rows) as a new reading.
+        /// </summary>
+        public void ExecuteCopyReadingsCommand(object obj)
+        {
+            var rows = obj is UTMReportDataModel one ? new List<UTMReportDataModel> { one } : (obj as System.Collections.IList)?.OfType<UTMReportDataModel>().ToList();
+            if (rows == null)
+                return;
+            foreach (var row in rows)
+            {
+                var reading = CommonMethods.CopyTo<UTMReadingModel>(row.ReadingModel);
+                ResetReadingIds(reading);
+                AddReadingRow(new UTMReportDataModel() { SelectedPanel = row.SelectedPanel, SelectedPanelGroup = row.SelectedPanelGroup, ReadingModel = reading });
+            }
+        }
+
+        /// <summary>
+        /// Removes the given rows (one row or the grid's selected rows) from the form; saved
+        /// readings are marked deleted and their delete is uploaded with the next save.
+        /// </summary>
+        public void ExecuteDeleteReadingCommand(object obj)
+        {
+            var rows = obj is UTMReportDataModel one ? new List<UTMReportDataModel> { one } : (obj as System.Collections.IList)?.OfType<UTMReportDataModel>().ToList();
+            if (rows == null)
+                return;
+            foreach (var row in rows)
+            {
+                ItemsCollections.Remove(row);
+                if (row.ReadingModel != null && row.ReadingModel.LocalReadingId > 0)
+                {
+                    new UTMReadingsDAL().Delete(row.ReadingModel);
+                    _deletedReadings.Add(row.ReadingModel);
+                }
+            }
+            RecalculateReadings();
+        }
+
+        private static void ResetReadingIds(UTMReadingModel reading)
+        {
+            reading.LocalReadingId = 0;
+            reading.ReadingId = 0;
+            reading.SyncId = null;
+            reading.IsNew = true;
+        }
+
+        private void RecalculateReadings()
+        {
+            var all = ItemsCollections.Select(r => r.ReadingModel).ToList();
+            foreach (var reading in all)
+            {
+                reading.AllReadings = all;
+                reading.CalculateGroupAverages(all);
+                reading.CalculateFlangeGroupAverages(all);
+            }
+        }
+
+        private void ExecuteAddNewStructureCommand(object obj)
+        {
+            NewStructure = new StructureModel() { ComponentType = "Plates" };
+            structurePopup = new frmAddNewStructurePopup() { DataContext = this };
+            structurePopup.ShowDialog();
+        }
+
+        private void ExecuteSaveStructureCommand(object obj)
+        {
+            string message = SaveNewStructure();
+            if (message != null)
+            {
+                MessageBox.Show(message, "Structure", MessageBoxButton.OK, MessageBoxImage.Warning);
+                return;
+            }
+            structurePopup.Close();
+        }
+
+        /// <summary>
+        /// Saves and uploads NewStructure and selects it in the form; returns the message for the
+        /// user when a check fails, otherwise null.
+        /// </summary>
+        public string SaveNewStructure()
+        {
+            if (string.IsNullOrWhiteSpace(NewStructure.StructureName))
+                return "Please enter Structure Name.";
+            var db = new StructuresDAL();
+            if (db.CheckIfStructureExists(NewStructure.StructureName, NewStructure.ComponentType, NewStructure.Code, NewStructure.Side))
+                return "This Structure is already exist, please try other Name";
+            NewStructure.ItemtypeId = 2910;
+            if (db.InsertUpdate(NewStructure) <= 0)
+                return "Failed to save the record. Please see the error logs.";
+            NewStructure.SyncId = NewStructure.LocalStructureId.ToString();
+            NewStructure.StructureId = db.GetMaxStructureID() + 1;
+            NewStructure.IsNew = true;
+            db.InsertUpdate(NewStructure);
+            db.Sync(new List<StructureModel>() { CommonMethods.CopyTo<StructureModel>(NewStructure) }, false);
+
+            int localId = NewStructure.LocalStructureId;
+            Structures = SQLiteManager.SQLite.GetAll<StructureModel>("", "SELECT * FROM Structures WHERE ItemtypeId = 2910 ORDER BY StructureName");
+            SelectedStructure = Structures.FirstOrDefault(s => s.LocalStructureId == localId);
+            return null;
+        }
+
+        private void ExecuteAddNewClassRuleCommand(object obj)
+        {
+            NewClassRule = new ClassRuleModel();
+            classRulePopup = new frmAddNewClassRulePopup() { DataContext = this };
+            classRulePopup.ShowDialog();
+        }
+
+        private void ExecuteSaveClassRuleCommand(object obj)
+        {
+            string message = SaveNewClassRule();
+            if (message != null)
+            {
+                MessageBox.Show(message, "Class Rule", MessageBoxButton.OK, MessageBoxImage.Warning);
+                return;
+            }
+            classRulePopup.Close();
+        }
+
+        /// <summary>
+        /// Saves and uploads NewClassRule for the selected structure and selects it; returns the
+        /// message for the user when a check fails, otherwise null.
+        /// </summary>
+        public string SaveNewClassRule()
+        {
+            if (SelectedStructure == null || SelectedStructure.StructureId <= 0)
+                return "Please select a Structure first.";
+            if (string.IsNullOrWhiteSpace(NewClassRule.Class))
+                return "Please enter Class.";
+            var db = new ClassRuleDAL();
+            if (db.CheckIfStructureExists(NewClassRule.Class, SelectedStructure.StructureId, NewClassRule.LocalRuleId))
+                return "This Class Rule is already exist, please try other Name";
+            NewClassRule.StructureId = SelectedStructure.StructureId;
+            NewClassRule.LocalStructureId = SelectedStructure.LocalStructureId;
+            if (db.InsertUpdate(NewClassRule) <= 0)
+                return "Failed to save the record. Please see the error logs.";
+            NewClassRule.SyncId = NewClassRule.LocalRuleId.ToString();
+            NewClassRule.RuleId = db.GetMaxClassRuleID() + 1;
+            NewClassRule.IsNew = true;
+            db.InsertUpdate(NewClassRule);
+            db.Sync(new List<ClassRuleModel>() { CommonMethods.CopyTo<ClassRuleModel>(NewClassRule) }, false);
+
+            int localId = NewClassRule.LocalRuleId;
+            ClassRules = db.Get(new ClassRuleModel() { StructureId = SelectedStructure.StructureId }).OrderByDescending(x => x.CreatedOn).ToList();
+            SelectedClassRule = ClassRules.FirstOrDefault(r => r.LocalRuleId == localId);
+            return null;
+        }
+
+        /// <summary>
+        /// Opens the panel popup on the panel screen's view model for the selected structure; a
+        /// saved panel is offered in the form's panel lists.
+        /// </summary>
+        private void ExecuteAddNewPanelCommand(object obj)
+        {
+            var panelVm = new UTMPanelViewModel();
+            panelVm.SelectedStructure = panelVm.StructuresList.FirstOrDefault(s => s.StructureId == SelectedStructure?.StructureId);
+            panelVm.OnCompleted += (sender, e) =>
+            {
+                if (sender is bool && (bool)sender)
+                    Application.Current.Dispatcher.Invoke(() => ReloadPanels());
+            };
+            panelVm.AddCommand.Execute(null);
+        }
+
+        private void ExecuteAddNewPanelGroupCommand(object obj)
+        {
+            frmAddNewPanelGroup groupPopup = new frmAddNewPanelGroup();
+            var groupVm = new UTMPanelGroupViewModel();
+            if (SelectedStructure != null)
+            {
+                groupVm.SelectedStructure = SelectedStructure;
+                groupVm.CurrentModel.IsNew = true;
+            }
+            groupVm.OnCompleted += (sender, e) =>
+            {
+                Application.Current.Dispatcher.Invoke(() =>
+                {
+                    groupPopup.Close();
+                    if (sender is bool && (bool)sender && SelectedStructure != null)
+                    {
+                        PanelsGroupList = new ObservableCollection<PanelGroupModel>(new PanelGroupDAL().Get(null).Where(x => x.StructureId == SelectedStructure.StructureId).OrderBy(x => x.GroupName));
+                        PanelsGroupList.Add(new PanelGroupModel() { GroupName = "" });
+                    }
+                });
+            };
+            groupPopup.DataContext = groupVm;
+            groupPopup.ShowDialog();
+        }
+
+        /// <summary>
+        /// Edits the thicknesses of a reading row's panel, saves the panel and works the averages
+        /// out again.
+        /// </summary>
+        private void ExecuteEditPanelCommand(object obj)
+        {
+            var panel = (obj as UTMReportDataModel)?.SelectedPanel;
+            if (panel == null || panel.LocalPanelId == 0)
+                return;
+            new frmEditItemPanel() { DataContext = panel }.ShowDialog();
+            new PanelDAL().InsertUpdate(panel);
+            RecalculateReadings();
+        }
+
+        private void ExecuteImportPanelCommand(object obj)
+        {
+            importPanelPopup = new frmImportPanel() { DataContext = this };
+            importPanelPopup.ShowDialog();
+        }
+
+        /// <summary>
+        /// Reads panels from an Excel sheet (Sheet1, first row the headers) or a CSV file.
+        /// </summary>
+        private void ExecuteImportFromExcelCommand(object obj)
+        {
+            var dialog = new Microsoft.Win32.OpenFileDialog
+            {
+                Filter = "Excel or CSV Files|*.xlsx;*.xls;*.csv",
+                Title = "Select the panels file"
+            };
+            if (dialog.ShowDialog() != true)
+                return;
+            DataTable table = Path.GetExtension(dialog.FileName).ToLower() == ".csv"
+                ? DataAccess.ReadCSVThroughInterop(dialog.FileName)
+                : DataAccess.ReadExcelThroughInterop(dialog.FileName, "Sheet1", "Yes");
+            int count = ImportPanels(table);
+            MessageBox.Show($"{count} Panels Imported", "Import Panel", MessageBoxButton.OK, MessageBoxImage.Information);
+            importPanelPopup?.Close();
+        }
+
+        /// <summary>
+        /// Saves one panel per row for the selected structure, in the columns the panel paste
+        /// takes: Panel Name, As Built Web, Reassessment Web, then optional As Built Flange and
+        /// Reassessment Flange. Rows without a name or both web values, and names the structure
+        /// already has, are skipped. Uploads the new panels and returns how many were saved.
+        /// </summary>
+        public int ImportPanels(DataTable table)
+        {
+            if (SelectedStructure == null || SelectedStructure.StructureId <= 0 || table == null)
+                return 0;
+            var db = new PanelDAL();
+            var saved = new List<PanelModel>();
+            foreach (DataRow row in table.Rows)
+            {
+                string name = Convert.ToString(row[0]).Trim();
+                decimal? Read(int i) => table.Columns.Count > i && decimal.TryParse(Convert.ToString(row[i]), out decimal d) ? d : (decimal?)null;
+                var panel = new PanelModel()
+                {
+                    PanelName = name,
+                    AsBuiltThickness = Read(1),
+                    ReassessmentThickness = Read(2),
+                    AsBuiltThickness_F = Read(3),
+                    ReassessmentThickness_F = Read(4),
+                    StructureId = SelectedStructure.StructureId,
+                    LocalStructureId = SelectedStructure.LocalStructureId,
+                    IsNew = true
+                };
+                if (string.IsNullOrEmpty(name) || !panel.AsBuiltThickness.HasValue || !panel.ReassessmentThickness.HasValue
+                    || db.CheckIfStructureExists(name, SelectedStructure.StructureId))
+                    continue;
+                if (db.InsertUpdate(panel) <= 0)
+                    continue;
+                panel.SyncId = panel.LocalPanelId.ToString();
+                panel.PanelId = db.GetMaxPanelID() + 1;
+                db.InsertUpdate(panel);
+                saved.Add(panel);
+            }
+            if (saved.Any())
+                db.Sync(saved.Select(p => CommonMethods.CopyTo<PanelModel>(p)).ToList(), false);
+            ReloadPanels();
+            return saved.Count;
+        }
+
+        /// <summary>
+        /// The selected structure's panels, by name, with the blank entry last.
+        /// </summary>
+        private void ReloadPanels()
+        {
+            if (SelectedStructure == null)
+                return;
+            PanelsList = new ObservableCollection<PanelModel>(new PanelDAL().Get().Where(x => x.StructureId == SelectedStructure.StructureId).OrderBy(x => x.PanelName));
+            PanelsList.Add(new PanelModel() { PanelName = "" });
+        }
+
+        private void UTMViewModel_OnCompleted(object sender, EventArgs e)
+        {
+            LoadData();
+        }
+
+        /// <summary>
+        /// The representatives already entered on UTM items, offered in the form.
+        /// </summary>
+        private void LoadRepresentatives()
+        {
+            Representative = SQLiteManager.SQLite.GetDistinct("SELECT DISTINCT Representative FROM UTM_Item_Inspections WHERE Representative IS NOT NULL AND Representative != '' ORDER BY Representative");
+        }
+
+        /// <summary>
+        /// The job's inspection files (plan and class slots) for the current report.
+        /// </summary>
+        private void GetJobFiles()
+        {
+            if (CurrentModel == null)
+                return;
+            CurrentModel.JobFiles = new ObservableCollection<AddInspFile>(
+                SQLiteManager.SQLite.GetAll<AddInspFile>("AdditionalalInspFiles", new AddInspFile { JobNo = FetchDataParam.jobNo }));
+            OnPropertyChanged(nameof(HasFileSlot1));
+            OnPropertyChanged(nameof(HasFileSlot2));
+            OnPropertyChanged(nameof(FileSlot1));
+            OnPropertyChanged(nameof(FileSlot2));
+        }
+
+        /// <summary>
+        /// Every report of the list is on one page; the counters follow the loaded list.
+        /// </summary>
+        private void UpdatePaging()
+        {
+            TotalRecords = OriginalList.Count;
+            TotalPages = TotalRecords > 0 ? 1 : 0;
+            PageIndex = TotalPages;
+            FirstIndex = TotalRecords > 0 ? 1 : 0;
+            LastIndex = TotalRecords;
+        }
+
+        private void MoveToFirstPage(object obj)
+        {
+            UpdatePaging();
+        }
+
+        private void MoveToPreviousPage(object obj)
+        {
+            UpdatePaging();
+        }
+
+        private void MoveToNextPage(object obj)
+        {
+            UpdatePaging();
+        }
+
+        private void MoveToLastPage(object obj)
+        {
+            UpdatePaging();
+        }
+
+        /// <summary>
+        /// Opens the new item type popup on the item type view model, as the item forms do; a
+        /// saved type is offered in the item type list.
+        /// </summary>
+        private void ExecuteAddNewItemTypeCommand(object obj)
+        {
+            ItemTypePopup = new frmNewItemTypePopupxaml();
+            var itemTypeVm = new ItemTypeViewModel(SelectedCategories.FirstOrDefault());
+            itemTypeVm.CurrentModel.IsNew = true;
+            itemTypeVm.PopupModel.ItemType.IsNew = true;
+            itemTypeVm.OnCompleted += (sender, e) =>
+            {
+                Application.Current.Dispatcher.Invoke(() =>
+                {
+                    ItemTypePopup.Close();
+                    // A null sender means the save did not complete.
+                    if (sender == null)
+                        return;
+                    string categoryIds = string.Join(",", SelectedCategories.Select(x => x.CategoryId).ToList());
+                    ItemTypes = SQLiteManager.SQLite.GetAll<ItemTypeModel>("", $"select * from itemtype where itemtypeid in (select itemtypeid from itemtypecategory where categoryid in ({categoryIds})) order by name");
+                });
+            };
+            ItemTypePopup.DataContext = itemTypeVm;
+            ItemTypePopup.ShowDialog();
+        }
+
+        /// <summary>
+        /// Opens the location form on a location view model, as the item forms do; a saved
+        /// location is offered in the location list.
+        /// </summary>
+        private void ExecuteAddNewLocationCommand(object obj)
+        {
+            locationPopup = new frmAddEditLocation();
+            LocationViewModel locationVm = new LocationViewModel(true);
+            locationVm.IsAddNew = true;
+            locationVm.OnCompleted += (sender, e) =>
+            {
+                Application.Current.Dispatcher.Invoke(() =>
+                {
+                    locationPopup.Close();
+                    // A null sender means the save did not complete.
+                    if (sender == null)
+                        return;
+                    LocationsList = new Locations().GetByRig();
+                });
+            };
+            locationPopup.DataContext = locationVm;
+            locationPopup.ShowDialog();
+        }
+
+        #endregion
     }
 }

@@ -4,5 +4,8 @@ namespace LiftingGear_Windows.ViewModels
 {
 	public partial class UTMReportsViewModel : BaseViewModel, IDisposable
 	{
+		public void Dispose()
+		{
+		}
 	}
 }
