@@ -818,45 +818,48 @@ namespace LiftingGear_Windows.ViewModels
                         return colData[index] ?? string.Empty;
                     }
 
-                    // Use the helper for all columns
-                    tempModel.NominalSize = GetSafeProp(properties[0].Columns, 38);
-
-                    tempModel.DischargePipe = GetSafeProp(properties[0].Columns, offset - 3);
-                    tempModel.SectionH = GetSafeProp(properties[0].Columns, offset - 2);
-                    tempModel.SectionP = GetSafeProp(properties[0].Columns, offset - 1);
-
-                    // Rows 1 and 2 of properties are indexed without a count check. Any item with
-                    // properties must have at least three rows: discharge, suction and relief, in
-                    // that order. An item with no rows at all fails earlier, at properties[0].
-                    tempModel.SuctionPipe = GetSafeProp(properties[1].Columns, offset - 3);
-                    tempModel.EjectorSuction = GetSafeProp(properties[1].Columns, offset - 2);
-                    tempModel.EjectorDischarge = GetSafeProp(properties[1].Columns, offset - 1);
-
-                    tempModel.ReliefPipe = GetSafeProp(properties[2].Columns, offset - 3);
-                    tempModel.ReliefSizeA = GetSafeProp(properties[2].Columns, offset - 2);
-                    tempModel.ReliefSizeF = GetSafeProp(properties[2].Columns, offset - 1);
-
-                    // Safe Column Loop
-                    int dynamicColumnIndex = 0;
-                    // dynamicColumnIndex starts at 0, but acceptableValues already holds three
-                    // fixed names. For i = 41 the name is therefore acceptableValues[0],
-                    // "Discharge Pipe", and not the column header at index 41.
-                    for (int i = offset; i < properties[0].Columns.Count; i++)
+                    // The property rows are read only when the report has the three rows
+                    // (discharge, suction and relief, in that order); a report without them
+                    // keeps these fields empty.
+                    if (properties.Count > 2)
                     {
-                        // We pass the index 'i' (41, 42, 43...) directly
-                        string discVal = GetSafeProp(properties[0].Columns, i);
-                        string suctVal = GetSafeProp(properties[1].Columns, i);
-                        string reliVal = GetSafeProp(properties[2].Columns, i);
+                        // Use the helper for all columns
+                        tempModel.NominalSize = GetSafeProp(properties[0].Columns, 38);
 
-                        tempModel.AddensionalProperties.Add(new UTMReportPropertiesDataModel
+                        tempModel.DischargePipe = GetSafeProp(properties[0].Columns, offset - 3);
+                        tempModel.SectionH = GetSafeProp(properties[0].Columns, offset - 2);
+                        tempModel.SectionP = GetSafeProp(properties[0].Columns, offset - 1);
+
+                        tempModel.SuctionPipe = GetSafeProp(properties[1].Columns, offset - 3);
+                        tempModel.EjectorSuction = GetSafeProp(properties[1].Columns, offset - 2);
+                        tempModel.EjectorDischarge = GetSafeProp(properties[1].Columns, offset - 1);
+
+                        tempModel.ReliefPipe = GetSafeProp(properties[2].Columns, offset - 3);
+                        tempModel.ReliefSizeA = GetSafeProp(properties[2].Columns, offset - 2);
+                        tempModel.ReliefSizeF = GetSafeProp(properties[2].Columns, offset - 1);
+
+                        // Safe Column Loop
+                        int dynamicColumnIndex = 0;
+                        // dynamicColumnIndex starts at 0, but acceptableValues already holds three
+                        // fixed names. For i = 41 the name is therefore acceptableValues[0],
+                        // "Discharge Pipe", and not the column header at index 41.
+                        for (int i = offset; i < properties[0].Columns.Count; i++)
                         {
-                            FileName = i.ToString(),
-                            Name = acceptableValues[dynamicColumnIndex],
-                            DischargePipe = discVal == "Y" || discVal == "P" || discVal == "N" || GetSafeProp(properties[0].Columns, 3) == "Discharge Pipe" ? discVal : string.Empty,
-                            SuctionPipe = suctVal == "Y" || suctVal == "P" || suctVal == "N" || GetSafeProp(properties[1].Columns, 3) == "Suction Pipe" ? suctVal : string.Empty,
-                            ReliefPipe = reliVal == "Y" || reliVal == "P" || reliVal == "N" || GetSafeProp(properties[2].Columns, 3) == "Relief Pipe" ? reliVal : string.Empty
-                        });
-                        dynamicColumnIndex++;
+                            // We pass the index 'i' (41, 42, 43...) directly
+                            string discVal = GetSafeProp(properties[0].Columns, i);
+                            string suctVal = GetSafeProp(properties[1].Columns, i);
+                            string reliVal = GetSafeProp(properties[2].Columns, i);
+
+                            tempModel.AddensionalProperties.Add(new UTMReportPropertiesDataModel
+                            {
+                                FileName = i.ToString(),
+                                Name = acceptableValues[dynamicColumnIndex],
+                                DischargePipe = discVal == "Y" || discVal == "P" || discVal == "N" || GetSafeProp(properties[0].Columns, 3) == "Discharge Pipe" ? discVal : string.Empty,
+                                SuctionPipe = suctVal == "Y" || suctVal == "P" || suctVal == "N" || GetSafeProp(properties[1].Columns, 3) == "Suction Pipe" ? suctVal : string.Empty,
+                                ReliefPipe = reliVal == "Y" || reliVal == "P" || reliVal == "N" || GetSafeProp(properties[2].Columns, 3) == "Relief Pipe" ? reliVal : string.Empty
+                            });
+                            dynamicColumnIndex++;
+                        }
                     }
 
                     tempModel.AttachedPanels = new ObservableCollection<AttachedPanelModel>();

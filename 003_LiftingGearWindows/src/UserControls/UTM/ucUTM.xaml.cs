@@ -1,4 +1,6 @@
+using System.Linq;
 using System.Windows;
+using LiftingGear_Windows.DAL;
 using System.Windows.Controls;
 using LiftingGear_Windows.ViewModels;
 using DORVERIX.Entities;
@@ -12,12 +14,27 @@ namespace LiftingGear_Windows.UserControls.UTM
     public partial class ucUTM : UserControl
     {
         /// <summary>
-        /// Only loads the XAML-defined component; no view model wiring or event handling happens in
-        /// this class.
+        /// The UTM screen on the UTM categories (sub category 63). The report form opens over it on
+        /// OnAddEditPressed; OnBackPressed goes back, from the form to the list and from the list
+        /// out of the screen. The Panels tab works on the panel view model.
         /// </summary>
         public ucUTM()
         {
             InitializeComponent();
+            var categories = new Category().Get().Where(x => x.SubCategoryId == 63).ToList();
+            // The title and the category filters need one category; before a fetch brings the UTM
+            // category there is none.
+            if (categories.Count == 0)
+                categories.Add(new CategoryModel() { CategoryName = "UTM", SubCategoryId = 63 });
+            var vm = new UTMReportsViewModel(categories);
+            var main = Application.Current.MainWindow as MainWindow;
+            vm.OnAddEditPressed += (s, e) => main?.OpenContentScreen(new ucAddEditUTMInspection() { DataContext = vm });
+            vm.OnBackPressed += (s, e) => main?.NavigateBack();
+            DataContext = vm;
+
+            var panelVm = new UTMPanelViewModel();
+            panelVm.OnBackPressed += (s, e) => main?.NavigateBack();
+            ucPanels.DataContext = panelVm;
         }                                         
     }
 }
