@@ -1319,18 +1319,25 @@ namespace LiftingGear_Windows.ViewModels
                 MessageBox.Show(message, "Structure", MessageBoxButton.OK, MessageBoxImage.Warning);
                 return;
             }
+            new StructuresDAL().Sync(new List<StructureModel>() { CommonMethods.CopyTo<StructureModel>(NewStructure) }, false);
+            SelectedStructure = Structures.FirstOrDefault(s => s.LocalStructureId == NewStructure.LocalStructureId);
             structurePopup.Close();
         }
 
         /// <summary>
-        /// Saves and uploads NewStructure and selects it in the form; returns the message for the
-        /// user when a check fails, otherwise null.
+        /// Saves NewStructure locally and reloads the structures the form offers; returns the
+        /// message for the user when a check fails, otherwise null. The Save command uploads it.
         /// </summary>
         public string SaveNewStructure()
         {
             if (string.IsNullOrWhiteSpace(NewStructure.StructureName))
                 return "Please enter Structure Name.";
             var db = new StructuresDAL();
+            // Blank fields are stored as "", so the name check (which compares all four) finds
+            // them again.
+            NewStructure.ComponentType = NewStructure.ComponentType ?? "";
+            NewStructure.Code = NewStructure.Code ?? "";
+            NewStructure.Side = NewStructure.Side ?? "";
             if (db.CheckIfStructureExists(NewStructure.StructureName, NewStructure.ComponentType, NewStructure.Code, NewStructure.Side))
                 return "This Structure is already exist, please try other Name";
             NewStructure.ItemtypeId = 2910;
@@ -1340,11 +1347,8 @@ namespace LiftingGear_Windows.ViewModels
             NewStructure.StructureId = db.GetMaxStructureID() + 1;
             NewStructure.IsNew = true;
             db.InsertUpdate(NewStructure);
-            db.Sync(new List<StructureModel>() { CommonMethods.CopyTo<StructureModel>(NewStructure) }, false);
 
-            int localId = NewStructure.LocalStructureId;
             Structures = SQLiteManager.SQLite.GetAll<StructureModel>("", "SELECT * FROM Structures WHERE ItemtypeId = 2910 ORDER BY StructureName");
-            SelectedStructure = Structures.FirstOrDefault(s => s.LocalStructureId == localId);
             return null;
         }
 
@@ -1363,12 +1367,13 @@ namespace LiftingGear_Windows.ViewModels
                 MessageBox.Show(message, "Class Rule", MessageBoxButton.OK, MessageBoxImage.Warning);
                 return;
             }
+            new ClassRuleDAL().Sync(new List<ClassRuleModel>() { CommonMethods.CopyTo<ClassRuleModel>(NewClassRule) }, false);
             classRulePopup.Close();
         }
 
         /// <summary>
-        /// Saves and uploads NewClassRule for the selected structure and selects it; returns the
-        /// message for the user when a check fails, otherwise null.
+        /// Saves NewClassRule locally for the selected structure and selects it; returns the
+        /// message for the user when a check fails, otherwise null. The Save command uploads it.
         /// </summary>
         public string SaveNewClassRule()
         {
@@ -1387,7 +1392,6 @@ namespace LiftingGear_Windows.ViewModels
             NewClassRule.RuleId = db.GetMaxClassRuleID() + 1;
             NewClassRule.IsNew = true;
             db.InsertUpdate(NewClassRule);
-            db.Sync(new List<ClassRuleModel>() { CommonMethods.CopyTo<ClassRuleModel>(NewClassRule) }, false);
 
             int localId = NewClassRule.LocalRuleId;
             ClassRules = db.Get(new ClassRuleModel() { StructureId = SelectedStructure.StructureId }).OrderByDescending(x => x.CreatedOn).ToList();
@@ -1471,8 +1475,10 @@ namespace LiftingGear_Windows.ViewModels
             DataTable table = Path.GetExtension(dialog.FileName).ToLower() == ".csv"
                 ? DataAccess.ReadCSVThroughInterop(dialog.FileName)
                 : DataAccess.ReadExcelThroughInterop(dialog.FileName, "Sheet1", "Yes");
-            int count = ImportPanels(table);
-            MessageBox.Show($"{count} Panels Imported", "Import Panel", MessageBoxButton.OK, MessageBoxImage.Information);
+            var saved = ImportPanels(table);
+            if (saved.Any())
+                new PanelDAL().Sync(saved.Select(p => CommonMethods.CopyTo<PanelModel>(p)).ToList(), false);
+            MessageBox.Show($"{saved.Count} Panels Imported", "Import Panel", MessageBoxButton.OK, MessageBoxImage.Information);
             importPanelPopup?.Close();
         }
 
@@ -1480,14 +1486,14 @@ namespace LiftingGear_Windows.ViewModels
         /// Saves one panel per row for the selected structure, in the columns the panel paste
         /// takes: Panel Name, As Built Web, Reassessment Web, then optional As Built Flange and
         /// Reassessment Flange. Rows without a name or both web values, and names the structure
-        /// already has, are skipped. Uploads the new panels and returns how many were saved.
+        /// already has, are skipped. Returns the saved panels, which the command uploads.
         /// </summary>
-        public int ImportPanels(DataTable table)
+        public List<PanelModel> ImportPanels(DataTable table)
         {
-            if (SelectedStructure == null || SelectedStructure.StructureId <= 0 || table == null)
-                return 0;
-            var db = new PanelDAL();
             var saved = new List<PanelModel>();
+            if (SelectedStructure == null || SelectedStructure.StructureId <= 0 || table == null)
+                return saved;
+            var db = new PanelDAL();
             foreach (DataRow row in table.Rows)
             {
                 string name = Convert.ToString(row[0]).Trim();
@@ -1513,10 +1519,8 @@ namespace LiftingGear_Windows.ViewModels
                 db.InsertUpdate(panel);
                 saved.Add(panel);
             }
-            if (saved.Any())
-                db.Sync(saved.Select(p => CommonMethods.CopyTo<PanelModel>(p)).ToList(), false);
             ReloadPanels();
-            return saved.Count;
+            return saved;
         }
 
         /// <summary>
