@@ -685,7 +685,9 @@ namespace LiftingGear_Windows.ViewModels
 
                 // Items are sorted newest first by id, and both collections are filled in this
                 // order.
-                ItemsList = ItemsList.OrderByDescending(x => x.UTMReportId).ToList();
+                // A deleted report stays in the table, flagged, until its delete reaches the server;
+                // it is not listed.
+                ItemsList = ItemsList.Where(x => x.IsDeleted == 0).OrderByDescending(x => x.UTMReportId).ToList();
                 List<PanelModel> panels;
                 // A LocationId of 0 means no location filter, so panels are taken from the whole
                 // job.
@@ -1099,7 +1101,7 @@ namespace LiftingGear_Windows.ViewModels
                 return;
             }
             if (SyncReport() <= 0)
-                new Alerts().ShowNotification("Report saved. Sync it later from the main window when the server is reachable.", false);
+                new Alerts().ShowNotification("Report saved, but not synced to the server.", false);
             IsItemSaved = true;
             LoadData();
             OnItemSaved?.Invoke(this, EventArgs.Empty);
