@@ -1419,6 +1419,12 @@ namespace LiftingGear_Windows.ViewModels
 
         private void ExecuteAddNewPanelGroupCommand(object obj)
         {
+            // The group popup has no structure choice and its save reads the structure.
+            if (SelectedStructure == null || SelectedStructure.StructureId <= 0)
+            {
+                MessageBox.Show("Please select a Structure first.", "Panel Group", MessageBoxButton.OK, MessageBoxImage.Warning);
+                return;
+            }
             frmAddNewPanelGroup groupPopup = new frmAddNewPanelGroup();
             var groupVm = new UTMPanelGroupViewModel();
             if (SelectedStructure != null)
@@ -1443,8 +1449,8 @@ namespace LiftingGear_Windows.ViewModels
         }
 
         /// <summary>
-        /// Edits the thicknesses of a reading row's panel, saves the panel and works the averages
-        /// out again.
+        /// Edits the thicknesses of a reading row's panel, saves and uploads the panel and works
+        /// the averages out again.
         /// </summary>
         private void ExecuteEditPanelCommand(object obj)
         {
@@ -1452,7 +1458,12 @@ namespace LiftingGear_Windows.ViewModels
             if (panel == null || panel.LocalPanelId == 0)
                 return;
             new frmEditItemPanel() { DataContext = panel }.ShowDialog();
-            new PanelDAL().InsertUpdate(panel);
+            if (new PanelDAL().InsertUpdate(panel) > 0)
+            {
+                var model = CommonMethods.CopyTo<PanelModel>(panel);
+                model.SyncId = panel.LocalPanelId.ToString();
+                new PanelDAL().Sync(new List<PanelModel>() { model }, false);
+            }
             RecalculateReadings();
         }
 
