@@ -1165,7 +1165,6 @@ namespace LiftingGear_Windows.ViewModels
             _savedReport = report;
             CurrentModel.LocalUTMReportId = report.LocalUTMReportId;
 
-            var readingsDal = new UTMReadingsDAL();
             foreach (var row in ItemsCollections)
             {
                 var reading = row.ReadingModel;
@@ -1174,8 +1173,12 @@ namespace LiftingGear_Windows.ViewModels
                 reading.PanelId = row.SelectedPanel.PanelId;
                 reading.PanelGroupId = row.SelectedPanelGroup?.PanelGroupId;
                 reading.StructureName = SelectedStructure.StructureName;
-                readingsDal.InsertUpdate(reading);
             }
+            // The averages follow the panels and groups the rows have now.
+            RecalculateReadings();
+            var readingsDal = new UTMReadingsDAL();
+            foreach (var row in ItemsCollections)
+                readingsDal.InsertUpdate(row.ReadingModel);
             return null;
         }
 
