@@ -1,5 +1,6 @@
 // Stand-in for LiveCharts and LiveCharts.Wpf (0.9-style API), which no package registry here serves.
-// Written from the program's own calls, not from the library's source: it holds the series data, it draws nothing.
+// Written from the program's own calls, not from the library's source: it holds the series data, it draws nothing;
+// a series is a plain object, so a list bound to a SeriesCollection shows each one through its item template.
 using System;
 using System.Collections;
 using System.Collections.ObjectModel;
@@ -24,7 +25,7 @@ namespace LiveCharts
 
 namespace LiveCharts.Wpf
 {
-    public abstract class Series : FrameworkElement
+    public abstract class Series
     {
         public string Title { get; set; }
         public IList Values { get; set; }

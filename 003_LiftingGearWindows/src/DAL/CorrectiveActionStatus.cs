@@ -18,6 +18,12 @@ namespace LiftingGear_Windows.DAL
     {
         const string TABLE_NAME = "CorrectiveActionStatus";
 
+        /// <summary>
+        /// Id of the "Open" status, the first of the server's list; the dashboard lists the open
+        /// actions.
+        /// </summary>
+        public const int Open = 1;
+
 
         public int BulkInsertUpdate(List<CorrectiveActionStatusModel> list)
         {
