@@ -117,6 +117,8 @@ namespace LiftingGear_Windows
                 OpenContentScreen(new UserControls.ucPipeItemInspectionTools());
             else if (item == miCorrectiveActions)
                 OpenContentScreen(new UserControls.ucCorrectiveActions());
+            else if (item == miAuditActions)
+                OpenContentScreen(new UserControls.AuditActionTracker.ucAuditActions());
             else if (item == miUserGuide)
                 new OpenUserGuidePdf().OpenPdfForUserGuide();
         }

@@ -116,5 +116,40 @@ namespace LiftingGear.Tests
             vm.CurrentModel.CorActionModel.Status = 0;
             Assert.Equal("Please select a status.", vm.Validate());
         }
+
+        /// <summary>
+        /// The audit screens hand in ItemTypeViewModel.CategoryTypeListForAudit, whose constructor
+        /// makes a window; here the audit category type is handed in from its table.
+        /// </summary>
+        [Fact]
+        public void AuditTrackerOffersOnlyAuditItemsAndListsTheActionSavedOnOne()
+        {
+            new ItemType().Clear();
+            new ItemType().BulkInsertUpdate(new List<ItemTypeModel>
+            {
+                new ItemTypeModel { ItemTypeID = 1, Name = "Pedestal crane", CategoryTypeId = 1 },
+                new ItemTypeModel { ItemTypeID = 4, Name = "Housekeeping", CategoryTypeId = 3 }
+            });
+            var auditItem = new InspectionItemModel { ItemId = 503, JobNo = "7001", SerialNo = "AUD-001", ItemType = 4 };
+            new InspectionItem().InsertUpdate(auditItem);
+            jobItem.ItemType = 1;
+            new InspectionItem().InsertUpdate(jobItem);
+            new CorrectiveActions().InsertUpdate(new CorrectiveActionsModel { ItemID = 501, LocalItemId = jobItem.Id, CriticalityId = 2, Status = 1 });
+
+            var vm = new CorrectiveActionsViewModel { AuditCategoryTypes = new List<CategoryTypeModel> { new CategoryTypeModel { CategoryTypeId = 3, CategoryTypeName = "Audit" } } };
+            vm.LoadData();
+            Assert.Empty(vm.ItemsCollection);
+            Assert.Equal("Housekeeping", Assert.Single(vm.AuditItemTypes).Name);
+            Assert.Equal("AUD-001", Assert.Single(vm.ItemsList).SerialNo);
+
+            vm.CurrentModel.CorActionModel.LocalItemId = auditItem.Id;
+            vm.CurrentModel.CorActionModel.Status = 1;
+            vm.SelectSeverity(vm.CriticalityList.First().Severity);
+            Assert.True(vm.Save());
+
+            var shown = Assert.Single(vm.ItemsCollection);
+            Assert.Equal("AUD-001", shown.Item.SerialNo);
+            Assert.Equal(503, new CorrectiveActions().Get(new CorrectiveActionsModel { LocalItemId = auditItem.Id }).Single().ItemID);
+        }
     }
 }

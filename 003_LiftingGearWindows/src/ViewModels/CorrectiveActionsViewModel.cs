@@ -4,6 +4,7 @@ using LiftingGear_Windows.DAL;
 using LiftingGear_Windows.DataModel;
 using LiftingGear_Windows.Models;
 using LiftingGear_Windows.Views;
+using LiftingGear_Windows.Views.Popups;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
@@ -41,6 +42,9 @@ namespace LiftingGear_Windows.ViewModels
         private List<InspectionItemModel> _itemsList;
         private bool _isDraftMode;
         private bool _showItemSelection = true;
+        private List<InspectionItemModel> _jobItems = new List<InspectionItemModel>();
+        private List<ItemTypeModel> _auditItemTypes;
+        private int _selectedItemTypeId;
 
         public CorrectiveActionDataModel CurrentModel
         {
@@ -96,11 +100,41 @@ namespace LiftingGear_Windows.ViewModels
             set { SetProperty(ref _showItemSelection, value); }
         }
 
+        /// <summary>
+        /// Set for the audit tracker (ItemTypeViewModel.CategoryTypeListForAudit): only the items
+        /// whose item type belongs to one of these category types, and their actions, are shown.
+        /// Null for the corrective-action list.
+        /// </summary>
+        public List<CategoryTypeModel> AuditCategoryTypes { get; set; }
+
+        /// <summary>
+        /// The item types of the audit category types, to choose the audit item by its type.
+        /// </summary>
+        public List<ItemTypeModel> AuditItemTypes
+        {
+            get { return _auditItemTypes; }
+            set { SetProperty(ref _auditItemTypes, value); }
+        }
+
+        /// <summary>
+        /// Narrows the items offered to those of this item type; 0 offers them all.
+        /// </summary>
+        public int SelectedItemTypeId
+        {
+            get { return _selectedItemTypeId; }
+            set
+            {
+                SetProperty(ref _selectedItemTypeId, value);
+                ItemsList = _jobItems.Where(x => value <= 0 || x.ItemType == value).ToList();
+            }
+        }
+
         public ICommand AddCommand { get; private set; }
         public ICommand EditCommand { get; private set; }
         public ICommand SaveCommand { get; private set; }
         public ICommand BackCommand { get; private set; }
         public ICommand SelectSeverityCommand { get; private set; }
+        public ICommand AddAuditItemTypeCommand { get; private set; }
 
         #endregion
 
@@ -113,6 +147,7 @@ namespace LiftingGear_Windows.ViewModels
             SaveCommand = new RelayCommand(ExecuteSaveCommand);
             BackCommand = new RelayCommand(ExecuteBackCommand);
             SelectSeverityCommand = new RelayCommand(ExecuteSelectSeverityCommand);
+            AddAuditItemTypeCommand = new RelayCommand(ExecuteAddAuditItemTypeCommand);
 
             CurrentModel = new CorrectiveActionDataModel();
             ItemsCollection = new ObservableCollection<CorrectiveActionDataModel>();
@@ -128,15 +163,23 @@ namespace LiftingGear_Windows.ViewModels
         #region Methods
 
         /// <summary>
-        /// Reads the job's items and the corrective actions raised on them (deleted ones left
-        /// out), each with its item, severity and status.
+        /// Reads the job's items (for the audit tracker, its audit items) and the corrective
+        /// actions raised on them (deleted ones left out), each with its item, severity and status.
         /// </summary>
         public void LoadData()
         {
-            ItemsList = new InspectionItem().Get(new InspectionItemModel { JobNo = FetchDataParam.jobNo.ToString() })
+            _jobItems = new InspectionItem().Get(new InspectionItemModel { JobNo = FetchDataParam.jobNo.ToString() })
                 .OrderBy(x => x.SerialNo).ToList();
+            if (AuditCategoryTypes != null)
+            {
+                var categoryTypeIds = AuditCategoryTypes.Select(x => x.CategoryTypeId).ToList();
+                AuditItemTypes = new ItemType().Get(null).Where(x => categoryTypeIds.Contains(x.CategoryTypeId)).OrderBy(x => x.Name).ToList();
+                var itemTypeIds = AuditItemTypes.Select(x => x.ItemTypeID).ToList();
+                _jobItems = _jobItems.Where(x => itemTypeIds.Contains(x.ItemType)).ToList();
+            }
+            SelectedItemTypeId = 0;
 
-            var items = ItemsList.ToDictionary(x => x.Id);
+            var items = _jobItems.ToDictionary(x => x.Id);
             var actions = new CorrectiveActions().Get(null)
                 .Where(x => x.IsDeleted == 0 && items.ContainsKey(x.LocalItemId))
                 .OrderByDescending(x => x.ActiveSince)
@@ -187,7 +230,7 @@ namespace LiftingGear_Windows.ViewModels
         {
             var model = CurrentModel.CorActionModel;
             if (ShowItemSelection)
-                CurrentModel.Item = ItemsList.FirstOrDefault(x => x.Id == model.LocalItemId) ?? CurrentModel.Item;
+                CurrentModel.Item = _jobItems.FirstOrDefault(x => x.Id == model.LocalItemId) ?? CurrentModel.Item;
             if (CurrentModel.Item != null)
             {
                 model.ItemID = CurrentModel.Item.ItemId;
@@ -328,6 +371,22 @@ namespace LiftingGear_Windows.ViewModels
             SelectSeverity(selected.Severity);
             ShowPictures();
             OnAddEditPressed?.Invoke(this, null);
+        }
+
+        /// <summary>
+        /// Adds an audit item type in its popup; the audit category types and item types are then
+        /// read again.
+        /// </summary>
+        private void ExecuteAddAuditItemTypeCommand(object obj)
+        {
+            var itemTypeVm = new ItemTypeViewModel();
+            itemTypeVm.PopupModel.ItemType.IsNew = true;
+            var popup = new frmNewItemTypePopupForAudit { DataContext = itemTypeVm };
+            itemTypeVm.OnCompleted += (sender, e) => System.Windows.Application.Current.Dispatcher.Invoke(() => popup.Close());
+            popup.ShowDialog();
+
+            AuditCategoryTypes = itemTypeVm.CategoryTypeListForAudit;
+            LoadData();
         }
 
         private void ExecuteSelectSeverityCommand(object obj)
