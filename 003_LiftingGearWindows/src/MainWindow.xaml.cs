@@ -129,6 +129,8 @@ namespace LiftingGear_Windows
                 OpenContentScreen(new UserControls.UTGInspectionItems());
             else if (item == miPipingVisual)
                 OpenContentScreen(new UserControls.PipeVisualInspection());
+            else if (item == miAuditActions)
+                OpenContentScreen(new UserControls.AuditActionTracker.ucAuditActions());
             else if (item == miUserGuide)
                 new OpenUserGuidePdf().OpenPdfForUserGuide();
         }
