@@ -3,6 +3,8 @@ using Newtonsoft.Json;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.ComponentModel;
+using System.Windows.Media.Imaging;
+using LiftingGear_Windows.Classes;
 
 namespace DORVERIX.Entities
 {
@@ -234,6 +236,29 @@ namespace DORVERIX.Entities
         {
             get { return _modifiedOn; }
             set { SetProperty(ref _modifiedOn, value); }
+        }
+
+        private List<InspectorInfo> _inspectors = new List<InspectorInfo>();
+        private BitmapImage _thumbnailPicture;
+
+        /// <summary>
+        /// Team members with their IRATA hour totals, gathered for the meeting's report.
+        /// </summary>
+        [JsonIgnore]
+        public List<InspectorInfo> Inspectors
+        {
+            get { return _inspectors; }
+            set { SetProperty(ref _inspectors, value); }
+        }
+
+        /// <summary>
+        /// Thumbnail of the first picture, shown in the list.
+        /// </summary>
+        [JsonIgnore]
+        public BitmapImage ThumbnailPicture
+        {
+            get { return _thumbnailPicture; }
+            set { SetProperty(ref _thumbnailPicture, value); }
         }
 
         private bool _showErrors;

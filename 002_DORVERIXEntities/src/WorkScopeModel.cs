@@ -4,7 +4,8 @@ using Newtonsoft.Json;
 namespace DORVERIX.Entities
 {
     /// <summary>
-    /// Work scope row of a job's daily meetings (table DailyWrokScope).
+    /// Work scope row of a job's daily meetings (table DailyWrokScope). Edits to the scope text or
+    /// its figures set IsModified.
     /// </summary>
     public class WorkScopeModel : BaseModel
     {
@@ -54,27 +55,27 @@ namespace DORVERIX.Entities
         public string WorkScope
         {
             get { return _workScope; }
-            set { SetProperty(ref _workScope, value); }
+            set { if (SetProperty(ref _workScope, value)) IsModified = true; }
         }
         public decimal? EstDaysOnTask
         {
             get { return _estDaysOnTask; }
-            set { SetProperty(ref _estDaysOnTask, value); }
+            set { if (SetProperty(ref _estDaysOnTask, value)) IsModified = true; }
         }
         public decimal? DaysOnTask
         {
             get { return _daysOnTask; }
-            set { SetProperty(ref _daysOnTask, value); }
+            set { if (SetProperty(ref _daysOnTask, value)) IsModified = true; }
         }
         public decimal? DaysRemaining
         {
             get { return _daysRemaining; }
-            set { SetProperty(ref _daysRemaining, value); }
+            set { if (SetProperty(ref _daysRemaining, value)) IsModified = true; }
         }
         public decimal? PctCompleted
         {
             get { return _pctCompleted; }
-            set { SetProperty(ref _pctCompleted, value); }
+            set { if (SetProperty(ref _pctCompleted, value)) IsModified = true; }
         }
         [JsonIgnore]
         public bool IsModified

@@ -147,6 +147,8 @@ class StandIn
         new("D", "api/dailyMeeting/DeleteDailyMeetingImage", "DAILY_MEETING_PICTURES", "DailyMeetingPicturesList"),
         new("D", "api/UTGItemPictures/DeleteUTGItemImage", "UTG_ITEM_PICTURES", "UTG_Item_PicturesList"),
         new("D", "api/UTMFiles/DeleteUTMFiles", "UTM_FILES", "UTMFilesList"),
+        new("S", "api/dailyMeeting/saveDailyWorkScope", "WORK_SCOPES", "DailyWorkScopeList"),
+        new("D", "api/dailyMeeting/deleteDailyWorkScope", "WORK_SCOPES", "Ids"),
     };
 
     /// <summary>
@@ -171,6 +173,7 @@ class StandIn
         ["INSPECTION_ITEM_PICTURES"] = "PictureId", ["CORRECTIVE_ACTION_PICTURES"] = "CarPicID",
         ["DAILY_MEETING_PICTURES"] = "PictureId", ["UTG_ITEM_PICTURES"] = "PictureId", ["UTM_FILES"] = "PictureId",
         ["ADD_INSP_FILES"] = "AdditionalalInspId", ["UTM_REPORTS"] = "ReportId",
+        ["WORK_SCOPES"] = "WorkScopeId",
     };
 
     /// <summary>

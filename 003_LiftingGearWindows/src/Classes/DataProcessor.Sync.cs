@@ -168,8 +168,10 @@ namespace LiftingGear_Windows.Classes
                 RunSyncStep(SyncStep.DeletedIRATAHours, "Deleting IRATA Hours", GetRecordsForDeleteSync(irataHours), DetailSyncBatchSize, batch =>
                     new DAL.IRATAHoursDAL().SyncDelete(batch.Select(x => new DeletedItem { Id = x.IRATAExpId }).ToList()));
 
-                // SyncStep.WorkScope and DeletedWorkScope are skipped: WorkScopeDAL is not in the
-                // project yet.
+                List<WorkScopeModel> workScopes = SQLite.GetUnsync<WorkScopeModel>("WorkScope");
+                RunSyncStep(SyncStep.WorkScope, "Syncing Work Scope", GetRecordsForSync(workScopes), DetailSyncBatchSize, batch => new DAL.WorkScopeDAL().Sync(batch));
+                RunSyncStep(SyncStep.DeletedWorkScope, "Deleting Work Scope", GetRecordsForDeleteSync(workScopes), DetailSyncBatchSize, batch =>
+                    new DAL.WorkScopeDAL().SyncDelete(batch.Select(x => new DeletedItem { Id = x.WorkScopeId }).ToList()));
 
                 List<UTIItemsModel> utiItems = SQLite.GetUnsync<UTIItemsModel>("UTIItems");
                 RunSyncStep(SyncStep.UTIItems, "Syncing UTI Items", GetRecordsForSync(utiItems), DetailSyncBatchSize, batch => new DAL.UTIItemsDAL().Sync(batch));
