@@ -972,6 +972,7 @@ namespace LiftingGear_Windows.ViewModels
             }
             else
             {
+                OnFocusFirstError();
                 // Show what's wrong
                 Application.Current.Dispatcher.Invoke(() =>
                 {
@@ -994,7 +995,7 @@ namespace LiftingGear_Windows.ViewModels
         /// </summary>
         /// <param name="parent">Parent dependency object.</param>
         /// <returns>Control that has an error.</returns>
-        private static System.Windows.Controls.Control FindFirstError(DependencyObject parent)
+        public static System.Windows.Controls.Control FindFirstError(DependencyObject parent)
         {
             foreach (var child in LogicalTreeHelper.GetChildren(parent))
             {

@@ -1,5 +1,6 @@
 using System.Windows;
 using System.Windows.Controls;
+using LiftingGear_Windows.ViewModels;
 
 namespace LiftingGear_Windows.UserControls.DailyMeetings
 {
@@ -14,6 +15,15 @@ namespace LiftingGear_Windows.UserControls.DailyMeetings
         public ucAddEditDailyMeetingsData()
         {
             InitializeComponent();
+        }
+
+        /// <summary>
+        /// The chosen picture goes into the next free slot.
+        /// </summary>
+        private void btnAddPhoto_Click(object sender, RoutedEventArgs e)
+        {
+            var vm = (DailyMeetingsViewModel)DataContext;
+            vm.SelectPicture((vm.CurrentModel.DailyMeetingPictures?.Count ?? 0) + 1);
         }
     }
 }
