@@ -3,7 +3,6 @@ using Newtonsoft.Json;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.ComponentModel;
-using System.Windows.Media.Imaging;
 using LiftingGear_Windows.Classes;
 
 namespace DORVERIX.Entities
@@ -239,7 +238,7 @@ namespace DORVERIX.Entities
         }
 
         private List<InspectorInfo> _inspectors = new List<InspectorInfo>();
-        private BitmapImage _thumbnailPicture;
+        private object _thumbnailPicture;
 
         /// <summary>
         /// Team members with their IRATA hour totals, gathered for the meeting's report.
@@ -252,10 +251,11 @@ namespace DORVERIX.Entities
         }
 
         /// <summary>
-        /// Thumbnail of the first picture, shown in the list.
+        /// Thumbnail of the first picture (a BitmapImage), shown in the list. Typed object so the
+        /// local database layer, which reads every property type of a row, needs no WPF type.
         /// </summary>
         [JsonIgnore]
-        public BitmapImage ThumbnailPicture
+        public object ThumbnailPicture
         {
             get { return _thumbnailPicture; }
             set { SetProperty(ref _thumbnailPicture, value); }
