@@ -1495,7 +1495,7 @@ namespace LiftingGear_Windows.ViewModels
             progressBar.Close();
 
             // Opens the saved file with the program the shell associates with .pdf.
-            System.Diagnostics.Process.Start(filePath);
+            System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo(filePath) { UseShellExecute = true });
         }
 
         /// <summary>
