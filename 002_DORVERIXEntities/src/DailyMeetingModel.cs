@@ -3,6 +3,7 @@ using Newtonsoft.Json;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.ComponentModel;
+using LiftingGear_Windows.Classes;
 
 namespace DORVERIX.Entities
 {
@@ -234,6 +235,30 @@ namespace DORVERIX.Entities
         {
             get { return _modifiedOn; }
             set { SetProperty(ref _modifiedOn, value); }
+        }
+
+        private List<InspectorInfo> _inspectors = new List<InspectorInfo>();
+        private object _thumbnailPicture;
+
+        /// <summary>
+        /// Team members with their IRATA hour totals, gathered for the meeting's report.
+        /// </summary>
+        [JsonIgnore]
+        public List<InspectorInfo> Inspectors
+        {
+            get { return _inspectors; }
+            set { SetProperty(ref _inspectors, value); }
+        }
+
+        /// <summary>
+        /// Thumbnail of the first picture (a BitmapImage), shown in the list. Typed object so the
+        /// local database layer, which reads every property type of a row, needs no WPF type.
+        /// </summary>
+        [JsonIgnore]
+        public object ThumbnailPicture
+        {
+            get { return _thumbnailPicture; }
+            set { SetProperty(ref _thumbnailPicture, value); }
         }
 
         private bool _showErrors;
