@@ -131,6 +131,8 @@ namespace LiftingGear_Windows
                 OpenContentScreen(new UserControls.PipeVisualInspection());
             else if (item == miAuditActions)
                 OpenContentScreen(new UserControls.AuditActionTracker.ucAuditActions());
+            else if (item == miUTM)
+                OpenContentScreen(new UserControls.UTM.ucUTM());
             else if (item == miUserGuide)
                 new OpenUserGuidePdf().OpenPdfForUserGuide();
         }
