@@ -27,14 +27,20 @@ namespace LiftingGear_Windows.UserControls.UTM
             if (categories.Count == 0)
                 categories.Add(new CategoryModel() { CategoryName = "UTM", SubCategoryId = 63 });
             var vm = new UTMReportsViewModel(categories);
-            var main = Application.Current.MainWindow as MainWindow;
-            vm.OnAddEditPressed += (s, e) => main?.OpenContentScreen(new ucAddEditUTMInspection() { DataContext = vm });
-            vm.OnBackPressed += (s, e) => main?.NavigateBack();
+            // The main window is looked up when an event comes: the list is off screen while the
+            // form shows.
+            vm.OnAddEditPressed += (s, e) => Main()?.OpenContentScreen(new ucAddEditUTMInspection() { DataContext = vm });
+            vm.OnBackPressed += (s, e) => Main()?.NavigateBack();
             DataContext = vm;
 
             var panelVm = new UTMPanelViewModel();
-            panelVm.OnBackPressed += (s, e) => main?.NavigateBack();
+            panelVm.OnBackPressed += (s, e) => Main()?.NavigateBack();
             ucPanels.DataContext = panelVm;
+        }
+
+        private static MainWindow Main()
+        {
+            return Application.Current.Windows.OfType<MainWindow>().FirstOrDefault();
         }                                         
     }
 }
