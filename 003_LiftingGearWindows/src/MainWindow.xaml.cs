@@ -133,6 +133,8 @@ namespace LiftingGear_Windows
                 OpenContentScreen(new UserControls.AuditActionTracker.ucAuditActions());
             else if (item == miUTM)
                 OpenContentScreen(new UserControls.UTM.ucUTM());
+            else if (item == miDailyMeetings)
+                OpenContentScreen(new UserControls.DailyMeetings.ucDailyMeetings());
             else if (item == miUserGuide)
                 new OpenUserGuidePdf().OpenPdfForUserGuide();
         }
