@@ -128,6 +128,22 @@ namespace LiftingGear.Tests
         }
 
         [Fact]
+        public void DeletingAWorkScopeRowNotYetOnTheServerKeepsTheOtherNewRows()
+        {
+            var dal = new WorkScopeDAL();
+            var kept = new WorkScopeModel { JobNo = 1, WorkScope = "Rigging" };
+            var dropped = new WorkScopeModel { JobNo = 1, WorkScope = "Survey" };
+            dal.InsertUpdate(kept);
+            dal.InsertUpdate(dropped);
+
+            // As DailyMeetingsViewModel.ExecuteDeleteWSRowCommand: the row has no server id yet.
+            dal.Delete(dropped.LocalWorkScopeId);
+            dal.SyncDelete(new List<DeletedItem> { new DeletedItem { Id = dropped.WorkScopeId } });
+
+            Assert.Equal("Rigging", SQLite.GetAll<WorkScopeModel>("WorkScope").Single().WorkScope);
+        }
+
+        [Fact]
         public void MeetingWithoutProjectOrDateIsRefused()
         {
             // DailyMeetingsViewModel.ExecuteSaveCommand saves only when Validate(true) leaves

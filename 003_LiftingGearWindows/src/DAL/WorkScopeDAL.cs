@@ -171,8 +171,8 @@ namespace LiftingGear_Windows.DAL
         }
 
         /// <summary>
-        /// Sends the server ids of deleted rows and removes each row the server confirms. Returns
-        /// the confirmed deletes, or -1 on an exception.
+        /// Sends the server ids of deleted rows and removes each deleted row the server confirms.
+        /// Returns the confirmed deletes, or -1 on an exception.
         /// </summary>
         public int SyncDelete(List<DeletedItem> list)
         {
@@ -194,7 +194,8 @@ namespace LiftingGear_Windows.DAL
                     var errors = new SyncResult().GetAll();
                     errors = errors.Where(x => x.SyncId != item.SyncId && x.EntityName == item.EntityName).ToList();
                     new SyncResult().SaveAll(errors);
-                    string query = "DELETE FROM DailyWrokScope WHERE WorkScopeId = @entityId;";
+                    // Only rows marked deleted go: rows not yet on the server all share WorkScopeId 0.
+                    string query = "DELETE FROM DailyWrokScope WHERE WorkScopeId = @entityId AND IsDeleted = 1;";
                     SQLiteHelper.ExecuteQuery(query, false, true, new List<SQLiteParameter> { new SQLiteParameter("@entityId", item.EntityId) });
                 }
             }
