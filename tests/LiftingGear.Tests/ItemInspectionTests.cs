@@ -1,0 +1,173 @@
+using System.Collections.Generic;
+using System.Linq;
+using DORVERIX.Entities;
+using LiftingGear_Windows;
+using LiftingGear_Windows.Classes;
+using LiftingGear_Windows.DAL;
+using LiftingGear_Windows.DataModel;
+using LiftingGear_Windows.Models;
+using LiftingGear_Windows.ViewModels;
+using LiftingGear_Windows.ViewModels.ItemInspection;
+using Zentanor.RennoVo.SQLiteManager;
+using Xunit;
+
+namespace LiftingGear.Tests
+{
+    /// <summary>
+    /// Item inspections: the list through ItemInspectionViewModel, the checklist through
+    /// InspectionChecklistViewModel. ItemDetailViewModel makes its popup windows when it is built
+    /// and its save shows a message box, so the item save goes through the calls SaveItem makes
+    /// (CopyTo, InspectionItem.IsExists and InsertUpdate).
+    /// </summary>
+    [Collection("server")]
+    public class ItemInspectionTests
+    {
+        private static readonly CategoryModel TestVisual = new CategoryModel { CategoryId = 1, CategoryName = "Test & Visual Items", SubCategoryId = 1 };
+        private static readonly CategoryModel Quarantine = new CategoryModel { CategoryId = 7, CategoryName = "Quarantine Items", SubCategoryId = 7 };
+        private static readonly CategoryModel Rejected = new CategoryModel { CategoryId = 8, CategoryName = "Rejected Items", SubCategoryId = 8 };
+
+        public ItemInspectionTests(ServerStandIn server)
+        {
+            SQLiteHelper.Connect();
+            CommonMethods.SaveAppSettings("", "", server.Url);
+            Globals.BASE_URL = CommonMethods.GetAppSettings().ServerUrl;
+            FetchDataParam.jobNo = 7001;
+            new InspectionItem().Clear();
+            new InspectionItemPictures().Clear();
+            new InspectionResults().Clear();
+            new ItemType().Clear();
+            new ItemTypeCategory().Clear();
+            new SyncResult().SaveAll(new List<SyncResult>());
+
+            new ItemType().BulkInsertUpdate(new List<ItemTypeModel>
+            {
+                new ItemTypeModel { ItemTypeID = 11, Name = "Shackle" },
+                new ItemTypeModel { ItemTypeID = 12, Name = "Sling" }
+            });
+            new ItemTypeCategory().BulkInsertUpdate(new List<ItemTypeCategoryModel>
+            {
+                new ItemTypeCategoryModel { ItemtypeCategoryId = 1, ItemtypeId = 11, CategoryId = 1 },
+                new ItemTypeCategoryModel { ItemtypeCategoryId = 2, ItemtypeId = 12, CategoryId = 1 }
+            });
+        }
+
+        /// <summary>The form's item saved as ItemDetailViewModel.SaveItem saves it.</summary>
+        private static ItemInspectionDataModel Save(ItemInspectionDataModel form)
+        {
+            var item = form.CopyTo<InspectionItemModel>();
+            Assert.True(new InspectionItem().InsertUpdate(item) > 0);
+            form.Id = item.Id;
+            return form;
+        }
+
+        private static ItemInspectionDataModel Form(string serial, int itemType, int subCategory) =>
+            new ItemInspectionDataModel { SerialNo = serial, ItemType = itemType, SubCategoryId = subCategory, Description = "Bow shackle", JobNo = "7001" };
+
+        [Fact]
+        public void ListShowsTheCategoryItemsAndTheItemTypeFilterNarrowsIt()
+        {
+            Save(Form("SH-1", 11, 1));
+            Save(Form("SL-1", 12, 1));
+            Save(Form("Q-1", 11, 7));
+
+            var vm = new ItemInspectionViewModel(new List<CategoryModel> { TestVisual });
+            Assert.Equal(new[] { "SL-1", "SH-1" }, vm.ItemsCollection.Select(x => x.SerialNo));
+            Assert.Equal("Sling", vm.ItemsCollection.First().ItemTypeName);
+            Assert.Equal(new[] { "Shackle", "Sling" }, vm.ItemTypes.Select(x => x.Name));
+
+            vm.SelectedItemType = vm.ItemTypes.First(x => x.Name == "Shackle");
+            Assert.Equal(new[] { "SH-1" }, vm.ItemsCollection.Select(x => x.SerialNo));
+
+            vm.SelectedItemType = null;
+            Assert.Equal(2, vm.ItemsCollection.Count);
+        }
+
+        [Fact]
+        public void AddedItemIsSavedAndAnEditUpdatesTheSameRow()
+        {
+            var form = Save(Form("SH-2", 11, 1));
+            form.Description = "Bow shackle 2t";
+            form.InspectDate = "2026-12-14";
+            Save(form);
+
+            var saved = new InspectionItem().Get(null).Single();
+            Assert.Equal(form.Id, saved.Id);
+            Assert.Equal("Bow shackle 2t", saved.Description);
+            Assert.Equal("2026-12-14", saved.InspectDate);
+            Assert.Equal(1, saved.IsUpdated);
+        }
+
+        [Fact]
+        public void SecondItemWithTheSameSerialInTheSubCategoryIsRefused()
+        {
+            Save(Form("AB 12", 11, 1));
+            var db = new InspectionItem();
+
+            // SaveItem refuses a new item when IsExists finds its serial in its sub-category;
+            // case and spaces do not count.
+            Assert.True(db.IsExists("ab12", 1));
+            Assert.False(db.IsExists("ab12", 7));
+            Assert.False(db.IsExists("ab13", 1));
+        }
+
+        [Fact]
+        public void QuarantineAndRejectedListsShowOnlyTheirItems()
+        {
+            Save(Form("Q-2", 11, 7));
+            Save(Form("R-2", 11, 8));
+            Save(Form("T-2", 11, 1));
+
+            var quarantine = new ItemInspectionViewModel(new List<CategoryModel> { Quarantine });
+            var rejected = new ItemInspectionViewModel(new List<CategoryModel> { Rejected });
+            Assert.Equal(new[] { "Q-2" }, quarantine.ItemsCollection.Select(x => x.SerialNo));
+            Assert.Equal(7, quarantine.ItemsCollection.Single().CategoryId);
+            Assert.Equal(new[] { "R-2" }, rejected.ItemsCollection.Select(x => x.SerialNo));
+        }
+
+        [Fact]
+        public void ChecklistAnswerIsSavedAndShownWhenTheChecklistOpensAgain()
+        {
+            new Sections().Clear();
+            new InspectionPrompts().Clear();
+            new InspectionResultOption().Clear();
+            new Sections().BulkInsertUpdate(new List<SectionModel> { new SectionModel { SectionId = 31, ItemTypeId = 11 } });
+            new InspectionPrompts().InsertUpdate(new InspectionPromptModel { InspectionPromptId = 41, SectionId = 31, PromptText = "Pin free of wear" });
+            new InspectionResultOption().BulkInsertUpdate(new List<InspectionResultOptionModel>
+            {
+                new InspectionResultOptionModel { InspecPromptResultOptionId = 1, Abbreviation = "Sat" },
+                new InspectionResultOptionModel { InspecPromptResultOptionId = 3, Abbreviation = "NA" }
+            });
+            var item = Save(Form("SH-3", 11, 1)).CopyTo<InspectionItemModel>();
+
+            var checklist = new InspectionChecklistViewModel(item);
+            var prompt = checklist.TabItems.Single().InspectionSection.Prompts.Single();
+            Assert.Equal("Pin free of wear", prompt.InspectionPrompt.PromptText);
+            prompt.IsNA = true;
+            prompt.PromptResult.Comments = "not fitted";
+            // What ExecuteSaveChecklistCommand writes for an answered prompt.
+            Assert.True(new InspectionResults().InsertUpdate(prompt.PromptResult) > 0);
+
+            var reopened = new InspectionChecklistViewModel(item).TabItems.Single().InspectionSection.Prompts.Single();
+            Assert.True(reopened.IsNA);
+            Assert.False(reopened.IsSatisfactory);
+            Assert.Equal(3, reopened.PromptResult.InspecPromptResultOptionId);
+            Assert.Equal("not fitted", reopened.PromptResult.Comments);
+        }
+
+        [Fact]
+        public void SavedChecklistAnswerIsUploadedAndGetsItsServerId()
+        {
+            // InspectionItem.Sync shows a message box on the UI thread, so the item upload cannot
+            // run here; the answers' upload is the one ExecuteSaveChecklistCommand makes online.
+            var item = Save(Form("SH-4", 11, 1)).CopyTo<InspectionItemModel>();
+            var result = new InspectionResultModel { ItemMasterId = item.Id, InspectionPromptId = 41, InspecPromptResultOptionId = 1 };
+            new InspectionResults().InsertUpdate(result);
+
+            Assert.Equal(1, new InspectionResults().Sync(new List<InspectionResultModel> { result }));
+
+            var saved = new InspectionResults().Get(null).Single();
+            Assert.True(saved.InspectionPromptResultId > 0);
+            Assert.Equal(0, new InspectionResults().Count(unSync: true));
+        }
+    }
+}
