@@ -141,16 +141,22 @@ namespace LiftingGear_Windows.ViewModels
                 {
                     LoadItems();
                     OnItemSaved?.Invoke(sender, e);
-                    GotoChecklist?.Invoke(sender, e);
+                    // A saved corrective action raises OnItemSaved too; only a saved item has a
+                    // checklist.
+                    if (sender is InspectionItemModel)
+                        GotoChecklist?.Invoke(sender, e);
                 };
             }
             DetailViewModel.CurrentCategory = CurrentCategory;
+            DetailViewModel.ItemTypes = new ObservableCollection<ItemTypeModel>(ItemTypes);
+            DetailViewModel.Manufacturers = new Manufacturer().Get(null);
             var item = row == null ? new ItemInspectionDataModel { SubCategoryId = SelectedCategories.FirstOrDefault()?.SubCategoryId ?? 0, CategoryId = CurrentCategory }
                                    : CommonMethods.CopyTo<ItemInspectionDataModel>(row);
             item.GetPictures();
             if (CurrentCategory == (int)ItemCategoryType.Quarantine) DetailViewModel.CurrentQuarantineItem = item;
             else if (CurrentCategory == (int)ItemCategoryType.Rejected) DetailViewModel.CurrentRejectedItem = item;
             DetailViewModel.CurrentItem = item;
+            DetailViewModel.LoadNDTAssetInventories();
             ChecklistViewModel = null;
         }
 

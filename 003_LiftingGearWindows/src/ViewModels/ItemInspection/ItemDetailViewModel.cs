@@ -791,7 +791,7 @@ namespace LiftingGear_Windows.ViewModels.ItemInspection
         /// The assets linked to the current item (InspectionItems_Units), split into NDT equipment
         /// and consumables.
         /// </summary>
-        private void LoadNDTAssetInventories()
+        public void LoadNDTAssetInventories()
         {
             if (_isLoadingAssets) return;
             _isLoadingAssets = true;
