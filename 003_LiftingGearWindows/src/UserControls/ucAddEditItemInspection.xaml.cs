@@ -53,6 +53,18 @@ namespace LiftingGear_Windows.UserControls
             tabChecklist.IsSelected = true;
         }
 
+        /// <summary>
+        /// Opening the Checklist tab of an item already saved shows its checklist; selection
+        /// changes of the controls inside the tabs bubble here too and are ignored.
+        /// </summary>
+        private void tabs_SelectionChanged(object sender, SelectionChangedEventArgs e)
+        {
+            if (e.Source != tabs || !tabChecklist.IsSelected || vm == null || vm.ChecklistViewModel != null) return;
+            var item = vm.DetailViewModel?.CurrentItem;
+            if (item != null && item.Id > 0)
+                vm.ChecklistViewModel = new InspectionChecklistViewModel(item.CopyTo<DORVERIX.Entities.InspectionItemModel>());
+        }
+
         private void btnBack_Click(object sender, RoutedEventArgs e)
         {
             if (vm != null) vm.GotoChecklist -= Vm_GotoChecklist;
