@@ -98,6 +98,19 @@ namespace LiftingGear.Tests
         }
 
         [Fact]
+        public void PictureSavedWithTheItemIsReadBackForItsSlotAndWaitsForSync()
+        {
+            var form = Save(Form("SH-5", 11, 1));
+            // AddPhoto flags the slot's picture as changed; SaveItem writes it with the item's id.
+            new InspectionItemPictures().InsertUpdate(new InspectionItemPicturesModel { ItemMasterId = form.Id, PicturePath = "/tmp/sh5.png", IsUpdated = 1 });
+
+            var reopened = new ItemInspectionViewModel(new List<CategoryModel> { TestVisual }).ItemsCollection.Single();
+            reopened.GetPictures();
+            Assert.Equal("/tmp/sh5.png", reopened.InspectionItemPictures.Single().PicturePath);
+            Assert.Single(SQLite.GetUnsync<InspectionItemPicturesModel>("Inspection_Item_Pictures"));
+        }
+
+        [Fact]
         public void SecondItemWithTheSameSerialInTheSubCategoryIsRefused()
         {
             Save(Form("AB 12", 11, 1));
