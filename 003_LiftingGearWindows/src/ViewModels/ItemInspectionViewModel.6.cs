@@ -965,9 +965,9 @@ namespace LiftingGear_Windows.ViewModels
                 col3Table.AddCell(CreateCell(info.CertifiedEquipmentColor ?? "NA", valueFont, Element.ALIGN_LEFT));
 
                 col3Table.AddCell(CreateCell("Equipment:", labelFont, Element.ALIGN_RIGHT));
-                // Interpolation turns a null EquipmentName into "", which CreateCell then prints
-                // as "N/A".
-                col3Table.AddCell(CreateCell($"{equInfo.EquipmentName}", valueFont, Element.ALIGN_LEFT));
+                // The first job equipment's name; interpolation turns a missing one into "", which
+                // CreateCell then prints as "N/A".
+                col3Table.AddCell(CreateCell($"{equInfo.FirstOrDefault()?.AssetName}", valueFont, Element.ALIGN_LEFT));
 
                 col3Cell.AddElement(col3Table);
                 headerTable.AddCell(col3Cell);
@@ -1022,8 +1022,6 @@ namespace LiftingGear_Windows.ViewModels
                     HeaderRows = 1,
                     KeepTogether = false,     // allow splitting if too long
                     SplitLate = true,
-                    SplittableCells = true,
-                    PaddingTop = 0f,          // reduce space above table
                     SpacingBefore = 0f        // reduce space before table
                 };
 
