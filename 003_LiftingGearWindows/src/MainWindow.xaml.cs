@@ -22,6 +22,12 @@ namespace LiftingGear_Windows
         private MainViewModel vm;
 
         /// <summary>
+        /// The home screen, kept for the window's life so the data events can refresh it.
+        /// </summary>
+        private DashboardViewModel dashboardVm;
+        private UserControls.ucDashboard dashboard;
+
+        /// <summary>
         /// Screens covered by OpenContentScreen, the latest on top; NavigateBack returns to them.
         /// </summary>
         private Stack<UserControl> screens = new Stack<UserControl>();
@@ -51,25 +57,29 @@ namespace LiftingGear_Windows
                 miUTGInspections.Visibility = miPipingVisual.Visibility = Visibility.Collapsed;
                 UtgPipingQuickActionGate.EnsureKnownInBackground(() => miUTGInspections.Visibility = miPipingVisual.Visibility = Visibility.Visible);
             }
+
+            dashboardVm = new DashboardViewModel();
+            dashboard = new UserControls.ucDashboard { DataContext = dashboardVm };
+            ccContent.Content = dashboard;
         }
 
         /// <summary>
-        /// The pushed screen keeps its state, so going back shows it as it was left.
+        /// The pushed screen keeps its state, so going back shows it as it was left. The dashboard
+        /// is not pushed: it is what going back shows when nothing is left.
         /// </summary>
         public void OpenContentScreen(UserControl screen)
         {
-            if (ccContent.Content is UserControl current)
+            if (ccContent.Content is UserControl current && current != dashboard)
                 screens.Push(current);
             ccContent.Content = screen;
         }
 
         /// <summary>
-        /// With nothing to go back to, the content area is emptied, since there is no home screen
-        /// yet.
+        /// With nothing to go back to, the dashboard (the home screen) is shown.
         /// </summary>
         public void NavigateBack()
         {
-            ccContent.Content = screens.Count > 0 ? screens.Pop() : null;
+            ccContent.Content = screens.Count > 0 ? screens.Pop() : dashboard;
         }
 
         public void RefreshSyncInfo()
@@ -78,13 +88,14 @@ namespace LiftingGear_Windows
         }
 
         /// <summary>
-        /// Screens read their data when they are created, so the current one is created again. An
-        /// editor opened over a list (something on the stack) is left alone, so an automatic sync
-        /// does not throw away unsaved input.
+        /// The dashboard reloads its charts. Other screens read their data when they are created,
+        /// so the current one is created again. An editor opened over a list (something on the
+        /// stack) is left alone, so an automatic sync does not throw away unsaved input.
         /// </summary>
         private void Vm_OnDataChanged(object sender, EventArgs e)
         {
-            if (ccContent.Content == null || screens.Count > 0) return;
+            dashboardVm?.RefreshCharts();
+            if (ccContent.Content == null || ccContent.Content == dashboard || screens.Count > 0) return;
             ccContent.Content = Activator.CreateInstance(ccContent.Content.GetType());
         }
 
@@ -123,6 +134,11 @@ namespace LiftingGear_Windows
                 OpenContentScreen(new UserControls.ucWells());
             else if (item == miPipeItemInspectionTools)
                 OpenContentScreen(new UserControls.ucPipeItemInspectionTools());
+            else if (item == miDashboard)
+            {
+                screens.Clear();
+                ccContent.Content = dashboard;
+            }
             else if (item == miCorrectiveActions)
                 OpenContentScreen(new UserControls.ucCorrectiveActions());
             else if (item == miUTGInspections)

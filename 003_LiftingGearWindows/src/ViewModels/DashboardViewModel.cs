@@ -385,24 +385,7 @@ namespace LiftingGear_Windows.ViewModels
 
                  var categories = new Category().Get(null).OrderBy(x => x.CategoryId).ToList();
 
-                string query = @"
-                    SELECT 
-                        cat.CategoryName AS CategoryName,
-                        COUNT(inspitems.ItemId) AS TotalItems
-                    FROM ItemMaster inspitems
-                    INNER JOIN SubCategory subcat ON subcat.Id = inspitems.SubCategoryId
-                    INNER JOIN Category cat ON cat.CategoryId = subcat.CategoryId
-                    INNER JOIN Job jbinfo ON jbinfo.JobNo = inspitems.JobNo
-                    WHERE inspitems.JobNo = @JobNo
-                    GROUP BY cat.CategoryName";
-                    
-                List<InspectionItemChartDataModel> chartItems = new List<InspectionItemChartDataModel>();
-
-                // Counts are limited to the job in FetchDataParam.jobNo, unlike
-                // ExecuteRefreshItemsChart, which counts all items. The inner join on Job drops
-                // items whose JobNo has no Job row, and grouping by name merges categories that
-                // share a name.
-                chartItems = SQLite.GetAll<InspectionItemChartDataModel>("", query, new SQLiteParameter("JobNo", FetchDataParam.jobNo));
+                List<InspectionItemChartDataModel> chartItems = GetInspectionItemsPerCategory();
 
                 
                 Application.Current.Dispatcher.Invoke(() =>
@@ -432,6 +415,29 @@ namespace LiftingGear_Windows.ViewModels
              // among the three is fixed.
              PopulateRegisteredItems();
             PopulateCorrectiveActionsData();
+        }
+
+        /// <summary>
+        /// The current job's inspection items counted per category, as the items pie shows them.
+        /// </summary>
+        public static List<InspectionItemChartDataModel> GetInspectionItemsPerCategory()
+        {
+            string query = @"
+                SELECT 
+                    cat.CategoryName AS CategoryName,
+                    COUNT(inspitems.ItemId) AS TotalItems
+                FROM ItemMaster inspitems
+                INNER JOIN SubCategory subcat ON subcat.Id = inspitems.SubCategoryId
+                INNER JOIN Category cat ON cat.CategoryId = subcat.CategoryId
+                INNER JOIN Job jbinfo ON jbinfo.JobNo = inspitems.JobNo
+                WHERE inspitems.JobNo = @JobNo
+                GROUP BY cat.CategoryName";
+                
+            // Counts are limited to the job in FetchDataParam.jobNo, unlike
+            // ExecuteRefreshItemsChart, which counts all items. The inner join on Job drops
+            // items whose JobNo has no Job row, and grouping by name merges categories that
+            // share a name.
+            return SQLite.GetAll<InspectionItemChartDataModel>("", query, new SQLiteParameter("JobNo", FetchDataParam.jobNo));
         }
 
         /// <summary>
