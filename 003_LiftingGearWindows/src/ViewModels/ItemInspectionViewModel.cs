@@ -141,10 +141,15 @@ namespace LiftingGear_Windows.ViewModels
                 {
                     LoadItems();
                     OnItemSaved?.Invoke(sender, e);
-                    GotoChecklist?.Invoke(sender, e);
+                    // A saved corrective action raises OnItemSaved too; only a saved item has a
+                    // checklist.
+                    if (sender is InspectionItemModel)
+                        GotoChecklist?.Invoke(sender, e);
                 };
             }
             DetailViewModel.CurrentCategory = CurrentCategory;
+            DetailViewModel.ItemTypes = new ObservableCollection<ItemTypeModel>(ItemTypes);
+            DetailViewModel.Manufacturers = new Manufacturer().Get(null);
             var item = row == null ? new ItemInspectionDataModel { SubCategoryId = SelectedCategories.FirstOrDefault()?.SubCategoryId ?? 0, CategoryId = CurrentCategory }
                                    : CommonMethods.CopyTo<ItemInspectionDataModel>(row);
             item.GetPictures();
@@ -160,6 +165,7 @@ namespace LiftingGear_Windows.ViewModels
             else if (CurrentCategory == (int)ItemCategoryType.UltraThickness) DetailViewModel.CurrentUltrThickItem = item;
             DetailViewModel.CurrentItem = item;
             if (CurrentCategory == (int)ItemCategoryType.UltraThickness) DetailViewModel.LoadUTIReadingsForCurrentItem();
+            DetailViewModel.LoadNDTAssetInventories();
             ChecklistViewModel = null;
         }
 
