@@ -175,6 +175,8 @@ namespace LiftingGear_Windows
                 OpenContentScreen(new UserControls.ucUltraThicknessItems { DataContext = new ItemInspectionViewModel(new DAL.Category().Get(null).FindAll(x => x.CategoryId == (int)ItemCategoryType.UltraThickness)) });
             else if (item == miInspectionPlanned)
                 OpenContentScreen(new UserControls.ucInspectionPlanned { DataContext = new ItemInspectionViewModel(new DAL.Category().Get(null)) });
+            else if (item == miAnomalyVisual)
+                OpenContentScreen(new UserControls.AnomalyInspection.ucAnomalyVisualInspectionsData { DataContext = new ItemInspectionViewModel(new DAL.Category().Get(null).FindAll(x => x.CategoryId == 1037)) });
             else if (item == miUserGuide)
                 new OpenUserGuidePdf().OpenPdfForUserGuide();
         }

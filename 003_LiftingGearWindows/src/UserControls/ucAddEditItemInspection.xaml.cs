@@ -40,6 +40,7 @@ namespace LiftingGear_Windows.UserControls
             ultrasonic.DataContext = vm.DetailViewModel;
             ultrareport.DataContext = vm.DetailViewModel;
             ultrathickness.DataContext = vm.DetailViewModel;
+            anomalyvisual.DataContext = vm.DetailViewModel;
             vm.GotoChecklist += Vm_GotoChecklist;
 
             if (vm.CurrentCategory == (int)ItemCategoryType.Quarantine)

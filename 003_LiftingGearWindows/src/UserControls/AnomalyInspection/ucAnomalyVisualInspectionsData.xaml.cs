@@ -12,14 +12,32 @@ namespace LiftingGear_Windows.UserControls.AnomalyInspection
     public partial class ucAnomalyVisualInspectionsData : UserControl
     {
         /// <summary>
-        /// Code-behind only initializes the XAML; the back, export and loading elements are not
-        /// wired here.
+        /// Code-behind initializes the XAML; Back, Add and Edit are handled below, export and
+        /// loading are not wired here.
         /// </summary>
         public ucAnomalyVisualInspectionsData()
         {
 
             InitializeComponent();
 
+        }
+
+        private void btnBack_Click(object sender, RoutedEventArgs e)
+        {
+            ItemCategoryList.Back();
+        }
+
+        /// <summary>
+        /// Add and Edit open the anomaly visual host, with its detail and checklist tabs.
+        /// </summary>
+        private void btnAdd_Click(object sender, RoutedEventArgs e)
+        {
+            ItemCategoryList.OpenHost(DataContext, null, new ucAnomalyVisual());
+        }
+
+        private void btnEdit_Click(object sender, RoutedEventArgs e)
+        {
+            ItemCategoryList.OpenHost(DataContext, ItemCategoryList.RowOf(sender), new ucAnomalyVisual());
         }
     }
 }
