@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using ApiManager.Requests;
 using System.Linq;
 using DORVERIX.Entities;
 using LiftingGear_Windows;
@@ -29,6 +30,7 @@ namespace LiftingGear.Tests
             FetchDataParam.jobNo = 7001;
             new InspectionItem().Clear();
             new UTIReadingsDAL().Clear();
+            new SuspectedAreas().Clear();
             new SyncResult().SaveAll(new List<SyncResult>());
         }
 
@@ -132,6 +134,23 @@ namespace LiftingGear.Tests
 
             Assert.True(db.IsExists("mpi7", 102));
             Assert.False(db.IsExists("mpi7", 103));
+        }
+
+        [Fact]
+        public void SuspectAreaAddedFromTheAnomalyFormIsOfferedRefusedTwiceAndUploadedBySync()
+        {
+            // As SuspectAreaViewModel saves it: a name already there is refused.
+            var db = new SuspectedAreas();
+            Assert.Equal(1, db.InsertUpdate(new SuspectAreaModel { SusAreaName = "Pad eye weld" }));
+            Assert.True(db.CheckIfSuspectAreasExists("Pad eye weld"));
+            Assert.Equal("Pad eye weld", Assert.Single(db.Get()).SusAreaName);
+
+            // As DataProcessor.SyncUnsyncedSusAreas sends it.
+            var pending = SQLite.GetUnsyncLocation<SuspectAreaModel>("SuspectArea");
+            var requests = pending.Select(x => new SuspectAreaRequestModel { SusAreaName = x.SusAreaName, SyncId = x.Id.ToString(), CreatedOn = x.CreatedOn, ModifiedOn = x.ModifiedOn }).ToList();
+            Assert.Equal(1, db.Sync(requests));
+            Assert.True(Assert.Single(db.Get()).SusAreaId > 0);
+            Assert.Empty(SQLite.GetUnsyncLocation<SuspectAreaModel>("SuspectArea"));
         }
     }
 }
