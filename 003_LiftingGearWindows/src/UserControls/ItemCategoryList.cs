@@ -1,5 +1,8 @@
+using DORVERIX.Entities;
 using LiftingGear_Windows.DataModel;
 using LiftingGear_Windows.ViewModels;
+using System.Collections.Generic;
+using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
 
@@ -29,6 +32,20 @@ namespace LiftingGear_Windows.UserControls
             host = host ?? new ucAddEditItemInspection();
             host.DataContext = viewModel;
             ((MainWindow)Application.Current.MainWindow).OpenContentScreen(host);
+        }
+
+        /// <summary>
+        /// Fills a tab's sub-category list, once, with one entry per sub-category of the given
+        /// category rows: the sub-category's name, its id in Tag (as the tabs read it).
+        /// </summary>
+        public static void FillSubCategories(ListBox list, IEnumerable<CategoryModel> categories)
+        {
+            if (list.Items.Count > 0 || categories == null) return;
+            foreach (var category in categories.GroupBy(x => x.SubCategoryId).Select(g => g.First()))
+            {
+                var name = new DAL.SubCategory().Get(new SubCategoryModel { Id = category.SubCategoryId }).FirstOrDefault()?.Name;
+                list.Items.Add(new ListBoxItem { Content = string.IsNullOrEmpty(name) ? category.CategoryName : name, Tag = category.SubCategoryId });
+            }
         }
 
         /// <summary>

@@ -65,6 +65,11 @@ namespace LiftingGear_Windows.UserControls
                 tabUltraThickReport.IsSelected = true;
             else
                 tabItemDetail.IsSelected = true;
+
+            // Each category tab edits the item of its own category, which OpenItem sets only for
+            // the list's category; the other category tabs are hidden.
+            foreach (var tab in new[] { tabTestVisualItem, tabMPIS, tabDyePen, tabVisual, tabEddyCurrent, tabUltraSonic, tabUltraReport, tabUltraThickReport })
+                tab.Visibility = tab.IsSelected ? Visibility.Visible : Visibility.Collapsed;
         }
 
         private void Vm_GotoChecklist(object sender, EventArgs e)

@@ -1,3 +1,4 @@
+using System.Linq;
 using System;
 using System.Globalization;
 using System.Threading;
@@ -32,6 +33,7 @@ namespace LiftingGear_Windows.UserControls.ItemInspection
             if (this.DataContext != null)     //set select subvistype when this UserControl  Loads
             {
                 var vm = (ItemDetailViewModel)DataContext;
+                ItemCategoryList.FillSubCategories(lbSubCategory, vm.SelectedCategories?.Where(x => x.CategoryId == (int)ItemCategoryType.TestAndVisual || x.CategoryName?.Trim() == "Load Test"));
 
                 // Setting IsSelected raises lbSubCategory_SelectionChanged, which writes the same
                 // id back and sets DisplayMode. The search stops at the first matching Tag. Ids of

@@ -1,3 +1,4 @@
+using System.Linq;
 using System;
 using System.Windows;
 using System.Windows.Controls;
@@ -22,6 +23,7 @@ namespace LiftingGear_Windows.UserControls.NDTSection
             if (this.DataContext != null)
             {
                 var VM = (ItemDetailViewModel)this.DataContext;
+                ItemCategoryList.FillSubCategories(lbSubCategory, VM.SelectedCategories?.Where(x => x.CategoryId == (int)ItemCategoryType.DyePenetrant));
 
                 // -- Set current checkbox
                 foreach (ListBoxItem item in lbSubCategory.Items)

@@ -1,3 +1,4 @@
+using System.Linq;
 using System;
 using System.Windows;
 using System.Windows.Controls;
@@ -35,6 +36,7 @@ namespace LiftingGear_Windows.UserControls.NDTSection
             if (this.DataContext != null)
             {
                 var VM = (ItemDetailViewModel)this.DataContext;
+                ItemCategoryList.FillSubCategories(lbSubCategory, VM.SelectedCategories);
 
                 // Selects the list entry whose Tag matches the item's stored subcategory, so the
                 // list reflects saved data when the control opens.

@@ -1,3 +1,4 @@
+using System.Linq;
 using LiftingGear_Windows.ViewModels.ItemInspection;
 using System;
 using System.Windows;
@@ -21,6 +22,7 @@ namespace LiftingGear_Windows.UserControls.NDTSection
             if(this.DataContext != null)
             {
                 ItemDetailViewModel itemVm = (ItemDetailViewModel)this.DataContext;
+                ItemCategoryList.FillSubCategories(lbSubCategory, itemVm.SelectedCategories?.Where(x => x.CategoryId == (int)ItemCategoryType.MagneticParticle));
                 // The foreach casts each entry to ListBoxItem, so the list must hold ListBoxItem
                 // entries whose Tag is a subcategory id.
                 foreach(ListBoxItem lbItem in lbSubCategory.Items)

@@ -1,3 +1,4 @@
+using System.Linq;
 using LiftingGear_Windows.ViewModels.ItemInspection;
 using System;
 using System.Windows;
@@ -48,6 +49,7 @@ namespace LiftingGear_Windows.UserControls.NDTSection
             if (this.DataContext != null)
             {
                 var vm = (ItemDetailViewModel)this.DataContext;
+                ItemCategoryList.FillSubCategories(lbSubCategory, vm.SelectedCategories?.Where(x => x.CategoryId == (int)ItemCategoryType.Visual));
 
                 // Every list entry must be a ListBoxItem with a numeric Tag. If no Tag matches the
                 // stored subcategory, nothing is selected. Selecting an item raises
