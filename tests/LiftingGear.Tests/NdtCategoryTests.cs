@@ -127,13 +127,25 @@ namespace LiftingGear.Tests
         }
 
         [Fact]
-        public void SerialAlreadyInTheCategoryIsRefusedButFreeInAnother()
+        public void TestAndVisualSerialInTheTestOrTheVisualRegisterIsRefused()
         {
-            Save(Form("MPI 7", 102));
-            var db = new InspectionItem();
+            new SubCategory().Clear();
+            new SubCategory().BulkInsertUpdate(new List<SubCategoryModel>
+            {
+                new SubCategoryModel { Id = 2, Name = "Test Item Register", CategoryId = 1 },
+                new SubCategoryModel { Id = 19, Name = "Visual Items Register", CategoryId = 1 }
+            });
+            Save(Form("TV 7", 19));
 
-            Assert.True(db.IsExists("mpi7", 102));
-            Assert.False(db.IsExists("mpi7", 103));
+            // SaveItem's check for a new test and visual item; the view model is not built (its
+            // popups are windows), the check reads none of its state.
+            var check = typeof(LiftingGear_Windows.ViewModels.ItemInspection.ItemDetailViewModel)
+                .GetMethod("SerialExistsInTestOrVisual", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
+            var vm = System.Runtime.CompilerServices.RuntimeHelpers.GetUninitializedObject(typeof(LiftingGear_Windows.ViewModels.ItemInspection.ItemDetailViewModel));
+            var db = new InspectionItem();
+            Assert.True((bool)check.Invoke(vm, new object[] { db, "tv7" }));
+            Assert.False((bool)check.Invoke(vm, new object[] { db, "TV 8" }));
+            Assert.False(db.IsExists("tv7", 2));
         }
 
         [Fact]

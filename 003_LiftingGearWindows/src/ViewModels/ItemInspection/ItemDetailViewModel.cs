@@ -674,7 +674,8 @@ namespace LiftingGear_Windows.ViewModels.ItemInspection
         /// <summary>
         /// Saves the item locally with its pictures and linked assets; Sync uploads it. An item
         /// type and a serial number are required, and a new item whose serial is already in its
-        /// sub-category is refused (InspectionItem.IsExists).
+        /// sub-category is refused (InspectionItem.IsExists), a new test and visual item also when
+        /// its serial is in the test or the visual items register.
         /// </summary>
         private void SaveItem(ItemInspectionDataModel target)
         {
@@ -691,7 +692,8 @@ namespace LiftingGear_Windows.ViewModels.ItemInspection
                                        ?? SelectedCategories?.FirstOrDefault()?.SubCategoryId ?? 0;
 
             InspectionItem db = new InspectionItem();
-            if (target.Id <= 0 && db.IsExists(target.SerialNo, target.SubCategoryId))
+            if (target.Id <= 0 && (db.IsExists(target.SerialNo, target.SubCategoryId)
+                || (CurrentCategory == (int)ItemCategoryType.TestAndVisual && SerialExistsInTestOrVisual(db, target.SerialNo))))
             {
                 new Views.frmMessageBox { Message = "An item with this serial number already exists.", BoxTitle = "Inspection Management System", SubmitText = "Ok", CancelText = "" }.ShowDialog();
                 return;
