@@ -56,7 +56,8 @@ namespace LiftingGear.Tests
         [InlineData(5, 105, "Probe", "Pencil probe 100 kHz")]
         [InlineData(1050, 150, "Calibration", "IIW V1 block")]
         [InlineData(1052, 152, "Material", "Carbon steel")]
-        public void CategoryFieldIsSavedWithTheItemAndShownInTheCategoryList(int categoryId, int subCategoryId, string field, string value)
+        [InlineData(1037, 137, "SusAreaId", 5)]
+        public void CategoryFieldIsSavedWithTheItemAndShownInTheCategoryList(int categoryId, int subCategoryId, string field, object value)
         {
             var form = Form("NDT-" + categoryId, subCategoryId);
             typeof(ItemInspectionDataModel).GetProperty(field).SetValue(form, value);
