@@ -28,6 +28,11 @@ namespace LiftingGear_Windows
         private UserControls.ucDashboard dashboard;
 
         /// <summary>
+        /// The menu entry whose screen is shown.
+        /// </summary>
+        private ListBoxItem shownFrom;
+
+        /// <summary>
         /// Screens covered by OpenContentScreen, the latest on top; NavigateBack returns to them.
         /// </summary>
         private Stack<UserControl> screens = new Stack<UserControl>();
@@ -89,14 +94,16 @@ namespace LiftingGear_Windows
 
         /// <summary>
         /// The dashboard reloads its charts. Other screens read their data when they are created,
-        /// so the current one is created again. An editor opened over a list (something on the
-        /// stack) is left alone, so an automatic sync does not throw away unsaved input.
+        /// so the menu entry that opened the current one makes it again, with the view model it
+        /// gave it. An editor opened over a list (something on the stack) is left alone, so an
+        /// automatic sync does not throw away unsaved input.
         /// </summary>
         private void Vm_OnDataChanged(object sender, EventArgs e)
         {
             dashboardVm?.RefreshCharts();
             if (ccContent.Content == null || ccContent.Content == dashboard || screens.Count > 0) return;
-            ccContent.Content = Activator.CreateInstance(ccContent.Content.GetType());
+            ccContent.Content = dashboard;
+            lbMenu.SelectedItem = shownFrom;
         }
 
         /// <summary>
@@ -109,6 +116,7 @@ namespace LiftingGear_Windows
             if (item == null) return;
             vm.OnMenuClick(item);
             lbMenu.SelectedItem = null;
+            object shown = ccContent.Content;
 
             if (item == miFetch)
                 vm.FetchCommand.Execute(null);
@@ -159,6 +167,7 @@ namespace LiftingGear_Windows
                 OpenContentScreen(new UserControls.ucItemInspections { DataContext = new ItemInspectionViewModel(new DAL.Category().Get(null).FindAll(x => x.CategoryName == "Rejected Items")) });
             else if (item == miUserGuide)
                 new OpenUserGuidePdf().OpenPdfForUserGuide();
+            if (ccContent.Content != shown) shownFrom = item;
         }
     }
 }
