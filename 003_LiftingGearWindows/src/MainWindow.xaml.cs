@@ -165,6 +165,8 @@ namespace LiftingGear_Windows
                 OpenContentScreen(new UserControls.ucItemInspections { DataContext = new ItemInspectionViewModel(new DAL.Category().Get(null).FindAll(x => x.CategoryName == "Quarantine Items")) });
             else if (item == miRejectedItems)
                 OpenContentScreen(new UserControls.ucItemInspections { DataContext = new ItemInspectionViewModel(new DAL.Category().Get(null).FindAll(x => x.CategoryName == "Rejected Items")) });
+            else if (item == miTimeSheet)
+                OpenContentScreen(new UserControls.ucTimeSheet());
             else if (item == miUserGuide)
                 new OpenUserGuidePdf().OpenPdfForUserGuide();
             if (ccContent.Content != shown) shownFrom = item;
