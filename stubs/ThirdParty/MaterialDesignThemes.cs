@@ -22,8 +22,13 @@ namespace MaterialDesignThemes.Wpf
         public PackIconKind Kind { get; set; }
     }
 
+    /// <summary>The time is typed in, held as Text.</summary>
     public class TimePicker : ComboBox
     {
+        public TimePicker()
+        {
+            IsEditable = true;
+        }
     }
 
     public class Chip : Button
