@@ -911,7 +911,7 @@ namespace LiftingGear_Windows.ViewModels
                 }.ShowDialog();
                 return;
             }
-            LoadData();
+            LoadData(Keyword);
         }
 
         private void ExecuteClearDateFilter(object obj)
