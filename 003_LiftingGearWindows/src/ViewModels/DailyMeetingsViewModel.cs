@@ -2457,9 +2457,7 @@ WHERE j.JobNo = @JobNo
                 return;
             }
 
-            // The keyword is not passed here, so applying the date filter drops any keyword
-            // filter, unlike clearing it.
-            LoadData("");
+            LoadData(Keyword);
         }
 
         private void ExecuteClearDateFilter(object obj)
