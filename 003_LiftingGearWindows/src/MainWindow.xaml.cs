@@ -135,6 +135,22 @@ namespace LiftingGear_Windows
                 OpenContentScreen(new UserControls.ucItemInspections { DataContext = new ItemInspectionViewModel(new DAL.Category().Get(null).FindAll(x => x.CategoryName == "Quarantine Items")) });
             else if (item == miRejectedItems)
                 OpenContentScreen(new UserControls.ucItemInspections { DataContext = new ItemInspectionViewModel(new DAL.Category().Get(null).FindAll(x => x.CategoryName == "Rejected Items")) });
+            else if (item == miContainerItems)
+                OpenContentScreen(new UserControls.ucContainerItems { DataContext = new ItemInspectionViewModel(new DAL.Category().Get(null).FindAll(x => x.CategoryId == 1051)) });
+            else if (item == miRopeAccess)
+                OpenContentScreen(new UserControls.ucRopeAccess { DataContext = new ItemInspectionViewModel(new DAL.Category().Get(null).FindAll(x => x.CategoryId == 1049)) });
+            else if (item == miCraneItems)
+                OpenContentScreen(new UserControls.CraneInspection.ucCraneItems { DataContext = new ItemInspectionViewModel(new DAL.Category().Get(null).FindAll(x => x.CategoryName != null && x.CategoryName.IndexOf("Crane", StringComparison.OrdinalIgnoreCase) >= 0)) });
+            else if (item == miWinchItems)
+                OpenContentScreen(new UserControls.WinchInspection.ucWinchItems { DataContext = new ItemInspectionViewModel(new DAL.Category().Get(null).FindAll(x => x.CategoryName != null && x.CategoryName.IndexOf("Winch", StringComparison.OrdinalIgnoreCase) >= 0)) });
+            else if (item == miDerrickItems)
+                OpenContentScreen(new UserControls.ucDerrickItems { DataContext = new ItemInspectionViewModel(new DAL.Category().Get(null).FindAll(x => x.CategoryName != null && x.CategoryName.IndexOf("Derrick", StringComparison.OrdinalIgnoreCase) >= 0)) });
+            else if (item == miHIMP)
+                OpenContentScreen(new UserControls.HIMP.ucHIMPLoadData { DataContext = new ItemInspectionViewModel(new DAL.Category().Get(null).FindAll(x => x.CategoryName != null && x.CategoryName.IndexOf("HIMP", StringComparison.OrdinalIgnoreCase) >= 0)) });
+            else if (item == miPRV)
+                OpenContentScreen(new UserControls.PRV_Inspection.ucPRVLoadData { DataContext = new ItemInspectionViewModel(new DAL.Category().Get(null).FindAll(x => x.CategoryName != null && x.CategoryName.IndexOf("PRV", StringComparison.OrdinalIgnoreCase) >= 0)) });
+            else if (item == miPressureGauge)
+                OpenContentScreen(new UserControls.PressureGuage.ucPressureGuageLoadData { DataContext = new ItemInspectionViewModel(new DAL.Category().Get(null).FindAll(x => x.CategoryName != null && x.CategoryName.IndexOf("Pressure Gauge", StringComparison.OrdinalIgnoreCase) >= 0)) });
             else if (item == miUserGuide)
                 new OpenUserGuidePdf().OpenPdfForUserGuide();
         }

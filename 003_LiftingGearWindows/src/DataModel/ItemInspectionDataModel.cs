@@ -5,6 +5,7 @@ using System;
 using System.Data.SQLite;
 using Zentanor.RennoVo.SQLiteManager;
 using System.Collections.Generic;
+using System.Linq;
 
 namespace LiftingGear_Windows.DataModel
 {
@@ -392,6 +393,49 @@ namespace LiftingGear_Windows.DataModel
             get { return _manufacturersListRopeAccess; }
             set { SetProperty(ref _manufacturersListRopeAccess, value); }
         }
+
+        private string _originalCondition;
+        /// <summary>The rope access row's condition before the grid edit.</summary>
+        public string OriginalCondition
+        {
+            get { return _originalCondition; }
+            set { SetProperty(ref _originalCondition, value); }
+        }
+
+        private int _nextExamDuration;
+        /// <summary>Months to the next examination, from the container form's period choice.</summary>
+        public int NextExamDuration
+        {
+            get { return _nextExamDuration; }
+            set { SetProperty(ref _nextExamDuration, value); }
+        }
+
+        private int _nextExamSelectedIndex = -1;
+        /// <summary>The period choice of the container form; -1 is none.</summary>
+        public int NextExamSelectedIndex
+        {
+            get { return _nextExamSelectedIndex; }
+            set { SetProperty(ref _nextExamSelectedIndex, value); }
+        }
+
+        private System.Collections.ObjectModel.ObservableCollection<AddInspFile> _jobFiles = new System.Collections.ObjectModel.ObservableCollection<AddInspFile>();
+        /// <summary>The files chosen for the HIMP item's slots (AdditionalalInspFiles).</summary>
+        public System.Collections.ObjectModel.ObservableCollection<AddInspFile> JobFiles
+        {
+            get { return _jobFiles; }
+            set
+            {
+                if (SetProperty(ref _jobFiles, value))
+                {
+                    RaisePropertyChanged(nameof(FileSlot1));
+                    RaisePropertyChanged(nameof(FileSlot2));
+                }
+            }
+        }
+
+        /// <summary>The latest file of each HIMP slot, or null.</summary>
+        public AddInspFile FileSlot1 => JobFiles?.LastOrDefault(f => f.Slot == "Slot1");
+        public AddInspFile FileSlot2 => JobFiles?.LastOrDefault(f => f.Slot == "Slot2");
 
         /// <summary>
         /// Reloads ManufacturersListRopeAccess with the manufacturers linked to the row's item type,

@@ -26,6 +26,11 @@ namespace LiftingGear_Windows.UserControls.CraneInspection
                     // Loaded can fire more than once for one instance, and each firing adds
                     // another subscription.
                     vm.GotoChecklist += Vm_GotoChecklist;
+                    // The lifting media rows of the item; they are written when the item is
+                    // saved.
+                    vm.DetailViewModel.LoadCraneMedias();
+                    vm.DetailViewModel.OnItemSaved -= DetailViewModel_OnItemSaved;
+                    vm.DetailViewModel.OnItemSaved += DetailViewModel_OnItemSaved;
                 }
             }
         }
@@ -40,6 +45,18 @@ namespace LiftingGear_Windows.UserControls.CraneInspection
             }
             // Switches tabs even when vm is null.
             tabChecklist.IsSelected = true;
+        }
+
+        private void DetailViewModel_OnItemSaved(object sender, EventArgs e)
+        {
+            vm.DetailViewModel.SaveCraneMedias(sender as DORVERIX.Entities.InspectionItemModel);
+        }
+
+        private void btnBack_Click(object sender, RoutedEventArgs e)
+        {
+            if (vm != null) vm.GotoChecklist -= Vm_GotoChecklist;
+            if (vm != null) vm.DetailViewModel.OnItemSaved -= DetailViewModel_OnItemSaved;
+            ((MainWindow)Application.Current.MainWindow).NavigateBack();
         }
     }
 }

@@ -53,5 +53,11 @@ namespace LiftingGear_Windows.UserControls.DerrickSurvey
         }
 
         #endregion
+
+        private void btnBack_Click(object sender, RoutedEventArgs e)
+        {
+            if (vm != null) vm.GotoChecklist -= Vm_GotoChecklist;
+            ((MainWindow)Application.Current.MainWindow).NavigateBack();
+        }
     }
 }

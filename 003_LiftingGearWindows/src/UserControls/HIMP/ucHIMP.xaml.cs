@@ -33,6 +33,8 @@ namespace LiftingGear_Windows.UserControls.HIMP
                 {
                     vm = DataContext as ItemInspectionViewModel;
                     vm.GotoChecklist += Vm_GotoChecklist;
+                    // The files already chosen for the item's slots.
+                    vm.DetailViewModel.LoadFileSlots();
                 }
             }
         }
@@ -47,6 +49,10 @@ namespace LiftingGear_Windows.UserControls.HIMP
             }
         }
 
-       
+        private void btnBack_Click(object sender, RoutedEventArgs e)
+        {
+            if (vm != null) vm.GotoChecklist -= Vm_GotoChecklist;
+            ((MainWindow)Application.Current.MainWindow).NavigateBack();
+        }
     }
 }

@@ -34,6 +34,11 @@ namespace LiftingGear_Windows.UserControls.ItemInspection
                 {
                     vm = (ItemInspectionViewModel)this.DataContext;
                     vm.GotoChecklist += Vm_GotoChecklist;
+                    // The equipment grid shows the item's stored rows; they are written when the
+                    // item is saved.
+                    vm.DetailViewModel.LoadContainerEquipment();
+                    vm.DetailViewModel.OnItemSaved -= DetailViewModel_OnItemSaved;
+                    vm.DetailViewModel.OnItemSaved += DetailViewModel_OnItemSaved;
                 }
             }
         }
@@ -47,6 +52,18 @@ namespace LiftingGear_Windows.UserControls.ItemInspection
                 vm.ChecklistViewModel = new InspectionChecklistViewModel(sender as DORVERIX.Entities.InspectionItemModel);
             }
             tabChecklist.IsSelected = true;
+        }
+
+        private void DetailViewModel_OnItemSaved(object sender, EventArgs e)
+        {
+            vm.DetailViewModel.SaveContainerEquipment(sender as DORVERIX.Entities.InspectionItemModel);
+        }
+
+        private void btnBack_Click(object sender, RoutedEventArgs e)
+        {
+            if (vm != null) vm.GotoChecklist -= Vm_GotoChecklist;
+            if (vm != null) vm.DetailViewModel.OnItemSaved -= DetailViewModel_OnItemSaved;
+            ((MainWindow)Application.Current.MainWindow).NavigateBack();
         }
     }
 }

@@ -47,5 +47,11 @@ namespace LiftingGear_Windows.UserControls.ItemInspection
             }
             tabChecklist.IsSelected = true;
         }
+
+        private void btnBack_Click(object sender, RoutedEventArgs e)
+        {
+            if (vm != null) vm.GotoChecklist -= Vm_GotoChecklist;
+            ((MainWindow)Application.Current.MainWindow).NavigateBack();
+        }
     }
 }

@@ -14,5 +14,10 @@ namespace LiftingGear_Windows.UserControls.PRV_Inspection
         {
             this.InitializeComponent();
         }
+
+        private void btnBack_Click(object sender, System.Windows.RoutedEventArgs e)
+        {
+            ((MainWindow)System.Windows.Application.Current.MainWindow).NavigateBack();
+        }
     }
 }

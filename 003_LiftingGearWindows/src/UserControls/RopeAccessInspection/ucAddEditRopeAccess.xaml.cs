@@ -20,5 +20,10 @@ namespace LiftingGear_Windows.UserControls.RopeAccessInspection
         {
 
         }
+
+        private void btnBack_Click(object sender, RoutedEventArgs e)
+        {
+            ((MainWindow)Application.Current.MainWindow).NavigateBack();
+        }
     }
 }

@@ -60,6 +60,12 @@ namespace LiftingGear_Windows.UserControls.WinchInspection
 
             tabChecklist.IsSelected = true;
         }
+
+        private void btnBack_Click(object sender, RoutedEventArgs e)
+        {
+            if (vm != null) vm.GotoChecklist -= Vm_GotoChecklist;
+            ((MainWindow)Application.Current.MainWindow).NavigateBack();
+        }
     }
 
 }

@@ -11,6 +11,9 @@ using RestSharp;
 using RestSharp.Authenticators;
 using System;
 using System.Collections.Generic;
+using LiftingGear_Windows.Models;
+using System.Windows.Input;
+using System.Collections.ObjectModel;
 using System.Linq;
 using System.Net.Http;
 using System.Net.Http.Headers;
@@ -419,5 +422,138 @@ namespace LiftingGear_Windows.ViewModels.ItemInspection
             unitDialogEddyCurrent.DataContext = viewModel;
             unitDialogEddyCurrent.ShowDialog();
         }
+    
+        #region Crane media, HIMP files
+
+        /// <summary>
+        /// The photo lists of the HIMP, PRV and pressure gauge forms remove a picture by its path,
+        /// as the crane photos do.
+        /// </summary>
+        public ICommand RemoveAnomalyPicCommand => RemoveCranePicCommand;
+
+        private ObservableCollection<DisplayItem> _craneMedias;
+        /// <summary>The crane form's lifting media rows: each media type heading with its media.</summary>
+        public ObservableCollection<DisplayItem> CraneMedias { get => _craneMedias; set => SetProperty(ref _craneMedias, value); }
+
+        /// <summary>
+        /// The media list of an item-type variant: item type 2 and 3 have their wire rope and hook
+        /// block lists, every other type the lifting media list.
+        /// </summary>
+        private List<MediaTypeModel> MediasOfItemType(int itemType)
+        {
+            switch (itemType)
+            {
+                case 2: return itemType2Medias;
+                case 3: return itemType3Medias;
+                default: return itemType1Medias;
+            }
+        }
+
+        /// <summary>
+        /// Builds the crane form's media rows for the current item, with the values already saved
+        /// for it.
+        /// </summary>
+        public void LoadCraneMedias()
+        {
+            if (CurrentItem == null) return;
+            var saved = new CraneLifingMediaDAL().GetByItemId(CurrentItem.ItemId, CurrentItem.Id).Where(x => x.IsDeleted != 1).ToList();
+            CraneMedias = DisplayItemHelper.BuildDisplayList(MediasOfItemType(CurrentItem.ItemType), CurrentItem.ItemId, CurrentItem.Id, saved);
+        }
+
+        /// <summary>
+        /// Saves the crane form's media rows under the saved item through GridSaveCommand; a media
+        /// already stored for the item is updated.
+        /// </summary>
+        public void SaveCraneMedias(InspectionItemModel item)
+        {
+            if (item == null || CraneMedias == null) return;
+            var saved = new CraneLifingMediaDAL().GetByItemId(item.ItemId, item.Id);
+            var rows = CraneMedias.Where(x => !x.IsMediaType).Select(x =>
+            {
+                var row = saved.FirstOrDefault(m => m.MediaType == x.MediaType && m.Media == x.Media) ?? new CraneLiftingMediaModel();
+                row.ItemMasterId = item.Id;
+                row.ItemId = item.ItemId;
+                row.MediaType = x.MediaType;
+                row.Media = x.Media;
+                row.Description = x.Description;
+                row.IDNumber = x.IDNumber;
+                row.MBL_SWL = x.MBL_SWL;
+                row.Manufacturer_DOM = x.Manufacturer_DOM;
+                row.ECDeclarationOfConformity = x.ECDeclarationOfConformity;
+                row.DateOfInstallation = x.DateOfInstallation;
+                return row;
+            }).ToList();
+            GridSaveCommand.Execute(rows);
+        }
+
+        private ICommand _uploadFileSlotCommand;
+        /// <summary>Chooses a file for a HIMP file slot ("Slot1" or "Slot2").</summary>
+        public ICommand UploadFileSlotCommand => _uploadFileSlotCommand ?? (_uploadFileSlotCommand = new RelayCommand(ExecuteUploadFileSlotCommand));
+
+        private void ExecuteUploadFileSlotCommand(object obj)
+        {
+            var dialog = new Microsoft.Win32.OpenFileDialog
+            {
+                Filter = "PDF or Excel (*.pdf;*.xls;*.xlsx)|*.pdf;*.xls;*.xlsx",
+                Title = "Select PDF or Excel File",
+                Multiselect = false
+            };
+            if (dialog.ShowDialog() != true)
+                return;
+            if (!SaveFileSlot(obj?.ToString(), dialog.FileName))
+                MessageBox.Show("File could not be saved locally.", "Error", MessageBoxButton.OK, MessageBoxImage.Error);
+        }
+
+        /// <summary>
+        /// The current HIMP item's files, kept under the job and the item's serial number.
+        /// </summary>
+        public void LoadFileSlots()
+        {
+            if (CurrentItem == null) return;
+            CurrentItem.JobFiles = new ObservableCollection<AddInspFile>(string.IsNullOrEmpty(CurrentItem.SerialNo)
+                ? new List<AddInspFile>()
+                : Zentanor.RennoVo.SQLiteManager.SQLite.GetAll<AddInspFile>("AdditionalalInspFiles", new { JobNo = FetchDataParam.jobNo, SectionName = CurrentItem.SerialNo }));
+        }
+
+        /// <summary>
+        /// Saves the file into the slot of the current HIMP item and uploads it, as the UTM report
+        /// files are; a file the server does not take stays pending. False when the item has no
+        /// serial number yet or the local save fails.
+        /// </summary>
+        public bool SaveFileSlot(string slot, string sourcePath)
+        {
+            if (CurrentItem == null || string.IsNullOrEmpty(CurrentItem.SerialNo) || string.IsNullOrEmpty(slot))
+                return false;
+            string ext = System.IO.Path.GetExtension(sourcePath).ToLower();
+            var model = new AddInspFile
+            {
+                AdditionalalInspId = 0,
+                JobNo = FetchDataParam.jobNo,
+                PdfAddInspFileBase64 = Convert.ToBase64String(System.IO.File.ReadAllBytes(sourcePath)),
+                FileName = System.IO.Path.GetFileName(sourcePath),
+                FileUrl = sourcePath,
+                ThumbnailPath = sourcePath,
+                FileExtension = ext,
+                FileOrder = slot == "Slot2" ? 2 : 1,
+                SectionName = CurrentItem.SerialNo,
+                Slot = slot,
+                UserId = GetLoginParameter.UserId,
+                FileType = ext == ".pdf" ? "PDF" : "Excel",
+                IsUpdated = 1
+            };
+            var dal = new JobInspectionFilesDAL();
+            if (dal.InsertUpdate(model) <= 0)
+                return false;
+            model.SyncId = model.Id.ToString();
+            if (dal.Sync(model) <= 0)
+            {
+                model.IsUpdated = 1;
+                dal.InsertUpdate(model);
+            }
+            LoadFileSlots();
+            return true;
+        }
+
+        #endregion
     }
 }

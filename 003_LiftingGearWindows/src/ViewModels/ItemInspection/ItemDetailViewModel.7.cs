@@ -385,6 +385,47 @@ namespace LiftingGear_Windows.ViewModels.ItemInspection
                 ));
         }
 
+        /// <summary>
+        /// The stored equipment rows of an item, by its local id or, for a fetched item, by its
+        /// server id; rows marked deleted are left out.
+        /// </summary>
+        private List<ContainerEquipmentModel> GetStoredContainerEquipment(int localItemId, int itemId)
+        {
+            return SQLiteManager.SQLite.GetAll<ContainerEquipmentModel>(string.Empty,
+                "SELECT * FROM ContainerEquipment WHERE IFNULL(IsDeleted,0) = 0 AND ((@localItemId > 0 AND LocalItemId = @localItemId) OR (@itemId > 0 AND ItemId = @itemId))",
+                new System.Data.SQLite.SQLiteParameter("@localItemId", localItemId),
+                new System.Data.SQLite.SQLiteParameter("@itemId", itemId));
+        }
+
+        /// <summary>
+        /// Fills the container's equipment grid with the current item's stored rows; a new item
+        /// starts with none.
+        /// </summary>
+        public void LoadContainerEquipment()
+        {
+            WSConItemsCollection = new ObservableCollection<ContainerEquipmentModel>(
+                CurrentItem == null ? new List<ContainerEquipmentModel>() : GetStoredContainerEquipment(CurrentItem.Id, CurrentItem.ItemId));
+        }
+
+        /// <summary>
+        /// Writes the grid's equipment rows under the saved container item and soft-deletes its
+        /// stored rows that were taken out of the grid; Sync uploads both.
+        /// </summary>
+        public void SaveContainerEquipment(InspectionItemModel item)
+        {
+            if (item == null || WSConItemsCollection == null) return;
+            var dal = new ContainerEquipDAL();
+            var stored = GetStoredContainerEquipment(item.Id, item.ItemId);
+            foreach (var row in WSConItemsCollection)
+            {
+                row.LocalItemId = item.Id;
+                row.ItemId = item.ItemId;
+                dal.InsertUpdate(row);
+            }
+            foreach (var removed in stored.Where(x => !WSConItemsCollection.Any(r => r.LocalContainerEquipmentId == x.LocalContainerEquipmentId)))
+                dal.Delete(removed.LocalContainerEquipmentId);
+        }
+
         #endregion
     }
 }

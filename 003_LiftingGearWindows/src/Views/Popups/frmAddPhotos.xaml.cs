@@ -54,6 +54,17 @@ namespace LiftingGear_Windows.Views.Popups
             this.Close();
         }
 
+        /// <summary>
+        /// The image chosen in the dialog, as a list (one entry, or none when nothing was chosen).
+        /// </summary>
+        public System.Collections.Generic.List<frmAddPhotos> GetSelectedImagesData()
+        {
+            var images = new System.Collections.Generic.List<frmAddPhotos>();
+            if (!string.IsNullOrEmpty(ImagePath))
+                images.Add(this);
+            return images;
+        }
+
         private void CancelBtn_Click(object sender, RoutedEventArgs e)
         {
             // DialogResult is never set here, so ShowDialog returns false to the caller.
