@@ -88,6 +88,13 @@ namespace LiftingGear_Windows.DAL
                     model.Id = SQLite.Insert(TABLE_NAME, model, true);
                     // Counts the insert only when a positive Id came back.
                     result = model.Id > 0 ? result + 1 : result;
+                    // A new row's SyncId was taken from its Id before the insert gave it one; it
+                    // becomes the new Id, so the server's answer finds this row alone.
+                    if (model.Id > 0 && model.SyncId == "0")
+                    {
+                        model.SyncId = model.Id.ToString();
+                        SQLite.Update(TABLE_NAME, model);
+                    }
                 }
             }
             catch (Exception ee)

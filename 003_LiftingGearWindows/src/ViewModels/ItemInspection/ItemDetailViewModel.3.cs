@@ -461,8 +461,8 @@ namespace LiftingGear_Windows.ViewModels.ItemInspection
         }
 
         /// <summary>
-        /// Saves the crane form's media rows under the saved item through GridSaveCommand; a media
-        /// already stored for the item is updated.
+        /// Saves the crane form's media rows under the saved item as the grid's save command does;
+        /// a media already stored for the item is updated.
         /// </summary>
         public void SaveCraneMedias(InspectionItemModel item)
         {
@@ -483,7 +483,7 @@ namespace LiftingGear_Windows.ViewModels.ItemInspection
                 row.DateOfInstallation = x.DateOfInstallation;
                 return row;
             }).ToList();
-            GridSaveCommand.Execute(rows);
+            ExecuteCraneMediaSaveCommand(rows);
         }
 
         private ICommand _uploadFileSlotCommand;
