@@ -25,8 +25,11 @@ namespace LiftingGear.Tests
     [Collection("server")]
     public class EquipmentCategoryTests
     {
+        private readonly ServerStandIn server;
+
         public EquipmentCategoryTests(ServerStandIn server)
         {
+            this.server = server;
             SQLiteHelper.Connect();
             CommonMethods.SaveAppSettings("", "", server.Url);
             Globals.BASE_URL = CommonMethods.GetAppSettings().ServerUrl;
@@ -147,7 +150,7 @@ namespace LiftingGear.Tests
 
             Assert.Equal(Path.GetFileName(file), form.FileSlot1.FileName);
             Assert.Null(form.FileSlot2);
-            Assert.True(form.FileSlot1.AdditionalalInspId > 0);
+            Assert.StartsWith(server.Url, form.FileSlot1.FileUrl);
             Assert.Empty(JobInspectionFilesDAL.GetUnsync<AddInspFile>("AdditionalalInspFiles"));
         }
     }

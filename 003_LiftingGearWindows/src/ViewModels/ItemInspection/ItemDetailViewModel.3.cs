@@ -544,7 +544,9 @@ namespace LiftingGear_Windows.ViewModels.ItemInspection
             var dal = new JobInspectionFilesDAL();
             if (dal.InsertUpdate(model) <= 0)
                 return false;
+            // The row keeps the SyncId the server's answer is matched by.
             model.SyncId = model.Id.ToString();
+            dal.InsertUpdate(model);
             if (dal.Sync(model) <= 0)
             {
                 model.IsUpdated = 1;
