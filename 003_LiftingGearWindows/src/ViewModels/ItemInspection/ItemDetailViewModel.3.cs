@@ -422,7 +422,7 @@ namespace LiftingGear_Windows.ViewModels.ItemInspection
             unitDialogEddyCurrent.DataContext = viewModel;
             unitDialogEddyCurrent.ShowDialog();
         }
-    
+
         #region Crane media, HIMP files
 
         /// <summary>
