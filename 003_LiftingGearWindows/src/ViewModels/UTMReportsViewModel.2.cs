@@ -412,8 +412,10 @@ namespace LiftingGear_Windows.ViewModels
 
                 try
                 {
-                    // The sync id is taken from the model's Id after the local insert.
+                    // The sync id is taken from the model's Id after the local insert, and stored,
+                    // since the server's answer finds the row by it.
                     model.SyncId = model.Id.ToString();
+                    new JobInspectionFilesDAL().InsertUpdate(model);
                     int syncResult = new JobInspectionFilesDAL().Sync(model);
 
                     // Check sync result
