@@ -31,6 +31,7 @@ namespace LiftingGear.Tests
             new InspectionItem().Clear();
             new UTIReadingsDAL().Clear();
             new SuspectedAreas().Clear();
+            new InspectionUnit().Clear();
             new SyncResult().SaveAll(new List<SyncResult>());
         }
 
@@ -164,6 +165,23 @@ namespace LiftingGear.Tests
             Assert.Equal(1, db.Sync(requests));
             Assert.True(Assert.Single(db.Get()).SusAreaId > 0);
             Assert.Empty(SQLite.GetUnsyncLocation<SuspectAreaModel>("SuspectArea"));
+        }
+
+        [Fact]
+        public void InspectionUnitAddedForTheEddyCurrentCategoryIsListedRefusedTwiceAndUploaded()
+        {
+            // As InspectionUnitViewModel saves and sends it from the unit dialogs of the tabs.
+            var db = new InspectionUnit();
+            var unit = new InspectionUnitModel { UnitSerialNumber = "EC-01", CategoryId = 5 };
+            Assert.Equal(1, db.InsertUpdate(unit));
+            Assert.True(db.CheckIfInspectionUnitExists("EC-01"));
+            Assert.Equal(1, db.Sync(new List<InspectionUnitModel> { unit }));
+
+            // The tab's unit list reads the category's units.
+            var listed = Assert.Single(db.Get(new InspectionUnitModel { CategoryId = 5 }));
+            Assert.Equal("EC-01", listed.UnitSerialNumber);
+            Assert.True(listed.InspectionUnitId > 0);
+            Assert.Empty(db.GetUnsync());
         }
     }
 }
