@@ -68,7 +68,12 @@ namespace LiftingGear.Tests
             var row = new ItemInspectionViewModel(Category(categoryId, subCategoryId)).ItemsCollection.Single();
             Assert.Equal("NDT-" + categoryId, row.SerialNo);
             Assert.Equal(value, typeof(ItemInspectionDataModel).GetProperty(field).GetValue(row));
-            Assert.Equal(value, typeof(InspectionItemModel).GetProperty(field).GetValue(SQLite.GetUnsync<InspectionItemModel>("ItemMaster").First(x => x.Id == form.Id)));
+            var pending = SQLite.GetUnsync<InspectionItemModel>("ItemMaster").First(x => x.Id == form.Id);
+            Assert.Equal(value, typeof(InspectionItemModel).GetProperty(field).GetValue(pending));
+            // The request InspectionItem.Sync uploads (its body shows message boxes, so it is not
+            // run here) carries the field.
+            var request = CommonMethods.CopyToList<InspectionItemRequestModel>(new List<InspectionItemModel> { pending }).Single();
+            Assert.Equal(value, typeof(InspectionItemRequestModel).GetProperty(field).GetValue(request));
         }
 
         [Fact]
