@@ -1,4 +1,6 @@
 using System.Collections.Generic;
+using System.Collections.ObjectModel;
+using System.Reflection;
 using ApiManager.Requests;
 using System.Linq;
 using DORVERIX.Entities;
@@ -8,6 +10,7 @@ using LiftingGear_Windows.DAL;
 using LiftingGear_Windows.DataModel;
 using LiftingGear_Windows.Models;
 using LiftingGear_Windows.ViewModels;
+using LiftingGear_Windows.ViewModels.ItemInspection;
 using Zentanor.RennoVo.SQLiteManager;
 using Xunit;
 
@@ -16,8 +19,8 @@ namespace LiftingGear.Tests
     /// <summary>
     /// Test and visual and NDT category lists through ItemInspectionViewModel. ItemDetailViewModel
     /// makes its popup windows when it is built and its save shows a message box, so a tab's save
-    /// goes through the calls SaveItem makes (CopyTo, InsertUpdate; for UT thickness the readings
-    /// through UTIReadingsDAL, as SaveUTIReadings writes them).
+    /// goes through the calls SaveItem makes (CopyTo, InsertUpdate), and its non-WPF steps
+    /// (SaveUTIReadings, SerialExistsInTestOrVisual) run on a view model left unbuilt.
     /// </summary>
     [Collection("server")]
     public class NdtCategoryTests
@@ -120,12 +123,22 @@ namespace LiftingGear.Tests
         public void UltrasonicThicknessReadingsAreSavedWithTheItemAndUploadedBySync()
         {
             var item = Save(Form("UT-1", 153));
-            var dal = new UTIReadingsDAL();
-            var reading = new UTIReadingsModel { LocalItemId = item.Id, ThicknessA = 10.2m, ThicknessB = 9.8m, MinAllowedThickness = 8.0m };
-            Assert.Equal(1, dal.InsertUpdate(reading));
+            // SaveItem's last step for a UT thickness item; the view model is not built (its
+            // popups are windows), the step reads only the grid rows and the UTI items.
+            var vm = (ItemDetailViewModel)System.Runtime.CompilerServices.RuntimeHelpers.GetUninitializedObject(typeof(ItemDetailViewModel));
+            vm.UTIItemsList = new ObservableCollection<UTIItemsModel> { new UTIItemsModel { LocalUTIItemId = 4, UTIItemId = 40, ItemName = "Pad eye" } };
+            vm.UTIReadingsCollection = new ObservableCollection<UTIReadingsModel>
+            {
+                new UTIReadingsModel { LocalUTIItemId = 4, ThicknessA = 10.2m, ThicknessB = 9.8m, MinAllowedThickness = 8.0m }
+            };
+            typeof(ItemDetailViewModel).GetMethod("SaveUTIReadings", BindingFlags.NonPublic | BindingFlags.Instance)
+                .Invoke(vm, new object[] { item.CopyTo<InspectionItemModel>() });
 
+            var dal = new UTIReadingsDAL();
             var saved = Assert.Single(dal.GetByLocalItemId(item.Id));
             Assert.Equal(9.8m, saved.MinGaugedThickness);
+            Assert.Equal(40, saved.UTIItemId);
+            Assert.False(vm.UTIReadingsCollection.Single().IsModified);
             Assert.Equal(1, dal.Count(true));
 
             Assert.Equal(1, dal.Sync(SQLite.GetUnsync<UTIReadingsModel>("UTIReadings")));
@@ -146,9 +159,8 @@ namespace LiftingGear.Tests
 
             // SaveItem's check for a new test and visual item; the view model is not built (its
             // popups are windows), the check reads none of its state.
-            var check = typeof(LiftingGear_Windows.ViewModels.ItemInspection.ItemDetailViewModel)
-                .GetMethod("SerialExistsInTestOrVisual", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
-            var vm = System.Runtime.CompilerServices.RuntimeHelpers.GetUninitializedObject(typeof(LiftingGear_Windows.ViewModels.ItemInspection.ItemDetailViewModel));
+            var check = typeof(ItemDetailViewModel).GetMethod("SerialExistsInTestOrVisual", BindingFlags.NonPublic | BindingFlags.Instance);
+            var vm = System.Runtime.CompilerServices.RuntimeHelpers.GetUninitializedObject(typeof(ItemDetailViewModel));
             var db = new InspectionItem();
             Assert.True((bool)check.Invoke(vm, new object[] { db, "tv7" }));
             Assert.False((bool)check.Invoke(vm, new object[] { db, "TV 8" }));
