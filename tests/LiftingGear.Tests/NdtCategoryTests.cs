@@ -35,6 +35,7 @@ namespace LiftingGear.Tests
             new UTIReadingsDAL().Clear();
             new SuspectedAreas().Clear();
             new InspectionUnit().Clear();
+            new InspectionItemPictures().Clear();
             new SyncResult().SaveAll(new List<SyncResult>());
         }
 
@@ -199,6 +200,22 @@ namespace LiftingGear.Tests
             Assert.Equal("EC-01", listed.UnitSerialNumber);
             Assert.True(listed.InspectionUnitId > 0);
             Assert.Empty(db.GetUnsync());
+        }
+
+        [Fact]
+        public void NewItemOpenedOnATabStartsWithoutTheOtherItemsPictures()
+        {
+            var other = Save(Form("MPI-PIC", 102));
+            new InspectionItemPictures().InsertUpdate(new InspectionItemPicturesModel { ItemMasterId = other.Id, PicturePath = "/tmp/mpi.png", IsUpdated = 1 });
+
+            // As OpenItem readies a new item; SaveItem writes every picture of the list that is
+            // new or changed under the saved item.
+            var added = new ItemInspectionDataModel { SubCategoryId = 102 };
+            added.GetPictures();
+            Assert.Empty(added.InspectionItemPictures);
+
+            other.GetPictures();
+            Assert.Equal("/tmp/mpi.png", Assert.Single(other.InspectionItemPictures).PicturePath);
         }
     }
 }

@@ -376,11 +376,12 @@ namespace LiftingGear_Windows.DataModel
         }
 
         /// <summary>
-        /// Reloads InspectionItemPictures with the item's local picture rows.
+        /// Reloads InspectionItemPictures with the item's local picture rows; a new item (Id 0)
+        /// has none (a filter of 0 would match every picture).
         /// </summary>
         public void GetPictures()
         {
-            InspectionItemPictures = new InspectionItemPictures().Get(new InspectionItemPicturesModel { ItemMasterId = Id });
+            InspectionItemPictures = Id > 0 ? new InspectionItemPictures().Get(new InspectionItemPicturesModel { ItemMasterId = Id }) : new List<InspectionItemPicturesModel>();
         }
 
         /// <summary>Copies the same-named properties into a new T (CommonMethods.CopyTo).</summary>
