@@ -165,6 +165,7 @@ namespace LiftingGear_Windows.ViewModels
             else if (CurrentCategory == (int)ItemCategoryType.UltraThickness) DetailViewModel.CurrentUltrThickItem = item;
             DetailViewModel.CurrentItem = item;
             if (CurrentCategory == (int)ItemCategoryType.UltraThickness) DetailViewModel.LoadUTIReadingsForCurrentItem();
+            DetailViewModel.GetCurrentCategory();
             DetailViewModel.LoadNDTAssetInventories();
             ChecklistViewModel = null;
         }

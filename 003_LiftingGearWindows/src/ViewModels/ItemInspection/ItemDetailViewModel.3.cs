@@ -29,9 +29,9 @@ namespace LiftingGear_Windows.ViewModels.ItemInspection
         /// Each case resets every slot first and then fills slot N from picture N-1. Without the
         /// reset, a slot past the end of a shorter list would keep the image from an earlier load.
         /// PostUse, RShackle and any unlisted value have no slots, so their slots are left
-        /// unchanged.
+        /// unchanged. The list runs it when it opens an item on its tab.
         /// </summary>
-        private void GetCurrentCategory()
+        public void GetCurrentCategory()
         {         
             switch (this.CurrentCategory)
             {
