@@ -1,3 +1,4 @@
+using DORVERIX.Entities;
 using LiftingGear_Windows.Classes;
 using LiftingGear_Windows.ViewModels;
 using LiftingGear_Windows.Views;
@@ -107,6 +108,22 @@ namespace LiftingGear_Windows
         }
 
         /// <summary>
+        /// An item list's view model, for the local categories that match.
+        /// </summary>
+        private static ItemInspectionViewModel ItemsOf(Predicate<CategoryModel> match)
+        {
+            return new ItemInspectionViewModel(new DAL.Category().Get(null).FindAll(match));
+        }
+
+        /// <summary>
+        /// The code names no category id for these lists: their categories are found by name.
+        /// </summary>
+        private static bool Named(CategoryModel category, string name)
+        {
+            return category.CategoryName != null && category.CategoryName.IndexOf(name, StringComparison.OrdinalIgnoreCase) >= 0;
+        }
+
+        /// <summary>
         /// The selection is cleared at once, so the same entry can be chosen again; the cleared
         /// selection raises this handler again with nothing selected.
         /// </summary>
@@ -160,49 +177,49 @@ namespace LiftingGear_Windows
             else if (item == miDailyMeetings)
                 OpenContentScreen(new UserControls.DailyMeetings.ucDailyMeetings());
             else if (item == miInspectionItems)
-                OpenContentScreen(new UserControls.ucItemInspections { DataContext = new ItemInspectionViewModel(new DAL.Category().Get(null)) });
+                OpenContentScreen(new UserControls.ucItemInspections { DataContext = ItemsOf(x => true) });
             else if (item == miQuarantineItems)
-                OpenContentScreen(new UserControls.ucItemInspections { DataContext = new ItemInspectionViewModel(new DAL.Category().Get(null).FindAll(x => x.CategoryName == "Quarantine Items")) });
+                OpenContentScreen(new UserControls.ucItemInspections { DataContext = ItemsOf(x => x.CategoryName == "Quarantine Items") });
             else if (item == miRejectedItems)
-                OpenContentScreen(new UserControls.ucItemInspections { DataContext = new ItemInspectionViewModel(new DAL.Category().Get(null).FindAll(x => x.CategoryName == "Rejected Items")) });
+                OpenContentScreen(new UserControls.ucItemInspections { DataContext = ItemsOf(x => x.CategoryName == "Rejected Items") });
             else if (item == miTestAndVisual)
-                OpenContentScreen(new UserControls.ucTestAndVisual { DataContext = new ItemInspectionViewModel(new DAL.Category().Get(null).FindAll(x => x.CategoryId == (int)ItemCategoryType.TestAndVisual || x.CategoryName.Trim() == "Load Test")) });
+                OpenContentScreen(new UserControls.ucTestAndVisual { DataContext = ItemsOf(x => x.CategoryId == (int)ItemCategoryType.TestAndVisual || x.CategoryName?.Trim() == "Load Test") });
             else if (item == miMPIItems)
-                OpenContentScreen(new UserControls.ucMPISItems { DataContext = new ItemInspectionViewModel(new DAL.Category().Get(null).FindAll(x => x.CategoryId == (int)ItemCategoryType.MagneticParticle)) });
+                OpenContentScreen(new UserControls.ucMPISItems { DataContext = ItemsOf(x => x.CategoryId == (int)ItemCategoryType.MagneticParticle) });
             else if (item == miDyePenItems)
-                OpenContentScreen(new UserControls.ucDyePenItems { DataContext = new ItemInspectionViewModel(new DAL.Category().Get(null).FindAll(x => x.CategoryId == (int)ItemCategoryType.DyePenetrant)) });
+                OpenContentScreen(new UserControls.ucDyePenItems { DataContext = ItemsOf(x => x.CategoryId == (int)ItemCategoryType.DyePenetrant) });
             else if (item == miVisualItems)
-                OpenContentScreen(new UserControls.ucVisualItems { DataContext = new ItemInspectionViewModel(new DAL.Category().Get(null).FindAll(x => x.CategoryId == (int)ItemCategoryType.Visual)) });
+                OpenContentScreen(new UserControls.ucVisualItems { DataContext = ItemsOf(x => x.CategoryId == (int)ItemCategoryType.Visual) });
             else if (item == miEddyCurrentItems)
-                OpenContentScreen(new UserControls.ucEddyCurrentItems { DataContext = new ItemInspectionViewModel(new DAL.Category().Get(null).FindAll(x => x.CategoryId == (int)ItemCategoryType.ElectromagneticConductivity)) });
+                OpenContentScreen(new UserControls.ucEddyCurrentItems { DataContext = ItemsOf(x => x.CategoryId == (int)ItemCategoryType.ElectromagneticConductivity) });
             else if (item == miUltraSonicItems)
-                OpenContentScreen(new UserControls.ucUltraSonicItems { DataContext = new ItemInspectionViewModel(new DAL.Category().Get(null).FindAll(x => x.CategoryId == (int)ItemCategoryType.UltraSonic)) });
+                OpenContentScreen(new UserControls.ucUltraSonicItems { DataContext = ItemsOf(x => x.CategoryId == (int)ItemCategoryType.UltraSonic) });
             else if (item == miUltrasonicExaminationReport)
-                OpenContentScreen(new UserControls.ucUltrasonicExaminationReport { DataContext = new ItemInspectionViewModel(new DAL.Category().Get(null).FindAll(x => x.CategoryId == (int)ItemCategoryType.UltraReport)) });
+                OpenContentScreen(new UserControls.ucUltrasonicExaminationReport { DataContext = ItemsOf(x => x.CategoryId == (int)ItemCategoryType.UltraReport) });
             else if (item == miUltraThicknessItems)
-                OpenContentScreen(new UserControls.ucUltraThicknessItems { DataContext = new ItemInspectionViewModel(new DAL.Category().Get(null).FindAll(x => x.CategoryId == (int)ItemCategoryType.UltraThickness)) });
+                OpenContentScreen(new UserControls.ucUltraThicknessItems { DataContext = ItemsOf(x => x.CategoryId == (int)ItemCategoryType.UltraThickness) });
             else if (item == miInspectionPlanned)
-                OpenContentScreen(new UserControls.ucInspectionPlanned { DataContext = new ItemInspectionViewModel(new DAL.Category().Get(null)) });
+                OpenContentScreen(new UserControls.ucInspectionPlanned { DataContext = ItemsOf(x => true) });
             else if (item == miAnomalyVisual)
-                OpenContentScreen(new UserControls.AnomalyInspection.ucAnomalyVisualInspectionsData { DataContext = new ItemInspectionViewModel(new DAL.Category().Get(null).FindAll(x => x.CategoryId == 1037)) });
+                OpenContentScreen(new UserControls.AnomalyInspection.ucAnomalyVisualInspectionsData { DataContext = ItemsOf(x => x.CategoryId == 1037) });
             else if (item == miTimeSheet)
                 OpenContentScreen(new UserControls.ucTimeSheet());
             else if (item == miContainerItems)
-                OpenContentScreen(new UserControls.ucContainerItems { DataContext = new ItemInspectionViewModel(new DAL.Category().Get(null).FindAll(x => x.CategoryId == 1051)) });
+                OpenContentScreen(new UserControls.ucContainerItems { DataContext = ItemsOf(x => x.CategoryId == 1051) });
             else if (item == miRopeAccess)
-                OpenContentScreen(new UserControls.ucRopeAccess { DataContext = new ItemInspectionViewModel(new DAL.Category().Get(null).FindAll(x => x.CategoryId == 1049)) });
+                OpenContentScreen(new UserControls.ucRopeAccess { DataContext = ItemsOf(x => x.CategoryId == 1049) });
             else if (item == miCraneItems)
-                OpenContentScreen(new UserControls.CraneInspection.ucCraneItems { DataContext = new ItemInspectionViewModel(new DAL.Category().Get(null).FindAll(x => x.CategoryName != null && x.CategoryName.IndexOf("Crane", StringComparison.OrdinalIgnoreCase) >= 0)) });
+                OpenContentScreen(new UserControls.CraneInspection.ucCraneItems { DataContext = ItemsOf(x => Named(x, "Crane")) });
             else if (item == miWinchItems)
-                OpenContentScreen(new UserControls.WinchInspection.ucWinchItems { DataContext = new ItemInspectionViewModel(new DAL.Category().Get(null).FindAll(x => x.CategoryName != null && x.CategoryName.IndexOf("Winch", StringComparison.OrdinalIgnoreCase) >= 0)) });
+                OpenContentScreen(new UserControls.WinchInspection.ucWinchItems { DataContext = ItemsOf(x => Named(x, "Winch")) });
             else if (item == miDerrickItems)
-                OpenContentScreen(new UserControls.ucDerrickItems { DataContext = new ItemInspectionViewModel(new DAL.Category().Get(null).FindAll(x => x.CategoryName != null && x.CategoryName.IndexOf("Derrick", StringComparison.OrdinalIgnoreCase) >= 0)) });
+                OpenContentScreen(new UserControls.ucDerrickItems { DataContext = ItemsOf(x => Named(x, "Derrick")) });
             else if (item == miHIMP)
-                OpenContentScreen(new UserControls.HIMP.ucHIMPLoadData { DataContext = new ItemInspectionViewModel(new DAL.Category().Get(null).FindAll(x => x.CategoryName != null && x.CategoryName.IndexOf("HIMP", StringComparison.OrdinalIgnoreCase) >= 0)) });
+                OpenContentScreen(new UserControls.HIMP.ucHIMPLoadData { DataContext = ItemsOf(x => Named(x, "HIMP")) });
             else if (item == miPRV)
-                OpenContentScreen(new UserControls.PRV_Inspection.ucPRVLoadData { DataContext = new ItemInspectionViewModel(new DAL.Category().Get(null).FindAll(x => x.CategoryName != null && x.CategoryName.IndexOf("PRV", StringComparison.OrdinalIgnoreCase) >= 0)) });
+                OpenContentScreen(new UserControls.PRV_Inspection.ucPRVLoadData { DataContext = ItemsOf(x => Named(x, "PRV")) });
             else if (item == miPressureGauge)
-                OpenContentScreen(new UserControls.PressureGuage.ucPressureGuageLoadData { DataContext = new ItemInspectionViewModel(new DAL.Category().Get(null).FindAll(x => x.CategoryName != null && x.CategoryName.IndexOf("Pressure Gauge", StringComparison.OrdinalIgnoreCase) >= 0)) });
+                OpenContentScreen(new UserControls.PressureGuage.ucPressureGuageLoadData { DataContext = ItemsOf(x => Named(x, "Pressure Gauge")) });
             else if (item == miUserGuide)
                 new OpenUserGuidePdf().OpenPdfForUserGuide();
             if (ccContent.Content != shown) shownFrom = item;
