@@ -1,11 +1,14 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Text;
 using iTextSharp.text;
 using iTextSharp.text.pdf;
+using DORVERIX.Entities;
 using LiftingGear_Windows.Classes;
+using LiftingGear_Windows.DAL;
 using LiftingGear_Windows.Models;
 using Xunit;
 using Zentanor.RennoVo.SQLiteManager;
@@ -23,8 +26,11 @@ namespace LiftingGear.Tests
         public void DraftPdfHoldsTheTitleTheJobsIdsAndTheWatermark()
         {
             SQLiteHelper.Connect();
-            SQLiteHelper.ExecuteQuery("DELETE FROM Job; DELETE FROM Clients; DELETE FROM Rigs;");
-            SQLiteHelper.ExecuteQuery("INSERT INTO Job (JobNo, JobNumber) VALUES (41, 'JOB-0041'); INSERT INTO Clients (ClientID, ClientName) VALUES (7, 'North Sea Drilling'); INSERT INTO Rigs (RigID, RigName) VALUES (3, 'Rig Alpha');");
+            // The job scope as a fetch stores it.
+            new Jobs().Clear(); new Clients().Clear(); new Rigs().Clear();
+            new Jobs().BulkInsertUpdate(new List<JobModel> { new JobModel { JobNo = 41, JobNumber = "JOB-0041" } });
+            new Clients().BulkInsertUpdate(new List<ClientModel> { new ClientModel { ClientID = 7, ClientName = "North Sea Drilling" } });
+            new Rigs().BulkInsertUpdate(new List<RigModel> { new RigModel { RigID = 3, RigName = "Rig Alpha" } });
             FetchDataParam.jobNo = 41; FetchDataParam.clientId = 7; FetchDataParam.rigId = 3;
 
             var pdf = typeof(UtgPipingDraftPdf);
