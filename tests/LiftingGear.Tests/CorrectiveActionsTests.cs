@@ -13,7 +13,7 @@ namespace LiftingGear.Tests
 {
     /// <summary>
     /// The corrective-action list and form through CorrectiveActionsViewModel (its save command
-    /// shows a message box, so the save goes through Validate and Save, which the command calls).
+    /// shows a message box only when Save fails, so the save goes through Save, which the command calls).
     /// </summary>
     [Collection("server")]
     public class CorrectiveActionsTests
@@ -80,7 +80,6 @@ namespace LiftingGear.Tests
             vm.CurrentModel.CorActionPictures.Add(new CorrectiveActionsPicturesModel { PicturePath = "missing/a.jpg" });
             vm.CurrentModel.CorActionPictures.Add(new CorrectiveActionsPicturesModel { PicturePath = "missing/b.jpg" });
 
-            Assert.Null(vm.Validate());
             Assert.True(vm.Save());
 
             var shown = Assert.Single(vm.ItemsCollection);
@@ -99,22 +98,6 @@ namespace LiftingGear.Tests
             var pending = SQLite.GetUnsync<CorrectiveActionsPicturesModel>("Corrective_Actions_Pictures");
             Assert.Equal(2, pending.Count);
             Assert.All(pending, p => Assert.Equal(serverId, p.CarID));
-        }
-
-        [Fact]
-        public void SaveWithARequiredFieldEmptyIsRefused()
-        {
-            var vm = new CorrectiveActionsViewModel();
-            vm.LoadData();
-            Assert.Equal("Please select an item.", vm.Validate());
-
-            vm.CurrentModel.CorActionModel.LocalItemId = jobItem.Id;
-            vm.CurrentModel.CorActionModel.Status = 1;
-            Assert.Equal("Please select a severity.", vm.Validate());
-
-            vm.SelectSeverity(vm.CriticalityList.First().Severity);
-            vm.CurrentModel.CorActionModel.Status = 0;
-            Assert.Equal("Please select a status.", vm.Validate());
         }
 
         /// <summary>

@@ -34,7 +34,10 @@ namespace LiftingGear.Tests
             Date = date, InspectorId = inspectorId, Shift = "Day Shift", FromTime = "08:00", ToTime = "17:00", JobId = 1
         };
 
-        /// <summary>As TimeSheetViewModel.ExecuteSaveCommand saves a sheet and links its ticked assets.</summary>
+        /// <summary>
+        /// The DAL calls TimeSheetViewModel.ExecuteSaveCommand makes to save a sheet and link its
+        /// ticked assets (the command itself shows a progress window).
+        /// </summary>
         private static TimeSheetModel SaveWithAssets(TimeSheetModel sheet, params int[] assetIds)
         {
             var links = new TimeSheetAssetInventoryDAL();
@@ -44,11 +47,13 @@ namespace LiftingGear.Tests
                 links.InsertUpdate(new TimeSheetAssetInventoryModel { AssetInventoryId = id, TimeSheetId = sheet.TimeSheetId, LocalTimeSheetId = sheet.LocalId });
             foreach (var link in existing.Where(l => !assetIds.Contains(l.AssetInventoryId)))
                 links.Delete(link.LocalTimeSheetAssetInventoryId);
-            SQLiteHelper.ExecuteQuery($"UPDATE TimeSheetAssetInventory SET IsUpdated = 1 WHERE LocalTimeSheetId = {sheet.LocalId} AND IsDeleted = 0");
             return sheet;
         }
 
-        /// <summary>As DataProcessor.SyncData sends them: the sheets first, then their asset links.</summary>
+        /// <summary>
+        /// The DAL calls DataProcessor.SyncData makes for time sheets, sheets first, then their
+        /// asset links (SyncData itself opens a progress window).
+        /// </summary>
         private static void Sync()
         {
             new TimeSheetDAL().Sync(SQLite.GetUnsync<TimeSheetModel>("TimeSheet"));

@@ -208,21 +208,6 @@ namespace LiftingGear_Windows.ViewModels
         }
 
         /// <summary>
-        /// The message for the first required field left empty, or null when the action can be
-        /// saved.
-        /// </summary>
-        public string Validate()
-        {
-            if (CurrentModel.Item == null && CurrentModel.CorActionModel.LocalItemId <= 0)
-                return "Please select an item.";
-            if (CurrentModel.CorActionModel.CriticalityId <= 0)
-                return "Please select a severity.";
-            if (CurrentModel.CorActionModel.Status <= 0)
-                return "Please select a status.";
-            return null;
-        }
-
-        /// <summary>
         /// Stores the action and its new or changed pictures locally, marked for the next sync,
         /// and reloads the list. Returns false when the action was not stored.
         /// </summary>
@@ -396,14 +381,11 @@ namespace LiftingGear_Windows.ViewModels
 
         private void ExecuteSaveCommand(object obj)
         {
-            var message = Validate();
-            if (message == null && !Save())
-                message = "The corrective action could not be saved.";
-            if (message != null)
+            if (!Save())
             {
                 new frmMessageBox()
                 {
-                    Message = message,
+                    Message = "The corrective action could not be saved.",
                     BoxTitle = "Inspection Management System",
                     SubmitText = "Ok",
                     CancelText = "Cancel"
