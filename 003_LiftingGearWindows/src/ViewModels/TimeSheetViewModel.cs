@@ -500,7 +500,7 @@ namespace LiftingGear_Windows.ViewModels
 
             var JobInfo = new DAL.FetchDataDetailsSession().GetDetail();
 
-            // Save reads the IsSelected ticks on JobAssetInventories, not SelectedAssetIds. A null
+            // Save reads the IsSelectedForGrid ticks on JobAssetInventories, not SelectedAssetIds. A null
             // inventory list means no links at all.
             var selectedAssetIds = JobAssetInventories?
                 .Where(x => x.IsSelectedForGrid)
