@@ -13,7 +13,7 @@ namespace LiftingGear.Tests
 {
     /// <summary>
     /// The corrective-action list and form through CorrectiveActionsViewModel (its save command
-    /// shows a message box only when Save fails, so the save goes through Save, which the command calls).
+    /// shows a message box when Save fails, so the save goes through Save, which the command calls).
     /// </summary>
     [Collection("server")]
     public class CorrectiveActionsTests

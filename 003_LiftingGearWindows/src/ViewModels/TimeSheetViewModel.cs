@@ -500,8 +500,8 @@ namespace LiftingGear_Windows.ViewModels
 
             var JobInfo = new DAL.FetchDataDetailsSession().GetDetail();
 
-            // Save reads the IsSelectedForGrid ticks on JobAssetInventories, not SelectedAssetIds. A null
-            // inventory list means no links at all.
+            // Save reads the IsSelectedForGrid ticks on JobAssetInventories, not SelectedAssetIds. A
+            // null inventory list means no links at all.
             var selectedAssetIds = JobAssetInventories?
                 .Where(x => x.IsSelectedForGrid)
                 .Select(x => x.AssetInventoryId)
