@@ -36,6 +36,8 @@ namespace LiftingGear.Tests
             new SuspectedAreas().Clear();
             new InspectionUnit().Clear();
             new InspectionItemPictures().Clear();
+            new ItemTestsDAL().Clear();
+            new TestPerformedDAL().Clear();
             new SyncResult().SaveAll(new List<SyncResult>());
         }
 
@@ -145,6 +147,36 @@ namespace LiftingGear.Tests
             Assert.Equal(1, dal.Sync(SQLite.GetUnsync<UTIReadingsModel>("UTIReadings")));
             Assert.True(Assert.Single(dal.GetByLocalItemId(item.Id)).UTIReadingId > 0);
             Assert.Equal(0, dal.Count(true));
+        }
+
+        [Fact]
+        public void TestsPerformedOnATestAndVisualItemAreSavedWithItShownAgainAndUploadedBySync()
+        {
+            var item = Save(Form("TV-TESTS", 2));
+            new TestPerformedDAL().BulkInsertUpdate(new List<TestsPerformedModel>
+            {
+                new TestsPerformedModel { TestId = 31, TestName = "Proof load", SubCategoryId = 2, CreatedBy = "u", ModifiedBy = "u" },
+                new TestsPerformedModel { TestId = 32, TestName = "Other register", SubCategoryId = 9, CreatedBy = "u", ModifiedBy = "u" }
+            });
+            // The tab's tests list and SaveItem's step for a test and visual item, on a view model
+            // left unbuilt (its popups are windows).
+            var vm = (ItemDetailViewModel)System.Runtime.CompilerServices.RuntimeHelpers.GetUninitializedObject(typeof(ItemDetailViewModel));
+            vm.LinkedTests = new ObservableCollection<TestsPerformedModel>();
+            vm.CurrentTestVisualItem = item;
+            typeof(ItemDetailViewModel).GetMethod("LoadTestsPerformed", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(vm, null);
+            vm.LinkedTests.Add(Assert.Single(vm.TestsPerformedList));
+            typeof(ItemDetailViewModel).GetMethod("SaveItemTests", BindingFlags.NonPublic | BindingFlags.Instance)
+                .Invoke(vm, new object[] { item.CopyTo<InspectionItemModel>() });
+
+            vm.LinkedTests.Clear();
+            vm.LoadLinkedTestsForCurrentItem();
+            Assert.Equal("Proof load", Assert.Single(vm.LinkedTests).TestName);
+            Assert.Empty(vm.TestsPerformedList);
+
+            var dal = new ItemTestsDAL();
+            Assert.Equal(1, dal.Sync(SQLite.GetUnsync<ItemTestsModel>("ItemTests")));
+            Assert.True(Assert.Single(dal.Get()).ItemTestId > 0);
+            Assert.Empty(SQLite.GetUnsync<ItemTestsModel>("ItemTests"));
         }
 
         [Fact]

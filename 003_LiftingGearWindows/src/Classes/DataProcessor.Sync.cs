@@ -145,6 +145,13 @@ namespace LiftingGear_Windows.Classes
 
                 RunSyncStep(SyncStep.InspectionResults, "Syncing Inspection Results", SQLite.GetUnsync<InspectionResultModel>("Inspection_Results"), DetailSyncBatchSize, batch => new DAL.InspectionResults().Sync(batch));
 
+                // The tests performed on an item go after the items, which hand them their server
+                // ItemId; deletes go by the test link's server id.
+                List<ItemTestsModel> itemTests = SQLite.GetUnsync<ItemTestsModel>("ItemTests");
+                RunSyncStep(SyncStep.InspectionResults, "Syncing Item Tests", GetRecordsForSync(itemTests), DetailSyncBatchSize, batch => new DAL.ItemTestsDAL().Sync(batch));
+                RunSyncStep(SyncStep.InspectionResults, "Deleting Item Tests", GetRecordsForDeleteSync(itemTests), DetailSyncBatchSize, batch =>
+                    new DAL.ItemTestsDAL().SyncDelete(batch.Select(x => new DeletedItem { Id = x.ItemTestId }).ToList()));
+
                 // Deletes go by server id; SyncDelete removes the local rows the server accepts.
                 RunSyncStep(SyncStep.DeletedInspectionItems, "Deleting Inspection Items", GetRecordsForDeleteSync(inspectionItems), InspectionItemsSyncBatchSize, batch =>
                     new DAL.InspectionItem().SyncDelete(batch.Select(x => new DeletedItem { Id = x.ItemId }).ToList()));

@@ -413,7 +413,7 @@ namespace LiftingGear_Windows.DAL
                         long localItemId = Convert.ToInt64(item.SyncId, CultureInfo.InvariantCulture);
 
                         // Pictures, results, lifting media, corrective actions, units, container
-                        // equipment and UTI readings rows hold the local id as ItemMasterId or
+                        // equipment, UTI readings and item tests rows hold the local id as ItemMasterId or
                         // LocalItemId; each is repointed to the server id here so later syncs of
                         // those children send the server's ItemId.
                         string query = $"Update Inspection_Item_Pictures Set ItemId = {entityId} where ItemMasterId = {localItemId};";
@@ -443,6 +443,8 @@ namespace LiftingGear_Windows.DAL
 
                         SQLiteHelper.ExecuteQuery("UPDATE UTIReadings SET ItemId = @itemId WHERE LocalItemId = @localItemId;",
                             new List<SQLiteParameter> { new SQLiteParameter("@itemId", entityId), new SQLiteParameter("@localItemId", localItemId) });
+                        SQLiteHelper.ExecuteQuery("UPDATE ItemTests SET ItemId = @itemId WHERE LocalItemId = @localItemId;",
+                            new List<SQLiteParameter> { new SQLiteParameter("@itemId", entityId), new SQLiteParameter("@localItemId", localItemId.ToString()) });
 
                     }
                 }

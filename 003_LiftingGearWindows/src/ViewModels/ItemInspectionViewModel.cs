@@ -165,6 +165,7 @@ namespace LiftingGear_Windows.ViewModels
             else if (CurrentCategory == (int)ItemCategoryType.UltraThickness) DetailViewModel.CurrentUltrThickItem = item;
             DetailViewModel.CurrentItem = item;
             if (CurrentCategory == (int)ItemCategoryType.UltraThickness) DetailViewModel.LoadUTIReadingsForCurrentItem();
+            if (CurrentCategory == (int)ItemCategoryType.TestAndVisual) DetailViewModel.LoadLinkedTestsForCurrentItem();
             DetailViewModel.GetCurrentCategory();
             DetailViewModel.LoadNDTAssetInventories();
             ChecklistViewModel = null;

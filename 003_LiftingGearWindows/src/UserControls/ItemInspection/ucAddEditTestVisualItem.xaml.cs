@@ -69,8 +69,20 @@ namespace LiftingGear_Windows.UserControls.ItemInspection
                         break;
                     }
                 }
+                vm.FilterTestsPerformedForCurrentSubCategory();
             }
 
+        }
+
+        private void cboTests_SelectionChanged(object sender, SelectionChangedEventArgs e)
+        {
+            // A test chosen from the sub-category's tests is linked to the item and leaves the
+            // list; the item's save stores the links.
+            var test = cboTests.SelectedItem as DORVERIX.Entities.TestsPerformedModel;
+            if (test == null || DataContext == null) return;
+            var vm = (ItemDetailViewModel)DataContext;
+            vm.LinkedTests.Add(test);
+            vm.FilterTestsPerformedForCurrentSubCategory();
         }
 
         private void Image_MouseDown(object sender, MouseButtonEventArgs e)

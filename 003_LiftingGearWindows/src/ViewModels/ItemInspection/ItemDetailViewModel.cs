@@ -725,6 +725,7 @@ namespace LiftingGear_Windows.ViewModels.ItemInspection
                 .Select(a => new InspectionItemsUnitsModel { AssetInventoryId = a.AssetInventoryId }).ToList();
             db.SaveInspectionItemsUnits(item.Id, item.ItemId, links);
             if (CurrentCategory == (int)ItemCategoryType.UltraThickness) SaveUTIReadings(item);
+            if (CurrentCategory == (int)ItemCategoryType.TestAndVisual) SaveItemTests(item);
 
             OnItemSaved?.Invoke(item, null);
 
