@@ -199,7 +199,7 @@ namespace LiftingGear_Windows
             else if (item == miUltraThicknessItems)
                 OpenContentScreen(new UserControls.ucUltraThicknessItems { DataContext = ItemsOf(x => x.CategoryId == (int)ItemCategoryType.UltraThickness) });
             else if (item == miInspectionPlanned)
-                OpenContentScreen(new UserControls.ucInspectionPlanned { DataContext = ItemsOf(x => true) });
+                OpenContentScreen(new UserControls.ucInspectionPlanned { DataContext = ItemsOf(x => Named(x, "Planned")) });
             else if (item == miAnomalyVisual)
                 OpenContentScreen(new UserControls.AnomalyInspection.ucAnomalyVisualInspectionsData { DataContext = ItemsOf(x => x.CategoryId == 1037) });
             else if (item == miTimeSheet)
