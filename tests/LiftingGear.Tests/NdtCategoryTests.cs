@@ -209,10 +209,8 @@ namespace LiftingGear.Tests
             Assert.True(db.CheckIfSuspectAreasExists("Pad eye weld"));
             Assert.Equal("Pad eye weld", Assert.Single(db.Get()).SusAreaName);
 
-            // As DataProcessor.SyncUnsyncedSusAreas sends it.
-            var pending = SQLite.GetUnsyncLocation<SuspectAreaModel>("SuspectArea");
-            var requests = pending.Select(x => new SuspectAreaRequestModel { SusAreaName = x.SusAreaName, SyncId = x.Id.ToString(), CreatedOn = x.CreatedOn, ModifiedOn = x.ModifiedOn }).ToList();
-            Assert.Equal(1, db.Sync(requests));
+            // SyncData's suspect-area step, on a processor left unbuilt (its progress bar is a window).
+            ((DataProcessor)System.Runtime.CompilerServices.RuntimeHelpers.GetUninitializedObject(typeof(DataProcessor))).SyncUnsyncedSusAreas();
             Assert.True(Assert.Single(db.Get()).SusAreaId > 0);
             Assert.Empty(SQLite.GetUnsyncLocation<SuspectAreaModel>("SuspectArea"));
         }
