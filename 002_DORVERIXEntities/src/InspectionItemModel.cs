@@ -67,6 +67,7 @@ namespace DORVERIX.Entities
         private string _material;
         private string _testProcedureNumber;
         private string _observation;
+        private string _condition;
         private string _createdBy;
         private string _modifiedBy;
         private DateTime _createdOn;
@@ -369,6 +370,11 @@ namespace DORVERIX.Entities
         {
             get { return _observation; }
             set { SetProperty(ref _observation, value); }
+        }
+        public string Condition
+        {
+            get { return _condition; }
+            set { SetProperty(ref _condition, value); }
         }
         [JsonProperty("CreatedById")]
         public string CreatedBy

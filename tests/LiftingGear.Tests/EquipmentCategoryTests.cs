@@ -127,6 +127,18 @@ namespace LiftingGear.Tests
         }
 
         [Fact]
+        public void RopeAccessConditionIsSavedWithTheItemShownInItsListAndUploaded()
+        {
+            Save(new ItemInspectionDataModel { SerialNo = "RA-1", ItemType = 1, SubCategoryId = 78, Condition = "Fail" });
+
+            var ropeAccess = new CategoryModel { CategoryId = 1049, CategoryName = "Rope Access Inspection", SubCategoryId = 78 };
+            Assert.Equal("Fail", Assert.Single(new ItemInspectionViewModel(new List<CategoryModel> { ropeAccess }).ItemsCollection).Condition);
+            // The request InspectionItem.Sync uploads (its body shows message boxes) carries it.
+            var pending = SQLite.GetUnsync<InspectionItemModel>("ItemMaster");
+            Assert.Equal("Fail", CommonMethods.CopyToList<ApiManager.Requests.InspectionItemRequestModel>(pending).Single().Condition);
+        }
+
+        [Fact]
         public void PrvListShowsItsItemsWithTheirCalibrationDueDate()
         {
             var prv = new CategoryModel { CategoryId = 2101, CategoryName = "PRV Inspection", SubCategoryId = 91 };

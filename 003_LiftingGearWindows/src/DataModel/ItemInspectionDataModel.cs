@@ -88,13 +88,6 @@ namespace LiftingGear_Windows.DataModel
             set { SetProperty(ref _categoryId, value); }
         }
 
-        private string _condition;
-        public string Condition
-        {
-            get { return _condition; }
-            set { SetProperty(ref _condition, value); }
-        }
-
         private int _inspectorId;
         public int InspectorId
         {

@@ -520,6 +520,7 @@ CREATE TABLE IF NOT EXISTS ItemMaster (
     Material TEXT,
     TestProcedureNumber TEXT,
     Observation TEXT,
+    Condition TEXT,
     CreatedBy TEXT,
     ModifiedBy TEXT,
     CreatedOn TEXT,
