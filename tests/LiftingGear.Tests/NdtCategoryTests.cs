@@ -36,6 +36,8 @@ namespace LiftingGear.Tests
             new SuspectedAreas().Clear();
             new InspectionUnit().Clear();
             new InspectionItemPictures().Clear();
+            new ItemTestsDAL().Clear();
+            new TestPerformedDAL().Clear();
             new SyncResult().SaveAll(new List<SyncResult>());
         }
 
@@ -148,6 +150,36 @@ namespace LiftingGear.Tests
         }
 
         [Fact]
+        public void TestsPerformedOnATestAndVisualItemAreSavedWithItShownAgainAndUploadedBySync()
+        {
+            var item = Save(Form("TV-TESTS", 2));
+            new TestPerformedDAL().BulkInsertUpdate(new List<TestsPerformedModel>
+            {
+                new TestsPerformedModel { TestId = 31, TestName = "Proof load", SubCategoryId = 2, CreatedBy = "u", ModifiedBy = "u" },
+                new TestsPerformedModel { TestId = 32, TestName = "Other register", SubCategoryId = 9, CreatedBy = "u", ModifiedBy = "u" }
+            });
+            // The tab's tests list and SaveItem's step for a test and visual item, on a view model
+            // left unbuilt (its popups are windows).
+            var vm = (ItemDetailViewModel)System.Runtime.CompilerServices.RuntimeHelpers.GetUninitializedObject(typeof(ItemDetailViewModel));
+            vm.LinkedTests = new ObservableCollection<TestsPerformedModel>();
+            vm.CurrentTestVisualItem = item;
+            typeof(ItemDetailViewModel).GetMethod("LoadTestsPerformed", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(vm, null);
+            vm.LinkedTests.Add(Assert.Single(vm.TestsPerformedList));
+            typeof(ItemDetailViewModel).GetMethod("SaveItemTests", BindingFlags.NonPublic | BindingFlags.Instance)
+                .Invoke(vm, new object[] { item.CopyTo<InspectionItemModel>() });
+
+            vm.LinkedTests.Clear();
+            vm.LoadLinkedTestsForCurrentItem();
+            Assert.Equal("Proof load", Assert.Single(vm.LinkedTests).TestName);
+            Assert.Empty(vm.TestsPerformedList);
+
+            var dal = new ItemTestsDAL();
+            Assert.Equal(1, dal.Sync(SQLite.GetUnsync<ItemTestsModel>("ItemTests")));
+            Assert.True(Assert.Single(dal.Get()).ItemTestId > 0);
+            Assert.Empty(SQLite.GetUnsync<ItemTestsModel>("ItemTests"));
+        }
+
+        [Fact]
         public void TestAndVisualSerialInTheTestOrTheVisualRegisterIsRefused()
         {
             new SubCategory().Clear();
@@ -177,10 +209,8 @@ namespace LiftingGear.Tests
             Assert.True(db.CheckIfSuspectAreasExists("Pad eye weld"));
             Assert.Equal("Pad eye weld", Assert.Single(db.Get()).SusAreaName);
 
-            // As DataProcessor.SyncUnsyncedSusAreas sends it.
-            var pending = SQLite.GetUnsyncLocation<SuspectAreaModel>("SuspectArea");
-            var requests = pending.Select(x => new SuspectAreaRequestModel { SusAreaName = x.SusAreaName, SyncId = x.Id.ToString(), CreatedOn = x.CreatedOn, ModifiedOn = x.ModifiedOn }).ToList();
-            Assert.Equal(1, db.Sync(requests));
+            // SyncData's suspect-area step, on a processor left unbuilt (its progress bar is a window).
+            ((DataProcessor)System.Runtime.CompilerServices.RuntimeHelpers.GetUninitializedObject(typeof(DataProcessor))).SyncUnsyncedSusAreas();
             Assert.True(Assert.Single(db.Get()).SusAreaId > 0);
             Assert.Empty(SQLite.GetUnsyncLocation<SuspectAreaModel>("SuspectArea"));
         }
