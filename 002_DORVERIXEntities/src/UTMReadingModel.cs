@@ -729,43 +729,26 @@ namespace DORVERIX.Entities
             get { return new decimal?[] { Thickness1, Thickness2, Thickness3, Thickness4, Thickness5, Thickness6, Thickness7, Thickness8, Thickness9, Thickness10, Thickness11, Thickness12, Thickness13, Thickness14, Thickness15, Thickness16, Thickness17, Thickness18, Thickness19, Thickness20, Thickness21, Thickness22, Thickness23, Thickness24, Thickness25, Thickness26, Thickness27, Thickness28, Thickness29, Thickness30, Thickness31, Thickness32, Thickness33, Thickness34, Thickness35, Thickness36, Thickness37, Thickness38, Thickness39, Thickness40 }; }
         }
 
-        private PanelModel Panel
-        {
-            get { return PanelsList?.FirstOrDefault(p => p.PanelId == PanelId && PanelId > 0); }
-        }
-
         /// <summary>
-        /// Average of the readings above 0, the limit (as built less the corrosion allowance, or
-        /// the panel's reassessment thickness without an allowance) and the wastage against the as
-        /// built thickness.
+        /// Average of the readings above 0; a stored reading that was left blank is read back as
+        /// 0 and is not counted.
         /// </summary>
-        private static void Calculate(IEnumerable<decimal?> readings, decimal? asBuilt, decimal? reassessment, decimal? allowance,
-            out decimal? average, out decimal? limit, out decimal? wastage)
+        private static decimal? Average(IEnumerable<decimal?> readings)
         {
             var taken = readings.Where(r => r.HasValue && r.Value > 0).Select(r => r.Value).ToList();
-            average = taken.Any() ? Math.Round(taken.Average(), 2) : (decimal?)null;
-            limit = asBuilt > 0 && allowance > 0 ? Math.Round(asBuilt.Value * (100 - allowance.Value) / 100, 2) : reassessment;
-            wastage = asBuilt > 0 && average.HasValue ? Math.Round((asBuilt.Value - average.Value) * 100 / asBuilt.Value, 2) : (decimal?)null;
+            return taken.Any() ? Math.Round(taken.Average(), 2) : (decimal?)null;
         }
 
         public void CalculateFields()
         {
-            Calculate(HasFlange ? Readings.Take(20) : Readings, Panel?.AsBuiltThickness, Panel?.ReassessmentThickness, CorrosionAllowancePercent,
-                out decimal? average, out decimal? limit, out decimal? wastage);
-            AverageThickness = average;
-            LimitThickness = limit;
-            AverageWastagePercent = wastage;
+            AverageThickness = Average(HasFlange ? Readings.Take(20) : Readings);
         }
 
         public void CalculateFlangeFields()
         {
             if (!HasFlange)
                 return;
-            Calculate(Readings.Skip(20), Panel?.AsBuiltThickness_F, Panel?.ReassessmentThickness_F, CorrosionAllowancePercent_F,
-                out decimal? average, out decimal? limit, out decimal? wastage);
-            AverageThickness_F = average;
-            LimitThickness_F = limit;
-            AverageWastagePercent_F = wastage;
+            AverageThickness_F = Average(Readings.Skip(20));
         }
 
         public void CalculateGroupAverages(List<UTMReadingModel> all)

@@ -59,7 +59,7 @@ namespace LiftingGear.Tests
 
         private PanelModel SavedPanel(string name)
         {
-            var panel = new PanelModel { PanelName = name, PanelId = new PanelDAL().GetMaxPanelID() + 1, StructureId = _structure.StructureId, AsBuiltThickness = 10m };
+            var panel = new PanelModel { PanelName = name, PanelId = new PanelDAL().GetMaxPanelID() + 1, StructureId = _structure.StructureId };
             new PanelDAL().InsertUpdate(panel);
             return panel;
         }
@@ -90,7 +90,6 @@ namespace LiftingGear.Tests
             Assert.Equal(panel.PanelId, reading.PanelId);
             Assert.Equal(9.5m, reading.Thickness1);
             Assert.Equal(9m, reading.AverageThickness);
-            Assert.Equal(10m, reading.AverageWastagePercent);
         }
 
         [Fact]

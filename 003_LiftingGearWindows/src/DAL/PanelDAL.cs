@@ -126,8 +126,8 @@ namespace LiftingGear_Windows.DAL
         }
 
         /// <summary>
-        /// Panels carry no job column: the local database holds the fetched job's panels, so this
-        /// gives every panel.
+        /// Panels carry no job column, so this gives every panel. Its one caller (the report list's
+        /// LoadData) puts them only into AttachedPanels, which no screen of this version shows.
         /// </summary>
         public List<PanelModel> GetByJob(int jobNo)
         {

@@ -31,7 +31,9 @@ namespace LiftingGear_Windows.DAL
     }
 
     /// <summary>
-    /// Report property rows. The local database has no table for them, so no report has any.
+    /// Report property rows (pipe columns of another version's report). The local database has no
+    /// table for them, so no report has any; what LoadData builds from them (AcceptableValues,
+    /// the pipe fields, AddensionalProperties) no screen or save of this version reads.
     /// </summary>
     public class UTMReportPropertiesDAL
     {
@@ -42,8 +44,9 @@ namespace LiftingGear_Windows.DAL
     }
 
     /// <summary>
-    /// Panels stored per report. The local database has no table for them, so no report has any
-    /// and the report row offers the job's panels.
+    /// Panels stored per report. The local database has no table for them (PanelDAL's Panels
+    /// have no report column; a report's panels are its readings' PanelId), so no report has any.
+    /// They fill only AttachedPanels, which no screen or save of this version reads.
     /// </summary>
     public class UTMPanels
     {
@@ -54,8 +57,9 @@ namespace LiftingGear_Windows.DAL
     }
 
     /// <summary>
-    /// Files stored per report. The local database has no table for them, so no report has any;
-    /// the report's job files come from JobInspectionFilesDAL.
+    /// Files stored per report. The local database has no table for them, so no report has any.
+    /// They fill only AdditionalJobFilesDataModel, which nothing reads; the form's file slots are
+    /// the job files of JobInspectionFilesDAL (UTMFilesDAL's table is written by nothing).
     /// </summary>
     public class UTMQueryRevisionFilesDAL
     {
