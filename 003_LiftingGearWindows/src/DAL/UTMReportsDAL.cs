@@ -384,6 +384,7 @@ namespace LiftingGear_Windows.DAL
                         if (model != null)
                         {
                             model.ReportId = Convert.ToInt32(item.EntityId);
+                            model.IsNew = false;
                         }
 
                         SyncResult sr = new SyncResult();
@@ -393,6 +394,9 @@ namespace LiftingGear_Windows.DAL
                         results2 = results2.Where(x => x.SyncId != item.SyncId && x.EntityName == item.EntityName).ToList();
                         sr.SaveAll(results2);
                         SQLiteManager.SQLite.UpdateSyncResult(TABLE_NAME, "ReportId", item.EntityId, item.SyncId);
+                        // The server has the report now, so a later upload updates it instead of adding
+                        // another (Sync sends a new report with ReportId 0).
+                        ExecuteParameterizedQuery("UPDATE UTMReports SET IsNew = 0 WHERE LocalUTMReportId = @LocalUTMReportId", new SQLiteParameter("@LocalUTMReportId", item.SyncId));
                         var query = "UPDATE UTMReadings SET ReportId = @ReportId WHERE LocalReportId = @LocalReportId";
                         ExecuteParameterizedQuery(query,
                             new SQLiteParameter("@ReportId", item.EntityId),
