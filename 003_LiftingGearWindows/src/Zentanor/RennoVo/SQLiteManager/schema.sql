@@ -1427,4 +1427,5 @@ SELECT
     r.AverageWastagePercent, r.CorrosionAllowancePercent, r.LimitThickness_F, r.AverageThickness_F,
     r.AverageWastagePercent_F, r.CorrosionAllowancePercent_F, r.Status, r.IsNew
 FROM Panels p
-INNER JOIN UTMReadings r ON r.PanelId = p.PanelId;
+INNER JOIN UTMReadings r ON r.PanelId = p.PanelId
+WHERE IFNULL(r.IsDeleted, 0) = 0;
