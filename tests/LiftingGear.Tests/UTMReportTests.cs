@@ -78,7 +78,9 @@ namespace LiftingGear.Tests
             var vm = NewViewModel();
             var panel = SavedPanel("P1");
             vm.PanelsList = new ObservableCollection<PanelModel> { panel };
-            vm.AddReadingRow(Row(panel, "9.5", "8.5"));
+            vm.AddReadingRow(Row(panel, "9.5", "7.5"));
+            vm.ItemsCollections[0].ReadingModel.Thickness2Text = "8.5";
+            Assert.Equal(9m, vm.ItemsCollections[0].ReadingModel.AverageThickness);
 
             Assert.Null(vm.SaveReport());
 

@@ -1251,6 +1251,12 @@ namespace LiftingGear_Windows.ViewModels
             row.ReadingModel.PanelsList = PanelsList;
             row.ReadingModel.PanelId = row.SelectedPanel?.PanelId;
             row.ReadingModel.PanelGroupId = row.SelectedPanelGroup?.PanelGroupId;
+            // As for the rows of a loaded report, a typed reading works the averages out again.
+            row.ReadingModel.PropertyChanged += (s, e) =>
+            {
+                if (e.PropertyName.StartsWith("Thickness"))
+                    RecalculateReadings();
+            };
             ItemsCollections.Add(row);
             RecalculateReadings();
         }
