@@ -127,14 +127,14 @@ namespace LiftingGear_Windows.Classes
                 RunSyncStep(SyncStep.UTMInspection, "Deleting UTM Inspection Items", GetRecordsForDeleteSync(utmInspections), DetailSyncBatchSize, batch =>
                     new DAL.UTMInspectionDAL().SyncDelete(batch.Select(x => new DeletedItem { Id = x.UTMInspectId }).ToList()));
                 // UTM reports go before their readings: a report's upload gives its readings the
-                // server's ReportId. Only rows the server has are deleted there, as the UTM form
-                // does.
+                // server's ReportId, and, as in the UTM form, readings go only under a report the
+                // server has, and only rows the server has are deleted there.
                 List<UTMReportModel> utmReports = SQLite.GetUnsync<UTMReportModel>("UTMReports");
                 RunSyncStep(SyncStep.UTMInspection, "Syncing UTM Reports", GetRecordsForSync(utmReports), DetailSyncBatchSize, batch => new DAL.UTMReportsDAL().Sync(batch));
                 RunSyncStep(SyncStep.UTMInspection, "Deleting UTM Reports", GetRecordsForDeleteSync(utmReports).Where(x => x.ReportId > 0).ToList(), DetailSyncBatchSize, batch =>
                     new DAL.UTMReportsDAL().SyncDelete(batch.Select(x => new DeletedItem { Id = x.ReportId }).ToList()));
                 List<UTMReadingModel> utmReadings = SQLite.GetUnsync<UTMReadingModel>("UTMReadings");
-                RunSyncStep(SyncStep.UTMInspection, "Syncing UTM Readings", GetRecordsForSync(utmReadings), DetailSyncBatchSize, batch => new DAL.UTMReadingsDAL().Sync(batch));
+                RunSyncStep(SyncStep.UTMInspection, "Syncing UTM Readings", GetRecordsForSync(utmReadings).Where(x => x.ReportId > 0).ToList(), DetailSyncBatchSize, batch => new DAL.UTMReadingsDAL().Sync(batch));
                 RunSyncStep(SyncStep.UTMInspection, "Deleting UTM Readings", GetRecordsForDeleteSync(utmReadings).Where(x => x.ReadingId > 0).ToList(), DetailSyncBatchSize, batch =>
                     new DAL.UTMReadingsDAL().SyncDelete(batch.Select(x => new DeletedItem { Id = x.ReadingId }).ToList()));
 
