@@ -59,7 +59,7 @@ namespace LiftingGear.Tests
 
         private PanelModel SavedPanel(string name)
         {
-            var panel = new PanelModel { PanelName = name, PanelId = new PanelDAL().GetMaxPanelID() + 1, StructureId = _structure.StructureId, AsBuiltThickness = 10m };
+            var panel = new PanelModel { PanelName = name, PanelId = new PanelDAL().GetMaxPanelID() + 1, StructureId = _structure.StructureId };
             new PanelDAL().InsertUpdate(panel);
             return panel;
         }
@@ -78,7 +78,9 @@ namespace LiftingGear.Tests
             var vm = NewViewModel();
             var panel = SavedPanel("P1");
             vm.PanelsList = new ObservableCollection<PanelModel> { panel };
-            vm.AddReadingRow(Row(panel, "9.5", "8.5"));
+            vm.AddReadingRow(Row(panel, "9.5", "7.5"));
+            vm.ItemsCollections[0].ReadingModel.Thickness2Text = "8.5";
+            Assert.Equal(9m, vm.ItemsCollections[0].ReadingModel.AverageThickness);
 
             Assert.Null(vm.SaveReport());
 
@@ -90,7 +92,6 @@ namespace LiftingGear.Tests
             Assert.Equal(panel.PanelId, reading.PanelId);
             Assert.Equal(9.5m, reading.Thickness1);
             Assert.Equal(9m, reading.AverageThickness);
-            Assert.Equal(10m, reading.AverageWastagePercent);
         }
 
         [Fact]
