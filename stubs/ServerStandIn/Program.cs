@@ -398,7 +398,35 @@ class StandIn
         // As in the seed, each internal rig location has its location, which the client fetches again after a save.
         if (kind == "INTERNAL_RIG_LOCATIONS" && !Records("LOCATIONS").Any(o => Num(Text(o, "InternalRigLocationId")) == id))
             Records("LOCATIONS").Add(new JObject { ["LocationId"] = ++_lastId, ["LocationName"] = Get(record, "Name"), ["RigId"] = Get(record, "RigId"), ["InternalRigLocationId"] = id });
+        // An item type is posted with its name as ItemTypeName and its categories as a CategoryId
+        // list, a manufacturer with its item types as ItemTypeIdList; they are kept as the lists
+        // the client fetches have them: the name as Name, the links as link records.
+        if (kind == "ITEM_TYPES")
+        {
+            if (record.Property("ItemTypeName", StringComparison.OrdinalIgnoreCase) is { } name)
+            {
+                name.Remove();
+                Set(record, "Name", name.Value.DeepClone());
+            }
+            KeepLinks(record, "CategoryId", "ITEM_TYPE_CATEGORIES", "ItemtypeCategoryId", "ItemtypeId", id, "CategoryId");
+        }
+        if (kind == "MANUFACTURERS")
+            KeepLinks(record, "ItemTypeIdList", "ITEM_TYPE_MANUFACTURERS", "ItemTypeManufactureId", "ManufacturerId", id, "ItemTypeId");
         return result;
+    }
+
+    /// <summary>
+    /// Replaces the owner's link records with one per id of the record's posted list, and drops
+    /// the list from the record.
+    /// </summary>
+    void KeepLinks(JObject record, string listField, string linkKind, string linkIdField, string ownerField, long ownerId, string linkedField)
+    {
+        if (record.Property(listField, StringComparison.OrdinalIgnoreCase) is not { Value: JArray ids } list)
+            return;
+        list.Remove();
+        Records(linkKind).RemoveAll(o => Num(Text(o, ownerField)) == ownerId);
+        foreach (var linked in ids)
+            Records(linkKind).Add(new JObject { [linkIdField] = ++_lastId, [ownerField] = ownerId, [linkedField] = linked.DeepClone() });
     }
 
     /// <summary>

@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.Data.SQLite;
 using System.Linq;
+using ApiManager.Requests;
 using DORVERIX.Entities;
 using LiftingGear_Windows;
 using LiftingGear_Windows.Classes;
@@ -77,15 +78,48 @@ namespace LiftingGear.Tests
         {
             var items = new InspectionItem();
             var first = items.Fetch(1, 1, 1, 1);
-            Assert.Equal(2, first.TotalRecords);
-            var second = items.Fetch(1, 1, 2, 1);
+            Assert.Equal(3, first.TotalRecords);
 
-            foreach (var page in new[] { first, second })
+            foreach (var page in new[] { first, items.Fetch(1, 1, 2, 1), items.Fetch(1, 1, 3, 1) })
                 items.BulkInsertUpdate(CommonMethods.CopyToList<InspectionItemModel>(page.InspectionItems));
 
             var stored = items.Get();
-            Assert.Equal(new[] { "BS-017", "WRS-001" }, stored.Select(i => i.SerialNo).OrderBy(s => s));
-            Assert.Equal(new[] { 501, 502 }, stored.Select(i => i.ItemId).OrderBy(i => i));
+            Assert.Equal(new[] { "AUD-001", "BS-017", "WRS-001" }, stored.Select(i => i.SerialNo).OrderBy(s => s));
+            Assert.Equal(new[] { 501, 502, 503 }, stored.Select(i => i.ItemId).OrderBy(i => i));
+        }
+
+        /// <summary>
+        /// An item type and a manufacturer saved and sent as their forms do, then fetched again as
+        /// a Fetch does (tables cleared, lists stored).
+        /// </summary>
+        [Fact]
+        public void UploadedItemTypeAndManufacturerComeBackWithTheirNamesAndLinksOnTheNextFetch()
+        {
+            var itemType = new ItemTypeModel { Name = "Chain hoist", CategoryTypeId = 1 };
+            new ItemType().InsertUpdate(itemType);
+            itemType.SyncId = itemType.Id.ToString();
+            new ItemType().InsertUpdate(itemType);
+            var request = new ItemTypeRequestModel { Name = itemType.Name, CategoryId = new List<int> { 3 }, CategoryTypeId = 1, SyncId = itemType.Id, IsNew = true };
+            Assert.Equal(1, new ItemType().Sync(new List<ItemTypeRequestModel> { request }));
+            int itemTypeId = new ItemType().Get(null).Single(x => x.Id == itemType.Id).ItemTypeID;
+            var manufacturer = new ManufacturerModel { ManufactureName = "Example Hoists Co", Address = "Quay 3" };
+            new Manufacturer().InsertUpdate(manufacturer);
+            Assert.Equal(1, new Manufacturer().Sync(new List<ManufacturerRequestModel> { new ManufacturerRequestModel
+                { ManufactureName = manufacturer.ManufactureName, Address = "Quay 3", SyncId = manufacturer.Id, IsNew = true, ItemTypeIdList = new List<int> { itemTypeId } } }));
+
+            new ItemType().Clear();
+            new ItemTypeCategory().Clear();
+            new Manufacturer().Clear();
+            new ItemTypeManufacturer().Clear();
+            new ItemType().BulkInsertUpdate(new ItemType().Fetch(1, 10000, 0, null, "CreatedOn", "DESC", "").ItemTypes);
+            new ItemTypeCategory().BulkInsertUpdate(new ItemTypeCategory().Fetch(0, 0));
+            new Manufacturer().BulkInsertUpdate(new Manufacturer().Fetch(1, 10000, 0, "ManufactureId", "ASC").ManufactureList);
+            new ItemTypeManufacturer().BulkInsertUpdate(new ItemTypeManufacturer().Fetch(1, 10000).ItemType_M_List);
+
+            Assert.Equal("Chain hoist", new ItemType().Get(null).Single(x => x.ItemTypeID == itemTypeId).Name);
+            Assert.Equal(3, new ItemTypeCategory().Get(null).Single(x => x.ItemtypeId == itemTypeId).CategoryId);
+            int manufacturerId = new Manufacturer().Get(null).Single(x => x.ManufactureName == "Example Hoists Co").ManufactureId;
+            Assert.Equal(itemTypeId, new ItemTypeManufacturer().Get(null).Single(x => x.ManufacturerId == manufacturerId).ItemTypeId);
         }
 
         [Fact]
