@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.Data.SQLite;
 using System.Linq;
+using System.Runtime.CompilerServices;
 using ApiManager.Requests;
 using DORVERIX.Entities;
 using LiftingGear_Windows;
@@ -95,11 +96,14 @@ namespace LiftingGear.Tests
         [Fact]
         public void UploadedItemTypeAndManufacturerComeBackWithTheirNamesAndLinksOnTheNextFetch()
         {
-            var itemType = new ItemTypeModel { Name = "Chain hoist", CategoryTypeId = 1 };
+            // The form gives a new type the next free id until the server answers with its own.
+            var itemType = new ItemTypeModel { ItemTypeID = 9999, Name = "Chain hoist", CategoryTypeId = 1, IsNew = true };
             new ItemType().InsertUpdate(itemType);
             itemType.SyncId = itemType.Id.ToString();
             new ItemType().InsertUpdate(itemType);
-            var request = new ItemTypeRequestModel { Name = itemType.Name, CategoryId = new List<int> { 3 }, CategoryTypeId = 1, SyncId = itemType.Id, IsNew = true };
+            // Sync's item-type step reads the pending rows through GetUnsyncedItemTypes.
+            var pending = ((DataProcessor)RuntimeHelpers.GetUninitializedObject(typeof(DataProcessor))).GetUnsyncedItemTypes().Single(x => x.Id == itemType.Id);
+            var request = new ItemTypeRequestModel { ItemTypeID = pending.ItemTypeID, Name = pending.Name, CategoryId = new List<int> { 3 }, CategoryTypeId = 1, SyncId = pending.Id, IsNew = pending.IsNew };
             Assert.Equal(1, new ItemType().Sync(new List<ItemTypeRequestModel> { request }));
             int itemTypeId = new ItemType().Get(null).Single(x => x.Id == itemType.Id).ItemTypeID;
             var manufacturer = new ManufacturerModel { ManufactureName = "Example Hoists Co", Address = "Quay 3" };

@@ -249,6 +249,7 @@ namespace LiftingGear_Windows.Classes
                                 CreatedBy = reader.IsDBNull(reader.GetOrdinal("CreatedBy")) ? null : reader.GetString(reader.GetOrdinal("CreatedBy")),
                                 ModifiedBy = reader.IsDBNull(reader.GetOrdinal("ModifiedBy")) ? null : reader.GetString(reader.GetOrdinal("ModifiedBy")),
                                 CategoryTypeId = reader.GetInt32(reader.GetOrdinal("CategoryTypeId")),
+                                IsNew = !reader.IsDBNull(reader.GetOrdinal("IsNew")) && reader.GetBoolean(reader.GetOrdinal("IsNew")),
                             };
 
                             itemTypes.Add(itemType);
