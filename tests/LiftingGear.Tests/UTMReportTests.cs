@@ -20,7 +20,9 @@ namespace LiftingGear.Tests
     /// call. The view model's constructor makes popup windows and the SelectedStructure setter can
     /// show a message box, so the view model is made without its constructor and its selected
     /// structure is set on the field. The uploads are not tested: every UTM DAL's Sync names
-    /// MessageBox, which cannot load here.
+    /// MessageBox in its body, which cannot load here. The form's commands that call them read the
+    /// lists the form offers after the upload; the readings' upload starts with
+    /// CommonMethods.CopyToList, which is tested here.
     /// </summary>
     public class UTMReportTests
     {
@@ -73,7 +75,7 @@ namespace LiftingGear.Tests
         }
 
         [Fact]
-        public void ReportWithReadingsIsSavedAndListedForTheJob()
+        public void ReportWithReadingsIsSavedCopiedForTheUploadAndReopened()
         {
             var vm = NewViewModel();
             var panel = SavedPanel("P1");
@@ -92,6 +94,16 @@ namespace LiftingGear.Tests
             Assert.Equal(panel.PanelId, reading.PanelId);
             Assert.Equal(9.5m, reading.Thickness1);
             Assert.Equal(9m, reading.AverageThickness);
+
+            // UTMReadingsDAL.Sync sends a copy of the form's readings.
+            var sent = Assert.Single(CommonMethods.CopyToList<UTMReadingModel>(vm.ItemsCollections.Select(r => r.ReadingModel)));
+            Assert.Equal(panel.PanelId, sent.PanelId);
+            Assert.Equal(9m, sent.AverageThickness);
+
+            // Reopened: LoadReport reads the readings so, for the structure the report has.
+            var shown = Assert.Single(vm.GetPanelUTMData(0, 0, 0, report.LocalUTMReportId));
+            Assert.Equal("P1", shown.SelectedPanel.PanelName);
+            Assert.Equal(9.5m, shown.ReadingModel.Thickness1);
         }
 
         [Fact]
@@ -130,24 +142,27 @@ namespace LiftingGear.Tests
         }
 
         [Fact]
-        public void NewStructureAndClassRuleAreSavedAndOffered()
+        public void NewStructureAndClassRuleAreSavedAndNotOfferedBeforeTheirUpload()
         {
             var vm = NewViewModel();
             vm.NewStructure = new StructureModel { StructureName = "Hull", ComponentType = "Stiffeners", StiffenerType = "Web + Flange" };
             Assert.Null(vm.SaveNewStructure());
-            var structure = vm.Structures.Single(s => s.StructureName == "Hull");
+            var structure = new StructuresDAL().Get().Single(s => s.StructureName == "Hull");
             Assert.True(structure.StructureId > _structure.StructureId);
             Assert.Equal("This Structure is already exist, please try other Name", vm.SaveNewStructure());
 
             vm.NewClassRule = new ClassRuleModel { Class = "FEM 2M" };
             Assert.Null(vm.SaveNewClassRule());
-            Assert.Equal("FEM 2M", vm.SelectedClassRule.Class);
-            Assert.Equal(_structure.StructureId, vm.SelectedClassRule.StructureId);
-            Assert.Contains(vm.ClassRules, r => r.Class == "FEM 2M");
+            Assert.Equal(_structure.StructureId, new ClassRuleDAL().Get().Single(r => r.Class == "FEM 2M").StructureId);
+
+            // Their ids are local until the Save commands upload them; the form reads them after.
+            Assert.Null(vm.Structures);
+            Assert.Null(vm.ClassRules);
+            Assert.Null(vm.SelectedClassRule);
         }
 
         [Fact]
-        public void ImportedPanelsAreSavedForTheStructureAndOffered()
+        public void ImportedPanelsAreSavedForTheStructureAndNotOfferedBeforeTheirUpload()
         {
             var vm = NewViewModel();
             var table = new DataTable();
@@ -164,7 +179,8 @@ namespace LiftingGear.Tests
             Assert.Equal(new[] { "P10", "P12" }, panels.Select(p => p.PanelName).OrderBy(n => n));
             Assert.All(panels, p => Assert.Equal(_structure.StructureId, p.StructureId));
             Assert.Equal(7m, panels.Single(p => p.PanelName == "P12").ReassessmentThickness_F);
-            Assert.Equal(new[] { "P10", "P12", "" }, vm.PanelsList.Select(p => p.PanelName));
+            // Their ids are local until the import command uploads them; it offers them after.
+            Assert.Null(vm.PanelsList);
         }
     }
 }

@@ -99,7 +99,7 @@ namespace LiftingGear_Windows.Classes
                     foreach (PropertyInfo childprop in OBJ.GetType().GetProperties())
                     {
                         // Unlike CopyTo, names match ignoring case, so "Id" and "ID" are paired.
-                        if (childprop.Name.ToLower() == prop.Name.ToLower())
+                        if (childprop.CanWrite && childprop.Name.ToLower() == prop.Name.ToLower())
                         {
 
                             // Types are compared by short name only, so two Nullable`1 properties

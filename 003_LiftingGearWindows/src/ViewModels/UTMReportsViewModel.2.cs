@@ -1333,13 +1333,14 @@ namespace LiftingGear_Windows.ViewModels
                 return;
             }
             new StructuresDAL().Sync(new List<StructureModel>() { CommonMethods.CopyTo<StructureModel>(NewStructure) }, false);
+            Structures = SQLiteManager.SQLite.GetAll<StructureModel>("", "SELECT * FROM Structures WHERE ItemtypeId = 2910 ORDER BY StructureName");
             SelectedStructure = Structures.FirstOrDefault(s => s.LocalStructureId == NewStructure.LocalStructureId);
             structurePopup.Close();
         }
 
         /// <summary>
-        /// Saves NewStructure locally and reloads the structures the form offers; returns the
-        /// message for the user when a check fails, otherwise null. The Save command uploads it.
+        /// Saves NewStructure locally; returns the message for the user when a check fails,
+        /// otherwise null. The Save command uploads it, then reads the structures the form offers.
         /// </summary>
         public string SaveNewStructure()
         {
@@ -1361,7 +1362,6 @@ namespace LiftingGear_Windows.ViewModels
             NewStructure.IsNew = true;
             db.InsertUpdate(NewStructure);
 
-            Structures = SQLiteManager.SQLite.GetAll<StructureModel>("", "SELECT * FROM Structures WHERE ItemtypeId = 2910 ORDER BY StructureName");
             return null;
         }
 
@@ -1381,12 +1381,15 @@ namespace LiftingGear_Windows.ViewModels
                 return;
             }
             new ClassRuleDAL().Sync(new List<ClassRuleModel>() { CommonMethods.CopyTo<ClassRuleModel>(NewClassRule) }, false);
+            int localId = NewClassRule.LocalRuleId;
+            ClassRules = new ClassRuleDAL().Get(new ClassRuleModel() { StructureId = SelectedStructure.StructureId }).OrderByDescending(x => x.CreatedOn).ToList();
+            SelectedClassRule = ClassRules.FirstOrDefault(r => r.LocalRuleId == localId);
             classRulePopup.Close();
         }
 
         /// <summary>
-        /// Saves NewClassRule locally for the selected structure and selects it; returns the
-        /// message for the user when a check fails, otherwise null. The Save command uploads it.
+        /// Saves NewClassRule locally for the selected structure; returns the message for the user
+        /// when a check fails, otherwise null. The Save command uploads it, then selects it.
         /// </summary>
         public string SaveNewClassRule()
         {
@@ -1406,9 +1409,6 @@ namespace LiftingGear_Windows.ViewModels
             NewClassRule.IsNew = true;
             db.InsertUpdate(NewClassRule);
 
-            int localId = NewClassRule.LocalRuleId;
-            ClassRules = db.Get(new ClassRuleModel() { StructureId = SelectedStructure.StructureId }).OrderByDescending(x => x.CreatedOn).ToList();
-            SelectedClassRule = ClassRules.FirstOrDefault(r => r.LocalRuleId == localId);
             return null;
         }
 
@@ -1502,6 +1502,7 @@ namespace LiftingGear_Windows.ViewModels
             var saved = ImportPanels(table);
             if (saved.Any())
                 new PanelDAL().Sync(saved.Select(p => CommonMethods.CopyTo<PanelModel>(p)).ToList(), false);
+            ReloadPanels();
             MessageBox.Show($"{saved.Count} Panels Imported", "Import Panel", MessageBoxButton.OK, MessageBoxImage.Information);
             importPanelPopup?.Close();
         }
@@ -1510,7 +1511,8 @@ namespace LiftingGear_Windows.ViewModels
         /// Saves one panel per row for the selected structure, in the columns the panel paste
         /// takes: Panel Name, As Built Web, Reassessment Web, then optional As Built Flange and
         /// Reassessment Flange. Rows without a name or both web values, and names the structure
-        /// already has, are skipped. Returns the saved panels, which the command uploads.
+        /// already has, are skipped. Returns the saved panels, which the command uploads and then
+        /// offers.
         /// </summary>
         public List<PanelModel> ImportPanels(DataTable table)
         {
@@ -1543,7 +1545,6 @@ namespace LiftingGear_Windows.ViewModels
                 db.InsertUpdate(panel);
                 saved.Add(panel);
             }
-            ReloadPanels();
             return saved;
         }
 
