@@ -395,6 +395,9 @@ class StandIn
                     Set(measurement, "UTGMeasurementId", ++_lastId);
                 Set(measurement, "UTGInspectionId", id);
             }
+        // A location is named as its internal rig location is, so renaming one renames the other.
+        if (kind == "INTERNAL_RIG_LOCATIONS")
+            Records("LOCATIONS").Where(o => Num(Text(o, "InternalRigLocationId")) == id).ToList().ForEach(o => Set(o, "LocationName", Get(record, "Name")!));
         // As in the seed, each internal rig location has its location, which the client fetches again after a save.
         if (kind == "INTERNAL_RIG_LOCATIONS" && !Records("LOCATIONS").Any(o => Num(Text(o, "InternalRigLocationId")) == id))
             Records("LOCATIONS").Add(new JObject { ["LocationId"] = ++_lastId, ["LocationName"] = Get(record, "Name"), ["RigId"] = Get(record, "RigId"), ["InternalRigLocationId"] = id });

@@ -81,6 +81,43 @@ namespace LiftingGear.Tests
         }
 
         [Fact]
+        public void EditedLocationIsRenamedInPlaceAndUploadedUnderItsInternalLocationsId()
+        {
+            // A location the server has, as a fetch stores it.
+            FetchDataParam.rigId = 1;
+            var internalLocation = new InternalRigLocationModel { Name = "Pipe deck", RigId = 1 };
+            new InternalRigLocation().InsertUpdate(internalLocation);
+            internalLocation.SyncId = internalLocation.LocalId.ToString();
+            new InternalRigLocation().Sync(new LocationRequestModel { InternalRigLocationList = new List<InternalRigLocationModel> { internalLocation } });
+            new Locations().BulkInsertUpdate(new Locations().Fetch(1).LocationList);
+            var vm = new LocationViewModel();
+            vm.Keyword = "pipe deck";
+            var row = Assert.Single(vm.ItemsCollection);
+
+            // LocationViewModel's edit: the row's own internal location selected, its name no
+            // duplicate of itself; then the DAL calls its save makes.
+            var own = vm.BeginEdit(row);
+            Assert.Equal(internalLocation.LocalId, vm.SelectedLocation.LocalId);
+            Assert.False(vm.IsAddNew);
+            Assert.False(vm.CheckIfLocationExists("PIPE DECK", row.Id));
+            Assert.True(vm.CheckIfLocationExists("PIPE DECK"));
+            own.Name = row.LocationName = "Pipe deck aft";
+            new InternalRigLocation().InsertUpdate(own);
+            Assert.Equal(1, new Locations().InsertUpdate(row));
+            own.SyncId = own.LocalId.ToString();
+            Assert.Equal(1, new InternalRigLocation().Sync(new LocationRequestModel { InternalRigLocationList = new List<InternalRigLocationModel> { own } }));
+            new Locations().Clear();
+            new Locations().BulkInsertUpdate(new Locations().Fetch(1).LocationList);
+
+            var list = new LocationViewModel();
+            list.Keyword = "pipe deck";
+            var renamed = Assert.Single(list.ItemsCollection);
+            Assert.Equal("Pipe deck aft", renamed.LocationName);
+            Assert.Equal(own.Id, renamed.InternalRigLocationId);
+            Assert.Equal("Pipe deck aft", Assert.Single(new InternalRigLocation().Fetch(1).InternalRigLocationList, x => x.Id == own.Id).Name);
+        }
+
+        [Fact]
         public void NewItemTypeIsSyncedWithItsCategoriesAndGetsItsServerId()
         {
             // As ItemTypeViewModel's save writes it and sends it.
@@ -125,6 +162,34 @@ namespace LiftingGear.Tests
             Assert.True(stored.ManufactureId > 100000);
             Assert.Equal(0, stored.IsUpdated);
             Assert.Equal(stored.ManufactureId, Assert.Single(new ItemTypeManufacturer().Get(null)).ManufacturerId);
+        }
+
+        [Fact]
+        public void ManufacturerJustAddedIsReadBackWithItsServerIdAndEditedUnderIt()
+        {
+            // As ItemTypeManufacturerViewModel's save writes it, sends it and reads it back for
+            // its list row, then as the row's edit saves it again.
+            var db = new Manufacturer();
+            var model = new ManufacturerModel { ManufactureName = "North Hoist Ltd", Address = "Quay 3" };
+            db.InsertUpdate(model);
+            model.SyncId = model.Id.ToString();
+            model.ManufactureId = db.GetMaxManufacturerID() + 1;
+            model.IsNew = true;
+            db.InsertUpdate(model);
+            var request = CommonMethods.CopyTo<ManufacturerRequestModel>(model);
+            request.SyncId = model.Id;
+            db.Sync(new List<ManufacturerRequestModel> { request });
+            var row = Assert.Single(db.Get(new ManufacturerModel { Id = model.Id }));
+            // The id the saved model kept names no row any more.
+            Assert.Empty(db.Get(new ManufacturerModel { ManufactureId = model.ManufactureId }));
+
+            row.ManufactureName = "North Hoist Limited";
+            db.InsertUpdate(row);
+            var edit = CommonMethods.CopyTo<ManufacturerRequestModel>(row);
+            edit.SyncId = row.Id;
+            Assert.Equal(1, db.Sync(new List<ManufacturerRequestModel> { edit }));
+            Assert.Equal("North Hoist Limited", Assert.Single(db.Get(null)).ManufactureName);
+            Assert.Equal("North Hoist Limited", Assert.Single(db.Fetch().ManufactureList, x => x.ManufactureName.StartsWith("North Hoist")).ManufactureName);
         }
 
         [Fact]

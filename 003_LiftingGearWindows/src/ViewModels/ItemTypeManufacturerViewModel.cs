@@ -584,8 +584,8 @@ namespace LiftingGear_Windows.ViewModels
                     result += new LiftingGear_Windows.DAL.Manufacturer().Sync(new List<ManufacturerRequestModel>() { model });
                     // The manufacturer and selected types are captured before dispatching, so the
                     // list is rebuilt from what was saved even though CurrentModel is replaced
-                    // below.
-                    var savedManufacturer = CurrentModel.Manufacturer;
+                    // below. The manufacturer is read back, with the server id the sync gave it.
+                    var savedManufacturer = ManuDb.Get(new ManufacturerModel { Id = CurrentModel.Manufacturer.Id }).FirstOrDefault();
                     var savedItemTypes = SelectedItemTypes.ToList();
                     // The worker thread cannot touch the forms or the bound collections, so
                     // closing the progress window, showing the message and updating the list all

@@ -296,12 +296,32 @@ namespace LiftingGear_Windows.ViewModels
 
         private void ExecuteEditCommand(object obj)
         {
-            CurrentModel = (LocationModel)obj;
-            EditMode = true;
+            var ownLocation = BeginEdit((LocationModel)obj);
 
             AddEditForm = new frmAddEditLocation();
             AddEditForm.DataContext = this;
             AddEditForm.ShowDialog();
+            // The row's own internal location is offered for its edit only.
+            AvailableLocations.Remove(ownLocation);
+            SelectedLocation = null;
+        }
+
+        /// <summary>
+        /// Opens the row for editing with its own internal location offered and selected (the
+        /// available ones leave it out, as it has this location), found by its local key or else
+        /// by its server id, so the save renames that location and uploads it under its id.
+        /// </summary>
+        public InternalRigLocationModel BeginEdit(LocationModel row)
+        {
+            CurrentModel = row;
+            EditMode = true;
+            var stored = new InternalRigLocation().Get(null);
+            var ownLocation = stored.FirstOrDefault(x => x.LocalId == row.LocalInternalLocationId)
+                ?? stored.FirstOrDefault(x => x.Id > 0 && x.Id == row.InternalRigLocationId)
+                ?? new InternalRigLocationModel { Id = row.InternalRigLocationId, Name = row.LocationName };
+            AvailableLocations.Add(ownLocation);
+            SelectedLocation = ownLocation;
+            return ownLocation;
         }
 
         private void ExecuteAddCommand(object obj)
@@ -349,8 +369,9 @@ namespace LiftingGear_Windows.ViewModels
             
             // Both the add-new name and the selected name go through the same duplicate check, so
             // picking an internal location that already has a saved Location is refused too.
-            var locationName = IsAddNew ? CurrentModel.LocationName : SelectedLocation.Name;
-            var checkExist = CheckIfLocationExists(locationName);
+            // An edit checks the name typed, leaving out the edited row itself.
+            var locationName = IsAddNew || EditMode ? CurrentModel.LocationName : SelectedLocation.Name;
+            var checkExist = CheckIfLocationExists(locationName, EditMode ? CurrentModel.Id : 0);
             if (checkExist)
             {
                 new frmMessageBox()
@@ -384,6 +405,12 @@ namespace LiftingGear_Windows.ViewModels
                 }
                 else
                 {
+                    if (EditMode)
+                    {
+                        // An edit renames the row's own internal location, kept here for the sync.
+                        SelectedLocation.Name = CurrentModel.LocationName;
+                        new InternalRigLocation().InsertUpdate(SelectedLocation);
+                    }
                     CurrentModel.InternalRigLocationId = SelectedLocation.Id;
                     CurrentModel.LocalInternalLocationId = SelectedLocation.LocalId;
                 }
@@ -486,13 +513,15 @@ namespace LiftingGear_Windows.ViewModels
         /// <summary>
         /// Matches case-insensitively by lowering both sides, so "Deck A" and "deck a" count as the
         /// same location; a null name throws on ToLower.
+        /// The row with the Id excludeId (an edited row itself) is not counted.
         /// </summary>
-        public bool CheckIfLocationExists(string locationName)
+        public bool CheckIfLocationExists(string locationName, int excludeId = 0)
         {
             string query = @" 
         SELECT COUNT(1) 
         FROM Location 
         WHERE LOWER(LocationName) = @LocationName ";
+            query += " AND Id != @ExcludeId";
 
             using (var connection = new SQLiteConnection(Connections.GetSqliteConnection()))
             {
@@ -501,6 +530,7 @@ namespace LiftingGear_Windows.ViewModels
                 using (var command = new SQLiteCommand(query, connection))
                 {
                     command.Parameters.AddWithValue("@LocationName", locationName.ToLower());
+                    command.Parameters.AddWithValue("@ExcludeId", excludeId);
 
                     // ExecuteScalar returns the COUNT as a boxed value, and any count above zero
                     // means a duplicate exists.
