@@ -127,6 +127,28 @@ namespace LiftingGear.Tests
         }
 
         [Fact]
+        public void CraneMediaGridSaveWritesItsRowsOnceTheItemIsSaved()
+        {
+            var form = new ItemInspectionDataModel { SerialNo = "CR-2", ItemType = 1, SubCategoryId = 61 };
+            var vm = Detail(form);
+            vm.CraneMedias = DisplayItemHelper.BuildDisplayList(new List<MediaTypeModel>
+            {
+                new MediaTypeModel { MediaType = "Crane Lifting Media", Medias = { "Hoist Load Chain (A)" } }
+            }, 0, 0);
+            vm.CraneMedias[1].IDNumber = "LC-1";
+            // GridSaveCommand with the grid's rows, as the Save under the grid hands them.
+            var gridSave = typeof(ItemDetailViewModel).GetMethod("ExecuteCraneMediaSaveCommand", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
+
+            // An item not saved yet has no id to put the rows under; its save writes them.
+            gridSave.Invoke(vm, new object[] { vm.CraneMedias });
+            Assert.Empty(SQLite.GetUnsync<CraneLiftingMediaModel>("CraneLiftingMedia"));
+
+            var item = Save(form);
+            gridSave.Invoke(vm, new object[] { vm.CraneMedias });
+            Assert.Equal("LC-1", Assert.Single(new CraneLifingMediaDAL().GetByItemId(0, item.Id)).IDNumber);
+        }
+
+        [Fact]
         public void RopeAccessConditionIsSavedWithTheItemShownInItsListAndUploaded()
         {
             Save(new ItemInspectionDataModel { SerialNo = "RA-1", ItemType = 1, SubCategoryId = 78, Condition = "Fail" });

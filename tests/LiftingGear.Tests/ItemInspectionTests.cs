@@ -1,5 +1,7 @@
 using System.Collections.Generic;
 using System.Linq;
+using System.Reflection;
+using System.Runtime.CompilerServices;
 using DORVERIX.Entities;
 using LiftingGear_Windows;
 using LiftingGear_Windows.Classes;
@@ -108,6 +110,22 @@ namespace LiftingGear.Tests
             reopened.GetPictures();
             Assert.Equal("/tmp/sh5.png", reopened.InspectionItemPictures.Single().PicturePath);
             Assert.Single(SQLite.GetUnsync<InspectionItemPicturesModel>("Inspection_Item_Pictures"));
+        }
+
+        [Fact]
+        public void PhotoTakenOnTheItemDetailTabGoesToTheSlotsThatTabShows()
+        {
+            // Inspection Items opens its form with category 1 current. The Item Detail tab hands
+            // AddPhoto the slots it shows (Photos), the test and visual tab none; AddPhoto itself
+            // makes WPF images, so its choice of slots is what runs here.
+            var vm = (ItemDetailViewModel)RuntimeHelpers.GetUninitializedObject(typeof(ItemDetailViewModel));
+            vm.CurrentCategory = TestVisual.CategoryId;
+            vm.Photos = (PhotosDataModel)RuntimeHelpers.GetUninitializedObject(typeof(PhotosDataModel));
+            vm.TestVisualPhotos = (PhotosDataModel)RuntimeHelpers.GetUninitializedObject(typeof(PhotosDataModel));
+            var slots = typeof(ItemDetailViewModel).GetMethod("PhotosForCurrentCategory", BindingFlags.NonPublic | BindingFlags.Instance);
+
+            Assert.Same(vm.Photos, slots.Invoke(vm, new object[] { vm.Photos }));
+            Assert.Same(vm.TestVisualPhotos, slots.Invoke(vm, new object[] { null }));
         }
 
         [Fact]

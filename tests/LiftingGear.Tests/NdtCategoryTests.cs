@@ -233,6 +233,53 @@ namespace LiftingGear.Tests
         }
 
         [Fact]
+        public void NdtAssetsLinkedToAnItemAreSavedWithItShownAgainAndUploadedBySync()
+        {
+            var assets = new AssetInventoryDAL();
+            assets.Clear();
+            new JobEquipmentDAL().Clear();
+            SQLite.ClearTable("InspectionItems_Units");
+            assets.BulkInsertUpdate(new List<AssetInventoryModel>
+            {
+                new AssetInventoryModel { AssetInventoryId = 501, AssetName = "Flaw detector", Category = "NDT" },
+                new AssetInventoryModel { AssetInventoryId = 503, AssetName = "Couplant", Category = "Consumable" }
+            });
+            new JobEquipmentDAL().BulkInsertUpdate(new[] { 501, 503 }
+                .Select(id => new JobEquipementModel { JobNo = 7001, AssetInventoryId = id, AssetName = "Asset " + id }).ToList());
+            var item = Save(Form("UT-ASSETS", 150));
+
+            // The tab's pick lists and Add buttons, on a view model left unbuilt (its popups are
+            // windows).
+            var vm = (ItemDetailViewModel)System.Runtime.CompilerServices.RuntimeHelpers.GetUninitializedObject(typeof(ItemDetailViewModel));
+            vm.CurrentItem = item;
+            vm.LinkedNDTAssets = new ObservableCollection<AssetInventoryModel>();
+            vm.LinkedConsumableAssets = new ObservableCollection<AssetInventoryModel>();
+            typeof(ItemDetailViewModel).GetMethod("LoadAssetInventories", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(vm, null);
+            Assert.Equal("Couplant", Assert.Single(vm.ConsumableAssetInventoryList).AssetName);
+            var addToJob = typeof(ItemDetailViewModel).GetMethod("ExecuteAddNDTAssetToJob", BindingFlags.NonPublic | BindingFlags.Instance);
+            addToJob.Invoke(vm, new object[] { Assert.Single(vm.NDTAssetInventoryList) });
+            // New Transducer: the asset form stores and uploads the asset, then the item form
+            // links what it hands back.
+            var probe = new AssetInventoryModel { AssetName = "Probe 4 MHz", Category = "Transducer", SerialNumber = "PR-4" };
+            Assert.Equal(1, assets.InsertUpdate(probe));
+            Assert.Equal(1, assets.Sync(new List<AssetInventoryModel> { probe }));
+            addToJob.Invoke(vm, new object[] { probe });
+
+            // SaveItem's links step, then the item opened again as OpenItem loads it.
+            var links = vm.LinkedNDTAssets.Concat(vm.LinkedConsumableAssets).Select(a => new InspectionItemsUnitsModel { AssetInventoryId = a.AssetInventoryId }).ToList();
+            Assert.Equal(2, new InspectionItem().SaveInspectionItemsUnits(item.Id, item.ItemId, links));
+            vm.LinkedNDTAssets.Clear();
+            vm.LoadNDTAssetInventories();
+            Assert.Equal(new[] { "Flaw detector", "Probe 4 MHz" }, vm.LinkedNDTAssets.Select(a => a.AssetName).OrderBy(x => x));
+            Assert.Empty(vm.LinkedConsumableAssets);
+
+            // SyncData's step for them.
+            Assert.Equal(2, new InspectionItem().SyncInspectionItemsUnits(SQLite.GetUnsync<InspectionItemsUnitsModel>("InspectionItems_Units")));
+            Assert.Empty(SQLite.GetUnsync<InspectionItemsUnitsModel>("InspectionItems_Units"));
+            Assert.All(SQLite.GetAll<InspectionItemsUnitsModel>("InspectionItems_Units"), x => Assert.True(x.InspectionItemsUnitsId > 0));
+        }
+
+        [Fact]
         public void NewItemOpenedOnATabStartsWithoutTheOtherItemsPictures()
         {
             var other = Save(Form("MPI-PIC", 102));

@@ -192,6 +192,10 @@ namespace LiftingGear_Windows.DAL
 
                         //Put the value received from the server database into the client database
                         SQLite.UpdateSyncResult(TABLE_NAME, "AssetInventoryId", item.EntityId, item.SyncId);
+                        // The sent model takes it as well, so a form that links the new asset
+                        // (the item form's NDT equipment) links it by that id.
+                        foreach (var sent in list.Where(x => x.SyncId == item.SyncId))
+                            sent.AssetInventoryId = Convert.ToInt32(item.EntityId);
                     }
                 }
             }

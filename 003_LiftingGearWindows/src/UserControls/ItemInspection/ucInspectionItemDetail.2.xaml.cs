@@ -23,7 +23,7 @@ namespace LiftingGear_Windows.UserControls.ItemInspection
             if (this.DataContext != null)
             {
                 var vm = (ViewModels.ItemInspection.ItemDetailViewModel)DataContext;
-                vm.SelectPicture(Convert.ToInt32(img.Tag));
+                vm.SelectPicture(Convert.ToInt32(img.Tag), vm.Photos);
             }
 
         }
@@ -39,7 +39,7 @@ namespace LiftingGear_Windows.UserControls.ItemInspection
 
                 var indx = Convert.ToInt32(img.Tag);
                 var vm = (ViewModels.ItemInspection.ItemDetailViewModel)DataContext;
-                vm.DropPictures(indx, files);
+                vm.DropPictures(indx, files, vm.Photos);
             }
 
         }

@@ -260,6 +260,8 @@ namespace LiftingGear_Windows.ViewModels.ItemInspection
         public ObservableCollection<AssetInventoryModel> LinkedConsumableAssets { get => _linkedConsumableAssets; set => SetProperty(ref _linkedConsumableAssets, value); }
         private ObservableCollection<AssetInventoryModel> _consumableAssetInventoryList;
         public ObservableCollection<AssetInventoryModel> ConsumableAssetInventoryList { get => _consumableAssetInventoryList; set => SetProperty(ref _consumableAssetInventoryList, value); }
+        private ObservableCollection<AssetInventoryModel> _ndtAssetInventoryList;
+        public ObservableCollection<AssetInventoryModel> NDTAssetInventoryList { get => _ndtAssetInventoryList; set => SetProperty(ref _ndtAssetInventoryList, value); }
         private ObservableCollection<InspectionItemPicturesModel> _anomalyPhotos;
         public ObservableCollection<InspectionItemPicturesModel> AnomalyPhotos { get => _anomalyPhotos; set => SetProperty(ref _anomalyPhotos, value); }
         private PhotosDataModel _photos = new PhotosDataModel();
@@ -760,7 +762,9 @@ namespace LiftingGear_Windows.ViewModels.ItemInspection
         }
 
         /// <summary>
-        /// Saves the crane lifting media rows handed in by the grid.
+        /// Saves the crane lifting media rows handed in. The grid's Save hands in its own rows,
+        /// which are saved under the current item once it has been saved (its save writes them
+        /// before that).
         /// </summary>
         private void ExecuteCraneMediaSaveCommand(object obj)
         {
@@ -770,6 +774,8 @@ namespace LiftingGear_Windows.ViewModels.ItemInspection
                 foreach (var row in rows)
                     dal.InsertUpdate(row);
             }
+            else if (obj is IEnumerable<DisplayItem> && CurrentItem?.Id > 0)
+                SaveCraneMedias(CurrentItem.CopyTo<InspectionItemModel>());
         }
 
         #endregion
@@ -783,12 +789,15 @@ namespace LiftingGear_Windows.ViewModels.ItemInspection
         }
 
         /// <summary>
-        /// The job's consumable assets, to choose from.
+        /// The job's assets to choose from, consumables and NDT equipment, read in full (the job
+        /// list carries no type or category).
         /// </summary>
         private void LoadAssetInventories()
         {
-            ConsumableAssetInventoryList = new ObservableCollection<AssetInventoryModel>(
-                new AssetInventoryDAL().GetByJobNo(FetchDataParam.jobNo).Where(IsConsumable));
+            var dal = new AssetInventoryDAL();
+            var assets = dal.GetByJobNo(FetchDataParam.jobNo).Select(a => dal.GetById(a.AssetInventoryId)).ToList();
+            ConsumableAssetInventoryList = new ObservableCollection<AssetInventoryModel>(assets.Where(IsConsumable));
+            NDTAssetInventoryList = new ObservableCollection<AssetInventoryModel>(assets.Where(a => !IsConsumable(a)));
         }
 
         /// <summary>
@@ -882,10 +891,12 @@ namespace LiftingGear_Windows.ViewModels.ItemInspection
             #region Pictures
 
         /// <summary>
-        /// The photo slots of the current category's tab.
+        /// The photo slots of the tab that takes the photo: the ones it names (the Item Detail
+        /// tab shows Photos whatever the category), else the current category's tab's.
         /// </summary>
-        private PhotosDataModel PhotosForCurrentCategory()
+        private PhotosDataModel PhotosForCurrentCategory(PhotosDataModel shown)
         {
+            if (shown != null) return shown;
             switch (CurrentCategory)
             {
                 case (int)ItemCategoryType.TestAndVisual: return TestVisualPhotos ?? Photos;
@@ -903,9 +914,10 @@ namespace LiftingGear_Windows.ViewModels.ItemInspection
         }
 
         /// <summary>
-        /// Asks for an image file for the slot (1 based).
+        /// Asks for an image file for the slot (1 based); shown names the tab's slots when they
+        /// are not the current category's.
         /// </summary>
-        public void SelectPicture(int index)
+        public void SelectPicture(int index, PhotosDataModel shown = null)
         {
             Microsoft.Win32.OpenFileDialog dlg = new Microsoft.Win32.OpenFileDialog();
             dlg.Filter = "Image Only(*.jpg; *.jpeg; *.gif; *.bmp; *.png)|*.jpg; *.jpeg; *.gif; *.bmp; *.png";
@@ -914,7 +926,7 @@ namespace LiftingGear_Windows.ViewModels.ItemInspection
 
             if (!string.IsNullOrEmpty(dlg.FileName))
             {
-                AddPhoto(index, dlg.FileName);
+                AddPhoto(index, dlg.FileName, shown);
             }
         }
 
@@ -922,11 +934,11 @@ namespace LiftingGear_Windows.ViewModels.ItemInspection
         /// Dropped files fill consecutive slots from the target slot up to slot 8; the rest are
         /// ignored.
         /// </summary>
-        public void DropPictures(int index, string[] files)
+        public void DropPictures(int index, string[] files, PhotosDataModel shown = null)
         {
             for (int i = 0; i < files.Length && index + i <= 8; i++)
             {
-                AddPhoto(index + i, files[i]);
+                AddPhoto(index + i, files[i], shown);
             }
         }
 
@@ -935,7 +947,7 @@ namespace LiftingGear_Windows.ViewModels.ItemInspection
         /// the slot of the current item: a slot already holding a picture is replaced, otherwise
         /// the picture is added after the others. Saving the item writes it.
         /// </summary>
-        private void AddPhoto(int index, string filePath)
+        private void AddPhoto(int index, string filePath, PhotosDataModel shown)
         {
             var target = ItemForCurrentCategory();
             if (target == null) return;
@@ -967,7 +979,7 @@ namespace LiftingGear_Windows.ViewModels.ItemInspection
                 target.InspectionItemPictures.Add(new InspectionItemPicturesModel { ItemMasterId = target.Id, ItemId = target.ItemId, PicturePath = picture, ThumbnailPath = thumb, Picture = System.IO.Path.GetFileName(picture), IsUpdated = 1 });
             }
 
-            var slots = PhotosForCurrentCategory();
+            var slots = PhotosForCurrentCategory(shown);
             if (slots == null) return;
             var image = CommonMethods.GetBitmapImage(picture);
             switch (index)
