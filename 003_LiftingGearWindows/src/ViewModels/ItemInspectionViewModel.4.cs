@@ -460,6 +460,14 @@ namespace LiftingGear_Windows.ViewModels
 
         private void ExecuteGenerateCertificate(object obj)
         {
+            // The certificate writers write no page for an empty list, and a document with no
+            // pages fails to close; the message is the other certificate writers' own.
+            if (OriginalList == null || OriginalList.Count == 0)
+            {
+                MessageBox.Show("No Data Found.");
+                return;
+            }
+
             // Only the first selected category is checked. A null or empty selection ends here
             // with a prompt.
             var category = SelectedCategories?.FirstOrDefault();

@@ -606,7 +606,7 @@ namespace LiftingGear_Windows.ViewModels
                     };
                     // The signature is drawn only when image bytes exist. Otherwise the right-hand
                     // footer cell stays empty but keeps its border.
-                    if (inspector.SingImageBinary != null)
+                    if (inspector?.SingImageBinary != null)
                     {
                         Image inspectorSig = Image.GetInstance(inspector.SingImageBinary);
                         // The signature is scaled to fit within 120 by 60 points, keeping its
@@ -639,7 +639,7 @@ namespace LiftingGear_Windows.ViewModels
                     // Row 1 Values
                     infoTable.AddCell(CreateCell(rec.DateNextThExam, valueFont));
                     // The level text is fixed and appended after the inspector name on a new line.
-                    infoTable.AddCell(CreateCell(inspector.InspectorName + "\n Level II & Lifting Equipment Inspector", valueFont));
+                    infoTable.AddCell(CreateCell(inspector?.InspectorName + "\n Level II & Lifting Equipment Inspector", valueFont));
 
                     doc.Add(infoTable);
 
@@ -667,11 +667,9 @@ namespace LiftingGear_Windows.ViewModels
             progressBar.Close();
 
             // The file is opened only after Close, so the viewer sees a complete PDF.
-            System.Diagnostics.Process.Start(dlg.FileName);
+            System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo(dlg.FileName) { UseShellExecute = true });
         }
 
-        // Called by nothing; the test and visual register writers it hands on to exist in no piece.
-#if REGISTER_DISPATCH_FRAGMENT
         /// <summary>
         /// Sends the register request to a generator chosen by the selected subcategory's name.
         /// </summary>
@@ -729,6 +727,5 @@ namespace LiftingGear_Windows.ViewModels
                 MessageBox.Show("Unsupported subcategory.");
             }
         }
-#endif
     }
 }

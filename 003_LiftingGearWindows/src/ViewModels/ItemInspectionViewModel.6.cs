@@ -95,7 +95,7 @@ namespace LiftingGear_Windows.ViewModels
             col1Table.AddCell(CreateCell(info.RigName, valueFont, Element.ALIGN_LEFT));
 
             col1Table.AddCell(CreateCell("Inspector:", labelFont, Element.ALIGN_LEFT));
-            col1Table.AddCell(CreateCell(insInfo.InspectorName, valueFont, Element.ALIGN_LEFT));
+            col1Table.AddCell(CreateCell(insInfo?.InspectorName, valueFont, Element.ALIGN_LEFT));
 
             col1Table.AddCell(CreateCell("JobNo:", labelFont, Element.ALIGN_LEFT));
             col1Table.AddCell(CreateCell(info.JobNumber, valueFont, Element.ALIGN_LEFT));
@@ -338,7 +338,7 @@ namespace LiftingGear_Windows.ViewModels
             progressBar.Progress = 100;
             progressBar.Close();
             // Opens the saved file with whatever program the shell has registered for .pdf.
-            Process.Start(dlg.FileName);
+            Process.Start(new ProcessStartInfo(dlg.FileName) { UseShellExecute = true });
         }
         /// <summary>
         /// Writes the load-test register. Rows go into separate tables of 50 rows each, and every
@@ -498,7 +498,7 @@ namespace LiftingGear_Windows.ViewModels
             col3Table.AddCell(CreateCell($"{DateTime.Now:dd-MMM-yyyy}", valueFont, Element.ALIGN_LEFT));
 
             col3Table.AddCell(CreateCell("Inspector:", labelFont, Element.ALIGN_RIGHT));
-            col3Table.AddCell(CreateCell(insInfo.InspectorName, valueFont, Element.ALIGN_LEFT));
+            col3Table.AddCell(CreateCell(insInfo?.InspectorName, valueFont, Element.ALIGN_LEFT));
 
             col3Cell.AddElement(col3Table);
             headerTable.AddCell(col3Cell);
@@ -657,7 +657,255 @@ namespace LiftingGear_Windows.ViewModels
 
             progressBar.Progress = 100;
             progressBar.Close();
-            Process.Start(dlg.FileName);
+            Process.Start(new ProcessStartInfo(dlg.FileName) { UseShellExecute = true });
+        }
+
+        /// <summary>
+        /// Writes the test items register, for the "Test Item Register" sub-category that
+        /// ExecuteGenerateRegister dispatches on.
+        /// </summary>
+        private void ExecuteAddTestRegister(object obj)
+        {
+            ExecuteAddItemsRegister("TEST ITEMS REGISTER", "Test_Items_Register");
+        }
+
+        /// <summary>
+        /// Writes the visual items register, for the "Visual Items Register" sub-category that
+        /// ExecuteGenerateRegister dispatches on.
+        /// </summary>
+        private void ExecuteAddVisualRegister(object obj)
+        {
+            ExecuteAddItemsRegister("VISUAL ITEMS REGISTER", "Visual_Items_Register");
+        }
+
+        /// <summary>
+        /// Writes a register as the not-found register is written: landscape A4 with the DRAFT
+        /// watermark, filled on a worker thread while the progress window shows, then opened.
+        /// Returns at once if the save dialog is cancelled, before any file is created.
+        /// </summary>
+        private async void ExecuteAddItemsRegister(string title, string fileName)
+        {
+            var dlg = new SaveFileDialog
+            {
+                Filter = "PDF (*.pdf)|*.pdf",
+                FileName = fileName + DateTime.Now.ToString("yyyy-MM-dd_HHmmssfff") + ".pdf"
+            };
+
+            if (dlg.ShowDialog() != true) return;
+
+            var doc = new Document(PageSize.A4.Rotate(), 36, 36, 50, 36);
+            var writer = PdfWriter.GetInstance(doc, new FileStream(dlg.FileName, FileMode.Create));
+            writer.PageEvent = new CustomWatermarkEventHandler();
+            doc.Open();
+
+            frmProgressBar progressBar = new frmProgressBar();
+            progressBar.Progress = 0;
+            progressBar.Show();
+
+            // Close comes after the awaited task, so every table is in the file before it is
+            // finished.
+            await Task.Run(() => WriteItemsRegister(doc, title));
+
+            doc.Close();
+
+            progressBar.Progress = 100;
+            progressBar.Close();
+            Process.Start(new ProcessStartInfo(dlg.FileName) { UseShellExecute = true });
+        }
+
+        /// <summary>
+        /// The register's pages: the header block (rig, inspector and job number; logo and title;
+        /// date and colour code), one row per item of the date-filtered OriginalList with its
+        /// result, then the footer. The inspector is the first grid item's, as on the not-found
+        /// register; with none found the cell prints "N/A".
+        /// </summary>
+        private void WriteItemsRegister(Document doc, string title)
+        {
+            var titleFont = FontFactory.GetFont("Helvetica-Bold", 14);
+            var smallBold = FontFactory.GetFont("Helvetica-Bold", 8);
+            var smallNormal = FontFactory.GetFont("Helvetica", 8);
+            var labelFont = FontFactory.GetFont("Arial", 8, Font.BOLD);
+            var valueFont = FontFactory.GetFont("Arial", 8, Font.NORMAL);
+
+            JobContextInfo info = GetJobContextInfo();
+            int inspId = ItemsCollection.Select(x => x.InspectorId).FirstOrDefault();
+            var insInfo = GetInspectorInfoById(inspId);
+
+            var headerTable = new PdfPTable(3)
+            {
+                WidthPercentage = 100
+            };
+            headerTable.SetWidths(new float[] { 22f, 58f, 20f });
+
+            // ===== COLUMN 1 =====
+            var col1Table = new PdfPTable(2)
+            {
+                WidthPercentage = 100
+            };
+            col1Table.SetWidths(new float[] { 30f, 70f });
+
+            col1Table.AddCell(CreateCell("Rig:", labelFont, Element.ALIGN_LEFT));
+            col1Table.AddCell(CreateCell(info.RigName, valueFont, Element.ALIGN_LEFT));
+
+            col1Table.AddCell(CreateCell("Inspector:", labelFont, Element.ALIGN_LEFT));
+            col1Table.AddCell(CreateCell(insInfo?.InspectorName, valueFont, Element.ALIGN_LEFT));
+
+            col1Table.AddCell(CreateCell("JobNo:", labelFont, Element.ALIGN_LEFT));
+            col1Table.AddCell(CreateCell(info.JobNumber, valueFont, Element.ALIGN_LEFT));
+
+            var col1Cell = new PdfPCell
+            {
+                Border = Rectangle.NO_BORDER,
+                HorizontalAlignment = Element.ALIGN_LEFT,
+                VerticalAlignment = Element.ALIGN_TOP
+            };
+            col1Cell.AddElement(col1Table);
+            headerTable.AddCell(col1Cell);
+
+            // ===== COLUMN 2 =====
+            var col2Table = new PdfPTable(1)
+            {
+                WidthPercentage = 100,
+                HorizontalAlignment = Element.ALIGN_CENTER
+            };
+
+            var logoCell = new PdfPCell
+            {
+                Border = Rectangle.NO_BORDER,
+                HorizontalAlignment = Element.ALIGN_CENTER,
+                VerticalAlignment = Element.ALIGN_BOTTOM,
+                PaddingBottom = 5
+            };
+
+            // A logo that fails to load is only logged; the cell stays blank.
+            try
+            {
+                byte[] logoBytes = OrganizationHelper.GetOrganizationLogoBytes();
+                if (logoBytes != null && logoBytes.Length > 0)
+                {
+                    Image logo = Image.GetInstance(logoBytes);
+                    logo.ScaleToFit(100f, 40f);
+                    logo.Alignment = Element.ALIGN_CENTER;
+                    logoCell.AddElement(logo);
+                }
+                else
+                {
+                    logoCell.AddElement(new Phrase(""));
+                }
+            }
+            catch (Exception ex)
+            {
+                CommonMethods.LogError(ex.Message, "PDF Logo Load");
+            }
+
+            col2Table.AddCell(logoCell);
+
+            col2Table.AddCell(new PdfPCell(new Phrase(title, titleFont))
+            {
+                Border = Rectangle.NO_BORDER,
+                HorizontalAlignment = Element.ALIGN_CENTER,
+                VerticalAlignment = Element.ALIGN_BOTTOM,
+                PaddingTop = 0
+            });
+
+            var col2Cell = new PdfPCell
+            {
+                Border = Rectangle.NO_BORDER,
+                HorizontalAlignment = Element.ALIGN_CENTER,
+                VerticalAlignment = Element.ALIGN_TOP
+            };
+            col2Cell.AddElement(col2Table);
+            headerTable.AddCell(col2Cell);
+
+            // ===== COLUMN 3 =====
+            var col3Table = new PdfPTable(2)
+            {
+                WidthPercentage = 100
+            };
+            col3Table.SetWidths(new float[] { 40f, 60f });
+            col3Table.HorizontalAlignment = Element.ALIGN_RIGHT;
+
+            col3Table.AddCell(CreateCell("Date:", labelFont, Element.ALIGN_RIGHT));
+            col3Table.AddCell(CreateCell($"{DateTime.Now:dd-MMM-yyyy}", valueFont, Element.ALIGN_LEFT));
+
+            col3Table.AddCell(CreateCell("Color Code:", labelFont, Element.ALIGN_RIGHT));
+            col3Table.AddCell(CreateCell(info.CertifiedEquipmentColor, valueFont, Element.ALIGN_LEFT));
+
+            var col3Cell = new PdfPCell
+            {
+                Border = Rectangle.NO_BORDER,
+                HorizontalAlignment = Element.ALIGN_RIGHT,
+                VerticalAlignment = Element.ALIGN_TOP
+            };
+            col3Cell.AddElement(col3Table);
+            headerTable.AddCell(col3Cell);
+
+            doc.Add(headerTable);
+            doc.Add(new Paragraph("\n"));
+
+            // ================= TABLE =================
+            // Nine relative widths, one for each entry in headers, in the same order.
+            var mainTable = new PdfPTable(9)
+            {
+                WidthPercentage = 100,
+                HeaderRows = 1,
+                SplitLate = false,
+                SplitRows = true
+            };
+            mainTable.SetWidths(new[] { 13f, 14f, 16f, 13f, 8f, 8f, 10f, 10f, 8f });
+
+            string[] headers =
+            {
+                "Serial Number",
+                "Item Type",
+                "Description",
+                "Location",
+                "SWL",
+                "PL",
+                "Inspection Date",
+                "Next Exam",
+                "Result"
+            };
+
+            foreach (var h in headers)
+            {
+                var hc = CreateCell(h, smallBold, Element.ALIGN_CENTER);
+                hc.BackgroundColor = BaseColor.LIGHT_GRAY;
+                hc.Border = Rectangle.BOX;
+                mainTable.AddCell(hc);
+            }
+
+            foreach (var item in ApplyDateFilterToList(OriginalList))
+            {
+                string swlWithUnit = string.IsNullOrEmpty(item.SWLUnit) ? item.SafeLoad : item.SafeLoad + " " + item.SWLUnit;
+
+                mainTable.AddCell(CreateCellForRegister(item.SerialNo, smallNormal));
+                mainTable.AddCell(CreateCellForRegister(item.ItemTypeName, smallNormal));
+                mainTable.AddCell(CreateCellForRegister(item.Description, smallNormal));
+                mainTable.AddCell(CreateCellForRegister(item.LocationName, smallNormal));
+                mainTable.AddCell(CreateCellForRegister(swlWithUnit, smallNormal));
+                mainTable.AddCell(CreateCellForRegister(item.ProofLoad, smallNormal));
+                mainTable.AddCell(CreateCellForRegister(item.InspectDate, smallNormal));
+                mainTable.AddCell(CreateCellForRegister(item.DateNextThExam, smallNormal));
+                mainTable.AddCell(CreateCellForRegister(item.Result, smallNormal));
+            }
+
+            doc.Add(mainTable);
+
+            // ================= FOOTER =================
+            var footerTable = new PdfPTable(1)
+            {
+                WidthPercentage = 100,
+                HorizontalAlignment = Element.ALIGN_CENTER
+            };
+            footerTable.AddCell(new PdfPCell(new Phrase(reportFooter, valueFont))
+            {
+                Border = Rectangle.NO_BORDER,
+                HorizontalAlignment = Element.ALIGN_CENTER,
+                VerticalAlignment = Element.ALIGN_BOTTOM,
+                PaddingTop = 20
+            });
+            doc.Add(footerTable);
         }
 
         /// <summary>

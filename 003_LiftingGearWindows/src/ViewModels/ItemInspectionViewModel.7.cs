@@ -371,7 +371,7 @@ namespace LiftingGear_Windows.ViewModels
                     mainLayoutTable.AddCell(new PdfPCell() { Border = PdfPCell.NO_BORDER });
                     // The band's text depends on Comments: "pass" in any case prints Result, and
                     // anything else prints the upper-cased comment followed by "Write-Off".
-                    if (test.Comments.ToLower() == "pass")
+                    if (test.Comments?.ToLower() == "pass")
                     {
                         AddCellWithBorderAndBg(mainLayoutTable, test.Result ?? "-", smallBold, Element.ALIGN_CENTER, iTextSharp.text.BaseColor.LIGHT_GRAY, colspan: 5);
                     }
@@ -622,7 +622,9 @@ namespace LiftingGear_Windows.ViewModels
                     contactTable.AddCell(CreateCell("Model No:", bold));
                     contactTable.AddCell(CreateCell(test.Description ?? "-", normal));
 
-                    contactTable.AddCell(CreateCell($"Next Due: Next routine inspection by Example Marine Services", normal, 5));
+                    var cellNextDue = CreateCell($"Next Due: Next routine inspection by Example Marine Services", normal);
+                    cellNextDue.Colspan = 5;
+                    contactTable.AddCell(cellNextDue);
                     contactTable.AddCell(CreateCell("Serial No:", bold));
                     contactTable.AddCell(CreateCell(test.SerialNo ?? "-", normal));
 
@@ -697,7 +699,7 @@ namespace LiftingGear_Windows.ViewModels
                     iTextSharp.text.Image imgPassOrFail;
                     // A result of "pass", ignoring case and surrounding spaces, gets the tick
                     // image. Any other result gets the cross.
-                    if (test.Result.Trim().ToLower() == "pass")
+                    if (test.Result?.Trim().ToLower() == "pass")
                     {
                         imgPassOrFail = Image.GetInstance(chkImgPath);
                     }
@@ -741,8 +743,6 @@ namespace LiftingGear_Windows.ViewModels
             }
         }
 
-        // Called by nothing; its pages come from WriteMagneticParticlePages, which no piece holds.
-#if MPI_REPORT_FRAGMENT
         /// <summary>
         /// Writes one Magnetic Particle Test Report section per item, and opens the file if it
         /// exists after closing. The page content comes from WriteMagneticParticlePages, which runs
@@ -804,7 +804,95 @@ namespace LiftingGear_Windows.ViewModels
                 });
             }
         }
-#endif
+
+        /// <summary>
+        /// The Magnetic Particle Test Report's pages, laid out as the dye penetrant certificate
+        /// lays out its items: for each item of OriginalList a details table (labels in headerFont
+        /// on lightGrey, values in valueFont, borders in borderColor), the comments and the
+        /// result; each item after the first starts a new page. Progress is the items done out of
+        /// totalItems.
+        /// </summary>
+        private void WriteMagneticParticlePages(Document doc, BaseColor lightGrey, BaseColor borderColor, Font headerFont, Font valueFont, frmProgressBar progressBar, int totalItems)
+        {
+            int currentItem = 0;
+            foreach (var test in OriginalList)
+            {
+                if (currentItem > 0)
+                    doc.NewPage();
+
+                // Dates that do not parse print as "-", as on the dye penetrant certificate.
+                string dateStr = DateTime.TryParse(test.InspectDate, out DateTime parsedDate)
+                                 ? parsedDate.ToString("dd/MM/yyyy")
+                                 : "-";
+
+                PdfPCell labelCell(string text)
+                {
+                    return new PdfPCell(new Phrase(text, headerFont))
+                    {
+                        BackgroundColor = lightGrey,
+                        BorderColor = borderColor,
+                        Padding = 4f
+                    };
+                }
+
+                PdfPCell valueCell(string text)
+                {
+                    return new PdfPCell(new Phrase(string.IsNullOrWhiteSpace(text) ? "-" : text, valueFont))
+                    {
+                        BorderColor = borderColor,
+                        Padding = 4f
+                    };
+                }
+
+                // Label, value, label, value: every row adds four cells.
+                PdfPTable detailsTable = new PdfPTable(new float[] { 3f, 5f, 3f, 5f }) { WidthPercentage = 100 };
+
+                detailsTable.AddCell(labelCell("Date:"));
+                detailsTable.AddCell(valueCell(dateStr));
+                detailsTable.AddCell(labelCell("Cert No:"));
+                detailsTable.AddCell(valueCell(test.TestCertNum));
+
+                detailsTable.AddCell(labelCell("Location:"));
+                detailsTable.AddCell(valueCell(test.LocationName));
+                detailsTable.AddCell(labelCell("Cert Date:"));
+                detailsTable.AddCell(valueCell(test.TestCertDate));
+
+                detailsTable.AddCell(labelCell("Model No:"));
+                detailsTable.AddCell(valueCell(test.Description));
+                detailsTable.AddCell(labelCell("Serial No:"));
+                detailsTable.AddCell(valueCell(test.SerialNo));
+
+                detailsTable.AddCell(labelCell("Item:"));
+                detailsTable.AddCell(valueCell(test.ItemTypeName));
+                detailsTable.AddCell(labelCell("Mfr:"));
+                detailsTable.AddCell(valueCell(test.ManufactureName));
+
+                detailsTable.AddCell(labelCell("Technique:"));
+                detailsTable.AddCell(valueCell(test.Technique));
+                detailsTable.AddCell(labelCell("Detection Media:"));
+                detailsTable.AddCell(valueCell(test.DetectionMedia));
+
+                doc.Add(detailsTable);
+
+                doc.Add(new Paragraph("Comments:", headerFont));
+                PdfPTable commentsTable = new PdfPTable(1) { WidthPercentage = 100, SpacingBefore = 2f, SpacingAfter = 8f };
+                commentsTable.AddCell(new PdfPCell(new Phrase(test.Comments ?? "", valueFont))
+                {
+                    BorderColor = borderColor,
+                    Padding = 5f,
+                    FixedHeight = 50
+                });
+                doc.Add(commentsTable);
+
+                PdfPTable resultTable = new PdfPTable(new float[] { 3f, 13f }) { WidthPercentage = 100 };
+                resultTable.AddCell(labelCell("Result:"));
+                resultTable.AddCell(valueCell(test.Result));
+                doc.Add(resultTable);
+
+                currentItem++;
+                progressBar.Progress = (int)((currentItem / (double)totalItems) * 100);
+            }
+        }
 
         /// <summary>
         /// Writes one Eddy Current Inspection Certificate page per item, using job details loaded
@@ -890,7 +978,9 @@ namespace LiftingGear_Windows.ViewModels
                     contactTable.AddCell(CreateCell(test.Description ?? "-", normal));
 
                     // The edition text is fixed and spans five of the ten columns.
-                    contactTable.AddCell(CreateCell($"Indication Ref Ed : 6", normal, 5));
+                    var cellIndicationRef = CreateCell($"Indication Ref Ed : 6", normal);
+                    cellIndicationRef.Colspan = 5;
+                    contactTable.AddCell(cellIndicationRef);
                     contactTable.AddCell(CreateCell("Serial No : ", bold));
                     contactTable.AddCell(CreateCell(test.SerialNo ?? "-", normal));
 

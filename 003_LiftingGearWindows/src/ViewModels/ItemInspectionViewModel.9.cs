@@ -146,10 +146,27 @@ namespace LiftingGear_Windows.ViewModels
         }
         #endregion
 
-        // The certificate header and export below are called by nothing and write to doc, equInfo,
-        // currentItem, totalItems and fonts that no piece declares, so they stay out of the build.
-#if CERTIFICATE_EXPORT_FRAGMENT
         #region Export Pdf Functions  
+
+        // The document, job equipment, progress counts and fonts the certificate header and
+        // export write with; the fonts are the test certificate's (ExecuteAddTestPdf).
+        private iTextSharp.text.Document doc;
+        private System.Collections.Generic.List<JobEquipementModel> equInfo = new System.Collections.Generic.List<JobEquipementModel>();
+        private int currentItem;
+        private int totalItems;
+        private Font bold = FontFactory.GetFont("Helvetica-Bold", 9);
+        private Font normal = FontFactory.GetFont("Helvetica", 9);
+        private Font titleFont = FontFactory.GetFont("Helvetica-Bold", 13);
+        private Font smallBold = FontFactory.GetFont("Helvetica-Bold", 8);
+        private Font smallNormal = FontFactory.GetFont("Helvetica", 8);
+        private Font subTitleFont = FontFactory.GetFont("Helvetica-Bold", 11);
+        private Font labelFont = FontFactory.GetFont("Helvetica-Bold", 9);
+        private Font valueFont = FontFactory.GetFont("Helvetica", 9);
+
+        /// <summary>
+        /// Null or blank text prints as "NA".
+        /// </summary>
+        private static string tv(string value) => tx(value);
 
         /// <summary>
         /// Generates the custom certificate header with logo and title.
@@ -471,6 +488,7 @@ namespace LiftingGear_Windows.ViewModels
             if (dialog.ShowDialog() != true) return;
 
             string filePath = dialog.FileName;
+            progressBar ??= new frmProgressBar();
             progressBar.Show();
 
             // Execute all PDF logic in Task.Run
@@ -520,6 +538,8 @@ namespace LiftingGear_Windows.ViewModels
                     }
 
                     var list = ApplyDateFilterToList(OriginalList);
+                    currentItem = 0;
+                    totalItems = list.Count;
 
                     // Each item that passes the date filter gets its own certificate.
                     foreach (var item in list)
@@ -676,7 +696,7 @@ namespace LiftingGear_Windows.ViewModels
                         {
                             SpacingAfter = 4
                         });
-                        cell1.AddElement(new Paragraph($"{insInfo.InspectorName}\n{insInfo.Qualification}", valueFont));
+                        cell1.AddElement(new Paragraph($"{insInfo?.InspectorName}\n{insInfo?.Qualification}", valueFont));
                         testTable.AddCell(cell1);
 
                         // CELL 2: Signature
@@ -690,7 +710,7 @@ namespace LiftingGear_Windows.ViewModels
 
                         // The signature image is used only when one exists. Otherwise the word
                         // "Signature" marks where it would go.
-                        if (insInfo.SingImageBinary != null)
+                        if (insInfo?.SingImageBinary != null)
                         {
                             iTextSharp.text.Image singImg = iTextSharp.text.Image.GetInstance(insInfo.SingImageBinary);
                             singImg.ScaleToFit(120f, 60f);
@@ -723,9 +743,7 @@ namespace LiftingGear_Windows.ViewModels
                         footerTable.AddCell(footerCell);
                         doc.Add(footerTable);
 
-                        // The progress value comes from the shared currentItem and totalItems
-                        // fields, not from the loop, so it reflects whatever those fields hold
-                        // when the export starts.
+                        // The certificates written out of the filtered list's count.
                         currentItem++;
                         // Progress updated on the UI thread
                         int progressValue = (int)((double)currentItem * 100 / totalItems);
@@ -755,9 +773,7 @@ namespace LiftingGear_Windows.ViewModels
                 }
                 else
                 {
-                    ModernMessageBox.Show("PDF created successfully!", "Success", MessageBoxButton.OK);
-                    // Running.IsOK is set only when the PDF was written without an exception.
-                    Running.IsOK = true;
+                    System.Windows.MessageBox.Show("PDF created successfully!", "Success", MessageBoxButton.OK);
                 }
             });
         }
@@ -786,7 +802,6 @@ namespace LiftingGear_Windows.ViewModels
             return cell;
         }
 
-#endif
         #region CA Request
         // Another version's corrective-action request (ContextData, CAWorkingData, Running and a
         // full-screen modal exist nowhere); nothing calls it, so it stays out of the build.

@@ -11,6 +11,7 @@ using System.ComponentModel;
 using System.Linq;
 using System.Windows;
 using System.Windows.Data;
+using System.Windows.Input;
 using System.Windows.Media;
 using Zentanor.RennoVo.SQLiteManager;
 using LiftingGear_Windows.Views;
@@ -65,6 +66,19 @@ namespace LiftingGear_Windows.ViewModels
         /// <summary>The date range the certificates and registers are written for.</summary>
         public DateFilterModel DateFilter { get; set; } = new DateFilterModel();
 
+        /// <summary>The test and visual list's Export: the register its sub-category names.</summary>
+        public ICommand GenerateRegisterCommand { get; set; }
+        /// <summary>The test and visual list's PDF: the certificates its sub-category names.</summary>
+        public ICommand GenerateCertificateCommand { get; set; }
+        /// <summary>The MPI list's Certificate: the Magnetic Particle Test Report.</summary>
+        public ICommand AddMPIPdfCommand { get; set; }
+        /// <summary>The dye pen list's Certificate: the Liquid Penetrant Inspection Certificate.</summary>
+        public ICommand AddDyePenPdfCommand { get; set; }
+        /// <summary>The eddy current list's Certificate: the Eddy Current Inspection Certificate.</summary>
+        public ICommand AddEddyCurrentPdfCommand { get; set; }
+        /// <summary>The quarantine and rejected lists' Export: a certificate per item.</summary>
+        public ICommand ExportToPdfCommand { get; set; }
+
         public event EventHandler OnItemSaved;
         public event EventHandler OnItemSynced;
         /// <summary>Raised with the saved item; the host shows its checklist.</summary>
@@ -84,12 +98,20 @@ namespace LiftingGear_Windows.ViewModels
 
         /// <summary>
         /// The list for the categories a menu entry stands for; the first one is the current
-        /// category. Loads the items and the item types of the filter.
+        /// category, its sub-category the one the register and certificate writers go by. Loads
+        /// the items and the item types of the filter.
         /// </summary>
         public ItemInspectionViewModel(List<CategoryModel> categories)
         {
             SelectedCategories = categories ?? new List<CategoryModel>();
             CurrentCategory = SelectedCategories.Select(x => x.CategoryId).FirstOrDefault();
+            SelectedSubCategory = SelectedCategories.Select(x => x.SubCategoryId).FirstOrDefault();
+            GenerateRegisterCommand = new RelayCommand(ExecuteGenerateRegister);
+            GenerateCertificateCommand = new RelayCommand(ExecuteGenerateCertificate);
+            AddMPIPdfCommand = new RelayCommand(ExecuteAddMPIPdf);
+            AddDyePenPdfCommand = new RelayCommand(ExecuteAddDyePenPdf);
+            AddEddyCurrentPdfCommand = new RelayCommand(ExeccuteAddEddyCurrentPdf);
+            ExportToPdfCommand = new RelayCommand(o => ExportToPdf());
             ItemsCollection.CollectionChanged += ItemsCollection_CollectionChanged;
             LoadItemTypes();
             LoadItems();
