@@ -635,6 +635,8 @@ namespace LiftingGear_Windows.ViewModels
                     contactTable.AddCell(CreateCell($"{test.PctSafeLoad ?? "-"}%: {test.SafeLoad ?? "-"} {test.SWLUnit ?? "-"}", normal));
                     contactTable.AddCell(CreateCell("Mfr Date:", bold));
                     contactTable.AddCell(CreateCell(test.ManufactureDate ?? "-", normal));
+                    // The last row holds three of the ten cells; an incomplete row is not written.
+                    contactTable.CompleteRow();
 
                     doc.Add(contactTable);
 
@@ -991,6 +993,8 @@ namespace LiftingGear_Windows.ViewModels
                     contactTable.AddCell(CreateCell($"{info?.ReportIssueDate ?? "-"}", normal));
                     contactTable.AddCell(CreateCell("Mfr Date :", bold));
                     contactTable.AddCell(CreateCell(test.ManufactureDate ?? "-", normal));
+                    // The last row holds three of the ten cells; an incomplete row is not written.
+                    contactTable.CompleteRow();
 
                     doc.Add(contactTable);
 
