@@ -205,7 +205,7 @@ namespace LiftingGear_Windows.ViewModels
                                 frmView.Close();
                                 var frmView1 = new frmMessageBox { Message = "PDF created successfully.", BoxTitle = "Inspection Management System", SubmitText = "Ok", CancelText = "Cancel" };
                                 frmView1.ShowDialog();
-                                Process.Start(saveFileDialog.FileName);
+                                Process.Start(new ProcessStartInfo(saveFileDialog.FileName) { UseShellExecute = true });
 
                             });
                         }

@@ -445,7 +445,7 @@ namespace LiftingGear_Windows.ViewModels
                             msgWindow.ShowDialog();
                             // This opens the finished file with the system's default handler for
                             // .pdf, and only after the message box is dismissed.
-                            System.Diagnostics.Process.Start(saveFileDialog.FileName);
+                            System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo(saveFileDialog.FileName) { UseShellExecute = true });
                         });
                     }
                     catch (Exception ex)

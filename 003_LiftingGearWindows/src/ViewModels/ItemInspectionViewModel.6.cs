@@ -1356,7 +1356,7 @@ namespace LiftingGear_Windows.ViewModels
 
             progressBar.Progress = 100;
             progressBar.Close();
-            Process.Start(dlg.FileName);
+            Process.Start(new ProcessStartInfo(dlg.FileName) { UseShellExecute = true });
         }
 
         /// <summary>

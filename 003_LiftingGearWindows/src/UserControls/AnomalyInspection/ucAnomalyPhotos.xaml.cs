@@ -217,7 +217,7 @@ namespace LiftingGear_Windows.UserControls.AnomalyInspection
             if (textBlock != null)
             {
                 string url = textBlock.Text;
-                System.Diagnostics.Process.Start(url);
+                System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo(url) { UseShellExecute = true });
             }
         }
 

@@ -142,7 +142,7 @@ namespace LiftingGear_Windows.UserControls.CraneInspection
 				var imagePath = textBlock.Text;
 				// The TextBlock text is handed to the shell as a path, so the default viewer for
 				// that file type opens it.
-				System.Diagnostics.Process.Start(imagePath);
+				System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo(imagePath) { UseShellExecute = true });
 			}
 		}
 		private void Image_MouseDown(object sender, MouseButtonEventArgs e)

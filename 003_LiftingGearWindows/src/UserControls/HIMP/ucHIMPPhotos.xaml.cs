@@ -225,7 +225,7 @@ namespace LiftingGear_Windows.UserControls.HIMP
                 var url = textBlock.Text; // assuming URL or file path is display text
                 // The displayed text goes straight to the shell, so it must be a path or URL the
                 // shell can open.
-                System.Diagnostics.Process.Start(url);
+                System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo(url) { UseShellExecute = true });
             }
         }
 

@@ -189,7 +189,7 @@ namespace LiftingGear_Windows.UserControls.PRV_Inspection
                 // The link text is used as the file path and opened with the shell's default
                 // handler. If the path is invalid, Process.Start throws.
                 string pdfFilePath = textBlock.Text;
-                Process.Start(pdfFilePath);
+                Process.Start(new ProcessStartInfo(pdfFilePath) { UseShellExecute = true });
             }
         }
     }

@@ -222,7 +222,7 @@ namespace LiftingGear_Windows.UserControls.PressureGuage
                 var pdfPath = textBlock.Text;
                 // Opens the path shown in the text block with the program the shell associates
                 // with the file.
-                System.Diagnostics.Process.Start(pdfPath);
+                System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo(pdfPath) { UseShellExecute = true });
             }
         }
     }
