@@ -115,6 +115,17 @@ namespace LiftingGear.Tests
             Assert.Equal("Pipe deck aft", renamed.LocationName);
             Assert.Equal(own.Id, renamed.InternalRigLocationId);
             Assert.Equal("Pipe deck aft", Assert.Single(new InternalRigLocation().Fetch(1).InternalRigLocationList, x => x.Id == own.Id).Name);
+
+            // A location added offline: its internal location has no server id yet, and is no
+            // "-- ADD NEW --" for that.
+            var offline = new InternalRigLocationModel { Name = "Store", RigId = 1 };
+            new InternalRigLocation().InsertUpdate(offline);
+            var pendingRow = new LocationModel { LocationName = "Store", LocalInternalLocationId = offline.LocalId };
+            var editor = new LocationViewModel();
+            editor.BeginEdit(pendingRow);
+            Assert.False(editor.IsAddNew);
+            Assert.Equal("Store", pendingRow.LocationName);
+            new InternalRigLocation().Clear();
         }
 
         [Fact]

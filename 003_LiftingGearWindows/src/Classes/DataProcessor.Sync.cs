@@ -162,8 +162,9 @@ namespace LiftingGear_Windows.Classes
                 RunSyncStep(SyncStep.InspectionResults, "Syncing Item Tests", GetRecordsForSync(itemTests), DetailSyncBatchSize, batch => new DAL.ItemTestsDAL().Sync(batch));
                 RunSyncStep(SyncStep.InspectionResults, "Deleting Item Tests", GetRecordsForDeleteSync(itemTests), DetailSyncBatchSize, batch =>
                     new DAL.ItemTestsDAL().SyncDelete(batch.Select(x => new DeletedItem { Id = x.ItemTestId }).ToList()));
-                // So do the NDT equipment and consumables linked to an item (InspectionItems_Units).
-                RunSyncStep(SyncStep.InspectionResults, "Syncing Inspection Item Assets", SQLite.GetUnsync<InspectionItemsUnitsModel>("InspectionItems_Units"), DetailSyncBatchSize, batch =>
+                // So do the NDT equipment and consumables linked to an item (InspectionItems_Units),
+                // once the item is on the server.
+                RunSyncStep(SyncStep.InspectionResults, "Syncing Inspection Item Assets", SQLite.GetUnsync<InspectionItemsUnitsModel>("InspectionItems_Units").Where(x => x.ItemId > 0).ToList(), DetailSyncBatchSize, batch =>
                     new DAL.InspectionItem().SyncInspectionItemsUnits(batch));
 
                 // Deletes go by server id; SyncDelete removes the local rows the server accepts.

@@ -476,6 +476,13 @@ namespace LiftingGear_Windows.ViewModels
         /// </summary>
         private void ExportToPdf()
         {
+            // A document with no pages fails to close; the message is the other writers' own.
+            if (OriginalList == null || ApplyDateFilterToList(OriginalList).Count == 0)
+            {
+                MessageBox.Show("No Data Found.");
+                return;
+            }
+
             // 1. Create dialog
             VistaSaveFileDialog dialog = new VistaSaveFileDialog
             {

@@ -320,7 +320,10 @@ namespace LiftingGear_Windows.ViewModels
                 ?? stored.FirstOrDefault(x => x.Id > 0 && x.Id == row.InternalRigLocationId)
                 ?? new InternalRigLocationModel { Id = row.InternalRigLocationId, Name = row.LocationName };
             AvailableLocations.Add(ownLocation);
-            SelectedLocation = ownLocation;
+            // Set past the setter, which takes an internal location not uploaded yet (Id 0) for
+            // "-- ADD NEW --".
+            SetProperty(ref _selectedLocation, ownLocation, nameof(SelectedLocation));
+            IsAddNew = false;
             return ownLocation;
         }
 
@@ -336,7 +339,8 @@ namespace LiftingGear_Windows.ViewModels
 
         private void ExecuteSaveCommand(object obj)
         {
-            if (!IsAddNew)
+            // An edit keeps its internal location and takes the name typed, so it is checked as an add is.
+            if (!IsAddNew && !EditMode)
             {
                 if (SelectedLocation == null || string.IsNullOrEmpty(SelectedLocation.Name))
                 {

@@ -245,6 +245,8 @@ namespace LiftingGear_Windows.ViewModels.ItemInspection
                 Application.Current.Dispatcher.Invoke(new Action(() =>
                 {
                     manufPopup.Close();
+                    // The item detail, quarantine and rejected combos show the whole list.
+                    Manufacturers = new DAL.Manufacturer().Get(null);
                     // Reloads the manufacturer list for whatever CurrentCategory is when the popup
                     // completes.
                     SetManufacturersList();//after adding new manufacturer update the list
