@@ -280,6 +280,47 @@ namespace LiftingGear.Tests
         }
 
         [Fact]
+        public void ConsumableSavedFromTheAssetPanelIsOfferedLinkedAndUploadedWithTheItem()
+        {
+            var assets = new AssetInventoryDAL();
+            assets.Clear();
+            new JobEquipmentDAL().Clear();
+            SQLite.ClearTable("InspectionItems_Units");
+            var item = Save(Form("MPI-INK", 102));
+
+            // The panel's New Consumable form, saved as ExecuteSave saves it: no job-equipment row.
+            var ink = new AssetInventoryViewModel(false, "Consumable").CurrentModel;
+            ink.AssetName = "MPI ink";
+            ink.SerialNumber = "INK-1";
+            Assert.Equal(1, assets.InsertUpdate(ink));
+            Assert.Equal(1, assets.Sync(new List<AssetInventoryModel> { ink }));
+
+            var vm = (ItemDetailViewModel)System.Runtime.CompilerServices.RuntimeHelpers.GetUninitializedObject(typeof(ItemDetailViewModel));
+            vm.CurrentItem = item;
+            vm.LinkedNDTAssets = new ObservableCollection<AssetInventoryModel>();
+            vm.LinkedConsumableAssets = new ObservableCollection<AssetInventoryModel>();
+            var load = typeof(ItemDetailViewModel).GetMethod("LoadAssetInventories", BindingFlags.NonPublic | BindingFlags.Instance);
+            load.Invoke(vm, null);
+            var offered = Assert.Single(vm.ConsumableAssetInventoryList);
+            Assert.Equal("INK-1", offered.SerialNumber);
+            typeof(ItemDetailViewModel).GetMethod("ExecuteAddConsumableAssetToJob", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(vm, new object[] { offered });
+
+            // SaveItem's links step, the item reopened, then SyncData's step.
+            var links = vm.LinkedConsumableAssets.Select(a => new InspectionItemsUnitsModel { AssetInventoryId = a.AssetInventoryId }).ToList();
+            Assert.Equal(1, new InspectionItem().SaveInspectionItemsUnits(item.Id, item.ItemId, links));
+            vm.LinkedConsumableAssets.Clear();
+            vm.LoadNDTAssetInventories();
+            Assert.Equal("INK-1", Assert.Single(vm.LinkedConsumableAssets).SerialNumber);
+            Assert.Equal(1, new InspectionItem().SyncInspectionItemsUnits(SQLite.GetUnsync<InspectionItemsUnitsModel>("InspectionItems_Units")));
+
+            // A later Fetch of the asset inventory keeps it on offer, once.
+            assets.Clear();
+            assets.BulkInsertUpdate(assets.Fetch(1, 10000).AssetInventoryList);
+            load.Invoke(vm, null);
+            Assert.Equal("INK-1", Assert.Single(vm.ConsumableAssetInventoryList).SerialNumber);
+        }
+
+        [Fact]
         public void NewItemOpenedOnATabStartsWithoutTheOtherItemsPictures()
         {
             var other = Save(Form("MPI-PIC", 102));

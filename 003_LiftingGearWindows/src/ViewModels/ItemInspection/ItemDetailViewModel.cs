@@ -790,12 +790,16 @@ namespace LiftingGear_Windows.ViewModels.ItemInspection
 
         /// <summary>
         /// The job's assets to choose from, consumables and NDT equipment, read in full (the job
-        /// list carries no type or category).
+        /// list carries no type or category), and the assets stored for this job (JobNo), as the
+        /// asset form saves them with no job-equipment row, each once.
         /// </summary>
         private void LoadAssetInventories()
         {
             var dal = new AssetInventoryDAL();
-            var assets = dal.GetByJobNo(FetchDataParam.jobNo).Select(a => dal.GetById(a.AssetInventoryId)).ToList();
+            var assets = dal.GetByJobNo(FetchDataParam.jobNo).Select(a => dal.GetById(a.AssetInventoryId))
+                .Concat(SQLite.GetAll<AssetInventoryModel>("", "SELECT * FROM AssetInventory WHERE JobNo = @jobNo",
+                    new System.Data.SQLite.SQLiteParameter("@jobNo", FetchDataParam.jobNo)))
+                .GroupBy(a => a.Id).Select(g => g.First()).ToList();
             ConsumableAssetInventoryList = new ObservableCollection<AssetInventoryModel>(assets.Where(IsConsumable));
             NDTAssetInventoryList = new ObservableCollection<AssetInventoryModel>(assets.Where(a => !IsConsumable(a)));
         }
