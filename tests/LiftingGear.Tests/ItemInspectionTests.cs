@@ -200,5 +200,38 @@ namespace LiftingGear.Tests
             Assert.True(saved.InspectionPromptResultId > 0);
             Assert.Equal(0, new InspectionResults().Count(unSync: true));
         }
+
+        [Fact]
+        public void AnomalyItemOpenedOffersTheStoredStandardsAndSopsAndAStandardAddedAfterwards()
+        {
+            // The fetch steps for standards and SOPs, against the stand-in's seed.
+            new Standards().Clear();
+            new SOPDAL().Clear();
+            new Standards().BulkInsertUpdate(new Standards().Fetch(1, 10000).Standards);
+            new SOPDAL().BulkInsertUpdate(new SOPDAL().Fetch(FetchDataParam.jobNo).sopList);
+
+            // OpenItem's load for the anomaly forms (OpenItem itself goes on to the photo slots,
+            // WPF images), on a detail view model left unbuilt (its constructor makes windows).
+            var detail = (ItemDetailViewModel)RuntimeHelpers.GetUninitializedObject(typeof(ItemDetailViewModel));
+            detail.LoadAnomalyStandardsAndSOPs();
+            Assert.Contains(detail.StandardsAnomalyVisual, x => x.Name == "Shackle visual standard" && x.ItemtypeID == 3);
+            Assert.Contains(detail.SOPs, x => x.SOP == "Shackle visual inspection procedure");
+
+            // The Add beside the Standard combo: the popup saves the standard, its completion
+            // refreshes the lists.
+            var popup = new StandardsViewModel(new ItemTypeModel { ItemTypeID = 3 });
+            popup.CurrentModel.Name = "Shackle pin standard";
+            popup.CurrentModel.Standardtypeid = 1;
+            Assert.True(popup.SaveStandard(popup.CurrentModel) > 0);
+            detail.LoadAnomalyStandardsAndSOPs();
+            Assert.Equal("Shackle pin standard", detail.StandardsAnomalyVisual.First().Name);
+
+            // An item saved with the seeded standard and SOP chosen, copied to the request as
+            // InspectionItem.Sync begins (its body is WPF-bound).
+            var item = Save(new ItemInspectionDataModel { SerialNo = "AV-STD", ItemType = 3, SubCategoryId = 1037, JobNo = "7001", StandardId = 4, SopId = 1 });
+            var sent = Assert.Single(CommonMethods.CopyToList<ApiManager.Requests.InspectionItemRequestModel>(new InspectionItem().Get().Where(x => x.Id == item.Id)));
+            Assert.Equal("4", sent.StandardId);
+            Assert.Equal(1, sent.SopId);
+        }
     }
 }

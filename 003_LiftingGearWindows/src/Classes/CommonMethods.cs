@@ -114,8 +114,8 @@ namespace LiftingGear_Windows.Classes
                                     childprop.SetValue(OBJ, Convert.ToInt32(prop.GetValue(item)));
                                 else if (childprop.PropertyType.Name == "Boolean" && prop.PropertyType.Name == "Int32")
                                     childprop.SetValue(OBJ, Convert.ToBoolean(prop.GetValue(item)));
-                                else if (prop.PropertyType.Name == "Int32" && childprop.PropertyType.Name == "String")
-                                    childprop.SetValue(OBJ, prop.GetValue(item).ToString());
+                                else if ((prop.PropertyType.Name == "Int32" || prop.PropertyType == typeof(int?)) && childprop.PropertyType.Name == "String")
+                                    childprop.SetValue(OBJ, Convert.ToString(prop.GetValue(item)));
                                 else if (prop.PropertyType.Name == "String" && childprop.PropertyType.Name == "Int32")
                                     childprop.SetValue(OBJ, Convert.ToInt32(prop.GetValue(item)));
                             }

@@ -172,6 +172,7 @@ namespace LiftingGear_Windows.ViewModels
             DetailViewModel.CurrentCategory = CurrentCategory;
             DetailViewModel.ItemTypes = new ObservableCollection<ItemTypeModel>(ItemTypes);
             DetailViewModel.Manufacturers = new Manufacturer().Get(null);
+            DetailViewModel.LoadAnomalyStandardsAndSOPs();
             var item = row == null ? new ItemInspectionDataModel { SubCategoryId = SelectedCategories.FirstOrDefault()?.SubCategoryId ?? 0, CategoryId = CurrentCategory }
                                    : CommonMethods.CopyTo<ItemInspectionDataModel>(row);
             item.GetPictures();

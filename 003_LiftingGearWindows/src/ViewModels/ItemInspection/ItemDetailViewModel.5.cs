@@ -42,6 +42,7 @@ namespace LiftingGear_Windows.ViewModels.ItemInspection
                 {
                     standardPopup.Close();
                     SetStandardsList();
+                    LoadAnomalyStandardsAndSOPs();
                 });
             };
             standardPopup.DataContext = _standardViewModel;
@@ -293,6 +294,7 @@ namespace LiftingGear_Windows.ViewModels.ItemInspection
                 {
                     sopPopup.Close();
                     SetSOPList();
+                    LoadAnomalyStandardsAndSOPs();
                 });
             };
             sopPopup.DataContext = _SOPViewModel;
@@ -409,6 +411,17 @@ namespace LiftingGear_Windows.ViewModels.ItemInspection
                             select li).ToList();
                     break;
             }
+        }
+
+        /// <summary>
+        /// The anomaly forms' Standard and SOP combos: every stored standard and SOP, newest first.
+        /// Those forms set the item's own type, not a selected type that SetStandardsList and
+        /// SetSOPList filter by.
+        /// </summary>
+        public void LoadAnomalyStandardsAndSOPs()
+        {
+            StandardsAnomalyVisual = new DAL.Standards().Get(null).OrderByDescending(x => x.CreatedOn).ToList();
+            SOPs = new DAL.SOPDAL().Get(null).OrderByDescending(x => x.CreatedOn).ToList();
         }
 
         private void ExecuteAddNewLocationCommand(object obj)
