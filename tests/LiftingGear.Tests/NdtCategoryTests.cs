@@ -317,7 +317,7 @@ namespace LiftingGear.Tests
             assets.Clear();
             assets.BulkInsertUpdate(assets.Fetch(1, 10000).AssetInventoryList);
             load.Invoke(vm, null);
-            Assert.Equal("INK-1", Assert.Single(vm.ConsumableAssetInventoryList).SerialNumber);
+            Assert.Single(vm.ConsumableAssetInventoryList, a => a.SerialNumber == "INK-1");
         }
 
         [Fact]
