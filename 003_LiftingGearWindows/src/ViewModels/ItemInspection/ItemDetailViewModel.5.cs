@@ -41,8 +41,8 @@ namespace LiftingGear_Windows.ViewModels.ItemInspection
                 System.Windows.Application.Current.Dispatcher.Invoke(() =>
                 {
                     standardPopup.Close();
-                    SetStandardsList();
                     LoadAnomalyStandardsAndSOPs();
+                    SetStandardsList();
                 });
             };
             standardPopup.DataContext = _standardViewModel;
@@ -293,8 +293,8 @@ namespace LiftingGear_Windows.ViewModels.ItemInspection
                 System.Windows.Application.Current.Dispatcher.Invoke(() =>
                 {
                     sopPopup.Close();
-                    SetSOPList();
                     LoadAnomalyStandardsAndSOPs();
+                    SetSOPList();
                 });
             };
             sopPopup.DataContext = _SOPViewModel;
