@@ -797,8 +797,7 @@ namespace LiftingGear_Windows.ViewModels.ItemInspection
         {
             var dal = new AssetInventoryDAL();
             var assets = dal.GetByJobNo(FetchDataParam.jobNo).Select(a => dal.GetById(a.AssetInventoryId))
-                .Concat(SQLite.GetAll<AssetInventoryModel>("", "SELECT * FROM AssetInventory WHERE JobNo = @jobNo",
-                    new System.Data.SQLite.SQLiteParameter("@jobNo", FetchDataParam.jobNo)))
+                .Concat(dal.Get(new AssetInventoryModel { JobNo = FetchDataParam.jobNo }))
                 .GroupBy(a => a.Id).Select(g => g.First()).ToList();
             ConsumableAssetInventoryList = new ObservableCollection<AssetInventoryModel>(assets.Where(IsConsumable));
             NDTAssetInventoryList = new ObservableCollection<AssetInventoryModel>(assets.Where(a => !IsConsumable(a)));
