@@ -6,7 +6,7 @@ using System.Runtime.CompilerServices;
 namespace DORVERIX.Entities
 {
     /// <summary>
-    /// Container lifting equipment record that tracks whether it has been edited. Most editable
+    /// Container lifting equipment record that tracks whether it has been edited. Its editable
     /// setters call MarkDirty before SetProperty, so IsModified depends on the value still held.
     /// </summary>
     public class ContainerEquipmentModel : BaseModel
@@ -81,6 +81,7 @@ namespace DORVERIX.Entities
         {
             get { return _equipmentName; }
             set {
+                MarkDirty(_equipmentName, value);
                 SetProperty(ref _equipmentName, value); }
         }
 
