@@ -335,9 +335,9 @@ namespace LiftingGear_Windows.Classes
             int totalTCItems = new DailyMeetingDAL().Count(false);
             int notSyncedTCItems = new DailyMeetingDAL().Count(unSync: true);
 
-            // UTM inspection counts are read but not added to either total.
-            syncInfo.TotalItems = totalItems + totalTCItems;
-            int notSynced = notSyncedItems + notSyncedTCItems;
+            // UTM inspection counts are added to both totals.
+            syncInfo.TotalItems = totalItems + totalTCItems + totalUTMItems;
+            int notSynced = notSyncedItems + notSyncedTCItems + notSyncedUTMItems;
             // Example: 10 items plus 5 meetings with 3 unsynced gives TotalItems 15 and
             // SyncedItems 12.
             syncInfo.SyncedItems = syncInfo.TotalItems - notSynced;
@@ -467,9 +467,9 @@ namespace LiftingGear_Windows.Classes
             }
             catch (Exception ex)
             {
-                // After a failure the source may be unset, and EndInit can then throw out of this
-                // method.
+                // After a failure the source falls back to the default image so EndInit can run.
                 LogError(ex.Message, " Error GetBitmapImage .Get()", false);
+                bitmapImage.UriSource = new Uri(Environment.CurrentDirectory + "\\Assets\\photoadd.png", UriKind.RelativeOrAbsolute);
             }
             bitmapImage.EndInit();
             return bitmapImage;
