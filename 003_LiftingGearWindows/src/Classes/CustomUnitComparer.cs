@@ -37,6 +37,12 @@ namespace LiftingGear_Windows.Classes
                 return 1;  // Numeric strings come after alphabetic and alphanumeric strings
             else if (!xIsNumeric && yIsNumeric)
                 return -1; // Numeric strings come after alphabetic and alphanumeric strings
+            else if (xIsNumeric && yIsNumeric)
+            {
+                string xt = x.TrimStart('0'), yt = y.TrimStart('0');
+                int c = xt.Length != yt.Length ? xt.Length.CompareTo(yt.Length) : string.CompareOrdinal(xt, yt);
+                return c != 0 ? c : string.CompareOrdinal(x, y);
+            }
             else
                 return string.Compare(x, y, StringComparison.OrdinalIgnoreCase); // Otherwise, perform a case-insensitive comparison
         }
