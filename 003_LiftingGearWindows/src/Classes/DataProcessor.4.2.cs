@@ -498,16 +498,17 @@ namespace LiftingGear_Windows.Classes
                         foreach (var itemTypeWithCategories in itemTypesWithCategories)
                         {
                             var itemTypeId = itemTypeWithCategories.Key;
-                            // The category id is set to the item type key itself, so each row
-                            // pairs an item type with the same number, e.g. key 7 gives
-                            // LocalItemTypeId 7 and CategoryId 7.
-                            ItemTypeCategoryModel itemTypeCategory = new ItemTypeCategoryModel
+                            // One row is added for each category linked to the item type.
+                            foreach (var categoryId in itemTypeWithCategories.Value)
                             {
-                                LocalItemTypeId = itemTypeId,
-                                CategoryId = itemTypeId
+                                ItemTypeCategoryModel itemTypeCategory = new ItemTypeCategoryModel
+                                {
+                                    LocalItemTypeId = itemTypeId,
+                                    CategoryId = categoryId
 
-                            };
-                            itemtypeCategoryModelList.Add(itemTypeCategory);
+                                };
+                                itemtypeCategoryModelList.Add(itemTypeCategory);
+                            }
                         }
                         // Unlike the other steps, this inserts even when the list is empty.
                         SQLite.BulkInsert(itemtypeCategoryModelList, "ItemTypeCategory");
