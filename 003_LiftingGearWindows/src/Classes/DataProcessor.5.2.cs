@@ -39,8 +39,11 @@ namespace LiftingGear_Windows.Classes
                 // failed with stage "Initializing" and nothing is downloaded.
                 if (!await NetworkConnectionManager.IsInternetAvailable().ConfigureAwait(false))
                 {
-                    Alerts _alert = new Alerts();
-                    _alert.ShowNotification(Resources.Resources.NoInternetException);
+                    Application.Current.Dispatcher.Invoke(() =>
+                    {
+                        Alerts _alert = new Alerts();
+                        _alert.ShowNotification(Resources.Resources.NoInternetException);
+                    });
                     await LogFetchFailureAsync(
                         fetchSessionId,
                         logJobId,
@@ -960,8 +963,11 @@ namespace LiftingGear_Windows.Classes
                     currentFetchStage).ConfigureAwait(false);
                 // fetchEx.Message goes to the user, while the full fetchEx.ToString() goes to the
                 // session log.
-                new Alerts().ShowAlert($"Oops, there are some issues loading the Data. Details: {fetchEx.Message}. Contact the System Administrator")
-                            .Show();
+                Application.Current.Dispatcher.Invoke(() =>
+                {
+                    new Alerts().ShowAlert($"Oops, there are some issues loading the Data. Details: {fetchEx.Message}. Contact the System Administrator")
+                                .Show();
+                });
             }
         }
     }
