@@ -223,7 +223,7 @@ namespace LiftingGear_Windows.Classes
                     () => new SectionDAL().Fetch(1, 10000)
                 );
 
-                if (sectionsResponse.SectionsList != null && sectionsResponse.SectionsList.Count > 0)
+                if (sectionsResponse != null && sectionsResponse.SectionsList != null && sectionsResponse.SectionsList.Count > 0)
                     new SectionDAL().BulkInsertUpdate(sectionsResponse.SectionsList);
 
                 currentProgress = currentProgress + progressPerItem;
@@ -259,7 +259,7 @@ namespace LiftingGear_Windows.Classes
                     currentProgress = currentProgress + progressPerItem;
                     UpdateProgress(currentProgress);
 
-                    if (stResponse.InspectionUnitList != null && stResponse.InspectionUnitList.Count > 0)
+                    if (stResponse != null && stResponse.InspectionUnitList != null && stResponse.InspectionUnitList.Count > 0)
                     {
                         // Usage types, manufacturers and SWL entries are flattened out of every
                         // unit and saved before the units themselves, which are then saved in
@@ -371,7 +371,7 @@ namespace LiftingGear_Windows.Classes
                 currentProgress = currentProgress + progressPerItem / 2;
                 UpdateProgress(currentProgress);
 
-                if (sopResponse.sopList != null && sopResponse.sopList.Count > 0)
+                if (sopResponse != null && sopResponse.sopList != null && sopResponse.sopList.Count > 0)
                 {
                     int totalSavedSop = new SOPDAL().BulkInsertUpdate(sopResponse.sopList);
 
@@ -605,7 +605,7 @@ namespace LiftingGear_Windows.Classes
 
             // Tests performed and item tests are saved without removing existing rows first,
             // relying on BulkInsertUpdate alone.
-            if (testsPerformedResponse.TestsList != null && testsPerformedResponse.TestsList.Count > 0)
+            if (testsPerformedResponse != null && testsPerformedResponse.TestsList != null && testsPerformedResponse.TestsList.Count > 0)
                 new TestPerformedDAL().BulkInsertUpdate(testsPerformedResponse.TestsList);
 
             currentProgress = currentProgress + progressPerItem / 2;
