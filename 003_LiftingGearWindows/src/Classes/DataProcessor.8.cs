@@ -528,10 +528,9 @@ namespace LiftingGear_Windows.Classes
                                     // Each picture carries its parent item's serial number.
                                     x.SerialNumber = item.SerialNumber;
                                 });
-                                // First() throws when the picture list is empty, which aborts the
-                                // whole bulk sync. The ?? "" only covers a null Image on the first
-                                // picture.
-                                item.InspectionResultsModel.InspectionResultPictures = item.InspectionResultsModel.InspectionResultPicturesList.Select(obj => obj.Image).First()?? "";
+                                // An empty picture list, or a null Image on the first picture,
+                                // gives "".
+                                item.InspectionResultsModel.InspectionResultPictures = item.InspectionResultsModel.InspectionResultPicturesList.Select(obj => obj.Image).FirstOrDefault()?? "";
                             }
                         }
                     }
@@ -539,7 +538,11 @@ namespace LiftingGear_Windows.Classes
                     var itemsBody = Newtonsoft.Json.JsonConvert.SerializeObject(inspectionItem);
 
                     ItemsRequest.AddParameter("application/json", itemsBody, ParameterType.RequestBody);
-                    await ItemsClient.ExecuteAsync(ItemsRequest);
+                    IRestResponse itemsResponse = await ItemsClient.ExecuteAsync(ItemsRequest);
+                    if (!itemsResponse.IsSuccessful)
+                    {
+                        return;
+                    }
 
                     int n = 0;
                     Dispatcher.CurrentDispatcher.Invoke((Action)delegate
