@@ -1,5 +1,7 @@
+using System;
 using System.Windows;
 using System.Windows.Controls;
+using System.Windows.Input;
 using System.Windows.Media;
 
 namespace LiftingGear_Windows.Classes
@@ -30,8 +32,8 @@ namespace LiftingGear_Windows.Classes
             // to false removes no handlers.
             if (d is ComboBox comboBox && (bool)e.NewValue)
             {
-                // Each time the drop-down opens, another PreviewMouseDown handler is added to the
-                // window. The handlers are never removed.
+                // Each time the drop-down opens, a PreviewMouseDown handler is added to the
+                // window. It is removed again when the drop-down closes.
                 comboBox.DropDownOpened += (s, args) =>
                 {
                     var window = Window.GetWindow(comboBox);
@@ -39,10 +41,10 @@ namespace LiftingGear_Windows.Classes
                     {
                         // PreviewMouseDown tunnels from the window down, so it sees the click
                         // before any child can mark it handled.
-                        window.PreviewMouseDown += (sender, mouseArgs) =>
+                        MouseButtonEventHandler onMouseDown = (sender, mouseArgs) =>
                         {
                             // OriginalSource can be a non-visual element. The parent walk then
-                            // gets no further and treats the click as outside.
+                            // follows the logical tree instead.
                             var clickedElement = mouseArgs.OriginalSource as DependencyObject;
                             if (!IsChildOf(comboBox, clickedElement))
                             {
@@ -52,13 +54,22 @@ namespace LiftingGear_Windows.Classes
                                 }
                             }
                         };
+                        EventHandler onClosed = null;
+                        onClosed = (cs, cargs) =>
+                        {
+                            window.PreviewMouseDown -= onMouseDown;
+                            comboBox.DropDownClosed -= onClosed;
+                        };
+                        window.PreviewMouseDown += onMouseDown;
+                        comboBox.DropDownClosed += onClosed;
                     }
                 };
             }
         }
 
         /// <summary>
-        /// Walks up the visual tree from the child. A null child returns false.
+        /// Walks up the visual tree from the child, using the logical tree for non-visual
+        /// elements. A null child returns false.
         /// </summary>
         private static bool IsChildOf(DependencyObject parent, DependencyObject child)
         {
@@ -66,7 +77,7 @@ namespace LiftingGear_Windows.Classes
             {
                 if (child == parent)
                     return true;
-                child = VisualTreeHelper.GetParent(child);
+                child = child is Visual ? VisualTreeHelper.GetParent(child) : LogicalTreeHelper.GetParent(child);
             }
             return false;
         }
