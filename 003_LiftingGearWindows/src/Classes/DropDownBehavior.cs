@@ -55,15 +55,17 @@ namespace LiftingGear_Windows.Classes
 
         /// <summary>
         /// Walks up the visual tree. It returns true when child is parent itself or one of its
-        /// descendants, and false for null. A non-Visual source, such as a text Run, makes
-        /// GetParent throw.
+        /// descendants, and false for null. A non-Visual source, such as a text Run, is walked
+        /// through its logical parent.
         /// </summary>
         private static bool IsChildOf(DependencyObject parent, DependencyObject child)
         {
             while (child != null)
             {
                 if (child == parent) return true;
-                child = VisualTreeHelper.GetParent(child);
+                child = (child is Visual || child is System.Windows.Media.Media3D.Visual3D)
+                    ? VisualTreeHelper.GetParent(child)
+                    : LogicalTreeHelper.GetParent(child);
             }
             return false;
         }
