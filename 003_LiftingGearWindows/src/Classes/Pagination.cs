@@ -89,7 +89,7 @@ namespace LiftingGear_Windows.Classes
                 Index = pageIndex + 1,
                 PageSize = data.PageSize,
                 Data = pageList,
-                HasMore = (itemsCount) > (pageIndex * data.PageSize),
+                HasMore = (itemsCount) > ((pageIndex + 1) * data.PageSize),
                 TotalPages = totalPages,
                 FirstIndex = firstIndex + 1,
                 LastIndex = (pageIndex + 1) >= (totalPages) ? itemsCount : lastIndex
@@ -147,7 +147,7 @@ namespace LiftingGear_Windows.Classes
                 Index = pageIndex + 1,
                 PageSize = data.PageSize,
                 Data = pageList,
-                HasMore = (itemsCount) > (pageIndex * data.PageSize),
+                HasMore = (itemsCount) > ((pageIndex + 1) * data.PageSize),
                 TotalPages = totalPages,
                 FirstIndex = firstIndex + 1,
                 LastIndex = (pageIndex + 1) == (totalPages) ? itemsCount : lastIndex
@@ -180,6 +180,7 @@ namespace LiftingGear_Windows.Classes
                 Index = pageIndex,
                 PageSize = data.PageSize,
                 Data = pageList,
+                HasMore = pageIndex < totalPages,
                 TotalPages = totalPages,
                 FirstIndex = firstIndex + 1,
                 LastIndex = lastIndex
@@ -224,6 +225,7 @@ namespace LiftingGear_Windows.Classes
                 TotalPages = totalPages,
                 FirstIndex = firstIndex + 1,
                 LastIndex = totalPages == 1 ? itemsCount : pageSize,
+                HasMore = totalPages > 1,
                 UTMData = sortedList.Skip(firstIndex * pageSize).Take(pageSize)
             };
 
@@ -252,7 +254,7 @@ namespace LiftingGear_Windows.Classes
                 Index = pageIndex + 1,
                 PageSize = data.PageSize,
                 UTMData = pageList,
-                HasMore = (itemsCount) > (pageIndex * data.PageSize),
+                HasMore = (itemsCount) > ((pageIndex + 1) * data.PageSize),
                 TotalPages = totalPages,
                 FirstIndex = firstIndex + 1,
                 LastIndex = (pageIndex + 1) >= (totalPages) ? itemsCount : lastIndex
@@ -307,7 +309,7 @@ namespace LiftingGear_Windows.Classes
                 Index = pageIndex + 1,
                 PageSize = data.PageSize,
                 UTMData = pageList,
-                HasMore = (itemsCount) > (pageIndex * data.PageSize),
+                HasMore = (itemsCount) > ((pageIndex + 1) * data.PageSize),
                 TotalPages = totalPages,
                 FirstIndex = firstIndex + 1,
                 LastIndex = (pageIndex + 1) == (totalPages) ? itemsCount : lastIndex
@@ -337,6 +339,7 @@ namespace LiftingGear_Windows.Classes
                 Index = pageIndex,
                 PageSize = data.PageSize,
                 UTMData = pageList,
+                HasMore = pageIndex < totalPages,
                 TotalPages = totalPages,
                 FirstIndex = firstIndex + 1,
                 LastIndex = lastIndex
