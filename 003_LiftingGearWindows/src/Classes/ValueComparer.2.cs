@@ -43,11 +43,11 @@ namespace LiftingGear_Windows.Classes
         public int GetHashCode(ManufacturerModel obj)
         {
             if (ReferenceEquals(obj, null)) return 0;
-            // The hash also mixes in ManufactureId, so equal names with different ids land in
-            // different buckets and may not be merged in a hashed distinct.
+            // The hash uses only the name, matching Equals, so equal names with different ids land in
+            // the same bucket and are merged in a hashed distinct.
             var hashManufactureName = obj.ManufactureName == null ? 0 : obj.ManufactureName.GetHashCode();
             var hashCode = obj.ManufactureId.GetHashCode();
-            return hashManufactureName ^ hashCode;
+            return hashManufactureName;
         }
     }
 }
