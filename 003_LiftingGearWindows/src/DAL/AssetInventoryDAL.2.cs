@@ -181,7 +181,7 @@ namespace LiftingGear_Windows.DAL
                         // After success, the stored SyncResult for the same SyncId and entity is
                         // dropped, and the rest are kept.
                         var saveList = new SyncResult().GetAll();
-                        saveList = saveList.Where(x => x.SyncId != item.SyncId && x.EntityName == item.EntityName).ToList();
+                        saveList = saveList.Where(x => x.SyncId != item.SyncId || x.EntityName != item.EntityName).ToList();
                         new SyncResult().SaveAll(saveList);
 
 
