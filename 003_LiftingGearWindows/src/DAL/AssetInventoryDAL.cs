@@ -187,7 +187,7 @@ namespace LiftingGear_Windows.DAL
                         // Rewrites the whole stored result list without the entries for this
                         // SyncId and entity name.
                         var all = new SyncResult().GetAll();
-                        all = all.Where(x => x.SyncId != item.SyncId && x.EntityName == item.EntityName).ToList();
+                        all = all.Where(x => x.SyncId != item.SyncId || x.EntityName != item.EntityName).ToList();
                         new SyncResult().SaveAll(all);
 
                         //Put the value received from the server database into the client database
