@@ -54,7 +54,7 @@ namespace LiftingGear_Windows.DAL
                 model.ModifiedBy = model.ModifiedBy != null ? model.ModifiedBy : GetLoginParameter.UserId;
                 model.ModifiedOn = DateTime.Now;
                 var exists = SQLite.Exists(TABLE_NAME, model.Id);
-                if (model.Id > 0)
+                if (model.Id > 0 && exists)
                 {
                     // Only the update path flags the row as updated; inserts leave IsUpdated
                     // unchanged.
