@@ -152,21 +152,33 @@ namespace LiftingGear_Windows.DAL
                         // If the file is missing, CarImageBinary keeps whatever value it already
                         // had.
                         if (System.IO.File.Exists(item.ThumbnailPath))
-                            item.CarImageBinary = CommonMethods.ImageToByte(new System.Drawing.Bitmap(item.ThumbnailPath));
+                            using (var thumbnail = new System.Drawing.Bitmap(item.ThumbnailPath))
+                                item.CarImageBinary = CommonMethods.ImageToByte(thumbnail);
                     }
                     else
                     {
                         if (System.IO.File.Exists(item.PicturePath))
                         {
-                            var image = new System.Drawing.Bitmap(item.PicturePath);
-                            // An 800 px wide image is resized toward 300x300, while a 499 px wide
-                            // image is sent unchanged.
-                            if (image.Width >= 500)
+                            using (var original = new System.Drawing.Bitmap(item.PicturePath))
                             {
-                                //resize image
-                                image = (System.Drawing.Bitmap)CommonMethods.resizeImage(image, new System.Windows.Size(300, 300));
+                                var image = original;
+                                // An 800 px wide image is resized toward 300x300, while a 499 px wide
+                                // image is sent unchanged.
+                                if (image.Width >= 500)
+                                {
+                                    //resize image
+                                    image = (System.Drawing.Bitmap)CommonMethods.resizeImage(image, new System.Windows.Size(300, 300));
+                                }
+                                try
+                                {
+                                    item.CarImageBinary = CommonMethods.ImageToByte(image);
+                                }
+                                finally
+                                {
+                                    if (image != null && !ReferenceEquals(image, original))
+                                        image.Dispose();
+                                }
                             }
-                            item.CarImageBinary = CommonMethods.ImageToByte(image);
                         }
                     }
                     // ImageBase64 is only refreshed when there is binary data; otherwise its
