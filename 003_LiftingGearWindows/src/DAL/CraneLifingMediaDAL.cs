@@ -221,9 +221,8 @@ namespace LiftingGear_Windows.DAL
                         result = result + 1;
                         var syncResultList = new SyncResult().GetAll();
                         // Drops the stored results for this SyncId within the same entity; results
-                        // for other entity names are dropped too, because of the equality test on
-                        // EntityName.
-                        syncResultList = syncResultList.Where(x => x.SyncId != item.SyncId && x.EntityName == item.EntityName).ToList();
+                        // for other entity names are kept.
+                        syncResultList = syncResultList.Where(x => !(x.SyncId == item.SyncId && x.EntityName == item.EntityName)).ToList();
                         new SyncResult().SaveAll(syncResultList);
                         // Writes the server's EntityId into MediaId for the row matching this
                         // SyncId.
