@@ -124,7 +124,7 @@ namespace LiftingGear_Windows.DAL
                     {
                         result = result + 1;
                         var syncResultList = new SyncResult().GetAll();
-                        syncResultList = syncResultList.Where(x => x.SyncId != item.SyncId && x.EntityName == item.EntityName).ToList();
+                        syncResultList = syncResultList.Where(x => !(x.SyncId == item.SyncId && x.EntityName == item.EntityName)).ToList();
                         new SyncResult().SaveAll(syncResultList);
                         // The id is passed as a parameter, not concatenated, so no quoting is
                         // needed.
@@ -234,7 +234,7 @@ namespace LiftingGear_Windows.DAL
                     {
                         result = result + 1;
                         var syncResultList = new SyncResult().GetAll();
-                        syncResultList = syncResultList.Where(x => x.SyncId != item.SyncId && x.EntityName == item.EntityName).ToList();
+                        syncResultList = syncResultList.Where(x => !(x.SyncId == item.SyncId && x.EntityName == item.EntityName)).ToList();
                         new SyncResult().SaveAll(syncResultList);
                         // Stores the server EntityId in DailyMeetingId on the row whose SyncId
                         // matches.
