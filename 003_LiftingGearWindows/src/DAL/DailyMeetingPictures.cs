@@ -292,11 +292,10 @@ namespace LiftingGear_Windows.DAL
 
                                 //Removing related errors/response if any
                                 var results2 = new SyncResult().GetAll();
-                                // Rewrites the stored sync results keeping only those for the same
-                                // entity with a different SyncId. Results for other entities are
-                                // dropped as well.
+                                // Rewrites the stored sync results, dropping only those for the
+                                // same entity with the same SyncId.
                                 results2 = results2
-                                           .Where(x => x.SyncId != result.SyncId && x.EntityName == result.EntityName)
+                                           .Where(x => !(x.SyncId == result.SyncId && x.EntityName == result.EntityName))
                                            .ToList();
                                 new SyncResult().SaveAll(results2);
 
