@@ -187,7 +187,7 @@ namespace LiftingGear_Windows.DAL
                         //Removing related errors/response if any
                         var results2 = new SyncResult().GetAll();
                         results2 = results2
-                                   .Where(x => x.SyncId != item.SyncId && x.EntityName == item.EntityName)
+                                   .Where(x => !(x.SyncId == item.SyncId && x.EntityName == item.EntityName))
                                    .ToList();
                         new SyncResult().SaveAll(results2);
 
