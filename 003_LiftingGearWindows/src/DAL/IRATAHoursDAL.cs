@@ -230,9 +230,8 @@ namespace LiftingGear_Windows.DAL
                     count++;
 
                     var errors = new SyncResult().GetAll();
-                    // This keeps only errors for the same entity with a different SyncId. Stored
-                    // errors for every other entity name are dropped as well.
-                    errors = errors.Where(x => x.SyncId != item.SyncId && x.EntityName == item.EntityName).ToList(); //deleting from local storage if success
+                    // This removes only the stored error with the same entity name and SyncId.
+                    errors = errors.Where(x => !(x.SyncId == item.SyncId && x.EntityName == item.EntityName)).ToList(); //deleting from local storage if success
                     new SyncResult().SaveAll(errors); // Safest approach is to remove it from our storage even if it is success or failed now
                     // Writes the server id into IRATAExpId for the row with this SyncId, which
                     // marks it as synced.
@@ -272,7 +271,7 @@ namespace LiftingGear_Windows.DAL
 
                     count++;
                     var errors = new SyncResult().GetAll();
-                    errors = errors.Where(x => x.SyncId != item.SyncId && x.EntityName == item.EntityName).ToList(); //deleting from local storage if success
+                    errors = errors.Where(x => !(x.SyncId == item.SyncId && x.EntityName == item.EntityName)).ToList(); //deleting from local storage if success
                     new SyncResult().SaveAll(errors); // Safest approach is to remove it from our storage even if it is success or failed now
                     // The local row is removed only once the server confirms the delete. The match
                     // is on the server number.
