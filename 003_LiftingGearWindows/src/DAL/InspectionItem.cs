@@ -391,10 +391,10 @@ namespace LiftingGear_Windows.DAL
                         rowsEffected += 1;
                         //Update SyncId - Remove pending SyncId
                         List<SyncResult> syncResultAll = new SyncResult().GetAll();
-                        // Keeps only pending results of this entity type whose SyncId differs, so
-                        // the retry entry for this item is dropped; pending entries of other
-                        // entity types are dropped as well by this filter.
-                        syncResultAll = syncResultAll.Where(x => x.SyncId != item.SyncId && x.EntityName == item.EntityName).ToList();
+                        // Keeps every pending result except this item's entry of this entity type,
+                        // so the retry entry for this item is dropped; pending entries of other
+                        // entity types are kept.
+                        syncResultAll = syncResultAll.Where(x => !(x.SyncId == item.SyncId && x.EntityName == item.EntityName)).ToList();
                         new SyncResult().SaveAll(syncResultAll);
                         // Writes the server id into the ItemId column of the row matched by
                         // SyncId, tying the local row to its server record.
@@ -480,7 +480,7 @@ namespace LiftingGear_Windows.DAL
                         rowsEffected += 1;
                         //Update SyncId - Remove pending SyncId
                         List<SyncResult> syncResultAll = new SyncResult().GetAll();
-                        syncResultAll = syncResultAll.Where(x => x.SyncId != item.SyncId && x.EntityName == item.EntityName).ToList();
+                        syncResultAll = syncResultAll.Where(x => !(x.SyncId == item.SyncId && x.EntityName == item.EntityName)).ToList();
                         new SyncResult().SaveAll(syncResultAll);
 
                         long entityId = Convert.ToInt64(item.EntityId, CultureInfo.InvariantCulture);
@@ -546,7 +546,7 @@ namespace LiftingGear_Windows.DAL
 
                 // Reloaded after the deletes so only surviving links are skipped. A link with a
                 // null AssetInventoryId throws here, and the error is logged.
-                var existsIDs = SQLite.GetAll<InspectionItemsUnitsModel>("", $"SELECT * FROM InspectionItems_Units WHERE LocalItemId = {localItemId}")
+                var existsIDs = SQLite.GetAll<InspectionItemsUnitsModel>("", $"SELECT * FROM InspectionItems_Units WHERE LocalItemId = {localItemId}" + (serverItemId > 0 ? " OR ItemId = @ItemId" : ""), new SQLiteParameter("@ItemId", serverItemId))
                       .Select(l => l.AssetInventoryId.Value).ToHashSet();
                 foreach (InspectionItemsUnitsModel link in newLinks)
                 {
