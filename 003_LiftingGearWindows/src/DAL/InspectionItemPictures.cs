@@ -315,12 +315,11 @@ namespace LiftingGear_Windows.DAL
                                 {
                                     result++;
                                     List<SyncResult> all = new SyncResult().GetAll();
-                                    // Keeps every stored result whose SyncId differs and whose
-                                    // EntityName matches, and saves that set back. This drops both
-                                    // this SyncId's earlier failures and all stored results of
-                                    // other entities.
+                                    // Keeps every stored result except those with this SyncId and
+                                    // EntityName, and saves that set back. This drops only this
+                                    // SyncId's earlier failures for this entity.
                                     all = (from x in all
-                                           where x.SyncId != result2.SyncId && x.EntityName == result2.EntityName
+                                           where x.SyncId != result2.SyncId || x.EntityName != result2.EntityName
                                            select x).ToList();
                                     new SyncResult().SaveAll(all);
                                     // Records the server's ids for the row identified by PictureId
