@@ -79,6 +79,8 @@ namespace LiftingGear_Windows.DAL
                 {
                     model.CreatedOn = DateTime.Now;
                     model.CreatedBy = model.CreatedBy != null ? model.CreatedBy : Models.GetLoginParameter.UserId;
+                    // A new result is still to upload, so Count(true) and the sync pick it up.
+                    model.IsUpdated = 1;
                     model.Id = SQLite.Insert(TABLE_NAME, model);
                     recordsInserted = model.Id > 0 ? recordsInserted + 1 : recordsInserted;
                 }
@@ -171,7 +173,7 @@ namespace LiftingGear_Windows.DAL
                         // Keeps every stored partial-sync entry except this SyncId of this entity
                         // type, so a record that failed earlier and now succeeded drops out of the
                         // retry list.
-                        partialSyncData = partialSyncData.Where(x => x.SyncId != item.SyncId && x.EntityName == item.EntityName).ToList();
+                        partialSyncData = partialSyncData.Where(x => !(x.SyncId == item.SyncId && x.EntityName == item.EntityName)).ToList();
                         new SyncResult().SaveAll(partialSyncData);
                         // Writes the server id into InspectionPromptResultId of the row matched by
                         // SyncId; the column name is passed with a trailing space exactly as
