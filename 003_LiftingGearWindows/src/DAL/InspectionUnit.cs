@@ -191,7 +191,7 @@ namespace LiftingGear_Windows.DAL
                     {
                         recordsInserted++;
                         var partialSyncData = new SyncResult().GetAll();
-                        partialSyncData = partialSyncData.Where(x => x.SyncId != item.SyncId && x.EntityName == item.EntityName).ToList();
+                        partialSyncData = partialSyncData.Where(x => !(x.SyncId == item.SyncId && x.EntityName == item.EntityName)).ToList();
                         new SyncResult().SaveAll(partialSyncData);
                         SQLite.UpdateSyncResult(TABLE_NAME, "InspectionUnitId", item.EntityId, item.SyncId);
                         // Items created offline hold the unit's local SyncId in InspectionUnitId;
