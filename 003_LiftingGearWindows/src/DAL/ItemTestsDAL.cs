@@ -201,10 +201,10 @@ namespace LiftingGear_Windows.DAL
                         returnValue++;
                         //Delete previous error logs of this item before this successful syncing.
                         var prevErrors = new SyncResult().GetAll();
-                        // Keeps only the logged errors of this entity type whose SyncId differs,
+                        // Keeps every logged error except those of this entity type with this SyncId,
                         // then rewrites the log with them. This drops earlier errors for the item
                         // that has just synced.
-                        prevErrors = prevErrors.Where(x => x.SyncId != item.SyncId && x.EntityName == item.EntityName).ToList();
+                        prevErrors = prevErrors.Where(x => !(x.SyncId == item.SyncId && x.EntityName == item.EntityName)).ToList();
                         new SyncResult().SaveAll(prevErrors);
 
                         // Stores the server id and clears IsUpdated so the row is not pushed
@@ -260,7 +260,7 @@ namespace LiftingGear_Windows.DAL
                         returnValue++;
                         //Delete previous error logs of this item before this successful syncing.
                         var prevErrors = new SyncResult().GetAll();
-                        prevErrors = prevErrors.Where(x => x.SyncId != item.SyncId && x.EntityName == item.EntityName).ToList();
+                        prevErrors = prevErrors.Where(x => !(x.SyncId == item.SyncId && x.EntityName == item.EntityName)).ToList();
                         new SyncResult().SaveAll(prevErrors);
 
                         string query = "DELETE FROM ItemTests where ItemTestId = @entityId;";
