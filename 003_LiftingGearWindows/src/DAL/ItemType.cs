@@ -218,7 +218,7 @@ namespace LiftingGear_Windows.DAL
                     }
                     count++;
                     var errors = new SyncResult().GetAll();
-                    errors = errors.Where(x => x.SyncId != item.SyncId && x.EntityName == item.EntityName).ToList(); //deleting from local storage if success
+                    errors = errors.Where(x => !(x.SyncId == item.SyncId && x.EntityName == item.EntityName)).ToList(); //deleting from local storage if success
                     new SyncResult().SaveAll(errors); // Safest approach is to remove it from our storage even if it is success or failed now
                     // Writes the server id into ItemTypeID for the row with this SyncId.
                     SQLite.UpdateSyncResult(TABLE_NAME, "ItemTypeID", item.EntityId, item.SyncId);
@@ -231,10 +231,9 @@ namespace LiftingGear_Windows.DAL
                     SQLiteHelper.ExecuteQuery(query2, false, true, new List<SQLiteParameter> { new SQLiteParameter("@entityId", item.EntityId), new SQLiteParameter("@syncId", item.SyncId) });
                     string query3 = "Update ItemTypeCategory Set ItemtypeId = @entityId where LocalItemTypeId = @syncId";
                     SQLiteHelper.ExecuteQuery(query3, false, true, new List<SQLiteParameter> { new SQLiteParameter("@entityId", item.EntityId), new SQLiteParameter("@syncId", item.SyncId) });
-                    // The WHERE clause matches the value being set, so rows that already hold
-                    // entityId are rewritten with that same value.
-                    string query4 = "Update Standard Set ItemtypeID = @entityId where ItemtypeID = @entityId";
-                    SQLiteHelper.ExecuteQuery(query4, false, true, new List<SQLiteParameter> { new SQLiteParameter("@entityId", item.EntityId) });
+                    // Standard rows that hold the local id (the SyncId) receive the server key.
+                    string query4 = "Update Standard Set ItemtypeID = @entityId where ItemtypeID = @syncId";
+                    SQLiteHelper.ExecuteQuery(query4, false, true, new List<SQLiteParameter> { new SQLiteParameter("@entityId", item.EntityId), new SQLiteParameter("@syncId", item.SyncId) });
 
                 }
             }
@@ -277,7 +276,7 @@ namespace LiftingGear_Windows.DAL
                                 SyncId = reader.IsDBNull(2) ? null : reader.GetString(2),
                                 CategoryTypeId = reader.GetInt32(3),
                                 CreatedBy = reader.IsDBNull(4) ? GetLoginParameter.UserId : reader.GetString(4),
-                                IsNew = !reader.GetBoolean(5) && reader.GetBoolean(5)
+                                IsNew = reader.GetBoolean(5)
 
                             };
                         }
