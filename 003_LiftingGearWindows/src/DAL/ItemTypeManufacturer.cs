@@ -180,14 +180,14 @@ namespace LiftingGear_Windows.DAL
 
             try
             {
-                // This query reads table ItemTypeManufacturer and filters on LocalManId, while the
-                // rest of the class uses Item_Type_Manufacturer.
-                string query = "SELECT * FROM ItemTypeManufacturer WHERE LocalManId = @LocalManId";
+                // This query reads ItemTypeManufacturer, the view of Item_Type_Manufacturer that
+                // names the ItemTypeManufacturerId column read below, and filters on ItemTypeId.
+                string query = "SELECT * FROM ItemTypeManufacturer WHERE ItemTypeId = @ItemTypeId";
 
                 // Create a SQLiteCommand object
                 using (SQLiteCommand command = new SQLiteCommand(query, Connections.GetSqliteConnection()))
                 {
-                    command.Parameters.AddWithValue("@LocalManId", itemTypeId);
+                    command.Parameters.AddWithValue("@ItemTypeId", itemTypeId);
 
                     // Execute the command and retrieve the data
                     using (SQLiteDataReader reader = command.ExecuteReader())
