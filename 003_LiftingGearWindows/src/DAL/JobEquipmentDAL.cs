@@ -112,7 +112,7 @@ namespace LiftingGear_Windows.DAL
                     {
                         counter++;
                         var res = new SyncResult().GetAll();
-                        res = res.Where(x => x.SyncId != r.SyncId && x.EntityName == r.EntityName).ToList();
+                        res = res.Where(x => !(x.SyncId == r.SyncId && x.EntityName == r.EntityName)).ToList();
                         new SyncResult().SaveAll(res);
 
                         // Records the accepted result locally, keyed on the EquipmentId column.
@@ -135,7 +135,7 @@ namespace LiftingGear_Windows.DAL
 
         public int Delete(int id)
         {
-            int result = SQLite.Delete(new JobModel { JobNo = id });
+            int result = SQLite.Delete(new JobEquipementModel { JobEquipmentsId = id }, TABLE_NAME);
             return result;
         }
 
