@@ -68,7 +68,7 @@ namespace LiftingGear_Windows.DAL
                     {
                         count++;
                         List<SyncResult> syncList = new SyncResult().GetAll();
-                        syncList = syncList.Where(x => x.SyncId != item.SyncId && x.EntityName == item.EntityName).ToList();
+                        syncList = syncList.Where(x => x.SyncId != item.SyncId || x.EntityName != item.EntityName).ToList();
                         new SyncResult().SaveAll(syncList);
                         SQLite.UpdateSyncResult(TABLE_NAME, "AdditionalalInspId", item.EntityId, item.SyncId);
                         string updateQuery = "UPDATE AdditionalalInspFiles SET IsUpdated = 0 WHERE SyncId = '" + item.SyncId?.Replace("'", "''") + "'";
