@@ -190,7 +190,7 @@ namespace LiftingGear_Windows.DAL
                     {
                         count++;
                         List<SyncResult> syncList = new SyncResult().GetAll();
-                        syncList = syncList.Where(x => x.SyncId != item.SyncId && x.EntityName == item.EntityName).ToList();
+                        syncList = syncList.Where(x => x.SyncId != item.SyncId || x.EntityName != item.EntityName).ToList();
                         new SyncResult().SaveAll(syncList);
 
                         // The row's SyncId changes from the local id to the server id. A later
