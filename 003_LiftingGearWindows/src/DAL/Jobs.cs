@@ -178,7 +178,7 @@ namespace LiftingGear_Windows.DAL
                     {
                         counter++;
                         var res = new SyncResult().GetAll();
-                        res = res.Where(x => x.SyncId != r.SyncId && x.EntityName == r.EntityName).ToList();
+                        res = res.Where(x => x.SyncId != r.SyncId || x.EntityName != r.EntityName).ToList();
                         new SyncResult().SaveAll(res);
 
                         SQLite.UpdateSyncResult(TABLE_NAME, "JobNo", r.EntityId, r.SyncId);
