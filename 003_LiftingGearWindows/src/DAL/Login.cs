@@ -25,6 +25,10 @@ namespace LiftingGear_Windows.DAL
                 {
                     lstParameters.Add(new SQLiteParameter("@UserRole", systemUser.UserRoles[0].Role));
                 }
+                else
+                {
+                    lstParameters.Add(new SQLiteParameter("@UserRole", DBNull.Value));
+                }
                 
                 lstParameters.Add(new SQLiteParameter("@InspectorId", systemUser.InspectorId));
                 return Zentanor.RennoVo.SQLiteManager.SQLiteHelper.ExecuteQuery(@"INSERT INTO " + "Login" + @"
