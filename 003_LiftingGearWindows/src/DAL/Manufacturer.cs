@@ -172,7 +172,7 @@ namespace LiftingGear_Windows.DAL
                     {
                         count++;
                         List<Models.SyncResult> oldSyncList = new Models.SyncResult().GetAll();
-                        oldSyncList = oldSyncList.Where(x => x.SyncId != item.SyncId && x.EntityName == item.EntityName).ToList();
+                        oldSyncList = oldSyncList.Where(x => x.SyncId != item.SyncId || x.EntityName != item.EntityName).ToList();
                         new Models.SyncResult().SaveAll(oldSyncList);
 
 
