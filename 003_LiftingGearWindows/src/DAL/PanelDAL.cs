@@ -270,9 +270,9 @@ namespace LiftingGear_Windows.DAL
                     {
                         res++;
 
-                        // Keeps every stored result for this entity except the one for this
+                        // Keeps every stored result except the one for this entity and
                         // SyncId, which removes any earlier error recorded for it.
-                        List<SyncResult> currentSyncResult = new SyncResult().GetAll().Where(x => x.SyncId != item.SyncId && x.EntityName == item.EntityName).ToList();
+                        List<SyncResult> currentSyncResult = new SyncResult().GetAll().Where(x => x.SyncId != item.SyncId || x.EntityName != item.EntityName).ToList();
                         new SyncResult().SaveAll(currentSyncResult);
 
                         // Stores the server id in PanelId and clears IsNew, so a later sync
@@ -296,7 +296,7 @@ namespace LiftingGear_Windows.DAL
 
         /// <summary>
         /// Sends the deleted ids and, for each one the server accepts, removes the local row from
-        /// UTM_Item_Inspections by EntityId. Returns the number accepted, or -1 if an exception is
+        /// Panels by EntityId. Returns the number accepted, or -1 if an exception is
         /// thrown.
         /// </summary>
         public int SyncDelete(List<DeletedItem> list)
@@ -321,11 +321,11 @@ namespace LiftingGear_Windows.DAL
                     {
                         res++;
 
-                        List<SyncResult> currentSyncResult = new SyncResult().GetAll().Where(x => x.SyncId != item.SyncId && x.EntityName == item.EntityName).ToList();
+                        List<SyncResult> currentSyncResult = new SyncResult().GetAll().Where(x => x.SyncId != item.SyncId || x.EntityName != item.EntityName).ToList();
                         new SyncResult().SaveAll(currentSyncResult);
 
-                        string query = "DELETE FROM  UTM_Item_Inspections where UTMInspectId = " + item.EntityId + ";";
-                        int executedQuery = SQLiteHelper.ExecuteQuery(query);
+                        string query = "DELETE FROM  Panels where PanelId = @EntityId;";
+                        int executedQuery = SQLiteHelper.ExecuteQuery(query, new List<SQLiteParameter> { new SQLiteParameter("@EntityId", item.EntityId) });
                     }
                 }
             }
