@@ -212,7 +212,7 @@ namespace LiftingGear_Windows.DAL
                         var results = new SyncResult().GetAll();
                         // A success removes stored results with the same SyncId in this entity,
                         // which clears any earlier failure for that record.
-                        results = results.Where(x => x.SyncId != item.SyncId && x.EntityName == item.EntityName).ToList();
+                        results = results.Where(x => x.SyncId != item.SyncId || x.EntityName != item.EntityName).ToList();
                         new SyncResult().SaveAll(results);
                         // Writes the server's SyncId back to the local row matched by
                         // PipeDetailId.
