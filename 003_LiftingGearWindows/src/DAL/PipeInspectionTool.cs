@@ -201,7 +201,7 @@ namespace LiftingGear_Windows.DAL
                         var results = new SyncResult().GetAll();
                         // Removes stored results for this SyncId within the entity once it has
                         // synced.
-                        results = results.Where(x => x.SyncId != item.SyncId && x.EntityName == item.EntityName).ToList();
+                        results = results.Where(x => x.SyncId != item.SyncId || x.EntityName != item.EntityName).ToList();
                         new SyncResult().SaveAll(results);
                         // Writes the server SyncId onto the local row matched by InspectionToolId.
                         SQLite.UpdateSyncResult(TABLE_NAME, "InspectionToolId", item.EntityId, item.SyncId);
