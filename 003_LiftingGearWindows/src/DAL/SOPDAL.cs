@@ -158,19 +158,19 @@ namespace LiftingGear_Windows.DAL
                     {
                         TotalCount++;
 
-                        // Reads all stored results and keeps those of the same EntityName whose
-                        // SyncId differs from this one. That set is saved back.
+                        // Reads all stored results and keeps all but the one of the same
+                        // EntityName and SyncId. That set is saved back.
                         var oldData = new SyncResult().GetAll();
-                        oldData = oldData.Where(x => x.SyncId != item.SyncId && x.EntityName == item.EntityName).ToList();
+                        oldData = oldData.Where(x => x.SyncId != item.SyncId || x.EntityName != item.EntityName).ToList();
                         new SyncResult().SaveAll(oldData);
+
+                        string query = "UPDATE ItemMaster SET SopId = @EntityId WHERE SopId = (SELECT SopId FROM SOP WHERE SyncId = @SyncId)";
+                        var parameters = new List<SQLiteParameter> { new SQLiteParameter("@EntityId", item.EntityId), new SQLiteParameter("@SyncId", item.SyncId) };
+                        SQLiteHelper.ExecuteQuery(query, false, true, parameters);
 
                         // Writes the server's EntityId into SopId for the local row whose SyncId
                         // matches.
                         SQLite.UpdateSyncResult(TABLE_NAME, "SopId", item.EntityId, item.SyncId);
-
-                        string query = "UPDATE ItemMaster SET SopId = @EntityId WHERE SopId = @EntityId";
-                        var parameters = new List<SQLiteParameter> { new SQLiteParameter("@EntityId", item.EntityId) };
-                        SQLiteHelper.ExecuteQuery(query, false, true, parameters);
                     }
                 }
             }
