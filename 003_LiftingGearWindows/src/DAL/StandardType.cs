@@ -276,20 +276,20 @@ namespace LiftingGear_Windows.DAL
                         // Remove note from table once synced successfully
                         var notes = new Models.SyncResult().GetAll();
 
-                        // Drops the synced note along with notes of other entity names.
-                        notes = notes.Where(x => x.SyncId != item.SyncId && x.EntityName == item.EntityName).ToList();
+                        // Drops only the synced note.
+                        notes = notes.Where(x => !(x.SyncId == item.SyncId && x.EntityName == item.EntityName)).ToList();
                         new Models.SyncResult().SaveAll(notes);
 
                         // Also update the standards in table having old standardTypeId & mark isNew to false
                         SQLite.UpdateSyncResult(TABLE_NAME: TABLE_NAME, FIELD_NAME: $"{nameof(StandardTypeModel.StandardID)}", newValue: item.EntityId, whereCondition: item.SyncId, retValue: null);
-                        var query = "UPDATE Standard SET Standardtypeid = @EntityId WHERE Standardtypeid = @EntityId";
+                        var query = "UPDATE Standard SET Standardtypeid = @EntityId WHERE Standardtypeid = @SyncId";
+
+                        SQLiteHelper.ExecuteQuery(query, false, true, new List<SQLiteParameter> { new SQLiteParameter("@EntityId", item.EntityId), new SQLiteParameter("@SyncId", item.SyncId) });
+
+                        // Clears the new flag on the row now holding the returned StandardID.
+                        query = "UPDATE StandardType SET IsNew = 0 WHERE StandardID = @EntityId";
 
                         SQLiteHelper.ExecuteQuery(query, false, true, new List<SQLiteParameter> { new SQLiteParameter("@EntityId", item.EntityId) });
-
-                        // Clears the new flag where Id equals the returned SyncId.
-                        query = "UPDATE StandardType SET IsNew = 0 WHERE Id = @SyncId";
-
-                        SQLiteHelper.ExecuteQuery(query, false, true, new List<SQLiteParameter> { new SQLiteParameter("@SyncId", item.SyncId) });
                     }
                 }
             }
