@@ -293,16 +293,15 @@ namespace LiftingGear_Windows.DAL
                         // Remove note from table once synced successfully
                         var notes = new Models.SyncResult().GetAll();
 
-                        // Keeps notes of the same entity whose SyncId differs, which drops the
-                        // synced record's note and also notes of other entity names.
-                        notes = notes.Where(x => x.SyncId != item.SyncId && x.EntityName == item.EntityName).ToList();
+                        // Keeps every note except the one for the synced record of this entity.
+                        notes = notes.Where(x => !(x.SyncId == item.SyncId && x.EntityName == item.EntityName)).ToList();
                         new Models.SyncResult().SaveAll(notes);
 
                         // Also update the items in table having old standardId & mark isNew to false
-                        SQLite.UpdateSyncResult(TABLE_NAME: TABLE_NAME, FIELD_NAME: "StandardID", newValue: item.EntityId, whereCondition: item.SyncId, retValue: null);
-                        var query = "UPDATE ItemMaster SET StandardId = @EntityId WHERE StandardId = @EntityId";
+                        var query = "UPDATE ItemMaster SET StandardId = @EntityId WHERE StandardId = (SELECT StandardID FROM Standard WHERE SyncId = @SyncId)";
 
-                        SQLiteHelper.ExecuteQuery(query, false, true, new List<SQLiteParameter> { new SQLiteParameter("@EntityId", item.EntityId) });
+                        SQLiteHelper.ExecuteQuery(query, false, true, new List<SQLiteParameter> { new SQLiteParameter("@EntityId", item.EntityId), new SQLiteParameter("@SyncId", item.SyncId) });
+                        SQLite.UpdateSyncResult(TABLE_NAME: TABLE_NAME, FIELD_NAME: "StandardID", newValue: item.EntityId, whereCondition: item.SyncId, retValue: null);
 
                         // Clears the new flag on the row whose Id equals the SyncId, which relies
                         // on SyncId being the local Id.
