@@ -53,8 +53,7 @@ namespace LiftingGear_Windows.DAL
                 model.ModifiedBy = (model.ModifiedBy != null) ? model.ModifiedBy : GetLoginParameter.UserId;
                 model.ModifiedOn = DateTime.Now;
                 // A new model has LocalTestId 0 at this point, so its SyncId becomes "0" unless
-                // one was already set. Unlike in ItemTestsDAL, it is not replaced with the new key
-                // after the insert.
+                // one was already set. A "0" is replaced with the new key after the insert.
                 model.SyncId = (model.SyncId != null) ? model.SyncId : model.LocalTestId.ToString();
                 model.IsUpdated = 1;
                 if (model.LocalTestId > 0)
@@ -71,6 +70,11 @@ namespace LiftingGear_Windows.DAL
                     model.LocalTestId = SQLite.Insert(TABLE_NAME, model,true);
                     // Counts the insert only when a positive key came back.
                     returnValue = (model.LocalTestId > 0) ? returnValue + 1 : returnValue;
+                    if (model.LocalTestId > 0 && model.SyncId == "0")
+                    {
+                        model.SyncId = model.LocalTestId.ToString();
+                        SQLite.Update(TABLE_NAME, model);
+                    }
 
                 }
             }
@@ -183,7 +187,7 @@ namespace LiftingGear_Windows.DAL
                         var prevErrors = new SyncResult().GetAll();
                         // Rewrites the error log without the earlier entries for this SyncId and
                         // entity type.
-                        prevErrors = prevErrors.Where(x => x.SyncId != item.SyncId && x.EntityName == item.EntityName).ToList();
+                        prevErrors = prevErrors.Where(x => x.SyncId != item.SyncId || x.EntityName != item.EntityName).ToList();
                         new SyncResult().SaveAll(prevErrors);
 
                         // Writes the server id into the TestId column of the row that matches
@@ -235,7 +239,7 @@ namespace LiftingGear_Windows.DAL
 
                         //Delete previous error logs of this item before this successful syncing.
                         var prevErrors = new SyncResult().GetAll();
-                        prevErrors = prevErrors.Where(x => x.SyncId != item.SyncId && x.EntityName == item.EntityName).ToList();
+                        prevErrors = prevErrors.Where(x => x.SyncId != item.SyncId || x.EntityName != item.EntityName).ToList();
                         new SyncResult().SaveAll(prevErrors);
 
                         string query = "DELETE FROM TestsPerformed where TestId = @entityId;";
