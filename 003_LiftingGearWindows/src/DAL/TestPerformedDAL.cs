@@ -39,6 +39,8 @@ CREATE TABLE IF NOT EXISTS TestsPerformed (
     TestId INTEGER,
     TestName TEXT NOT NULL,
     SyncId TEXT,
+    IsUpdated INTEGER,
+    IsDeleted INTEGER,
     SubCategoryId INTEGER,
     CreatedOn TEXT NOT NULL,
     ModifiedOn TEXT NOT NULL,
@@ -108,7 +110,7 @@ CREATE TABLE IF NOT EXISTS TestsPerformed (
                 model.ModifiedBy = model.ModifiedBy != null ? model.ModifiedBy : GetLoginParameter.UserId;
                 model.ModifiedOn = DateTime.Now;
                 // On insert LocalTestId is not yet assigned, so a new row without a SyncId is
-                // stored with "0".
+                // given its local id once the insert has assigned it.
                 model.SyncId = model.SyncId != null ? model.SyncId : model.LocalTestId.ToString();
                 // IsUpdated = 1 marks the row as a pending change for the next upload.
                 model.IsUpdated = 1;
@@ -127,6 +129,11 @@ CREATE TABLE IF NOT EXISTS TestsPerformed (
                     // the new local key.
                     model.LocalTestId = SQLite.Insert(TABLE_NAME, model, true);
                     count = model.LocalTestId > 0 ? count + 1 : count;
+                    if (model.LocalTestId > 0 && model.SyncId == "0")
+                    {
+                        model.SyncId = model.LocalTestId.ToString();
+                        SQLite.Update(TABLE_NAME, model);
+                    }
                 }
             }
             catch (Exception ex)
@@ -256,20 +263,20 @@ CREATE TABLE IF NOT EXISTS TestsPerformed (
                         syncCount++;
                         // Delete old sync
                         var osync = new SyncResult().GetAll();
-                        // This keeps only entries with the same EntityName and a different SyncId
-                        // before SaveAll. The entry for the SyncId that just succeeded is dropped,
-                        // and so is every entry for other entity names.
-                        osync = osync.Where(x => x.SyncId != item.SyncId && x.EntityName == item.EntityName).ToList();
+                        // This keeps every entry except the one with the same EntityName and
+                        // SyncId before SaveAll, so only the entry for the SyncId that just
+                        // succeeded is dropped.
+                        osync = osync.Where(x => x.SyncId != item.SyncId || x.EntityName != item.EntityName).ToList();
                         new SyncResult().SaveAll(osync);
 
                         // Update newly synced record with the returned TestId
                         int result = SQLite.UpdateSyncResult(TABLE_NAME, nameof(TestsPerformedModel.TestId), item.EntityId, item.SyncId);
 
-                        // Make sure any newly inserted items in this batch (TestId == 0) share the same TestId
+                        // Give the matching newly inserted item in this batch (TestId == 0) the returned TestId
                         foreach (var o in list)
                         {
                             var ni = list.FirstOrDefault(x => x.SyncId == item.SyncId);
-                            if (ni != null && ni.TestId == 0) o.TestId = Convert.ToInt32(item.EntityId);
+                            if (ni == o && ni.TestId == 0) o.TestId = Convert.ToInt32(item.EntityId);
                         }
                     }
                 }
@@ -305,7 +312,7 @@ CREATE TABLE IF NOT EXISTS TestsPerformed (
 
                         // Delete all unwanted sync
                         var osync = new SyncResult().GetAll();
-                        osync = osync.Where(x => x.SyncId != item.SyncId && x.EntityName == item.EntityName).ToList();
+                        osync = osync.Where(x => x.SyncId != item.SyncId || x.EntityName != item.EntityName).ToList();
                         new SyncResult().SaveAll(osync);
 
                         // The local row is removed only after the server confirms. It is matched
