@@ -169,10 +169,10 @@ namespace LiftingGear_Windows.DAL
                         syncCount++;
 
                         var results = new SyncResult().GetAll();
-                        // On success, stored failures for this entity except the one with this
+                        // On success, all stored failures except the one for this entity and
                         // SyncId are kept and saved back, so the earlier error for this record
                         // goes away.
-                        results = results.Where(x => x.SyncId != item.SyncId && x.EntityName == item.EntityName).ToList();
+                        results = results.Where(x => !(x.SyncId == item.SyncId && x.EntityName == item.EntityName)).ToList();
                         new SyncResult().SaveAll(results);
 
                         // Copies the server TimeSheetId onto the local row that has this SyncId.
@@ -221,7 +221,7 @@ namespace LiftingGear_Windows.DAL
                         syncCount++;
 
                         var results = new SyncResult().GetAll();
-                        results = results.Where(x => x.SyncId != item.SyncId && x.EntityName == item.EntityName).ToList();
+                        results = results.Where(x => !(x.SyncId == item.SyncId && x.EntityName == item.EntityName)).ToList();
                         new SyncResult().SaveAll(results);
 
                         // Local deletion waits for server confirmation; failed results are saved
