@@ -688,18 +688,30 @@ namespace LiftingGear_Windows.DAL
                 }
                 else
                 {
-                    Bitmap bitmap = new Bitmap(item.PicturePath);
-                    // Images 720 pixels wide or more are scaled to fit 720 by 720 before upload.
-                    if (bitmap.Width >= 720)
-                        // Images are resized only for the server request. The local file
-                        // remains the full-resolution copy.
-                        bitmap = (Bitmap)CommonMethods.resizeImage(bitmap, new System.Windows.Size(720, 720));
-                    item.ItemImageBinary = CommonMethods.ImageToByte(bitmap);
+                    using (Bitmap original = new Bitmap(item.PicturePath))
+                    {
+                        Bitmap bitmap = original;
+                        // Images 720 pixels wide or more are scaled to fit 720 by 720 before upload.
+                        if (bitmap.Width >= 720)
+                            // Images are resized only for the server request. The local file
+                            // remains the full-resolution copy.
+                            bitmap = (Bitmap)CommonMethods.resizeImage(bitmap, new System.Windows.Size(720, 720));
+                        try
+                        {
+                            item.ItemImageBinary = CommonMethods.ImageToByte(bitmap);
+                        }
+                        finally
+                        {
+                            if (!ReferenceEquals(bitmap, original))
+                                bitmap.Dispose();
+                        }
+                    }
                 }
             }
             else if (!string.IsNullOrEmpty(item.ThumbnailPath) && File.Exists(item.ThumbnailPath))
             {
-                item.ItemImageBinary = CommonMethods.ImageToByte(new Bitmap(item.ThumbnailPath));
+                using (Bitmap thumbnail = new Bitmap(item.ThumbnailPath))
+                    item.ItemImageBinary = CommonMethods.ImageToByte(thumbnail);
             }
 
             // ImageBase64 stays unset when neither file exists.
