@@ -179,17 +179,29 @@ namespace LiftingGear_Windows.DAL
                         }
                         else
                         {
-                            Bitmap bmp = new Bitmap(File.PicturePath);
-                            // Only the width is checked. An image 500 wide and 2000 high is sent
-                            // at full size.
-                            if (bmp.Width >= 720)
-                                bmp = (Bitmap)CommonMethods.resizeImage(bmp, new System.Windows.Size(720d, 720d));
-                            File.Picture = Convert.ToBase64String(CommonMethods.ImageToByte(bmp));
+                            using (Bitmap original = new Bitmap(File.PicturePath))
+                            {
+                                Bitmap bmp = original;
+                                // Only the width is checked. An image 500 wide and 2000 high is sent
+                                // at full size.
+                                if (bmp.Width >= 720)
+                                    bmp = (Bitmap)CommonMethods.resizeImage(bmp, new System.Windows.Size(720d, 720d));
+                                try
+                                {
+                                    File.Picture = Convert.ToBase64String(CommonMethods.ImageToByte(bmp));
+                                }
+                                finally
+                                {
+                                    if (!ReferenceEquals(bmp, original))
+                                        bmp.Dispose();
+                                }
+                            }
                         }
                     }
                     else if (!string.IsNullOrEmpty(File.ThumbnailPath) && System.IO.File.Exists(File.ThumbnailPath))
                     {
-                        File.Picture = Convert.ToBase64String(CommonMethods.ImageToByte(new Bitmap(File.ThumbnailPath)));
+                        using (Bitmap thumbnail = new Bitmap(File.ThumbnailPath))
+                            File.Picture = Convert.ToBase64String(CommonMethods.ImageToByte(thumbnail));
                     }
                 }
                 var parameters = new Dictionary<string, object>();
@@ -225,12 +237,15 @@ namespace LiftingGear_Windows.DAL
                     // Stored results for this entity with this SyncId are dropped and the rest are
                     // saved back, so an earlier error for the same row is cleared once it
                     // succeeds.
-                    var temp = new SyncResult().GetAll().Where(x => x.SyncId != item.SyncId && x.EntityName == item.EntityName).ToList();
+                    var temp = new SyncResult().GetAll().Where(x => x.SyncId != item.SyncId || x.EntityName != item.EntityName).ToList();
                     new SyncResult().SaveAll(temp);
 
                     // This must run before the path update below, because that update finds the
                     // row by the PictureId written here.
                     SQLite.UpdateSyncResult(TABLE_NAME, "PictureId", item.EntityId, item.SyncId);
+
+                    if (string.IsNullOrEmpty(item.EntityId))
+                        continue;
 
                     string ImagePath = item.ImagePath ?? string.Empty;
                     string ImageThumbnailPath = item.ImageThumbnailPath ?? string.Empty;
@@ -290,7 +305,7 @@ namespace LiftingGear_Windows.DAL
                     else
                         retValue++;
 
-                    var temp = new SyncResult().GetAll().Where(x => x.SyncId != item.SyncId && x.EntityName == item.EntityName).ToList();
+                    var temp = new SyncResult().GetAll().Where(x => x.SyncId != item.SyncId || x.EntityName != item.EntityName).ToList();
                     new SyncResult().SaveAll(temp);
 
                     // The server returns PictureId as text, so the local id is compared as a
