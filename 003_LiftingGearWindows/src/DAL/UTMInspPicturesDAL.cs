@@ -93,9 +93,8 @@ namespace LiftingGear_Windows.DAL
                     model.CreatedOn = DateTime.Now;
                     model.CreatedBy = model.CreatedBy != null ? model.CreatedBy : GetLoginParameter.UserId;
 
-                    // The new key is written into UTMId, yet success is judged from model.Id, so
-                    // an insert of a model with Id 0 returns 0.
-                    model.UTMId = SQLite.Insert(TABLE_NAME, model, true);
+                    // The new key is written into Id, and success is judged from model.Id.
+                    model.Id = Convert.ToInt32(SQLite.Insert(TABLE_NAME, model, true));
                     iResult = model.Id > 0 ? iResult + 1 : iResult;
                 }
             }
@@ -206,16 +205,27 @@ namespace LiftingGear_Windows.DAL
                             }
                             else
                             {
-                                var bit = new System.Drawing.Bitmap(item.PicturePath);
-                                // Only images 720 pixels wide or wider are resized to a 720 by 720
-                                // box, which keeps upload payloads bounded; narrower images are
-                                // sent at their original size.
-                                if (bit.Width >= 720)
+                                using (var original = new System.Drawing.Bitmap(item.PicturePath))
                                 {
-                                    bit = (System.Drawing.Bitmap)CommonMethods.resizeImage(bit, new System.Windows.Size(720, 720));
-                                }
+                                    var bit = original;
+                                    // Only images 720 pixels wide or wider are resized to a 720 by 720
+                                    // box, which keeps upload payloads bounded; narrower images are
+                                    // sent at their original size.
+                                    if (bit.Width >= 720)
+                                    {
+                                        bit = (System.Drawing.Bitmap)CommonMethods.resizeImage(bit, new System.Windows.Size(720, 720));
+                                    }
 
-                                item.ItemImageBinary = CommonMethods.ImageToByte(bit);
+                                    try
+                                    {
+                                        item.ItemImageBinary = CommonMethods.ImageToByte(bit);
+                                    }
+                                    finally
+                                    {
+                                        if (!ReferenceEquals(bit, original))
+                                            bit.Dispose();
+                                    }
+                                }
                             }
                         }
 
@@ -223,7 +233,8 @@ namespace LiftingGear_Windows.DAL
                     else if (!String.IsNullOrEmpty(item.ThumbnailPath))
                     {
                         if (System.IO.File.Exists(item.ThumbnailPath))
-                            item.ItemImageBinary = CommonMethods.ImageToByte(new System.Drawing.Bitmap(item.ThumbnailPath));
+                            using (var thumbnail = new System.Drawing.Bitmap(item.ThumbnailPath))
+                                item.ItemImageBinary = CommonMethods.ImageToByte(thumbnail);
                     }
                     // The server reads the image from ImageBase64, so the bytes are copied there
                     // after every source.
@@ -250,7 +261,7 @@ namespace LiftingGear_Windows.DAL
                         // Keeps stored results for other entities and for other SyncIds of this
                         // entity, dropping earlier entries for the record just confirmed.
                         List<SyncResult> result = new SyncResult().GetAll();
-                        result = result.Where(x => x.SyncId != item.SyncId && x.EntityName == item.EntityName).ToList();
+                        result = result.Where(x => x.SyncId != item.SyncId || x.EntityName != item.EntityName).ToList();
                         new SyncResult().SaveAll(result);
                         #endregion
                         // save the file name , indicating the record is synced
