@@ -329,7 +329,7 @@ namespace LiftingGear_Windows.DAL
                         // On success, earlier saved errors with this SyncId and entity are
                         // dropped, so only unresolved failures remain stored.
                         var savedResultList = new SyncResult().GetAll();
-                        savedResultList = savedResultList.Where(x => x.SyncId != item.SyncId && x.EntityName == item.EntityName).ToList();
+                        savedResultList = savedResultList.Where(x => x.SyncId != item.SyncId || x.EntityName != item.EntityName).ToList();
                         new SyncResult().SaveAll(savedResultList);
 
                         SQLite.UpdateSyncResult(TABLE_NAME, "UTMInspectId", item.EntityId, item.SyncId);
@@ -368,7 +368,7 @@ namespace LiftingGear_Windows.DAL
                     {
                         rowsAffected++;
                         var savedResultList = new SyncResult().GetAll();
-                        savedResultList = savedResultList.Where(x => x.SyncId != item.SyncId && x.EntityName == item.EntityName).ToList();
+                        savedResultList = savedResultList.Where(x => x.SyncId != item.SyncId || x.EntityName != item.EntityName).ToList();
                         new SyncResult().SaveAll(savedResultList);
 
                         var query = "DELETE FROM  UTM_Item_Inspections where UTMInspectId = " + item.EntityId + ";";
