@@ -232,7 +232,7 @@ namespace LiftingGear_Windows.DAL
                         // Drops earlier stored results for this SyncId and entity before applying
                         // the server id.
                         var allSyncResult = new SyncResult().GetAll();
-                        allSyncResult = allSyncResult.Where(x => x.SyncId != item.SyncId && x.EntityName == item.EntityName).ToList();
+                        allSyncResult = allSyncResult.Where(x => x.SyncId != item.SyncId || x.EntityName != item.EntityName).ToList();
                         new SyncResult().SaveAll(allSyncResult);
 
                         SQLite.UpdateSyncResult(TABLE_NAME, "ReadingId", item.EntityId, item.SyncId);
@@ -271,7 +271,7 @@ namespace LiftingGear_Windows.DAL
                     {
                         result++;
                         var allSyncResult = new SyncResult().GetAll();
-                        allSyncResult = allSyncResult.Where(x => x.SyncId != item.SyncId && x.EntityName == item.EntityName).ToList();
+                        allSyncResult = allSyncResult.Where(x => x.SyncId != item.SyncId || x.EntityName != item.EntityName).ToList();
                         new SyncResult().SaveAll(allSyncResult);
 
                         string Query = "DELETE FROM  UTMReadings where ReadingId = @EntityId;";
