@@ -42,9 +42,8 @@ namespace LiftingGear_Windows.DAL
                         Environment.GetFolderPath(Environment.SpecialFolder.Personal),
                         "Tank",
                         "StructureFiles");
-                    // Built before SyncId is defaulted below, so a null SyncId makes Path.Combine
-                    // throw, and the catch returns 0 with nothing inserted.
-                    var localFolder = Path.Combine(filesRoot, model.SyncId);
+                    // Built before SyncId is defaulted below, so the same default is applied here.
+                    var localFolder = Path.Combine(filesRoot, model.SyncId ?? model.LocalUTMReportId.ToString());
                     model.ModifiedBy = model.ModifiedBy != null ? model.ModifiedBy : GetLoginParameter.UserId;
                     // Appending "" turns the value into a string, so this checks whether its text
                     // form is empty.
@@ -389,9 +388,8 @@ namespace LiftingGear_Windows.DAL
 
                         SyncResult sr = new SyncResult();
                         List<SyncResult> results2 = sr.GetAll();
-                        // Removes earlier saved results for this SyncId, and also every saved
-                        // result of any other entity type.
-                        results2 = results2.Where(x => x.SyncId != item.SyncId && x.EntityName == item.EntityName).ToList();
+                        // Removes earlier saved results for this SyncId and entity type.
+                        results2 = results2.Where(x => !(x.SyncId == item.SyncId && x.EntityName == item.EntityName)).ToList();
                         sr.SaveAll(results2);
                         SQLiteManager.SQLite.UpdateSyncResult(TABLE_NAME, "ReportId", item.EntityId, item.SyncId);
                         // The server has the report now, so a later upload updates it instead of adding
@@ -568,7 +566,7 @@ namespace LiftingGear_Windows.DAL
                         count++;
                         SyncResult sr = new SyncResult();
                         List<SyncResult> results2 = sr.GetAll();
-                        results2 = results2.Where(x => x.SyncId != item.SyncId && x.EntityName == item.EntityName).ToList();
+                        results2 = results2.Where(x => !(x.SyncId == item.SyncId && x.EntityName == item.EntityName)).ToList();
                         sr.SaveAll(results2);
                         var queryReport = "DELETE FROM  UTMReports where ReportId = @ReportId;";
                         int result2 = ExecuteParameterizedQuery(queryReport, new SQLiteParameter("@ReportId", item.EntityId));
