@@ -544,13 +544,14 @@ WHERE UTGInspectionId = @UTGInspectionId";
                                          SyncStatus = 'NOT SYNCED'
                                      WHERE (UTGInspectionId = @UTGInspectionId OR SyncId = @SyncId) AND SubCategoryId = 71";
 
-            // Pictures are matched by UTGInspectionId only, with no subcategory filter. Their
-            // SyncStatus is left as it was.
+            // Pictures are matched by UTGInspectionId, or by UTGItemMasterId when the server id is
+            // zero, with no subcategory filter. Their SyncStatus is left as it was.
             string pictureSql = @"UPDATE UTG_InspectionItem_Pictures 
                                      SET IsDeleted = 1, 
                                          ModifiedOn = @ModifiedOn,
                                          ModifiedById = @ModifiedBy                                       
-                                     WHERE (UTGInspectionId = @UTGInspectionId)";
+                                     WHERE (@UTGInspectionId <> 0 AND UTGInspectionId = @UTGInspectionId)
+                                        OR (@UTGInspectionId = 0 AND UTGItemMasterId = @SyncId)";
 
             using (var connection = new SQLiteConnection(DataAccess.Connection.ConnectionString))
             {
@@ -574,6 +575,7 @@ WHERE UTGInspectionId = @UTGInspectionId";
                     using (SQLiteCommand command = new SQLiteCommand(pictureSql, connection))
                     {
                         command.Parameters.AddWithValue("@UTGInspectionId", item.Key);
+                        command.Parameters.AddWithValue("@SyncId", item.Value);
                         command.Parameters.AddWithValue("@ModifiedOn", DateTime.Now);
                         command.Parameters.AddWithValue("@ModifiedBy", modifiedBy);
                         await command.ExecuteNonQueryAsync();
