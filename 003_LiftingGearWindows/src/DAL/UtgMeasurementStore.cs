@@ -313,7 +313,7 @@ VALUES
                         {
                             command.Parameters.AddWithValue("@UTGMeasurementId", measurement.UTGMeasurementId);
                             command.Parameters.AddWithValue("@LocalUTGMeasurementId", measurement.LocalUTGMeasurementId);
-                            command.Parameters.AddWithValue("@ModifiedOn", DateTime.Now.ToString());
+                            command.Parameters.AddWithValue("@ModifiedOn", DateTime.Now);
                             command.Parameters.AddWithValue("@ModifiedBy", modifiedBy);
                             
                             await command.ExecuteNonQueryAsync();
