@@ -50,6 +50,7 @@ namespace LiftingGear_Windows.UserControls.customcontrols
 
         // Internal tracking
         private List<object> _originalItemsSource;
+        private bool _settingSelectedItem;
 
         // Constructor
         public ZentanorCombo()
@@ -109,11 +110,13 @@ namespace LiftingGear_Windows.UserControls.customcontrols
             set
             {
                 // This setter runs only when code assigns the property; values pushed through the
-                // two-way XAML binding go straight to SetValue and skip the label update and
-                // SelectionChanged.
+                // two-way XAML binding go straight to SetValue and are handled in
+                // ComboBox_SelectionChanged instead.
                 if (!Equals(value, GetValue(MySelectedItemProperty)))
                 {
-                    SetValue(MySelectedItemProperty, value);
+                    _settingSelectedItem = true;
+                    try { SetValue(MySelectedItemProperty, value); }
+                    finally { _settingSelectedItem = false; }
                     SetDefaultLabelVisibility();
                     OnSelectionChanged();
                 }
@@ -148,6 +151,8 @@ namespace LiftingGear_Windows.UserControls.customcontrols
         private void ComboBox_SelectionChanged(object sender, SelectionChangedEventArgs e)
         {
             SetDefaultLabelVisibility();
+            if (!_settingSelectedItem)
+                OnSelectionChanged();
         }
         private void ComboBox_PreviewKeyDown(object sender, System.Windows.Input.KeyEventArgs e)
         {
