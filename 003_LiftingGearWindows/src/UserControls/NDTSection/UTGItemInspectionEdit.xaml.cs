@@ -337,8 +337,10 @@ namespace LiftingGear_Windows.UserControls.NDTSection
                 SelectComboValue(CmboInspector, selectedRow.InspectorId);
                 Media?.Load(selectedRow.UTGInspectionId, selectedRow.SyncId);
             }
-            catch (Exception)
+            catch (Exception ex)
             {
+                Checker = -1;
+                ShowAppMessage($"Error loading inspection: {ex.Message}");
             }
         }
         /// <summary>
@@ -445,7 +447,7 @@ namespace LiftingGear_Windows.UserControls.NDTSection
                 ItemIdforImage = entityId;
         }
         /// <summary>
-        /// Errors are shown here and not rethrown, so SavetoServer goes on to the server step.
+        /// Errors are shown here and not rethrown.
         /// </summary>
         public void SaveLocally()
         {
@@ -476,7 +478,7 @@ namespace LiftingGear_Windows.UserControls.NDTSection
                 // not the server is reachable.
                 bool isOnline = Classes.InternetChecker.CheckForInternetConnection();
                 // Always save locally first so the record exists even if the API call fails.
-                SaveLocally();
+                UTGItemInspectionEditViewModel.SaveLocal(selectedRow, isAdding, isEditing);
                 progressBar.Progress = 30;
 
                 if (isOnline)
@@ -1219,7 +1221,10 @@ namespace LiftingGear_Windows.UserControls.NDTSection
 
         private void NumericOnly_PreviewTextInput(object sender, TextCompositionEventArgs e)
         {
-            e.Handled = !IsTextNumeric(e.Text);
+            var proposed = sender is TextBox box
+                ? box.Text.Remove(box.SelectionStart, box.SelectionLength).Insert(box.SelectionStart, e.Text)
+                : e.Text;
+            e.Handled = !IsTextNumeric(proposed) && !IsTextNumeric(proposed + "0");
         }
 
         private void NumericOnly_Pasting(object sender, DataObjectPastingEventArgs e)
