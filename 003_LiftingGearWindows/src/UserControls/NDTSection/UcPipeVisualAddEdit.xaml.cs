@@ -44,6 +44,7 @@ namespace LiftingGear_Windows.UserControls.NDTSection
         private bool _originalCaptured;
         private int _imageGate;
         private bool _loadingSelection;
+        private bool _localSaveFailed;
         public event EventHandler EditorClosed;
         public event PropertyChangedEventHandler PropertyChanged;
 
@@ -181,6 +182,12 @@ namespace LiftingGear_Windows.UserControls.NDTSection
                     dgPipingReadings.ItemsSource = UTGMeasurements;
 
                 SelectComboValue(ItemTypeComboBox, selectedItemTypeId);
+                var loadedItemType = ItemTypeComboBox.SelectedItem as UTG_ItemTypes;
+                if (loadedItemType != null)
+                {
+                    PopulateManufacturers(loadedItemType.ItemTypeID);
+                    PopulateStandards(loadedItemType.ItemTypeID);
+                }
                 SelectComboValue(cmboManufacturer, selectedManufacturerId);
                 SelectComboValue(cmboStandard, selectedStandardId);
                 SelectComboValue(CombLocations, selectedLocationId);
@@ -409,12 +416,14 @@ namespace LiftingGear_Windows.UserControls.NDTSection
         {
             try
             {
+                _localSaveFailed = false;
                 CommitReadingsEdits();
                 selectedRow.UTGMeasurements = UTGMeasurements;
                 PipingVisualEditViewModel.SaveLocal(selectedRow, isAdding, isEditing);
             }
             catch (Exception ex)
             {
+                _localSaveFailed = true;
                 ShowAppMessage(ex.Message);
             }
         }
@@ -445,6 +454,11 @@ namespace LiftingGear_Windows.UserControls.NDTSection
                 // kept whether or not the server call follows.
                 bool online = InternetChecker.CheckForInternetConnection();
                 SaveLocally();
+                if (_localSaveFailed)
+                {
+                    progressBar.Close();
+                    return;
+                }
                 progressBar.Progress = 30;
 
                 if (online)
