@@ -403,9 +403,12 @@ namespace LiftingGear_Windows.UserControls
                     pasted.UTGInspectionId = 0;
                     pasted.SerialNumber = string.Empty;
                     Clipboard.Clear();
-                    // Only DisplayList grows here. The grid shows a separate filtered list, so the
-                    // pasted row appears after the next ApplyCombinedFilter.
+                    // The grid shows a separate filtered list, so it is rebuilt after DisplayList
+                    // grows. Saving the list only updates stored rows, so the pasted row opens in
+                    // the editor as a new record.
                     DisplayList.Add(pasted);
+                    ApplyCombinedFilter();
+                    OpenPipeEditor(new NDTSection.PipeVisualAddEditForm(pasted, false, true));
                 }
             }
             catch (Exception)
@@ -476,8 +479,8 @@ namespace LiftingGear_Windows.UserControls
         {
             try
             {
-                // Connectivity is checked once. If the connection drops mid-sync, the exception is
-                // swallowed by the catch below.
+                // Connectivity is checked once. If the connection drops mid-sync, the catch below
+                // hides the overlay and shows the error.
                 if (InternetChecker.CheckForInternetConnection())
                 {
                     loadingGrid.Visibility = Visibility.Visible;
@@ -499,8 +502,10 @@ namespace LiftingGear_Windows.UserControls
                     ShowAppMessage("Data Updated Locally, Sync after Internet Connected! ");
                 }
             }
-            catch
+            catch (Exception ex)
             {
+                loadingGrid.Visibility = Visibility.Collapsed;
+                ShowAppMessage(ex.Message);
             }
         }
 
