@@ -410,6 +410,8 @@ namespace LiftingGear_Windows.UserControls
                     newRow.SerialNumber = string.Empty;
                     Clipboard.Clear();
                     DisplayList.Add(newRow);
+                    ApplyCombinedFilter();
+                    OpenUtgEditor(new NDTSection.UTGItemInspectionEdit(newRow, false, true));
                 }
                 else { return; }
             }
