@@ -53,6 +53,8 @@ namespace LiftingGear_Windows.UserControls.UTM
                 // Only these three extensions go to the default application. Anything else,
                 // including a file with no extension, is treated as an image and loaded into
                 // BitmapImage.
+                try
+                {
                 if (extension == ".pdf" || extension == ".xls" || extension == ".xlsx")
                 {
                     // Open PDF or Excel file using the default application
@@ -82,6 +84,11 @@ namespace LiftingGear_Windows.UserControls.UTM
                     // ShowDialog blocks this handler until the preview closes, so a second click
                     // cannot stack another preview window on top.
                     previewWindow.ShowDialog(); // Use ShowDialog() for modal popup
+                }
+                }
+                catch (Exception ex)
+                {
+                    MessageBox.Show("Unable to open file: " + ex.Message);
                 }
             }
         }
@@ -138,10 +145,11 @@ namespace LiftingGear_Windows.UserControls.UTM
                 dataGrid.CommitEdit(DataGridEditingUnit.Cell, true);
                 dataGrid.CommitEdit(DataGridEditingUnit.Row, true);
                 var currentCell = dataGrid.CurrentCell;
-                // If no cell is current, both indexes come back as -1. The column index then
-                // satisfies the first test, and Items[-1] throws.
+                // If no cell is current, both indexes come back as -1, and the handler stops
+                // without moving.
                 int currentColumnIndex = dataGrid.Columns.IndexOf(currentCell.Column);
                 int currentRowIndex = dataGrid.Items.IndexOf(currentCell.Item);
+                if (currentRowIndex < 0) return;
                 // This moves left to right along the row, then wraps to column 0 of the next row.
                 // On the last cell of the last row, CurrentCell stays put and the same cell is
                 // re-entered for editing.
