@@ -30,8 +30,9 @@ namespace LiftingGear_Windows.UserControls
             if (viewModel.IsLoaded)
             {
                 TabControl tabControl = (TabControl)sender;
-                // e.OriginalSource may be a nested selector that bubbled the event, so a
-                // TabControl cast can fail.
+                // e.OriginalSource may be a nested selector that bubbled the event, so such
+                // events are ignored.
+                if (e.OriginalSource != sender) return;
                 TabControl eventSender = (TabControl)e.OriginalSource;
 
                 // RemovedItems is empty on the first selection, so the previous tab is read only
