@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Windows;
 using System.Windows.Controls;
@@ -307,15 +308,23 @@ namespace LiftingGear_Windows.UserControls
         }
 
         /// <summary>
-        /// In a custom format, "/" becomes the current culture's date separator, so slashes appear
-        /// only where that separator is "/". No selection shows an empty box.
+        /// Uses the short date pattern of the culture the picker parses its text with, so the
+        /// text reads back as the same date. No selection shows an empty box.
         /// </summary>
         private static void FormatInspectDatePicker(DatePicker dp)
         {
             if (dp.SelectedDate.HasValue)
-                dp.Text = dp.SelectedDate.Value.ToString("MM/dd/yyyy");
+                dp.Text = dp.SelectedDate.Value.ToString("d", GetPickerCulture(dp));
             else
                 dp.Text = string.Empty;
+        }
+
+        private static CultureInfo GetPickerCulture(DatePicker dp)
+        {
+            // Same culture the picker uses when it parses its text.
+            if (DependencyPropertyHelper.GetValueSource(dp, FrameworkElement.LanguageProperty).BaseValueSource != BaseValueSource.Default)
+                return dp.Language.GetSpecificCulture();
+            return CultureInfo.CurrentCulture;
         }
 
         private void btnBack_Click(object sender, System.Windows.RoutedEventArgs e)
