@@ -2,6 +2,7 @@ using Newtonsoft.Json;
 using System;
 using System.ComponentModel;
 using System.IO;
+using System.Net;
 using System.Windows.Media.Imaging;
 
 namespace VelteVel.APIResponses
@@ -135,7 +136,7 @@ namespace VelteVel.APIResponses
                 return null;
             }
 
-            if (File.Exists(path)) return path;
+            if (File.Exists(path)) return Path.GetFullPath(path);
 
             // A relative path not found from the working directory is tried again under the
             // application's base directory.
@@ -167,15 +168,11 @@ namespace VelteVel.APIResponses
 
         private static BitmapImage FromUri(string path)
         {
-            var bmp = new BitmapImage();
-            bmp.BeginInit();
-            bmp.UriSource = new Uri(NormalizeUrl(path), UriKind.Absolute);
-            bmp.DecodePixelWidth = PreviewDecodeWidth;
-            bmp.CacheOption = BitmapCacheOption.OnLoad;
-            bmp.CreateOptions = BitmapCreateOptions.IgnoreColorProfile;
-            bmp.EndInit();
-            if (bmp.CanFreeze) bmp.Freeze();
-            return bmp;
+            // Download synchronously so that a failure throws here and the caller can fall back.
+            using (var client = new WebClient())
+            {
+                return FromBytes(client.DownloadData(new Uri(NormalizeUrl(path), UriKind.Absolute)));
+            }
         }
 
         // Collapses doubled slashes in the part of the address after the scheme.
