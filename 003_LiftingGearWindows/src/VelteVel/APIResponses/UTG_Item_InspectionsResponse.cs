@@ -147,8 +147,14 @@ namespace VelteVel.APIResponses
                 if (measurementTable != null)
                 {
                     // The filter needs a UTGInspectionId column in measurementTable; without one,
-                    // Select throws. Measurements are attached in the order Select returns them.
-                    var measurementRows = measurementTable.Select($"UTGInspectionId = {inspection.UTGInspectionId}");
+                    // Select throws. An inspection without a server id takes the measurements whose
+                    // LocalUTGInspectionId holds its SyncId. Measurements are attached in the order
+                    // Select returns them.
+                    var measurementRows = inspection.UTGInspectionId != 0
+                        ? measurementTable.Select($"UTGInspectionId = {inspection.UTGInspectionId}")
+                        : int.TryParse(inspection.SyncId, out int localSyncId)
+                            ? measurementTable.Select($"LocalUTGInspectionId = {localSyncId}")
+                            : new DataRow[0];
                     foreach (var measurementRow in measurementRows)
                     {
                         // Unlike the inspection fields, DBNull measurement text becomes an empty
@@ -196,7 +202,9 @@ namespace VelteVel.APIResponses
                     }
                     else
                     {
-                        pictureRows = picturesTable.Select("UTGItemMasterId = " + inspection.SyncId + " AND PictureId = 0");
+                        pictureRows = int.TryParse(inspection.SyncId, out int masterId)
+                            ? picturesTable.Select("UTGItemMasterId = " + masterId + " AND PictureId = 0")
+                            : new DataRow[0];
                     }
                     foreach (DataRow pictureRow in pictureRows)
                     {
