@@ -58,12 +58,14 @@ namespace LiftingGear_Windows.ViewModels
                 // Pictures are reloaded on every assignment, even when the same item is set again.
                 SetProperty(ref _currentItem, value);
 
+                Pic1 = Pic2 = Pic3 = Pic4 = null;
+
                 // A null item stops here, before the picture list is read.
                 if (_currentItem == null)
                     return;
 
                 // Each slot loads only if the list has that many entries. With three pictures,
-                // Pic1 to Pic3 load and Pic4 is not touched.
+                // Pic1 to Pic3 load and Pic4 stays empty.
                 if (_currentItem.InspectionItemPictures != null && _currentItem.InspectionItemPictures.Count >= 1)
                 {
                     Pic1 = CommonMethods.GetBitmapImage(_currentItem.InspectionItemPictures[0].PicturePath, false);
