@@ -72,26 +72,41 @@ namespace LiftingGear_Windows.ViewModels
             get { return _currentItem; }
             set
             {
-                // A null item throws here, because its picture list is read right after
-                // assignment.
+                // A null item clears all four previews.
                 SetProperty(ref _currentItem, value);
                 // Pic1 to Pic4 map to the first four pictures in list order. Any pictures beyond
                 // the fourth are not previewed.
-                if (_currentItem.InspectionItemPictures != null && _currentItem.InspectionItemPictures.Count >= 1)
+                if (_currentItem != null && _currentItem.InspectionItemPictures != null && _currentItem.InspectionItemPictures.Count >= 1)
                 {
                     Pic1 = CommonMethods.GetBitmapImage(_currentItem.InspectionItemPictures[0].PicturePath, false);
                 }
-                if (_currentItem.InspectionItemPictures != null && _currentItem.InspectionItemPictures.Count >= 2)
+                else
+                {
+                    Pic1 = null;
+                }
+                if (_currentItem != null && _currentItem.InspectionItemPictures != null && _currentItem.InspectionItemPictures.Count >= 2)
                 {
                     Pic2 = CommonMethods.GetBitmapImage(_currentItem.InspectionItemPictures[1].PicturePath, false);
                 }
-                if (_currentItem.InspectionItemPictures != null && _currentItem.InspectionItemPictures.Count >= 3)
+                else
+                {
+                    Pic2 = null;
+                }
+                if (_currentItem != null && _currentItem.InspectionItemPictures != null && _currentItem.InspectionItemPictures.Count >= 3)
                 {
                     Pic3 = CommonMethods.GetBitmapImage(_currentItem.InspectionItemPictures[2].PicturePath, false);
                 }
-                if (_currentItem.InspectionItemPictures != null && _currentItem.InspectionItemPictures.Count >= 4)
+                else
+                {
+                    Pic3 = null;
+                }
+                if (_currentItem != null && _currentItem.InspectionItemPictures != null && _currentItem.InspectionItemPictures.Count >= 4)
                 {
                     Pic4 = CommonMethods.GetBitmapImage(_currentItem.InspectionItemPictures[3].PicturePath, false);
+                }
+                else
+                {
+                    Pic4 = null;
                 }
             }
         }
