@@ -192,9 +192,9 @@ namespace LiftingGear_Windows.ViewModels
                 // Palette slot n takes the colour of the n-th criticality in the order Get
                 // returns. No sort is applied here.
                 r1.Add("Brush1", new SolidColorBrush((Color)ColorConverter.ConvertFromString(crit[0].ColorCode)));
-                r2.Add("Brush1", new SolidColorBrush((Color)ColorConverter.ConvertFromString(crit[1].ColorCode)));
-                r3.Add("Brush1", new SolidColorBrush((Color)ColorConverter.ConvertFromString(crit[2].ColorCode)));
-                r4.Add("Brush1", new SolidColorBrush((Color)ColorConverter.ConvertFromString(crit[3].ColorCode)));
+                if (crit.Count > 1) r2.Add("Brush1", new SolidColorBrush((Color)ColorConverter.ConvertFromString(crit[1].ColorCode)));
+                if (crit.Count > 2) r3.Add("Brush1", new SolidColorBrush((Color)ColorConverter.ConvertFromString(crit[2].ColorCode)));
+                if (crit.Count > 3) r4.Add("Brush1", new SolidColorBrush((Color)ColorConverter.ConvertFromString(crit[3].ColorCode)));
             }
             // All four dictionaries are added even when no criticalities were read, so CorPallet
             // always has four entries. In that case none of them holds a Brush1 key.
