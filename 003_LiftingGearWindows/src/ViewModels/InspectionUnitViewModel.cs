@@ -68,8 +68,12 @@ namespace LiftingGear_Windows.ViewModels
                 return;
             }
 
-            // SelectedCategory is dereferenced without a check, so a category must already be
-            // selected before saving.
+            // A category must be selected before saving.
+            if (SelectedCategory == null)
+            {
+                MessageBox.Show("Please Select Category");
+                return;
+            }
             CurrentModel.CategoryId = SelectedCategory.CategoryId;
 
             var result = db.InsertUpdate(CurrentModel);
