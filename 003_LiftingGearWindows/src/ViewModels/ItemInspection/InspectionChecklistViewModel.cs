@@ -213,9 +213,9 @@ namespace LiftingGear_Windows.ViewModels.ItemInspection
                 List<CorrectiveActionsModel> _existingCorActionModel = new CorrectiveActions().Get(new CorrectiveActionsModel() { LocalInspectionPromptResultId = _inspectionPrompt.PromptResult.Id });
                 if (_existingCorActionModel != null && _existingCorActionModel.Count > 0)
                 {
-                    // SingleOrDefault throws if two actions share this local result id, unlike the
-                    // FirstOrDefault used for the server id above.
-                    CorrectiveActionsModel _lastAction = _existingCorActionModel.SingleOrDefault(action => action.LocalInspectionPromptResultId == _inspectionPrompt.PromptResult.Id);
+                    // FirstOrDefault takes the first action for this local result id, as is done
+                    // for the server id above.
+                    CorrectiveActionsModel _lastAction = _existingCorActionModel.FirstOrDefault(action => action.LocalInspectionPromptResultId == _inspectionPrompt.PromptResult.Id);
                     if (_lastAction != null)
                     {
                         _inspectionPrompt.CorAction = _lastAction;
