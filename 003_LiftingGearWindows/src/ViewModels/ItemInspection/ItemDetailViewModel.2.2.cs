@@ -495,6 +495,14 @@ namespace LiftingGear_Windows.ViewModels.ItemInspection
                         UltraSonicPhotos.Pic3 = CommonMethods.GetBitmapImage(picturesUltraSonic[2].PicturePath);
                     if (picturesUltraSonic.Count > 3)
                         UltraSonicPhotos.Pic4 = CommonMethods.GetBitmapImage(picturesUltraSonic[3].PicturePath);
+                    if (picturesUltraSonic.Count > 4)
+                        UltraSonicPhotos.Pic5 = CommonMethods.GetBitmapImage(picturesUltraSonic[4].PicturePath);
+                    if (picturesUltraSonic.Count > 5)
+                        UltraSonicPhotos.Pic6 = CommonMethods.GetBitmapImage(picturesUltraSonic[5].PicturePath);
+                    if (picturesUltraSonic.Count > 6)
+                        UltraSonicPhotos.Pic7 = CommonMethods.GetBitmapImage(picturesUltraSonic[6].PicturePath);
+                    if (picturesUltraSonic.Count > 7)
+                        UltraSonicPhotos.Pic8 = CommonMethods.GetBitmapImage(picturesUltraSonic[7].PicturePath);
                    
 
                     break;
