@@ -174,7 +174,7 @@ namespace LiftingGear_Windows.ViewModels.ItemInspection
                 // category rather than for 0.
                 case 0:
                     mfitem = SelectedItemType;
-                    CurrentCategory = SelectedCategories.FirstOrDefault().CategoryId;
+                    CurrentCategory = SelectedCategories?.FirstOrDefault()?.CategoryId ?? 0;
                     break;
                 case (int)ItemCategoryType.TestAndVisual:
                     // An ItemType of 0 means no type is chosen, giving null. A type missing from
@@ -478,6 +478,8 @@ namespace LiftingGear_Windows.ViewModels.ItemInspection
                 // Rope Access rebuilds the same SelectedItemType query as above but still assigns
                 // the general Manufacturers list.
                 case (int)ItemCategoryType.RopeAccess: //Rope Access
+                    if (SelectedItemType == null)
+                        break;
                     query = " select ManufactureId, manufacturename || CASE \r\n      WHEN Address IS NOT NULL AND TRIM(Address) <> ''\r\n      THEN ' (' || Address || ')'\r\n      ELSE ''\r\n  END as ManufactureName, Address, ItemtypeId, SyncId, IsUpdated, IsDeleted, Id from manufacturer where (ManufactureId != 0 and ManufactureId in (select manufacturerid from item_type_manufacturer where itemtypeid = " + SelectedItemType.ItemTypeID.ToString() + "))" +
                      "or (ManufactureId = 0 and Id in " +
                          "(select LocalManId " +
