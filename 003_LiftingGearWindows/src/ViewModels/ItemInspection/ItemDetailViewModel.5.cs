@@ -274,9 +274,10 @@ namespace LiftingGear_Windows.ViewModels.ItemInspection
             {
                 case 0: // General
                     itms = SelectedItemType;
-                    // Expects at least one selected category. The switch makes the reload after
+                    // When a category is selected, the switch makes the reload after
                     // saving use that category.
-                    CurrentCategory = SelectedCategories.FirstOrDefault().CategoryId;
+                    if (SelectedCategories != null && SelectedCategories.Count > 0)
+                        CurrentCategory = SelectedCategories.FirstOrDefault().CategoryId;
                     break;
                 case 1: // Test & Visual 
                     // A record whose ItemType is 0 passes its own Id as the ItemTypeID.
@@ -304,8 +305,8 @@ namespace LiftingGear_Windows.ViewModels.ItemInspection
         /// <summary>
         /// The general Standards list is reloaded whenever SelectedItemType has a positive
         /// ItemTypeID, whatever the category. After that, only the current category's list is
-        /// refreshed. Category 0 and unlisted categories refresh nothing more. Each case needs its
-        /// category's selected type to be non-null.
+        /// refreshed. Category 0 and unlisted categories refresh nothing more, nor do the cases
+        /// that read SelectedItemType while it is null.
         /// </summary>
         private void SetStandardsList()
         {
@@ -350,6 +351,8 @@ namespace LiftingGear_Windows.ViewModels.ItemInspection
                                            select li).ToList();
                     break;
                 case 1051: // Container
+                    if (SelectedItemType == null)
+                        break;
                     StandardsContainer = (from li in new DAL.Standards().Get(new StandardModel { ItemtypeID = SelectedItemType.ItemTypeID != 0 ? SelectedItemType.ItemTypeID : SelectedItemType.Id })
                                           orderby li.CreatedOn descending
                                           select li).ToList();
@@ -384,11 +387,15 @@ namespace LiftingGear_Windows.ViewModels.ItemInspection
                 
 
                 case 1037: // AnomalyVisual
+                    if (SelectedItemType == null)
+                        break;
                     StandardsAnomalyVisual = (from li in new DAL.Standards().Get(new StandardModel { ItemtypeID = SelectedItemType.ItemTypeID != 0 ? SelectedItemType.ItemTypeID : SelectedItemType.Id })
                                               orderby li.CreatedOn descending
                                               select li).ToList();
                     break;
                 case 1049: // Rope Access
+                    if (SelectedItemType == null)
+                        break;
                     StandardsRopeAccess = (from li in new DAL.Standards().Get(new StandardModel { ItemtypeID = SelectedItemType.ItemTypeID != 0 ? SelectedItemType.ItemTypeID : SelectedItemType.Id })
                                            orderby li.CreatedOn descending
                                            select li).ToList();
