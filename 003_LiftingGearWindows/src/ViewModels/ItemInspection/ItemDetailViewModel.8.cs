@@ -259,10 +259,9 @@ namespace LiftingGear_Windows.ViewModels.ItemInspection
             Statuses = new List<string>();
             Statuses = Zentanor.RennoVo.SQLiteManager.SQLite.GetDistinct("SELECT DISTINCT Status FROM ITEMMASTER WHERE Status != ''");
             Criterias = new List<string>();
-            // In SQLite, "Status AND AcceptCriteria" is a boolean expression, not two columns.
-            // Each row gives 0 or 1 depending on whether both convert to a nonzero number, so this
-            // list holds at most two distinct values.
-            Criterias = Zentanor.RennoVo.SQLiteManager.SQLite.GetDistinct("SELECT DISTINCT Status AND AcceptCriteria FROM ITEMMASTER WHERE Status != '' AND AcceptCriteria !=''");
+            // The acceptance criteria texts already saved in ITEMMASTER, taken only from rows that
+            // also have a status, with empty strings left out.
+            Criterias = Zentanor.RennoVo.SQLiteManager.SQLite.GetDistinct("SELECT DISTINCT AcceptCriteria FROM ITEMMASTER WHERE Status != '' AND AcceptCriteria !=''");
             // The fixed choices are added only when missing, so they appear after the values read
             // from the database and are never duplicated. Values already saved keep their database
             // order at the top.
