@@ -544,7 +544,7 @@ namespace LiftingGear_Windows.ViewModels.ItemInspection
             Statuses = new List<string>();
             Statuses = SQLite.GetDistinct("SELECT DISTINCT Status FROM ITEMMASTER WHERE Status != ''");
             Criterias = new List<string>();
-            Criterias = SQLite.GetDistinct("SELECT DISTINCT Status AND AcceptCriteria FROM ITEMMASTER WHERE Status != '' AND AcceptCriteria !=''");
+            Criterias = SQLite.GetDistinct("SELECT DISTINCT AcceptCriteria FROM ITEMMASTER WHERE Status != '' AND AcceptCriteria !=''");
             // Contains is case-sensitive. If a different casing such as "accepted" is stored,
             // "Accepted" is still appended and both appear.
             if (!Results.Contains("Accepted"))
