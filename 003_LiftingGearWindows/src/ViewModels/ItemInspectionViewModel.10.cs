@@ -51,8 +51,8 @@ namespace LiftingGear_Windows.ViewModels
                         iTextSharp.text.Font titleFont = FontFactory.GetFont("Arial", 18f, iTextSharp.text.Font.BOLD);
                         iTextSharp.text.Font headerFont2 = FontFactory.GetFont("Arial", 13f, iTextSharp.text.Font.BOLD);
                         iTextSharp.text.Font headerFont = FontFactory.GetFont("Arial", 9f, iTextSharp.text.Font.BOLD);
-                        iTextSharp.text.Font valueFont = FontFactory.GetFont("Arial", iTextSharp.text.Font.NORMAL, 7);
-                        iTextSharp.text.Font valueFont5 = FontFactory.GetFont("Arial", iTextSharp.text.Font.NORMAL, 8);
+                        iTextSharp.text.Font valueFont = FontFactory.GetFont("Arial", 7f, iTextSharp.text.Font.NORMAL);
+                        iTextSharp.text.Font valueFont5 = FontFactory.GetFont("Arial", 8f, iTextSharp.text.Font.NORMAL);
                         BaseColor lightGrey = new BaseColor(240, 240, 240);
                         BaseColor borderColor = BaseColor.BLACK;
 
@@ -242,7 +242,7 @@ namespace LiftingGear_Windows.ViewModels
 
                             // Border 15 is the sum of the top, bottom, left and right flags
                             // (1+2+4+8), so each box gets all four sides.
-                            signTable.AddCell(new PdfPCell(InspectorBox("Inspected By:",Tx(inspectInfo.InspectorName), "NDT Level II", "")) { Border = 15, Padding = 5f });
+                            signTable.AddCell(new PdfPCell(InspectorBox("Inspected By:",Tx(inspectInfo?.InspectorName), "NDT Level II", "")) { Border = 15, Padding = 5f });
                             signTable.AddCell(new PdfPCell(InspectorBox("Approved By:", "", "NDT Level III", "")) { Border = 15, Padding = 5f });
 
                             PdfPTable signTable1 = new PdfPTable(2) { WidthPercentage = 100 };
@@ -267,7 +267,7 @@ namespace LiftingGear_Windows.ViewModels
                             };
 
                             // Signature
-                            string inspSignUrlold = inspectInfo.SignatureUrl?.Replace("\\", "/");
+                            string inspSignUrlold = inspectInfo?.SignatureUrl?.Replace("\\", "/");
                             // The URL only decides whether a signature is attempted. The image
                             // itself is built from SingImageBinary.
                             if (!string.IsNullOrWhiteSpace(inspSignUrlold))
@@ -361,8 +361,8 @@ namespace LiftingGear_Windows.ViewModels
                         iTextSharp.text.Font bold = FontFactory.GetFont("Arial", 7.5f, iTextSharp.text.Font.BOLD);
                         iTextSharp.text.Font normal = FontFactory.GetFont("Arial", 7.5f, iTextSharp.text.Font.NORMAL);
                         iTextSharp.text.Font heading = FontFactory.GetFont("Arial", 12, iTextSharp.text.Font.BOLD);
-                        iTextSharp.text.Font valueFont = FontFactory.GetFont("Arial", iTextSharp.text.Font.NORMAL, 7);
-                        iTextSharp.text.Font valueFont5 = FontFactory.GetFont("Arial", iTextSharp.text.Font.NORMAL, 8);
+                        iTextSharp.text.Font valueFont = FontFactory.GetFont("Arial", 7f, iTextSharp.text.Font.NORMAL);
+                        iTextSharp.text.Font valueFont5 = FontFactory.GetFont("Arial", 8f, iTextSharp.text.Font.NORMAL);
 
                         ProgressBarStatusChanges(0);
                         int TotalItems = OriginalList.Count;
@@ -486,7 +486,7 @@ namespace LiftingGear_Windows.ViewModels
                             t3.AddCell(new PdfPCell(new Phrase(formattedDate, normal)) { Padding = 5 });
 
                             t3.AddCell(new PdfPCell(new Phrase("Illumination:", bold)) { Padding = 5 });
-                            t3.AddCell(new PdfPCell(new Phrase(SafeText(item.Installation), normal)) { Padding = 5 });
+                            t3.AddCell(new PdfPCell(new Phrase(SafeText(item.LightIntensity), normal)) { Padding = 5 });
 
                             t3.AddCell(new PdfPCell(new Phrase("Serial Number:", bold)) { Padding = 5 });
                             t3.AddCell(new PdfPCell(new Phrase(SafeText(item.SerialNo), normal)) { Padding = 5 });
