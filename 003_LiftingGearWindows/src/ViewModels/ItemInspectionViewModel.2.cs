@@ -196,6 +196,7 @@ namespace LiftingGear_Windows.ViewModels
                             LogoHeader(writer, document, 20);
                             // Add the body content below the header
                             CreateBodySection1(writer, document);
+                            document.Close();
 
                             // Invoke blocks the worker until the user dismisses the message box.
                             // Process.Start then hands the file to the shell, which opens it in
