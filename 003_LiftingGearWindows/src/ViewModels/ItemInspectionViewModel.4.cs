@@ -192,9 +192,9 @@ namespace LiftingGear_Windows.ViewModels
             PdfPTable bodyTable = new PdfPTable(1);
             bodyTable.TotalWidth = doc.PageSize.Width - doc.LeftMargin - doc.RightMargin;
 
-            // Each item in ItemsCollection gets its own nested two-column picture grid, stacked as
-            // rows of the one-column body table.
-            foreach (var image in ItemsCollection)
+            // Only this item's pictures go into the nested two-column picture grid, a row of the
+            // one-column body table.
+            foreach (var image in new[] { data })
             {
                 // Create a table with two columns
                 PdfPTable innerTable = new PdfPTable(2);
@@ -450,6 +450,18 @@ namespace LiftingGear_Windows.ViewModels
                     }
                     catch (Exception ex)
                     {
+                        try
+                        {
+                            if (document.IsOpen())
+                            {
+                                document.Close();
+                            }
+                        }
+                        catch
+                        {
+                            try { writer.Close(); } catch { }
+                        }
+                        Application.Current.Dispatcher.Invoke(() => frmProgressBar.Close());
                         MessageBox.Show($"Error while exporting data: {ex.Message}", "Error");
                     }
                 });
