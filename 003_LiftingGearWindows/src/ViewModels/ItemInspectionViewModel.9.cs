@@ -619,7 +619,7 @@ namespace LiftingGear_Windows.ViewModels
 
                         // --- REST OF TABLE CONTENT ---
                         infoTable.AddCell(CreateInfoLabelCell("Test Certificate No.:"));
-                        infoTable.AddCell(CreateInfoValueCell(info.JobNumber));
+                        infoTable.AddCell(CreateInfoValueCell(item.TestCertNum));
                         infoTable.AddCell(CreateInfoLabelCell("Job No.:"));
                         infoTable.AddCell(CreateInfoValueCell(info.JobNumber));
                         infoTable.AddCell(CreateInfoLabelCell("Print Date:"));
