@@ -511,7 +511,22 @@ namespace LiftingGear_Windows.ViewModels
                     });
                     OnCompleted?.Invoke(false, null);
                 }
-            });
+            }).ContinueWith(t =>
+            {
+                System.Windows.Application.Current.Dispatcher.Invoke(() =>
+                {
+                    progressBar.Close();
+                    new frmMessageBox()
+                    {
+                        Message = "Location Not Saved Properly. Try Again Later",
+                        BoxTitle = "Inspection Management System",
+                        SubmitText = "Ok",
+                        CancelText= "Cancel"
+                    }.ShowDialog();
+                });
+                OnCompleted?.Invoke(false, null);
+                CommonMethods.LogError(t.Exception.Flatten().Message, "LocationViewModel.ExecuteSaveCommand");
+            }, TaskContinuationOptions.OnlyOnFaulted);
         }
 
         /// <summary>
