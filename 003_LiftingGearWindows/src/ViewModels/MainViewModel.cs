@@ -295,6 +295,7 @@ namespace LiftingGear_Windows.ViewModels
 
                 return syncInfo.TotalItems > syncInfo.SyncedItems ||
                        syncInfo.TotalItemPictures > syncInfo.SyncedItemPictures ||
+                       syncInfo.TotalContainerEquip > syncInfo.SyncedContainerEquip ||
                        syncInfo.TotalCorrectiveActions > syncInfo.SyncedCorrectiveActions ||
                        syncInfo.TotalCorrectiveActionPictures > syncInfo.SyncedCorrectiveActionPictures;
             }
