@@ -97,10 +97,10 @@ namespace LiftingGear_Windows.ViewModels.NDTSection
             // A null row or a null measurement list leaves the row unchanged.
             if (row == null || row.UTGMeasurements == null) return;
             // The server id is used only when the row and at least one of its measurements both
-            // carry one. Otherwise rows are matched on the measurement's SyncId column.
+            // carry one. Otherwise rows are matched on the measurement's LocalUTGInspectionId column.
             string sql = row.UTGMeasurements.Any(measurement => measurement.UTGInspectionId != 0) && row.UTGInspectionId != 0
                 ? "SELECT * FROM UTGMeasurement WHERE UTGInspectionId = " + row.UTGInspectionId
-                : "SELECT * FROM UTGMeasurement WHERE SyncId = " + (long.TryParse(row.SyncId, out long copySyncId) ? copySyncId.ToString() : "0");
+                : "SELECT * FROM UTGMeasurement WHERE LocalUTGInspectionId = " + (long.TryParse(row.SyncId, out long copySyncId) ? copySyncId.ToString() : "0");
             // asCopy clears the local, server and inspection ids, so the copies carry no identity
             // of their source rows.
             row.UTGMeasurements = ReadMeasurements(sql, true);
