@@ -152,12 +152,13 @@ namespace LiftingGear_Windows.ViewModels
 
                     System.Windows.Application.Current.Dispatcher.Invoke(() =>
                     {
-                        // A PipeDetailId of 0 means the record has never been given a server id,
-                        // so it is new to the list. It is re-read by its local id and appended.
+                        // A model that is not yet in ItemsList is new to the list. It is re-read by
+                        // its local id and appended to both lists.
                         // Edited records are already shown through the same object.
-                        if (CurrentModel.PipeDetailId == 0)
+                        if (!ItemsList.Contains(CurrentModel))
                         {
                             PipeDetailModel detail = new PipeDetail().Get(new PipeDetailModel { Id = CurrentModel.Id }).FirstOrDefault();
+                            ItemsList.Add(detail);
                             ItemsCollection.Add(detail);
                         }
                     });
