@@ -148,12 +148,14 @@ namespace LiftingGear_Windows.ViewModels
 
                     System.Windows.Application.Current.Dispatcher.Invoke(() =>
                     {
-                        // An InspectionToolId of 0 means no server id yet, so this is a new tool.
-                        // It is re-read by its local id and added to the list. Edits are already
+                        // A local id not yet in the full list means this is a new tool.
+                        // It is re-read by its local id and added to the lists. Edits are already
                         // shown through the same instance.
-                        if (CurrentModel.InspectionToolId == 0)
+                        if (!ItemsList.Any(x => x.Id == CurrentModel.Id))
                         {
-                            ItemsCollection.Add(new PipeInspectionTool().Get(new PipeInspectionToolModel { Id = CurrentModel.Id }).FirstOrDefault());
+                            var savedItem = new PipeInspectionTool().Get(new PipeInspectionToolModel { Id = CurrentModel.Id }).FirstOrDefault();
+                            ItemsList.Add(savedItem);
+                            ItemsCollection.Add(savedItem);
                         }
                     });
 
