@@ -54,10 +54,9 @@ namespace LiftingGear_Windows.ViewModels
             DateFilter = new DateFilterModel();
             ItemsCollection = new ObservableCollection<TimeSheetModel>();
 
-            // LoadData runs without being awaited, so it can start before LoadInspectors fills
-            // Inspectors; rows loaded then keep no inspector name until the next reload.
-            _ = LoadData();
+            // Inspectors are loaded first so the rows from LoadData get their inspector names.
             LoadInspectors();
+            _ = LoadData();
         }
 
         public event EventHandler OnBackPressed;
@@ -183,13 +182,15 @@ namespace LiftingGear_Windows.ViewModels
             set
             {
                 SetProperty(ref _keyword, value);
-                // Every keystroke starts a new, unawaited LoadData; loads can overlap and finish
-                // in any order, so the list shows whichever finished last.
+                // Every keystroke starts a new, unawaited LoadData; loads can overlap, and only
+                // the most recently started one updates the list.
                 LoadData(value);
             }
         }
 
         private readonly frmAddEditDailyMeeting AddEditForm = new frmAddEditDailyMeeting();
+
+        private int _loadVersion;
 
         /// <summary>
         /// Keeps only inspectors assigned to the current job (FetchDataParam.jobNo), sorted by
@@ -216,6 +217,7 @@ namespace LiftingGear_Windows.ViewModels
         /// </summary>
         private async Task LoadData(string keyword = "")
         {
+            int version = ++_loadVersion;
             ItemsCollection = new ObservableCollection<TimeSheetModel>();
             ItemsList = new List<TimeSheetModel>();
             ShowLoader = true;
@@ -232,13 +234,13 @@ namespace LiftingGear_Windows.ViewModels
                         ORDER BY CreatedOn DESC";
 
                     // Only rows with IsDeleted = 0 are read, newest first by CreatedOn.
-                    ItemsList = SQLiteManager.SQLite.GetAll<TimeSheetModel>("", query);
+                    var list = SQLiteManager.SQLite.GetAll<TimeSheetModel>("", query);
 
                     // Inspector names are filled in here, not stored; a sheet whose inspector is
                     // not on this job keeps whatever InspectorName it already had.
                     if (Inspectors != null && Inspectors.Count > 0)
                     {
-                        foreach (var ts in ItemsList)
+                        foreach (var ts in list)
                         {
                             if (ts.InspectorId.HasValue && ts.InspectorId.Value > 0)
                             {
@@ -254,7 +256,7 @@ namespace LiftingGear_Windows.ViewModels
                     if (!string.IsNullOrWhiteSpace(keyword))
                     {
                         keyword = keyword.ToLower();
-                        ItemsList = ItemsList.Where(x =>
+                        list = list.Where(x =>
                                 (x.InspectorName ?? "").ToLower().Contains(keyword) ||
                                 (x.Shift ?? "").ToLower().Contains(keyword) ||
                                 (x.FromTime ?? "").ToLower().Contains(keyword) ||
@@ -265,18 +267,20 @@ namespace LiftingGear_Windows.ViewModels
                     // The date filter runs after the keyword filter, so both must match.
                     if (DateFilter != null && DateFilter.IsFilterActive)
                     {
-                        ItemsList = ItemsList
+                        list = list
                             .Where(x => DateFilter.Matches(x.Date))
                             .ToList();
                     }
 
-                    return ItemsList;
+                    return list;
                 });
 
                 // Every row shows on one page: PageIndex and TotalPages are always 1 here. For 12
                 // rows the footer shows 1 to 12 of 12; for 0 rows it shows 0 to 0.
                 await Application.Current.Dispatcher.InvokeAsync(() =>
                 {
+                    if (version != _loadVersion) return;
+                    ItemsList = result;
                     ItemsCollection.Clear();
                     foreach (var item in result)
                     {
@@ -617,8 +621,8 @@ namespace LiftingGear_Windows.ViewModels
                 return;
             }
 
-            // This reload drops the current Keyword, unlike Clear and the page commands.
-            _ = LoadData();
+            // This reload keeps the current Keyword, like Clear and the page commands.
+            _ = LoadData(Keyword);
         }
 
         private void ExecuteClearDateFilter(object obj)
