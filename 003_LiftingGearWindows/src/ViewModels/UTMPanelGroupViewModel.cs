@@ -104,6 +104,7 @@ namespace LiftingGear_Windows.ViewModels
                 StructureId = model.StructureId,
                 PanelGroupId = model.PanelGroupId,
                 GroupName = model.GroupName,
+                SyncId = model.SyncId,
                 IsNew = false
             };
 
@@ -129,6 +130,12 @@ namespace LiftingGear_Windows.ViewModels
 
             // Names must be unique within the selected structure, so SelectedStructure must be set
             // before saving.
+            if (SelectedStructure == null)
+            {
+                MessageBox.Show("Please Select Structure.");
+                return;
+            }
+
             var IfExists = db.CheckIfStructureExists(CurrentModel.GroupName, SelectedStructure.StructureId);
 
             if (IfExists)
