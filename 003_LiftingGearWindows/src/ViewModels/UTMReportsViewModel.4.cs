@@ -178,9 +178,9 @@ namespace LiftingGear_Windows.ViewModels
                                 var match = selectedPanelsBeforeAdd.FirstOrDefault(s => s.x == item && (s.PanelId > 0 ? PanelsList.Any(p => p.PanelId == s.PanelId) : PanelsList.Any(p => p.LocalPanelId == s.LocalPanelId)));
                                 if (match != null)
                                 {
-                                    // Either id is enough to match here, so this picks the first
-                                    // panel whose PanelId or LocalPanelId matches.
-                                    item.SelectedPanel = PanelsList.FirstOrDefault(p => p.PanelId == match.PanelId || p.LocalPanelId == match.LocalPanelId);
+                                    // The same id chosen above is used here, so this picks the
+                                    // panel whose PanelId or, if unsynced, LocalPanelId matches.
+                                    item.SelectedPanel = PanelsList.FirstOrDefault(p => match.PanelId > 0 ? p.PanelId == match.PanelId : p.LocalPanelId == match.LocalPanelId);
                                 }
                             }
                         }
@@ -232,7 +232,7 @@ namespace LiftingGear_Windows.ViewModels
                                 var match = selectedPanelsBeforeEdit.FirstOrDefault(s => s.x == item && (s.PanelId > 0 ? PanelsList.Any(p => p.PanelId == s.PanelId) : PanelsList.Any(p => p.LocalPanelId == s.LocalPanelId)));
                                 if (match != null)
                                 {
-                                    item.SelectedPanel = PanelsList.FirstOrDefault(p => p.PanelId == match.PanelId || p.LocalPanelId == match.LocalPanelId);
+                                    item.SelectedPanel = PanelsList.FirstOrDefault(p => match.PanelId > 0 ? p.PanelId == match.PanelId : p.LocalPanelId == match.LocalPanelId);
                                 }
                             }
 
@@ -304,10 +304,9 @@ namespace LiftingGear_Windows.ViewModels
                                 var match = selectedPanelsGroupBeforeAdd.FirstOrDefault(s => s.x == item && (s.PanelGroupId > 0 ? PanelsGroupList.Any(p => p.PanelGroupId == s.PanelGroupId) : PanelsGroupList.Any(p => p.LocalPanelGroupId == s.LocalPanelGroupId)));
                                 if (match != null)
                                 {
-                                    // Reselection here matches on PanelGroupId only. A group
-                                    // matched at 274 by LocalPanelGroupId alone is reselected only
-                                    // if its PanelGroupId also matches.
-                                    item.SelectedPanelGroup = PanelsGroupList.FirstOrDefault(p => p.PanelGroupId == match.PanelGroupId);
+                                    // Reselection uses the same id as the check at 274: the
+                                    // PanelGroupId when above 0, otherwise the LocalPanelGroupId.
+                                    item.SelectedPanelGroup = PanelsGroupList.FirstOrDefault(p => match.PanelGroupId > 0 ? p.PanelGroupId == match.PanelGroupId : p.LocalPanelGroupId == match.LocalPanelGroupId);
                                 }
                             }
                         }
