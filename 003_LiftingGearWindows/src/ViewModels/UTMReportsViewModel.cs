@@ -386,7 +386,7 @@ namespace LiftingGear_Windows.ViewModels
                     {
                         if (structure.StructureId == 0)
                         {
-                            structure.ItemtypeId = structure.LocalStructureId;
+                            structure.StructureId = structure.LocalStructureId;
                         }
                     }
                     SetProperty(ref _structures, value);
