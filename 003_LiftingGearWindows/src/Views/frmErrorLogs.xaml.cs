@@ -56,13 +56,13 @@ namespace LiftingGear_Windows.Views
                 // Each entity type reaches ItemMaster through its own table. Entity names other
                 // than these four leave RefNo null.
                 if (log.EntityName == "INSPECTION_ITEMS")
-                    dm.RefNo = SQLiteHelper.ExecuteScalar("Select SerialNo From ItemMaster where Id = '" + syncId + "' or syncid = '" + syncId + "' and (isupdated = 1 or isdeleted = 1)").ToString();
+                    dm.RefNo = SQLiteHelper.ExecuteScalar("Select SerialNo From ItemMaster where Id = '" + syncId + "' or syncid = '" + syncId + "' and (isupdated = 1 or isdeleted = 1)")?.ToString();
                 else if (log.EntityName == "CORRECTIVE_ACTIONS")
-                    dm.RefNo = SQLiteHelper.ExecuteScalar("Select SerialNo From ItemMaster where ItemId = (select itemid from corrective_actions where id = '" + syncId + "' or syncid = '" + syncId + "' and (isupdated = 1 or isdeleted = 1))").ToString();
+                    dm.RefNo = SQLiteHelper.ExecuteScalar("Select SerialNo From ItemMaster where ItemId = (select itemid from corrective_actions where id = '" + syncId + "' or syncid = '" + syncId + "' and (isupdated = 1 or isdeleted = 1))")?.ToString();
                 else if (log.EntityName == "INSPECTION_ITEM_PICTURES")
-                    dm.RefNo = SQLiteHelper.ExecuteScalar("Select SerialNo From ItemMaster where ItemId = (select itemid from Inspection_Item_Pictures where id = '" + syncId + "' or syncid = '" + syncId + "' and (isupdated = 1 or isdeleted = 1))").ToString();
+                    dm.RefNo = SQLiteHelper.ExecuteScalar("Select SerialNo From ItemMaster where ItemId = (select itemid from Inspection_Item_Pictures where id = '" + syncId + "' or syncid = '" + syncId + "' and (isupdated = 1 or isdeleted = 1))")?.ToString();
                 else if (log.EntityName == "CORRECTIVE_ACTION_PICTURES")
-                    dm.RefNo = SQLiteHelper.ExecuteScalar("Select SerialNo From ItemMaster where ItemId = (select itemid from Corrective_Actions_Pictures where id = '" + syncId + "' or syncid = '" + syncId + "' and (isupdated = 1 or isdeleted = 1))").ToString();
+                    dm.RefNo = SQLiteHelper.ExecuteScalar("Select SerialNo From ItemMaster where ItemId = (select itemid from Corrective_Actions_Pictures where id = '" + syncId + "' or syncid = '" + syncId + "' and (isupdated = 1 or isdeleted = 1))")?.ToString();
 
                 dataModels.Add(dm);
             }
