@@ -152,6 +152,7 @@ namespace LiftingGear_Windows.Views
             // The timer runs only after Start(); loading the window does not start it.
             progressTimer = new DispatcherTimer();
             progressTimer.Tick += new EventHandler(OnTick);
+            Closed += (s, e) => progressTimer.Stop();
 
             // Cancel is on and visible by default. Set these after construction to hide or disable
             // it.
