@@ -36,6 +36,9 @@ namespace LiftingGear_Windows.Views
 
             // Subscribe to the tick event. This occurs each time the timer's interval elapses.
             progressTimer.Tick += new EventHandler(OnTick);
+
+            // Stop the timer when the window is closed.
+            this.Closed += (s, e) => progressTimer.Stop();
         }
 
         private void Window_Loaded(object sender, RoutedEventArgs e)
