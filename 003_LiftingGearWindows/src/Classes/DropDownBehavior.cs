@@ -1,5 +1,7 @@
+using System;
 using System.Windows;
 using System.Windows.Controls;
+using System.Windows.Input;
 using System.Windows.Media;
 
 namespace LiftingGear_Windows.Classes
@@ -35,7 +37,7 @@ namespace LiftingGear_Windows.Classes
                     var window = Window.GetWindow(comboBox);
                     if (window != null)
                     {
-                        window.PreviewMouseDown += (sender, mouseArgs) =>
+                        MouseButtonEventHandler onMouseDown = (sender, mouseArgs) =>
                         {
                             var clickedElement = mouseArgs.OriginalSource as DependencyObject;
                             if (!IsChildOf(comboBox, clickedElement))
@@ -48,6 +50,15 @@ namespace LiftingGear_Windows.Classes
                             }
 
                         };
+                        // The window handler is removed again when the drop-down closes.
+                        EventHandler onClosed = null;
+                        onClosed = (cs, cargs) =>
+                        {
+                            window.PreviewMouseDown -= onMouseDown;
+                            comboBox.DropDownClosed -= onClosed;
+                        };
+                        window.PreviewMouseDown += onMouseDown;
+                        comboBox.DropDownClosed += onClosed;
                     }
                 };
             }
