@@ -144,6 +144,17 @@ namespace LiftingGear.Tests
         }
 
         [Fact]
+        public void UnsyncedUTMInspectionCountsAsPendingItem()
+        {
+            SyncDetail before = CommonMethods.GetSyncInfo();
+            new UTMInspectionDAL().InsertUpdate(new UTMInspectionModel { JobNo = 1 });
+
+            SyncDetail after = CommonMethods.GetSyncInfo();
+            Assert.Equal(before.TotalItems + 1, after.TotalItems);
+            Assert.Equal(before.SyncedItems, after.SyncedItems);
+        }
+
+        [Fact]
         public void RefusedUploadLeavesTheActionUnsyncedAndKeepsTheError()
         {
             var actions = new CorrectiveActions();
