@@ -203,7 +203,7 @@ namespace LiftingGear_Windows.DAL
                     records++;
 
                     //Delete saved entry
-                    var syncResults = new SyncResult().GetAll().Where(x => x.SyncId != item.SyncId && x.EntityName == item.EntityName).ToList();
+                    var syncResults = new SyncResult().GetAll().Where(x => !(x.SyncId == item.SyncId && x.EntityName == item.EntityName)).ToList();
                     new SyncResult().SaveAll(syncResults);
 
 
