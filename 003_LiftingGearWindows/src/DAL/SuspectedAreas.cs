@@ -150,10 +150,10 @@ namespace LiftingGear_Windows.DAL
                     {
                         TotalCount++;
 
-                        // Keeps the stored results of the same EntityName whose SyncId differs
-                        // from this one and saves that set back.
+                        // Keeps every stored result except the one with this SyncId and
+                        // EntityName and saves that set back.
                         var oldData = new SyncResult().GetAll();
-                        oldData = oldData.Where(x => x.SyncId != item.SyncId && x.EntityName == item.EntityName).ToList();
+                        oldData = oldData.Where(x => !(x.SyncId == item.SyncId && x.EntityName == item.EntityName)).ToList();
                         new SyncResult().SaveAll(oldData);
 
                         // The local row matched by SyncId gets the server id in SusAreaId.
