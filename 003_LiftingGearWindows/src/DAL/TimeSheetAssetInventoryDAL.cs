@@ -222,7 +222,7 @@ namespace LiftingGear_Windows.DAL
 
                             // Delete old sync
                             var osync = new SyncResult().GetAll();
-                            osync = osync.Where(x => x.SyncId != item.SyncId && x.EntityName == item.EntityName).ToList();
+                            osync = osync.Where(x => !(x.SyncId == item.SyncId && x.EntityName == item.EntityName)).ToList();
                             new SyncResult().SaveAll(osync);
 
                             // Update all records for this TimeSheet with the returned EntityId (TimeSheetAssetInventoryId)
@@ -277,7 +277,7 @@ namespace LiftingGear_Windows.DAL
 
                             // Delete all unwanted sync
                             var osync = new SyncResult().GetAll();
-                            osync = osync.Where(x => x.SyncId != response.SyncId && x.EntityName == response.EntityName).ToList();
+                            osync = osync.Where(x => !(x.SyncId == response.SyncId && x.EntityName == response.EntityName)).ToList();
                             new SyncResult().SaveAll(osync);
 
                             // Permanently remove the item from SQLite after a successful sync delete
