@@ -199,11 +199,11 @@ namespace LiftingGear_Windows.DAL
                     {
                         syncCount++;
 
-                        // On success, every stored failure for this entity except the one with
-                        // this SyncId is kept and the list is saved back, which drops the cleared
+                        // On success, every stored failure except the one with this SyncId and
+                        // entity is kept and the list is saved back, which drops the cleared
                         // entry.
                         var results = new SyncResult().GetAll()
-                            .Where(x => x.SyncId != result.SyncId && x.EntityName == result.EntityName)
+                            .Where(x => !(x.SyncId == result.SyncId && x.EntityName == result.EntityName))
                             .ToList();
                         new SyncResult().SaveAll(results);
 
@@ -256,7 +256,7 @@ namespace LiftingGear_Windows.DAL
                         syncCount++;
 
                         var results = new SyncResult().GetAll()
-                            .Where(x => x.SyncId != result.SyncId && x.EntityName == result.EntityName)
+                            .Where(x => !(x.SyncId == result.SyncId && x.EntityName == result.EntityName))
                             .ToList();
                         new SyncResult().SaveAll(results);
 
