@@ -157,7 +157,7 @@ namespace LiftingGear_Windows.DAL
 
                     count++;
                     var errors = new SyncResult().GetAll();
-                    errors = errors.Where(x => x.SyncId != item.SyncId && x.EntityName == item.EntityName).ToList();
+                    errors = errors.Where(x => !(x.SyncId == item.SyncId && x.EntityName == item.EntityName)).ToList();
                     new SyncResult().SaveAll(errors);
                     SQLite.UpdateSyncResult(TABLE_NAME, "WorkScopeId", item.EntityId, item.SyncId);
                 }
@@ -192,7 +192,7 @@ namespace LiftingGear_Windows.DAL
 
                     count++;
                     var errors = new SyncResult().GetAll();
-                    errors = errors.Where(x => x.SyncId != item.SyncId && x.EntityName == item.EntityName).ToList();
+                    errors = errors.Where(x => !(x.SyncId == item.SyncId && x.EntityName == item.EntityName)).ToList();
                     new SyncResult().SaveAll(errors);
                     // Only rows marked deleted go: rows not yet on the server all share WorkScopeId 0.
                     string query = "DELETE FROM DailyWrokScope WHERE WorkScopeId = @entityId AND IsDeleted = 1;";
