@@ -187,7 +187,7 @@ namespace LiftingGear_Windows.DAL
                     records++;
 
                     //Delete saved entry
-                    var syncResults = new SyncResult().GetAll().Where(x => x.SyncId != item.SyncId && x.EntityName == item.EntityName).ToList();
+                    var syncResults = new SyncResult().GetAll().Where(x => !(x.SyncId == item.SyncId && x.EntityName == item.EntityName)).ToList();
                     new SyncResult().SaveAll(syncResults);
 
                     //Update entity new IDs
@@ -231,7 +231,7 @@ namespace LiftingGear_Windows.DAL
                     records++;
 
                     //Delete saved entry
-                    var syncResults = new SyncResult().GetAll().Where(x => x.SyncId != item.SyncId && x.EntityName == item.EntityName).ToList();
+                    var syncResults = new SyncResult().GetAll().Where(x => !(x.SyncId == item.SyncId && x.EntityName == item.EntityName)).ToList();
                     new SyncResult().SaveAll(syncResults);
 
                     //Delete actual entry
