@@ -213,11 +213,10 @@ namespace LiftingGear_Windows.DAL
 
                     result++;
 
-                    // Keeps logged results for this entity type whose SyncId differs from the
-                    // confirmed one and saves them back; it doesn't delete the matching record
-                    // here.
+                    // Keeps every logged result except the confirmed one of this entity type
+                    // and saves them back; it doesn't delete the matching record here.
                     var syncResultList = new SyncResult().GetAll()
-                        .Where(x => x.SyncId != item.SyncId && x.EntityName == item.EntityName)
+                        .Where(x => !(x.SyncId == item.SyncId && x.EntityName == item.EntityName))
                         .ToList();
 
                     new SyncResult().SaveAll(syncResultList);
@@ -268,7 +267,7 @@ namespace LiftingGear_Windows.DAL
 
                     // clean sync logs
                     var syncResultList = new SyncResult().GetAll()
-                        .Where(x => x.SyncId != item.SyncId && x.EntityName == item.EntityName)
+                        .Where(x => !(x.SyncId == item.SyncId && x.EntityName == item.EntityName))
                         .ToList();
                     new SyncResult().SaveAll(syncResultList);
 
