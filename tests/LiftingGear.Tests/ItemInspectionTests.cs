@@ -202,6 +202,16 @@ namespace LiftingGear.Tests
         }
 
         [Fact]
+        public void ChecklistAnswerSavedButNotYetUploadedCountsAsUnsynced()
+        {
+            // As the unsatisfactory answer is stored before its upload, which fails offline.
+            var item = Save(Form("SH-5", 11, 1)).CopyTo<InspectionItemModel>();
+            new InspectionResults().InsertUpdate(new InspectionResultModel { ItemMasterId = item.Id, InspectionPromptId = 41, InspecPromptResultOptionId = 1 });
+
+            Assert.Equal(1, new InspectionResults().Count(unSync: true));
+        }
+
+        [Fact]
         public void AnomalyItemOpenedOffersTheStoredStandardsAndSopsAndAStandardAddedAfterwards()
         {
             // The fetch steps for standards and SOPs, against the stand-in's seed.
