@@ -34,8 +34,7 @@ namespace LiftingGear_Windows.DAL
 
         public int Delete(int id)
         {
-            // Builds a JobModel keyed by JobNo to choose the row to delete.
-            int Result = SQLite.Delete(new JobModel { JobNo = id });
+            int Result = SQLite.Delete(new JobEquipementModel { JobEquipmentsId = id }, TABLE_NAME);
             return Result;
         }
         public List<JobEquipementModel> Get(JobEquipementModel model)
