@@ -232,9 +232,9 @@ namespace LiftingGear_Windows.DAL
                     {
                         res++;
 
-                        // Drops any saved result for this SyncId, keeping the results for other
-                        // records of this entity.
-                        List<SyncResult> currentSyncResult = new SyncResult().GetAll().Where(x => x.SyncId != item.SyncId && x.EntityName == item.EntityName).ToList();
+                        // Drops any saved result for this SyncId of this entity, keeping all
+                        // other results.
+                        List<SyncResult> currentSyncResult = new SyncResult().GetAll().Where(x => x.SyncId != item.SyncId || x.EntityName != item.EntityName).ToList();
                         new SyncResult().SaveAll(currentSyncResult);
 
                         // Writes the server id into PanelGroupId. The IsNew update below matches
@@ -255,7 +255,7 @@ namespace LiftingGear_Windows.DAL
         }
 
         /// <summary>
-        /// Sends the deleted ids, then removes the matching UTM_Item_Inspections rows by EntityId
+        /// Sends the deleted ids, then removes the matching PanelGroups rows by EntityId
         /// for each one the server accepts. Returns the count, or -1 on an exception.
         /// </summary>
         public int SyncDelete(List<DeletedItem> list)
@@ -280,11 +280,11 @@ namespace LiftingGear_Windows.DAL
                     {
                         res++;
 
-                        List<SyncResult> currentSyncResult = new SyncResult().GetAll().Where(x => x.SyncId != item.SyncId && x.EntityName == item.EntityName).ToList();
+                        List<SyncResult> currentSyncResult = new SyncResult().GetAll().Where(x => x.SyncId != item.SyncId || x.EntityName != item.EntityName).ToList();
                         new SyncResult().SaveAll(currentSyncResult);
 
-                        string query = "DELETE FROM  UTM_Item_Inspections where UTMInspectId = " + item.EntityId + ";";
-                        int executedQuery = SQLiteHelper.ExecuteQuery(query);
+                        string query = "DELETE FROM  PanelGroups where PanelGroupId = @EntityId;";
+                        int executedQuery = SQLiteHelper.ExecuteQuery(query, new List<SQLiteParameter> { new SQLiteParameter("@EntityId", item.EntityId) });
                     }
                 }
             }
