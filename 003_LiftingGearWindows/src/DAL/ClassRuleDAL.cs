@@ -263,7 +263,7 @@ namespace LiftingGear_Windows.DAL
                         // EntityName) and keeps the rest, so stale errors are cleared once it
                         // succeeds.
                         List<SyncResult> syncList = new SyncResult().GetAll();
-                        syncList = syncList.Where(x => x.SyncId != item.SyncId && x.EntityName == item.EntityName).ToList();
+                        syncList = syncList.Where(x => x.SyncId != item.SyncId || x.EntityName != item.EntityName).ToList();
                         new SyncResult().SaveAll(syncList);
                         SQLite.UpdateSyncResult(TABLE_NAME, "RuleId", item.EntityId, item.SyncId);
 
@@ -307,7 +307,7 @@ namespace LiftingGear_Windows.DAL
         }
 
         /// <summary>
-        /// Sends the deleted ids to the server and removes the local inspection rows the server
+        /// Sends the deleted ids to the server and removes the local class rule rows the server
         /// confirms; returns -1 if the call throws.
         /// </summary>
         public int SyncDelete(List<DeletedItem> list)
@@ -330,10 +330,10 @@ namespace LiftingGear_Windows.DAL
                         
                         count++;
                         List<SyncResult> syncList = new SyncResult().GetAll();
-                        syncList = syncList.Where(x => x.SyncId != item.SyncId && x.EntityName == item.EntityName).ToList();
+                        syncList = syncList.Where(x => x.SyncId != item.SyncId || x.EntityName != item.EntityName).ToList();
                         new SyncResult().SaveAll(syncList);
-                        string commandString = "DELETE FROM  UTM_Item_Inspections where UTMInspectId = " + item.EntityId + ";";
-                        int answer = SQLiteHelper.ExecuteQuery(commandString, false);
+                        string commandString = "DELETE FROM  ClassRules where RuleId = @EntityId;";
+                        int answer = SQLiteHelper.ExecuteQuery(commandString, new List<System.Data.SQLite.SQLiteParameter> { new System.Data.SQLite.SQLiteParameter("@EntityId", item.EntityId) });
                     }
 
                 }
