@@ -249,7 +249,7 @@ namespace LiftingGear_Windows.DAL
                         // Removes any earlier stored result for the same SyncId, but only within
                         // this EntityName.
                         var allSyncResult = new SyncResult().GetAll();
-                        allSyncResult = allSyncResult.Where(x => x.SyncId != item.SyncId && x.EntityName == item.EntityName).ToList();
+                        allSyncResult = allSyncResult.Where(x => x.SyncId != item.SyncId || x.EntityName != item.EntityName).ToList();
                         new SyncResult().SaveAll(allSyncResult);
 
                         // The server's EntityId is written onto the local rows. For the child
@@ -297,10 +297,10 @@ namespace LiftingGear_Windows.DAL
                     {
                         result++;
                         var allSyncResult = new SyncResult().GetAll();
-                        allSyncResult = allSyncResult.Where(x => x.SyncId != item.SyncId && x.EntityName == item.EntityName).ToList();
+                        allSyncResult = allSyncResult.Where(x => x.SyncId != item.SyncId || x.EntityName != item.EntityName).ToList();
                         new SyncResult().SaveAll(allSyncResult);
 
-                        string Query = "DELETE FROM  UTM_Item_Inspections where UTMInspectId = @EntityId;";
+                        string Query = "DELETE FROM  Structures where StructureId = @EntityId;";
                         var QResult = ExecuteNonQuery(Query, new SQLiteParameter("@EntityId", item.EntityId));
                     }
                 }
