@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using DORVERIX.Entities;
 using LiftingGear_Windows;
 using LiftingGear_Windows.Classes;
@@ -46,6 +47,15 @@ namespace LiftingGear.Tests
             Assert.Equal(user.Id, restored.Id);
             Assert.Equal("inspector", restored.UserName);
             Assert.Equal("Inspector", restored.UserRole);
+        }
+
+        [Fact]
+        public void AUserWithoutRolesGetsASessionStoredToo()
+        {
+            var login = new Login();
+            login.AddLoginSession(new SystemUser { Id = "u-2", UserName = "viewer", Password = "View#2024", InspectorId = 2, UserRoles = new List<SystemUser.SystemUserRole>() });
+
+            Assert.Equal("viewer", login.GetLoginSession().UserName);
         }
 
         [Fact]
