@@ -248,6 +248,24 @@ namespace LiftingGear.Tests
         }
 
         [Fact]
+        public void ItemOnAStandardSavedOfflineFollowsItToItsServerId()
+        {
+            // The fetched standards, then a new one as StandardsViewModel.SaveStandard writes it;
+            // the item chosen on it before the sync.
+            new Standards().BulkInsertUpdate(new Standards().Fetch(1, 10000).Standards);
+            var standard = new StandardModel { Name = "EN 13414", ItemtypeID = 12, Standardtypeid = 4, IsNew = true, StandardID = new Standards().GetMaxStandardID() + 1 };
+            Assert.Equal(1, new Standards().InsertUpdate(standard));
+            var item = new InspectionItemModel { SerialNo = "STD-LINK-1", ItemType = 12, SubCategoryId = 1, JobNo = "7001", StandardId = standard.StandardID };
+            Assert.True(new InspectionItem().InsertUpdate(item) > 0);
+
+            Assert.Equal(1, new Standards().Sync(new List<StandardRequestModel> { CommonMethods.CopyTo<StandardRequestModel>(standard) }));
+
+            var stored = Assert.Single(new Standards().Get(null), x => x.Name == "EN 13414");
+            Assert.True(stored.StandardID > 100000);
+            Assert.Equal(stored.StandardID, new InspectionItem().Get().Single(x => x.Id == item.Id).StandardId);
+        }
+
+        [Fact]
         public void NewPipeDetailIsSyncedAndGetsItsServerId()
         {
             // As PipeDetailViewModel's save writes it and sends it.
