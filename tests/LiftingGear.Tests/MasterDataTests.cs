@@ -266,6 +266,24 @@ namespace LiftingGear.Tests
         }
 
         [Fact]
+        public void ItemOnASopSavedOfflineFollowsItToItsServerId()
+        {
+            // As SOPViewModel.SaveSOP writes it; the item chosen on it before the sync.
+            var sop = new SOPModel { SOP = "Inspect the eye before lifting", ItemtypeId = 12, SopId = new SOPDAL().GetMaxSOPID() + 1 };
+            Assert.Equal(1, new SOPDAL().InsertUpdate(sop));
+            sop.SyncId = sop.Id.ToString();
+            new SOPDAL().InsertUpdate(sop);
+            var item = new InspectionItemModel { SerialNo = "SOP-LINK-1", ItemType = 12, SubCategoryId = 1, JobNo = "7001", SopId = sop.SopId };
+            Assert.True(new InspectionItem().InsertUpdate(item) > 0);
+
+            Assert.Equal(1, new SOPDAL().Sync(new List<SOPAreaRequestModel> { CommonMethods.CopyTo<SOPAreaRequestModel>(sop) }));
+
+            var stored = Assert.Single(new SOPDAL().Get(new SOPModel { ItemtypeId = 12 }));
+            Assert.True(stored.SopId > 100000);
+            Assert.Equal(stored.SopId, new InspectionItem().Get().Single(x => x.Id == item.Id).SopId);
+        }
+
+        [Fact]
         public void NewPipeDetailIsSyncedAndGetsItsServerId()
         {
             // As PipeDetailViewModel's save writes it and sends it.
