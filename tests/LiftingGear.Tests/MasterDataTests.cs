@@ -284,6 +284,21 @@ namespace LiftingGear.Tests
         }
 
         [Fact]
+        public void AStoredFailureOfAnotherKindOutlivesASuccessfulSync()
+        {
+            new SyncResult { SyncId = "5", EntityName = "ITEM_TYPES", ErrorOccured = true, ErrorMessage = "Name already in use" }.Save();
+
+            var db = new Manufacturer();
+            var model = new ManufacturerModel { ManufactureName = "Van Beest", Address = "Sliedrecht" };
+            Assert.Equal(1, db.InsertUpdate(model));
+            var request = CommonMethods.CopyTo<ManufacturerRequestModel>(model);
+            request.SyncId = model.Id;
+            Assert.Equal(1, db.Sync(new List<ManufacturerRequestModel> { request }));
+
+            Assert.Contains(new SyncResult().GetAll(), x => x.EntityName == "ITEM_TYPES" && x.SyncId == "5");
+        }
+
+        [Fact]
         public void NewPipeDetailIsSyncedAndGetsItsServerId()
         {
             // As PipeDetailViewModel's save writes it and sends it.
