@@ -350,16 +350,19 @@ namespace LiftingGear_Windows.DAL
                                 // Only images 720 px wide or more are resized, to a 720 x 720 box.
                                 if (img.Width >= 720)
                                 {
-                                    img = (Bitmap)CommonMethods.resizeImage(img, new System.Windows.Size(720, 720));
+                                    using (Bitmap original = img)
+                                        img = (Bitmap)CommonMethods.resizeImage(original, new System.Windows.Size(720, 720));
                                 }
-                                report.ItemImageBinary = CommonMethods.ImageToByte(img);
+                                using (img)
+                                    report.ItemImageBinary = CommonMethods.ImageToByte(img);
                             }
                         }
                     }
                     else if (!string.IsNullOrEmpty(report.ThumbnailPath))
                     {
                         if (File.Exists(report.ThumbnailPath))
-                            report.ItemImageBinary = CommonMethods.ImageToByte(new Bitmap(report.ThumbnailPath));
+                            using (Bitmap thumbnail = new Bitmap(report.ThumbnailPath))
+                                report.ItemImageBinary = CommonMethods.ImageToByte(thumbnail);
                     }
                     if (report.ItemImageBinary != null)
                         report.ImageBase64 = Convert.ToBase64String(report.ItemImageBinary);
