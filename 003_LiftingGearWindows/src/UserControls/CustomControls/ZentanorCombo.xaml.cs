@@ -19,10 +19,11 @@ namespace LiftingGear_Windows.UserControls.CustomControls
         /// no filtering.
         /// </summary>
         private List<object> _originalItemsSource = null;
+        private bool _settingSelectedItem;
 
         /// <summary>
-        /// Raised only through the MySelectedItem CLR setter. A binding that writes the dependency
-        /// property directly skips the setter, so this event and the dependent refresh do not fire.
+        /// Raised by the MySelectedItem CLR setter, and by ComboBox_SelectionChanged for a
+        /// selection that a binding or the user writes to the dependency property directly.
         /// </summary>
         public event EventHandler SelectionChanged;
 
@@ -124,7 +125,9 @@ namespace LiftingGear_Windows.UserControls.CustomControls
                 // SelectionChanged or refresh the dependent control again.
                 if (!Equals(value, GetValue(MySelectedItemProperty)))
                 {
-                    SetValue(MySelectedItemProperty, value);
+                    _settingSelectedItem = true;
+                    try { SetValue(MySelectedItemProperty, value); }
+                    finally { _settingSelectedItem = false; }
                     SetDefaultLabelVisibility();
                     OnSelectionChanged();
                 }
@@ -162,6 +165,8 @@ namespace LiftingGear_Windows.UserControls.CustomControls
         private void ComboBox_SelectionChanged(object sender, SelectionChangedEventArgs e)
         {
             SetDefaultLabelVisibility();
+            if (!_settingSelectedItem)
+                OnSelectionChanged();
         }
 
         private void ComboBox_PreviewKeyDown(object sender, KeyEventArgs e)
