@@ -158,6 +158,11 @@ namespace LiftingGear_Windows.UserControls.NDTSection
                 int inspectorId = selectedRow.InspectorId;
                 DataContext = this;
                 SelectComboValue(ItemTypeComboBox, itemTypeId);
+                if (ItemTypeComboBox.SelectedItem is UTG_ItemTypes loadedItemType)
+                {
+                    PopulateManufacturers(loadedItemType.ItemTypeID);
+                    PopulateStandards(loadedItemType.ItemTypeID);
+                }
                 SelectComboValue(cmboManufacturer, manufacturerId);
                 SelectComboValue(cmboStandard, standardId);
                 SelectComboValue(CombLocations, locationId);
