@@ -299,9 +299,9 @@ namespace LiftingGear_Windows.UserControls.NDTSection
         }
 
         /// <summary>
-        /// Any error here is swallowed, so the form still opens with whatever got loaded. The item
-        /// type must be selected first because the manufacturer and standard lists are filtered by
-        /// it.
+        /// An error here is shown, and the form opens with whatever got loaded but will not save.
+        /// The item type must be selected first because the manufacturer and standard lists are
+        /// filtered by it.
         /// </summary>
         public void FetchData()
         {
@@ -323,8 +323,10 @@ namespace LiftingGear_Windows.UserControls.NDTSection
                 SelectComboValue(CombLocations, selectedRow.LocationId);
                 SelectComboValue(CmboInspector, selectedRow.InspectorId);
             }
-            catch (Exception)
+            catch (Exception ex)
             {
+                Checker = -1;
+                ShowAppMessage($"Error loading inspection: {ex.Message}");
             }
         }
 
