@@ -299,8 +299,8 @@ namespace LiftingGear_Windows.DAL
                 foreach (var item in result)
                 {
                     // Failed results are saved, and the dialog appears only when showLog is set.
-                    // For an accepted result, the stored list is rewritten with only those results
-                    // that have this EntityName and a different SyncId.
+                    // For an accepted result, the stored results for this SyncId and EntityName are
+                    // dropped.
                     if (item.ErrorOccured)
                     {
                         if (showLog)
@@ -313,7 +313,7 @@ namespace LiftingGear_Windows.DAL
                     {
                         success++;
                         var values = new SyncResult().GetAll();
-                        values = values.Where(x => x.SyncId != item.SyncId && x.EntityName == item.EntityName).ToList();
+                        values = values.Where(x => x.SyncId != item.SyncId || x.EntityName != item.EntityName).ToList();
                         new SyncResult().SaveAll(values);
                         SQLite.UpdateSyncResult(TABLE_NAME, "UTMInspectId", item.EntityId, item.SyncId);
                     }
@@ -350,7 +350,7 @@ namespace LiftingGear_Windows.DAL
                     {
                         success++;
                         var values = new SyncResult().GetAll();
-                        values = values.Where(x => x.SyncId != item.SyncId && x.EntityName == item.EntityName).ToList();
+                        values = values.Where(x => x.SyncId != item.SyncId || x.EntityName != item.EntityName).ToList();
                         new SyncResult().SaveAll(values);
                         // EntityId is joined straight into the SQL text.
                         string query = "DELETE FROM  UTM_Item_Inspections where UTMInspectId = " + item.EntityId + ";";
