@@ -253,9 +253,9 @@ namespace LiftingGear_Windows.DAL
                 string reqJson = JsonConvert.SerializeObject(request);
 
                 List<SyncResult> results = ApiHelper.Execute<List<SyncResult>>("api/UTIReadings/saveUTIreadings", Method.POST, reqJson);
-                // Failed results are saved locally. For each success, the stored results for the
-                // same entity except that SyncId are saved back, then the local row gets its
-                // server id.
+                // Failed results are saved locally. For each success, the stored results other
+                // than those for that SyncId and entity are saved back, then the local row gets
+                // its server id.
                 foreach (SyncResult result in results)
                 {
                     if (result.ErrorOccured)
@@ -265,7 +265,7 @@ namespace LiftingGear_Windows.DAL
                     else
                     {
                         value++;
-                        var syncResults = new SyncResult().GetAll().Where(x => x.SyncId != result.SyncId && x.EntityName == result.EntityName).ToList();
+                        var syncResults = new SyncResult().GetAll().Where(x => x.SyncId != result.SyncId || x.EntityName != result.EntityName).ToList();
                         new SyncResult().SaveAll(syncResults);
 
                         // Links the local row, found by SyncId, to the server-assigned
@@ -307,7 +307,7 @@ namespace LiftingGear_Windows.DAL
                     else
                     {
                         value++;
-                        var results = new SyncResult().GetAll().Where(x => x.SyncId != result.SyncId && x.EntityName == result.EntityName).ToList();
+                        var results = new SyncResult().GetAll().Where(x => x.SyncId != result.SyncId || x.EntityName != result.EntityName).ToList();
                         new SyncResult().SaveAll(results);
 
                         // Matches on the server id, so rows that were never synced are not removed
