@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using LiftingGear_Windows.DAL;
 using LiftingGear_Windows.Models;
 using LiftingGear_Windows.ViewModels.NDTSection;
@@ -59,6 +60,27 @@ namespace LiftingGear.Tests
             Assert.Equal("PV-1", Assert.Single(list.LoadPiping(Validations.ComboJobID)).SerialNumber);
             Assert.Empty(list.LoadUtg(Validations.ComboJobID));
             Assert.True(list.HasUnsyncedPiping());
+        }
+
+        private static UTG_Item_InspectionsResponse.UTG_Item_Inspections NewUtg(string serialNumber, string syncId)
+        {
+            var row = new UTG_Item_InspectionsResponse.UTG_Item_Inspections
+            {
+                SerialNumber = serialNumber, SyncId = syncId, SubcategoryId = 71, JobNo = FetchDataParam.jobNo, CreatedOn = DateTime.Now, ModifiedOn = DateTime.Now
+            };
+            UtgInspectionStore.Insert(row);
+            return row;
+        }
+
+        [Fact]
+        public void EachNewUtgInspectionIsListedWithOnlyItsOwnMeasurement()
+        {
+            UtgMeasurementStore.InsertForNewInspection(new UTG_Item_InspectionsResponse.UTGMeasurement { PointNPosition = "P1" }, NewUtg("UTG-201", "21").SyncId, "1");
+            UtgMeasurementStore.InsertForNewInspection(new UTG_Item_InspectionsResponse.UTGMeasurement { PointNPosition = "P2" }, NewUtg("UTG-202", "22").SyncId, "2");
+
+            var shown = list.LoadUtg(Validations.ComboJobID);
+            Assert.Equal("P1", Assert.Single(shown.Single(x => x.SerialNumber == "UTG-201").UTGMeasurements).PointNPosition);
+            Assert.Equal("P2", Assert.Single(shown.Single(x => x.SerialNumber == "UTG-202").UTGMeasurements).PointNPosition);
         }
     }
 }
