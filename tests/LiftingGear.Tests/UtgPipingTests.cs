@@ -1,5 +1,6 @@
 using System;
 using System.Linq;
+using System.Threading.Tasks;
 using LiftingGear_Windows.DAL;
 using LiftingGear_Windows.Models;
 using LiftingGear_Windows.ViewModels.NDTSection;
@@ -81,6 +82,21 @@ namespace LiftingGear.Tests
             var shown = list.LoadUtg(Validations.ComboJobID);
             Assert.Equal("P1", Assert.Single(shown.Single(x => x.SerialNumber == "UTG-201").UTGMeasurements).PointNPosition);
             Assert.Equal("P2", Assert.Single(shown.Single(x => x.SerialNumber == "UTG-202").UTGMeasurements).PointNPosition);
+        }
+
+        [Fact]
+        public async Task DeletingANewUtgInspectionLeavesTheOtherNewInspectionsPicture()
+        {
+            var kept = NewUtg("UTG-301", "31");
+            var deleted = NewUtg("UTG-302", "32");
+            foreach (var row in new[] { kept, deleted })
+                await UtgInspectionStore.InsertLocalPictureAsync(new UTG_InspectionItems_Pictures { SyncId = "pic-" + row.SyncId, PicturePath = "photo.jpg", UTGItemMasterId = int.Parse(row.SyncId), CreatedOn = DateTime.Now, ModifiedOn = DateTime.Now });
+
+            await UtgInspectionStore.SoftDeleteUtgAsync(new[] { deleted }, "1");
+
+            var shown = Assert.Single(list.LoadUtg(Validations.ComboJobID));
+            Assert.Equal("UTG-301", shown.SerialNumber);
+            Assert.Equal("pic-31", Assert.Single(shown.UTGItemPictures).SyncId);
         }
     }
 }
