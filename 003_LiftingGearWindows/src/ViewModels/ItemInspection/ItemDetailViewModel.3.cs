@@ -180,8 +180,7 @@ namespace LiftingGear_Windows.ViewModels.ItemInspection
 
                     this.CurrentUltraSonicItem.GetPictures();
                     var UltraSonicCount = this.CurrentUltraSonicItem.InspectionItemPictures;
-                    // UltraSonic has four slots, while UltraSonicReport and UltraSonicThick have
-                    // eight. Pictures from index 4 onward are not shown.
+                    // Eight slots, filled in list order. Pictures beyond the eighth have no slot.
                     if (UltraSonicCount.Count > 0)
                         UltraSonicPhotos.Pic1 = CommonMethods.GetBitmapImage(UltraSonicCount[0].PicturePath);
                     if (UltraSonicCount.Count > 1)
@@ -190,6 +189,14 @@ namespace LiftingGear_Windows.ViewModels.ItemInspection
                         UltraSonicPhotos.Pic3 = CommonMethods.GetBitmapImage(UltraSonicCount[2].PicturePath);
                     if (UltraSonicCount.Count > 3)
                         UltraSonicPhotos.Pic4 = CommonMethods.GetBitmapImage(UltraSonicCount[3].PicturePath);
+                    if (UltraSonicCount.Count > 4)
+                        UltraSonicPhotos.Pic5 = CommonMethods.GetBitmapImage(UltraSonicCount[4].PicturePath);
+                    if (UltraSonicCount.Count > 5)
+                        UltraSonicPhotos.Pic6 = CommonMethods.GetBitmapImage(UltraSonicCount[5].PicturePath);
+                    if (UltraSonicCount.Count > 6)
+                        UltraSonicPhotos.Pic7 = CommonMethods.GetBitmapImage(UltraSonicCount[6].PicturePath);
+                    if (UltraSonicCount.Count > 7)
+                        UltraSonicPhotos.Pic8 = CommonMethods.GetBitmapImage(UltraSonicCount[7].PicturePath);
                     break;
                 case (int)DefaultCategories.UltraSonicReport:
                     UltraReportPhotos.Pic1 = CommonMethods.GetBitmapImage("");
