@@ -186,6 +186,23 @@ namespace LiftingGear.Tests
         }
 
         [Fact]
+        public void ChecklistOpensForAnUnsyncedAnswerWithTwoCorrectiveActions()
+        {
+            new Sections().Clear();
+            new InspectionPrompts().Clear();
+            new Sections().BulkInsertUpdate(new List<SectionModel> { new SectionModel { SectionId = 31, ItemTypeId = 11 } });
+            new InspectionPrompts().InsertUpdate(new InspectionPromptModel { InspectionPromptId = 41, SectionId = 31, PromptText = "Pin free of wear" });
+            var item = Save(Form("SH-6", 11, 1)).CopyTo<InspectionItemModel>();
+            var result = new InspectionResultModel { ItemMasterId = item.Id, InspectionPromptId = 41 };
+            new InspectionResults().InsertUpdate(result);
+            new CorrectiveActions().InsertUpdate(new CorrectiveActionsModel { LocalInspectionPromptResultId = result.Id, LocalItemId = item.Id });
+            new CorrectiveActions().InsertUpdate(new CorrectiveActionsModel { LocalInspectionPromptResultId = result.Id, LocalItemId = item.Id });
+
+            var prompt = new InspectionChecklistViewModel(item).TabItems.Single().InspectionSection.Prompts.Single();
+            Assert.True(prompt.HasCorAction);
+        }
+
+        [Fact]
         public void SavedChecklistAnswerIsUploadedAndGetsItsServerId()
         {
             // InspectionItem.Sync shows a message box on the UI thread, so the item upload cannot
