@@ -260,5 +260,20 @@ namespace LiftingGear.Tests
             Assert.Equal("4", sent.StandardId);
             Assert.Equal(1, sent.SopId);
         }
+
+        [Fact]
+        public void StandardAddedOnTheAnomalyVisualListsFormReloadsItsLists()
+        {
+            new Standards().Clear();
+            new Standards().BulkInsertUpdate(new Standards().Fetch(1, 10000).Standards);
+
+            // The popup's completion on the Anomaly Visual list's form (category 1037), whose
+            // detail view model sets no SelectedItemType.
+            var detail = (ItemDetailViewModel)RuntimeHelpers.GetUninitializedObject(typeof(ItemDetailViewModel));
+            detail.CurrentCategory = 1037;
+            detail.LoadAnomalyStandardsAndSOPs();
+            typeof(ItemDetailViewModel).GetMethod("SetStandardsList", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(detail, null);
+            Assert.Contains(detail.StandardsAnomalyVisual, x => x.Name == "Shackle visual standard");
+        }
     }
 }
