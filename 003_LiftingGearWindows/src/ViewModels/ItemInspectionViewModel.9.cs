@@ -259,10 +259,10 @@ namespace LiftingGear_Windows.ViewModels
             infoTable.AddCell(CreateCellsForInspectionReport("Kit Number"));
             infoTable.AddCell(CreateCellsForInspectionReportValue(info.ModelNo));
             infoTable.AddCell(CreateCellsForInspectionReport("Inspector"));
-            infoTable.AddCell(CreateCellsForInspectionReportValue(insInfo.InspectorName));
+            infoTable.AddCell(CreateCellsForInspectionReportValue(insInfo?.InspectorName));
 
             infoTable.AddCell(CreateCellsForInspectionReport("IRATA Number"));
-            infoTable.AddCell(CreateCellsForInspectionReportValue(insInfo.TotaHours.ToString()));
+            infoTable.AddCell(CreateCellsForInspectionReportValue(insInfo?.TotaHours.ToString()));
             // Parsing uses the current culture. A missing or unreadable date prints an empty cell
             // instead of throwing, and the output is always day-month-year, for example
             // 05-Mar-2024.
