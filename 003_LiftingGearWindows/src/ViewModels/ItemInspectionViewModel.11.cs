@@ -123,7 +123,7 @@ namespace LiftingGear_Windows.ViewModels
                 }
 
                 // The inspector is looked up per item because each item can have its own
-                // inspector; the footer reads its name and signature without a null check.
+                // inspector; without a matching inspector the footer prints NA and no signature.
                 InspectorInfo inspector =
                     GetInspectorInfoById(item.InspectorId);
 
@@ -425,14 +425,14 @@ namespace LiftingGear_Windows.ViewModels
 
             Phrase technicianNamePhrase = new Phrase();
             technicianNamePhrase.Add(new Chunk("Technician: ", bold));
-            technicianNamePhrase.Add(new Chunk(ty(inspector.InspectorName), normal));
+            technicianNamePhrase.Add(new Chunk(ty(inspector?.InspectorName), normal));
 
             technicianNameCell.AddElement(technicianNamePhrase);
             leftColumnTable.AddCell(technicianNameCell);
 
 
             // Signature
-            string signatureUrl = inspector.SignatureUrl;
+            string signatureUrl = inspector?.SignatureUrl;
 
             // The check is on SignatureUrl, but the image comes from SingImageBinary; a set URL
             // with empty or bad bytes lands in the catch and prints the fallback text.
