@@ -214,6 +214,7 @@ namespace LiftingGear_Windows.ViewModels
                         {
                             // Any failure, including a locked or read-only target file, lands
                             // here, and the message shows only the exception text.
+                            Application.Current.Dispatcher.Invoke(() => frmView.Close());
                             MessageBox.Show("Error while exporting data: " + ex.Message, "Error");
                         }
                         finally { document.Close(); }
