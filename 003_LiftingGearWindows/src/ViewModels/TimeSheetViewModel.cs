@@ -211,6 +211,8 @@ namespace LiftingGear_Windows.ViewModels
             LoadInspectors();
         }
 
+        private int _loadVersion;
+
         private void LoadInspectors()
         {
             // Load all inspectors first for the dropdown
@@ -228,6 +230,7 @@ namespace LiftingGear_Windows.ViewModels
         /// </summary>
         private async Task LoadData(string keyword = "")
         {
+            int version = ++_loadVersion;
             // Replaced up front, so the grid empties while loading. After an error it stays empty.
             ItemsCollection = new ObservableCollection<TimeSheetModel>();
             ItemsList = new List<TimeSheetModel>();
@@ -244,7 +247,7 @@ namespace LiftingGear_Windows.ViewModels
                 WHERE IsDeleted = 0
                 ORDER BY CreatedOn DESC";
 
-                    ItemsList = SQLiteManager.SQLite.GetAll<TimeSheetModel>(string.Empty, query);
+                    var list = SQLiteManager.SQLite.GetAll<TimeSheetModel>(string.Empty, query);
 
                     // Build a quick lookup for inspector names so even offline time sheets
                     // (which have InspectorName empty) display the correct name.
@@ -265,7 +268,7 @@ namespace LiftingGear_Windows.ViewModels
                         .GroupBy(x => x.InspectorId)
                         .ToDictionary(g => g.Key, g => g.First().InspectorName);
 
-                    foreach (var item in ItemsList)
+                    foreach (var item in list)
                     {
                         string inspectorName;
 
@@ -283,7 +286,7 @@ namespace LiftingGear_Windows.ViewModels
                         // The keyword matches inspector name, shift, From Time or To Time as a
                         // case-insensitive substring.
                         keyword = keyword.ToLower();
-                        ItemsList = ItemsList.Where(x =>
+                        list = list.Where(x =>
                             (x.InspectorName ?? "").ToLower().Contains(keyword) ||
                             (x.Shift ?? "").ToLower().Contains(keyword) ||
                             (x.FromTime ?? "").ToLower().Contains(keyword) ||
@@ -293,12 +296,12 @@ namespace LiftingGear_Windows.ViewModels
 
                     if (DateFilter != null && DateFilter.IsFilterActive)
                     {
-                        ItemsList = ItemsList
+                        list = list
                             .Where(x => DateFilter.Matches(x.Date))
                             .ToList();
                     }
 
-                    return ItemsList;
+                    return list;
                 });
 
                 var data = result;
@@ -306,6 +309,9 @@ namespace LiftingGear_Windows.ViewModels
                 // ItemsCollection is bound to the view, so it is changed only on the dispatcher.
                 await Application.Current.Dispatcher.InvokeAsync(() =>
                 {
+                    // Only the most recently started load updates the list.
+                    if (version != _loadVersion) return;
+                    ItemsList = data;
                     ItemsCollection.Clear();
                     foreach (var item in data)
                     {
