@@ -84,6 +84,7 @@ namespace LiftingGear_Windows.Views
 
         private void dispatcherTimer_Tick(object sender, EventArgs e)
         {
+            ((DispatcherTimer)sender).Stop();
             this.Close();
         }
 
