@@ -51,6 +51,26 @@ namespace LiftingGear.Tests
         }
 
         [Fact]
+        public void CopyOfAnUnsyncedUtgInspectionTakesItsMeasurements()
+        {
+            // The copy button (UTGInspectionItems.PipeItemCopyBtn_Click) reads the shown row's
+            // measurements for the copy.
+            var row = new UTG_Item_InspectionsResponse.UTG_Item_Inspections
+            {
+                SerialNumber = "UTG-200", SyncId = "9", SubcategoryId = 71, JobNo = FetchDataParam.jobNo, CreatedOn = DateTime.Now, ModifiedOn = DateTime.Now
+            };
+            UtgInspectionStore.Insert(row);
+            UtgMeasurementStore.InsertForNewInspection(new UTG_Item_InspectionsResponse.UTGMeasurement { PointNPosition = "P2", CurrentThickness = "8.0" }, row.SyncId, "1");
+
+            var shown = Assert.Single(list.LoadUtg(Validations.ComboJobID));
+            list.LoadMeasurements(shown);
+            list.LoadCopyMeasurements(shown);
+            var copied = Assert.Single(shown.UTGMeasurements);
+            Assert.Equal("P2", copied.PointNPosition);
+            Assert.Equal(0, copied.LocalUTGMeasurementId);
+        }
+
+        [Fact]
         public void NewPipingInspectionIsListedOnlyInThePipingList()
         {
             PipingInspectionStore.Insert(new PipeVisual_Inspection_Response.Pipe_Visual_Inspections
