@@ -12,7 +12,7 @@ namespace LiftingGear_Windows.Classes
 {
     public partial class DataProcessor : BaseViewModel
     {
-        #region [Fetch Lot 01]
+        #region Fetch reference lists
 
         /// <summary>
         /// Fetches sub-categories, saves them locally and reports progress in two halves.
