@@ -164,11 +164,6 @@ namespace LiftingGear_Windows.ViewModels
         private Font valueFont = FontFactory.GetFont("Helvetica", 9);
 
         /// <summary>
-        /// Null or blank text prints as "NA".
-        /// </summary>
-        private static string tv(string value) => tx(value);
-
-        /// <summary>
         /// Generates the custom certificate header with logo and title.
         /// </summary>
         private async Task GenerateCertificateHeader()
@@ -658,13 +653,13 @@ namespace LiftingGear_Windows.ViewModels
                             });
                         }
 
-                        additionalTable.AddCell(new PdfPCell(new Phrase(tv(item.SerialNo), normal)) { Padding = 10, HorizontalAlignment = Element.ALIGN_CENTER, BorderWidth = 1f, BorderColor = BaseColor.BLACK });
+                        additionalTable.AddCell(new PdfPCell(new Phrase(TextOrNA(item.SerialNo), normal)) { Padding = 10, HorizontalAlignment = Element.ALIGN_CENTER, BorderWidth = 1f, BorderColor = BaseColor.BLACK });
                         // A null quantity prints as "NA" rather than an empty cell.
                         additionalTable.AddCell(new PdfPCell(new Phrase(item.Quantity?.ToString() ?? "NA", normal)) { Padding = 10, HorizontalAlignment = Element.ALIGN_CENTER, BorderWidth = 1f, BorderColor = BaseColor.BLACK });
-                        additionalTable.AddCell(new PdfPCell(new Phrase(tv(item.ItemTypeName + " / " + item.Description), normal)) { Padding = 10, HorizontalAlignment = Element.ALIGN_LEFT, BorderWidth = 1f, BorderColor = BaseColor.BLACK });
-                        additionalTable.AddCell(new PdfPCell(new Phrase(tv(item.LocationName), normal)) { Padding = 10, HorizontalAlignment = Element.ALIGN_LEFT, BorderWidth = 1f, BorderColor = BaseColor.BLACK });
-                        additionalTable.AddCell(new PdfPCell(new Phrase(tv(item.SafeLoad?.ToString()), normal)) { Padding = 10, HorizontalAlignment = Element.ALIGN_CENTER, BorderWidth = 1f, BorderColor = BaseColor.BLACK });
-                        additionalTable.AddCell(new PdfPCell(new Phrase(tv(item.ProofLoad?.ToString()), normal)) { Padding = 10, HorizontalAlignment = Element.ALIGN_CENTER, BorderWidth = 1f, BorderColor = BaseColor.BLACK });
+                        additionalTable.AddCell(new PdfPCell(new Phrase(TextOrNA(item.ItemTypeName + " / " + item.Description), normal)) { Padding = 10, HorizontalAlignment = Element.ALIGN_LEFT, BorderWidth = 1f, BorderColor = BaseColor.BLACK });
+                        additionalTable.AddCell(new PdfPCell(new Phrase(TextOrNA(item.LocationName), normal)) { Padding = 10, HorizontalAlignment = Element.ALIGN_LEFT, BorderWidth = 1f, BorderColor = BaseColor.BLACK });
+                        additionalTable.AddCell(new PdfPCell(new Phrase(TextOrNA(item.SafeLoad?.ToString()), normal)) { Padding = 10, HorizontalAlignment = Element.ALIGN_CENTER, BorderWidth = 1f, BorderColor = BaseColor.BLACK });
+                        additionalTable.AddCell(new PdfPCell(new Phrase(TextOrNA(item.ProofLoad?.ToString()), normal)) { Padding = 10, HorizontalAlignment = Element.ALIGN_CENTER, BorderWidth = 1f, BorderColor = BaseColor.BLACK });
 
                         doc.Add(additionalTable);
 
@@ -679,9 +674,9 @@ namespace LiftingGear_Windows.ViewModels
                         AddCellWithBorderAndBg(resultsTable, "Status:", bold);
                         AddCellWithBorderAndBg(resultsTable, "Color Code:", bold);
 
-                        AddCellWithBorder(resultsTable, tv(item.InspectDate), normal);
-                        AddCellWithBorder(resultsTable, tv(item.Result), normal);
-                        AddCellWithBorder(resultsTable, tv(info.CertifiedEquipmentColor), normal);
+                        AddCellWithBorder(resultsTable, TextOrNA(item.InspectDate), normal);
+                        AddCellWithBorder(resultsTable, TextOrNA(item.Result), normal);
+                        AddCellWithBorder(resultsTable, TextOrNA(info.CertifiedEquipmentColor), normal);
 
                         doc.Add(resultsTable);
                         doc.Add(new Paragraph("\n"));

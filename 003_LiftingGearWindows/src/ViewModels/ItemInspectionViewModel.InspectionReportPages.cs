@@ -58,7 +58,7 @@ namespace LiftingGear_Windows.ViewModels
                     foreach (var option in options)
                     {
                         table.AddCell(new PdfPCell(new Phrase("☐", valueFont)) { Border = 0, Padding = 2 });
-                        table.AddCell(new PdfPCell(new Phrase(ItemInspectionViewModel.tx(option), valueFont)) { Border = 0, Padding = 2 });
+                        table.AddCell(new PdfPCell(new Phrase(ItemInspectionViewModel.TextOrNA(option), valueFont)) { Border = 0, Padding = 2 });
                     }
                 }
                 return table;
@@ -190,10 +190,10 @@ namespace LiftingGear_Windows.ViewModels
                 leftTable.AddCell(new PdfPCell(new Phrase(value, normal)) { Border = 0 });
             }
 
-            AddLeftRow("CUSTOMER:", ty(info.ClientName));
-            AddLeftRow("PROJECT/RIG:", ty(info.RigName));
-            AddLeftRow("LOCATION:", ty(info.RigLocation));
-            AddLeftRow("PO NO:", ty(info.PoNumber));
+            AddLeftRow("CUSTOMER:", TextOrNA(info.ClientName));
+            AddLeftRow("PROJECT/RIG:", TextOrNA(info.RigName));
+            AddLeftRow("LOCATION:", TextOrNA(info.RigLocation));
+            AddLeftRow("PO NO:", TextOrNA(info.PoNumber));
 
 
             PdfPCell leftCell = new PdfPCell(leftTable)
@@ -229,11 +229,11 @@ namespace LiftingGear_Windows.ViewModels
             {
                 formattedReportDate = string.IsNullOrWhiteSpace(info.ReportIssueDate) ? "NA" : info.ReportIssueDate;
             }
-            AddRightRow("JOB NO:", ty(info.JobNumber));
-            AddRightRow("DATE OF REPORT:", ty(formattedReportDate));
-            AddRightRow("W.O.NO.:", ty(info.WONumber));
+            AddRightRow("JOB NO:", TextOrNA(info.JobNumber));
+            AddRightRow("DATE OF REPORT:", TextOrNA(formattedReportDate));
+            AddRightRow("W.O.NO.:", TextOrNA(info.WONumber));
             // The report number shows the job number, so both rows always match.
-            AddRightRow("Report No.:", ty(info.JobNumber));
+            AddRightRow("Report No.:", TextOrNA(info.JobNumber));
 
             PdfPCell rightCell = new PdfPCell(rightTable)
             {
@@ -315,19 +315,19 @@ namespace LiftingGear_Windows.ViewModels
                 formattedInspectDate = string.IsNullOrWhiteSpace(item.InspectDate) ? "NA" : item.InspectDate;
             }
 
-            AddInfoRow("Item Type", ty(item.ItemTypeName), "Inspection Date", ty(formattedInspectDate));
-            AddInfoRow("Material", ty(item.Material), "Surface Condition", ty(item.Condition));
-            AddInfoRow("Procedure No", ty(item.TestProcedureNumber), "Technique", ty(item.Technique));
-            AddInfoRow("Type of Instrument", ty(item.Type), "Serial Number", ty(item.SerialNo));
+            AddInfoRow("Item Type", TextOrNA(item.ItemTypeName), "Inspection Date", TextOrNA(formattedInspectDate));
+            AddInfoRow("Material", TextOrNA(item.Material), "Surface Condition", TextOrNA(item.Condition));
+            AddInfoRow("Procedure No", TextOrNA(item.TestProcedureNumber), "Technique", TextOrNA(item.Technique));
+            AddInfoRow("Type of Instrument", TextOrNA(item.Type), "Serial Number", TextOrNA(item.SerialNo));
             // The calibration due date is printed raw, without the date formatting used for the
             // inspection date.
-            AddInfoRow("Calibration Due on", ty(item.CalibrationDueDate), "Calibration", ty(item.Calibration));
-            AddInfoRow("Probe", ty(item.Probe), "Sensitivity", ty(item.RelativeSensitivity));
-            AddInfoRow("Current", ty(item.Current), "Gain", ty(item.Gain));
-            AddInfoRow("Phase Angle", ty(item.Phase), "Frequency", ty(item.Frequency));
+            AddInfoRow("Calibration Due on", TextOrNA(item.CalibrationDueDate), "Calibration", TextOrNA(item.Calibration));
+            AddInfoRow("Probe", TextOrNA(item.Probe), "Sensitivity", TextOrNA(item.RelativeSensitivity));
+            AddInfoRow("Current", TextOrNA(item.Current), "Gain", TextOrNA(item.Gain));
+            AddInfoRow("Phase Angle", TextOrNA(item.Phase), "Frequency", TextOrNA(item.Frequency));
             // The blank header and value pad the last row to four cells; a PdfPTable drops a row
             // that is not complete.
-            AddInfoRow("Location", ty(item.LocationName), "", "");
+            AddInfoRow("Location", TextOrNA(item.LocationName), "", "");
 
             doc.Add(infoTable2);
         }
@@ -344,12 +344,12 @@ namespace LiftingGear_Windows.ViewModels
             PdfPTable descArea = new PdfPTable(1) { WidthPercentage = 100 };
             Phrase rtDesc = new Phrase();
             rtDesc.Add(new Chunk("Description: ", bold));
-            rtDesc.Add(new Chunk(ty(item.Description), normal));
+            rtDesc.Add(new Chunk(TextOrNA(item.Description), normal));
             descArea.AddCell(new PdfPCell(rtDesc) { Padding = 5 });
 
             Phrase rtObs = new Phrase();
             rtObs.Add(new Chunk("Observation: ", bold));
-            rtObs.Add(new Chunk(ty(item.Observation), normal));
+            rtObs.Add(new Chunk(TextOrNA(item.Observation), normal));
             descArea.AddCell(new PdfPCell(rtObs) { Padding = 5 });
 
             doc.Add(descArea);
@@ -367,7 +367,7 @@ namespace LiftingGear_Windows.ViewModels
             PdfPTable commentTable = new PdfPTable(1) { WidthPercentage = 100 };
             Phrase rtComment = new Phrase();
             rtComment.Add(new Chunk("Comments: ", bold));
-            rtComment.Add(new Chunk(ty(item.Comments), normal));
+            rtComment.Add(new Chunk(TextOrNA(item.Comments), normal));
             // MinimumHeight keeps a space for hand-written comments even when the text is empty.
             commentTable.AddCell(new PdfPCell(rtComment) { Padding = 5, MinimumHeight = 40 });
 
@@ -387,7 +387,7 @@ namespace LiftingGear_Windows.ViewModels
 
             Phrase result = new Phrase();
             result.Add(new Chunk("Result: ", bold));
-            result.Add(new Chunk(ty(item.Result), normal));
+            result.Add(new Chunk(TextOrNA(item.Result), normal));
 
             resultTable.AddCell(new PdfPCell(result) { Padding = 5 });
 
@@ -425,7 +425,7 @@ namespace LiftingGear_Windows.ViewModels
 
             Phrase technicianNamePhrase = new Phrase();
             technicianNamePhrase.Add(new Chunk("Technician: ", bold));
-            technicianNamePhrase.Add(new Chunk(ty(inspector?.InspectorName), normal));
+            technicianNamePhrase.Add(new Chunk(TextOrNA(inspector?.InspectorName), normal));
 
             technicianNameCell.AddElement(technicianNamePhrase);
             leftColumnTable.AddCell(technicianNameCell);
@@ -494,7 +494,7 @@ namespace LiftingGear_Windows.ViewModels
 
             Phrase asntCertNoPhrase = new Phrase();
             asntCertNoPhrase.Add(new Chunk("ASNT Level II Cert. No.: ", bold));
-            asntCertNoPhrase.Add(new Chunk(ty(item.TestCertNum), normal));
+            asntCertNoPhrase.Add(new Chunk(TextOrNA(item.TestCertNum), normal));
 
             asntCertNoCell.AddElement(asntCertNoPhrase);
             leftColumnTable.AddCell(asntCertNoCell);
@@ -550,7 +550,7 @@ namespace LiftingGear_Windows.ViewModels
 
             clientRepCell.AddElement(
                 new Phrase(
-                    ty(info.ClientRepName),
+                    TextOrNA(info.ClientRepName),
                     normal));
 
             clientRepCell.Padding = 5;
@@ -691,7 +691,6 @@ namespace LiftingGear_Windows.ViewModels
         /// <summary>
         /// Null or blank text prints as "NA".
         /// </summary>
-        internal static string tx(string value) => string.IsNullOrWhiteSpace(value) ? "NA" : value;
-        private static string ty(string value) => tx(value);
+        internal static string TextOrNA(string value) => string.IsNullOrWhiteSpace(value) ? "NA" : value;
     }
 }

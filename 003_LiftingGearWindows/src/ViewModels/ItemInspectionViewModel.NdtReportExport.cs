@@ -104,26 +104,26 @@ namespace LiftingGear_Windows.ViewModels
                             // Each call fills one row of the four-column table: label, value,
                             // label, value. Both the Project No. and Report No. values come from
                             // JobNumber.
-                            AddInfoRow("Project No.", Tx(jobDetails.JobNumber),
-                                       "Report No.", Tx(jobDetails.JobNumber));
+                            AddInfoRow("Project No.", TextOrNA(jobDetails.JobNumber),
+                                       "Report No.", TextOrNA(jobDetails.JobNumber));
 
-                            AddInfoRow("Client", Tx(jobDetails.ClientName),
-                                       "Date of Inspection", Tx(formattedDate));
+                            AddInfoRow("Client", TextOrNA(jobDetails.ClientName),
+                                       "Date of Inspection", TextOrNA(formattedDate));
 
-                            AddInfoRow("Installation", Tx(item.Installation),
-                                       "Reference Procedure", Tx(item.TestProcedureNumber));
+                            AddInfoRow("Installation", TextOrNA(item.Installation),
+                                       "Reference Procedure", TextOrNA(item.TestProcedureNumber));
 
-                            AddInfoRow("White Contrast Paint batch#", Tx(item.BatchNumber),
-                                       "Acceptance Criteria", Tx(item.AcceptCriteria));
+                            AddInfoRow("White Contrast Paint batch#", TextOrNA(item.BatchNumber),
+                                       "Acceptance Criteria", TextOrNA(item.AcceptCriteria));
 
-                            AddInfoRow("Black Magnatic Ink", Tx(item.BatchNo),
-                                       "Light Intensity", Tx(item.LightIntensity));
+                            AddInfoRow("Black Magnatic Ink", TextOrNA(item.BatchNo),
+                                       "Light Intensity", TextOrNA(item.LightIntensity));
 
-                            AddInfoRow("Cleaner, Batch No.", Tx(item.CleanerBatchNo),
-                                       "Light Meter, S/N", Tx(item.LightMeterSN));
+                            AddInfoRow("Cleaner, Batch No.", TextOrNA(item.CleanerBatchNo),
+                                       "Light Meter, S/N", TextOrNA(item.LightMeterSN));
 
-                            AddInfoRow($"Drawing Reference ", Tx(item.DrawingRefNo),
-                                       "Surface Condition ", Tx(item.Condition));
+                            AddInfoRow($"Drawing Reference ", TextOrNA(item.DrawingRefNo),
+                                       "Surface Condition ", TextOrNA(item.Condition));
 
                             // The table only reaches the page here, so all AddInfoRow calls must
                             // come before this line.
@@ -205,9 +205,9 @@ namespace LiftingGear_Windows.ViewModels
                             itemTable.AddCell(HeaderCell("Item Description"));
                             itemTable.AddCell(HeaderCell("Accept/Reject"));
 
-                            itemTable.AddCell(ValueCell(Tx(item.SerialNo)));
-                            itemTable.AddCell(ValueCell(Tx(item.Description)));
-                            itemTable.AddCell(ValueCell(Tx(item.Result)));
+                            itemTable.AddCell(ValueCell(TextOrNA(item.SerialNo)));
+                            itemTable.AddCell(ValueCell(TextOrNA(item.Description)));
+                            itemTable.AddCell(ValueCell(TextOrNA(item.Result)));
                             doc.Add(itemTable);
 
                             //==============================================================
@@ -224,7 +224,7 @@ namespace LiftingGear_Windows.ViewModels
                                 BorderColor = borderColor
                             });
 
-                            commentTable.AddCell(new PdfPCell(new Phrase(Tx(item.Comments), valueFont))
+                            commentTable.AddCell(new PdfPCell(new Phrase(TextOrNA(item.Comments), valueFont))
                             {
                                 Padding = 8,
                                 BorderWidth = 0.5f,
@@ -242,7 +242,7 @@ namespace LiftingGear_Windows.ViewModels
 
                             // Border 15 is the sum of the top, bottom, left and right flags
                             // (1+2+4+8), so each box gets all four sides.
-                            signTable.AddCell(new PdfPCell(InspectorBox("Inspected By:",Tx(inspectInfo?.InspectorName), "NDT Level II", "")) { Border = 15, Padding = 5f });
+                            signTable.AddCell(new PdfPCell(InspectorBox("Inspected By:",TextOrNA(inspectInfo?.InspectorName), "NDT Level II", "")) { Border = 15, Padding = 5f });
                             signTable.AddCell(new PdfPCell(InspectorBox("Approved By:", "", "NDT Level III", "")) { Border = 15, Padding = 5f });
 
                             PdfPTable signTable1 = new PdfPTable(2) { WidthPercentage = 100 };
@@ -291,7 +291,7 @@ namespace LiftingGear_Windows.ViewModels
 
                             // FINAL OUTER BORDER
                             signTable.AddCell(new PdfPCell(signTable1) { Border = 15, Padding = 5f });
-                            signTable.AddCell(new PdfPCell(InspectorBox("Name & Address of the Employer:", Tx(jobDetails.CompanyAddress), "", "")) { Border = 15, Padding = 5f });
+                            signTable.AddCell(new PdfPCell(InspectorBox("Name & Address of the Employer:", TextOrNA(jobDetails.CompanyAddress), "", "")) { Border = 15, Padding = 5f });
 
                             doc.Add(signTable);
                             PdfPTable footerTable = new PdfPTable(1) { WidthPercentage = 100 };
@@ -869,8 +869,7 @@ namespace LiftingGear_Windows.ViewModels
         /// <summary>
         /// Null or blank text prints as "NA".
         /// </summary>
-        private static string Tx(string value) => tx(value);
-        private static string SafeText(string value) => tx(value);
+        private static string SafeText(string value) => TextOrNA(value);
 
         private static PdfPCell HeaderCell(string text)
         {
@@ -912,7 +911,7 @@ namespace LiftingGear_Windows.ViewModels
             foreach (var option in options)
             {
                 table.AddCell(new PdfPCell(new Phrase("☑", normal)) { Border = 0, Padding = 2 });
-                table.AddCell(new PdfPCell(new Phrase(tx(option), normal)) { Border = 0, Padding = 2 });
+                table.AddCell(new PdfPCell(new Phrase(TextOrNA(option), normal)) { Border = 0, Padding = 2 });
             }
             return table;
         }
