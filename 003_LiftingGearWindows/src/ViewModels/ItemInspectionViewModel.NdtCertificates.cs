@@ -900,7 +900,7 @@ namespace LiftingGear_Windows.ViewModels
         /// Writes one Eddy Current Inspection Certificate page per item, using job details loaded
         /// once before the loop.
         /// </summary>
-        private async void ExeccuteAddEddyCurrentPdf(object obj)
+        private async void ExecuteAddEddyCurrentPdf(object obj)
         {
             if (OriginalList == null || OriginalList.Count == 0)
             {

@@ -110,7 +110,7 @@ namespace LiftingGear_Windows.ViewModels
             GenerateCertificateCommand = new RelayCommand(ExecuteGenerateCertificate);
             AddMPIPdfCommand = new RelayCommand(ExecuteAddMPIPdf);
             AddDyePenPdfCommand = new RelayCommand(ExecuteAddDyePenPdf);
-            AddEddyCurrentPdfCommand = new RelayCommand(ExeccuteAddEddyCurrentPdf);
+            AddEddyCurrentPdfCommand = new RelayCommand(ExecuteAddEddyCurrentPdf);
             ExportToPdfCommand = new RelayCommand(o => ExportToPdf());
             ItemsCollection.CollectionChanged += ItemsCollection_CollectionChanged;
             LoadItemTypes();
