@@ -357,7 +357,7 @@ namespace LiftingGear_Windows.ViewModels
         /// Asks for a file, then writes one page per item in ItemsCollection, with the layout
         /// chosen by SelectedSubCategory. Cancelling the dialog does nothing.
         /// </summary>
-        private void ExecuteAddpdf22(object obj)
+        private void ExecuteAddCorrectiveActionReportsPdf(object obj)
         {
             SaveFileDialog saveFileDialog = new SaveFileDialog();
             saveFileDialog.Filter = "PDF Files (*.pdf)|*.pdf|All files (*.*)|*.*";
