@@ -341,7 +341,7 @@ namespace LiftingGear_Windows.ViewModels
         /// Second layout (the liquid penetrant report). It follows the same contract as
         /// ExportToPDF: one page per item, and it returns "Success" or the exception message.
         /// </summary>
-        public async Task<string> ExportTrueToPDF(string Path)
+        public async Task<string> ExportLiquidPenetrantToPdf(string Path)
         {
             return await Task.Run(async () =>
             {
