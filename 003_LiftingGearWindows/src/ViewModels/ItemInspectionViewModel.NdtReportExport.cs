@@ -19,7 +19,7 @@ namespace LiftingGear_Windows.ViewModels
 {
     public partial class ItemInspectionViewModel : BaseViewModel, IDisposable
     {
-        #region Constructor
+        #region Report footer text
         public string reportFooter = "The Information presented in this UT Report reflects the findings of the NDT Technician / Company at the time and date of inspection";
         #endregion
         #region Export To PDF
