@@ -383,34 +383,34 @@ namespace LiftingGear_Windows.ViewModels
                     try
                     {
                         string title = "Corrective Action Reports";
-                        foreach (var Datas in ItemsCollection)
+                        foreach (var item in ItemsCollection)
                         {
                             // Subcategory 2 selects the corrective action layout, 39 selects the
                             // load test layout, and any other value selects the standard form.
                             if (SelectedSubCategory == 2)
                             {
                                 Header1(writer, document, title);
-                                BodySectionWithThreeColumns(writer, document, title, Datas);
-                                BodySectionWithTwoColumns(writer, document, title, Datas);
-                                BodySectionWithTwoColumns1(writer, document, title, Datas);
-                                BodySectionPdf(writer, document, title, Datas);
-                                BodySectionPdf1(writer, document, title, Datas);
+                                BodySectionWithThreeColumns(writer, document, title, item);
+                                BodySectionWithTwoColumns(writer, document, title, item);
+                                BodySectionWithTwoColumns1(writer, document, title, item);
+                                BodySectionPdf(writer, document, title, item);
+                                BodySectionPdf1(writer, document, title, item);
                                 BodySectionWithTwoRows(writer, document, title);
                             }
                             else if (SelectedSubCategory == 39)
                             {
                                 Header2(writer, document, title);
-                                CreatePdfTableWithSixRowsAndTwoCells(writer, document, title, Datas);
-                                BodySectionPdf11(writer, document, title, Datas);
-                                CreateBodySectionWithImages(document, writer, Datas);
+                                CreatePdfTableWithSixRowsAndTwoCells(writer, document, title, item);
+                                BodySectionPdf11(writer, document, title, item);
+                                CreateBodySectionWithImages(document, writer, item);
 
                             }
                             else
                             {
                                 Header(writer, document, title);
-                                BodySection(writer, document, title, Datas);
+                                BodySection(writer, document, title, item);
                                 BodySection1(writer, document, title);
-                                BodySection2(writer, document, title, Datas);
+                                BodySection2(writer, document, title, item);
                                 BodySection3(writer, document, title);
                                 BodySection4(writer, document, title);
                                 BodySection5(writer, document, title);
@@ -424,7 +424,7 @@ namespace LiftingGear_Windows.ViewModels
                             
                             // A page break is added only between items, so the last item does not
                             // leave a trailing blank page.
-                            if (ItemsCollection.IndexOf(Datas) < ItemsCollection.Count - 1)
+                            if (ItemsCollection.IndexOf(item) < ItemsCollection.Count - 1)
                             {
                                 document.NewPage();
                             }

@@ -204,8 +204,8 @@ namespace LiftingGear_Windows.ViewModels
                             Application.Current.Dispatcher.Invoke(() =>
                             {
                                 frmView.Close();
-                                var frmView1 = new frmMessageBox { Message = "PDF created successfully.", BoxTitle = "Inspection Management System", SubmitText = "Ok", CancelText = "Cancel" };
-                                frmView1.ShowDialog();
+                                var msgWindow = new frmMessageBox { Message = "PDF created successfully.", BoxTitle = "Inspection Management System", SubmitText = "Ok", CancelText = "Cancel" };
+                                msgWindow.ShowDialog();
                                 Process.Start(new ProcessStartInfo(saveFileDialog.FileName) { UseShellExecute = true });
 
                             });

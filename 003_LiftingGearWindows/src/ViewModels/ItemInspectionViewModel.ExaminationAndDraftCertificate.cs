@@ -449,8 +449,8 @@
     /// </summary>
     private void Header1(PdfWriter writer, Document doc, string title)
     {
-      var fetchdata1 = new FetchDataDetailsSession();
-      var fetchdata = fetchdata1.GetDetail();
+      var fetchSession = new FetchDataDetailsSession();
+      var fetchdata = fetchSession.GetDetail();
 
       PdfPTable mainTable = new PdfPTable(1);
       mainTable.DefaultCell.BorderColor = BaseColor.BLACK;
@@ -509,8 +509,8 @@
     /// </summary>
     private void BodySectionWithTwoColumns(PdfWriter writer, Document doc, string title,ItemInspectionDataModel data)
     {
-      var fetchdata1 = new FetchDataDetailsSession();
-      var fetchdata = fetchdata1.GetDetail();
+      var fetchSession = new FetchDataDetailsSession();
+      var fetchdata = fetchSession.GetDetail();
       PdfPTable informationTable = new PdfPTable(1);
       informationTable.WidthPercentage = 101;
 
@@ -548,8 +548,8 @@
     /// </summary>
     private void BodySectionWithTwoColumns1(PdfWriter writer, Document doc, string title, ItemInspectionDataModel data)
     {
-      var fetchdata1 = new FetchDataDetailsSession();
-      var fetchdata = fetchdata1.GetDetail();
+      var fetchSession = new FetchDataDetailsSession();
+      var fetchdata = fetchSession.GetDetail();
       PdfPTable informationTable = new PdfPTable(1);
       informationTable.WidthPercentage = 101;
 

@@ -415,15 +415,15 @@ namespace LiftingGear_Windows.ViewModels
             }
 
             // When equInfo has no entries, only the heading row is printed.
-            foreach (var jem in equInfo)
+            foreach (var equipment in equInfo)
             {
 
-                tbl2.AddCell(CreateCellForRegister(DateTime.TryParse(jem.DeliveryDate, out var parseDeliveryDate) ? parseDeliveryDate.ToString("dd-MMM-yyyy") : string.Empty, smallNormal));
-                tbl2.AddCell(CreateCellForRegister(jem.PersonalName, smallNormal));
+                tbl2.AddCell(CreateCellForRegister(DateTime.TryParse(equipment.DeliveryDate, out var parseDeliveryDate) ? parseDeliveryDate.ToString("dd-MMM-yyyy") : string.Empty, smallNormal));
+                tbl2.AddCell(CreateCellForRegister(equipment.PersonalName, smallNormal));
                 // The three parts are joined as Asset/Serial/Category. A null part becomes an
                 // empty segment, so the slashes still appear.
-                tbl2.AddCell(CreateCellForRegister(jem.AssetName + "/" + jem.SerialNumber + "/" + jem.Category, smallNormal));
-                tbl2.AddCell(CreateCellForRegister(jem.Description, smallNormal));
+                tbl2.AddCell(CreateCellForRegister(equipment.AssetName + "/" + equipment.SerialNumber + "/" + equipment.Category, smallNormal));
+                tbl2.AddCell(CreateCellForRegister(equipment.Description, smallNormal));
 
             }
             doc.Add(tbl2);

@@ -658,27 +658,27 @@ namespace LiftingGear_Windows.ViewModels
         {
             try
             {
-                CorrectiveActionsModel cars = null;
+                CorrectiveActionsModel correctiveAction = null;
                 //pending corrective action exists
                 if (DetailViewModel.CurrentItem.ItemId == 0 && DetailViewModel.CurrentItem.Id > 0)
                 {
                     // ItemId 0 with a local Id above 0 means the item exists only locally, so its
                     // corrective actions are looked up by local id. LastOrDefault takes the last
                     // row the query returns as the current one.
-                    cars = new CorrectiveActions().Get(new CorrectiveActionsModel { LocalItemId = DetailViewModel.CurrentItem.Id }).LastOrDefault();
+                    correctiveAction = new CorrectiveActions().Get(new CorrectiveActionsModel { LocalItemId = DetailViewModel.CurrentItem.Id }).LastOrDefault();
                 }
                 else if (DetailViewModel.CurrentItem.ItemId > 0)
                 {
-                    cars = new CorrectiveActions().Get(new CorrectiveActionsModel { ItemID = DetailViewModel.CurrentItem.ItemId }).LastOrDefault();
+                    correctiveAction = new CorrectiveActions().Get(new CorrectiveActionsModel { ItemID = DetailViewModel.CurrentItem.ItemId }).LastOrDefault();
                 }
 
                 //get existing
-                if (cars != null)
+                if (correctiveAction != null)
                 {
                     PendingCorrectiveAction = new CorrectiveActionDataModel()
                     {
-                        CorActionModel = CommonMethods.CopyTo<CorrectiveActionsModel>(cars),
-                        CorActionPictures = new CorrectiveActionsPictures().Get(new CorrectiveActionsPicturesModel { LocalCarId = cars.Id })
+                        CorActionModel = CommonMethods.CopyTo<CorrectiveActionsModel>(correctiveAction),
+                        CorActionPictures = new CorrectiveActionsPictures().Get(new CorrectiveActionsPicturesModel { LocalCarId = correctiveAction.Id })
                     };
                     // A copied existing action is detached from any earlier prompt result before
                     // editing. A new draft gets the same treatment.
@@ -696,7 +696,7 @@ namespace LiftingGear_Windows.ViewModels
                 // Draft mode is on only when no earlier corrective action was found for the item.
                 DetailViewModel.CAViewModel = new CorrectiveActionsViewModel()
                 {
-                    IsDraftMode = cars == null ? true : false,
+                    IsDraftMode = correctiveAction == null ? true : false,
                     CurrentModel = PendingCorrectiveAction,
                     ShowItemSelection = false
                 };
