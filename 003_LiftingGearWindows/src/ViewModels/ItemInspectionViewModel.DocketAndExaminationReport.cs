@@ -30,7 +30,7 @@ namespace LiftingGear_Windows.ViewModels
         /// A4 (842 pt high, top margin 72) the top edge lands at 842 - 72 - 680 - 20 = 70 pt above
         /// the page bottom, just over the bottom margin.
         /// </summary>
-        private void CreateBodySection6(PdfWriter writer, Document doc)
+        private void CreateSignatureSection(PdfWriter writer, Document doc)
         {
             // Create a PdfPTable with 2 columns
             PdfPTable table1 = new PdfPTable(2);
@@ -55,7 +55,7 @@ namespace LiftingGear_Windows.ViewModels
             table1.AddCell(defaultCell2);
 
             // Calculate the y-position of the header
-            float headerY = doc.PageSize.Height - doc.TopMargin - CalculateHeaderHeight114() - 20;
+            float headerY = doc.PageSize.Height - doc.TopMargin - SignatureSectionTop() - 20;
 
             // Draw the header
             table1.WriteSelectedRows(0, -1, doc.LeftMargin, headerY, writer.DirectContent);
@@ -65,7 +65,7 @@ namespace LiftingGear_Windows.ViewModels
         /// Offset in points from the top margin to the signature table. It is tuned so the table
         /// sits near the page bottom, so changing it moves the block.
         /// </summary>
-        private float CalculateHeaderHeight114()
+        private float SignatureSectionTop()
         {
             return 680; // Adjust this value based on the height of your header
         }
@@ -75,10 +75,10 @@ namespace LiftingGear_Windows.ViewModels
         /// run past the page bottom are drawn off the page rather than on a new page. On A4 the top
         /// edge is at 842 - 72 - 135 - 20 = 615 pt.
         /// </summary>
-        private void CreateBodySection1(PdfWriter writer, Document doc)
+        private void CreateCrewHoursTable(PdfWriter writer, Document doc)
         {
             // Calculate the y-position where the body cell should end
-            float headerY = doc.PageSize.Height - doc.TopMargin - CalculateHeaderHeight244() - 20;
+            float headerY = doc.PageSize.Height - doc.TopMargin - CrewHoursTableTop() - 20;
 
             // Create a PdfPTable for the body
             PdfPTable bodyTable = new PdfPTable(8);
@@ -147,7 +147,7 @@ namespace LiftingGear_Windows.ViewModels
         /// <summary>
         /// Offset in points below the top margin for the item table.
         /// </summary>
-        private float CalculateHeaderHeight244()
+        private float CrewHoursTableTop()
         {
             return 135;
         }
@@ -195,7 +195,7 @@ namespace LiftingGear_Windows.ViewModels
                             // Add the header to the page
                             LogoHeader(writer, document, 20);
                             // Add the body content below the header
-                            CreateBodySection1(writer, document);
+                            CreateCrewHoursTable(writer, document);
                             document.Close();
 
                             // Invoke blocks the worker until the user dismisses the message box.

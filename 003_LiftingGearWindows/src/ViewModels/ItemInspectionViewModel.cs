@@ -836,19 +836,19 @@ namespace LiftingGear_Windows.ViewModels
             doc.Add(logo);
 
 
-            CreateBodySection(writer, doc);
-            CreateBodySection3(writer, doc);
+            CreateOrderDateClientSection(writer, doc);
+            CreateJobDescriptionSection(writer, doc);
 
-            CreateBodySection4(writer, doc);
+            CreateCommentsBoxSection(writer, doc);
 
-            CreateBodySection5(writer, doc);
-            CreateBodySection6(writer, doc);
+            CreateCommentsSection(writer, doc);
+            CreateSignatureSection(writer, doc);
 
-            CreateBodySection7(writer, doc);
+            CreateLocationSection(writer, doc);
 
         }
 
-        private void CreateBodySection(PdfWriter writer, Document doc)
+        private void CreateOrderDateClientSection(PdfWriter writer, Document doc)
         {
             // Create PdfPTable for the body section with three columns
             PdfPTable bodyTable = new PdfPTable(3);
@@ -882,17 +882,17 @@ namespace LiftingGear_Windows.ViewModels
 
 
             // Calculate the y-coordinate for the body section
-            float bodyYPos = doc.PageSize.Height - doc.TopMargin - CalculateHeaderHeight101() - 20;
+            float bodyYPos = doc.PageSize.Height - doc.TopMargin - OrderDateClientSectionTop() - 20;
 
             // Write the body table directly below the header
             bodyTable.WriteSelectedRows(0, -1, doc.LeftMargin, bodyYPos, writer.DirectContent);
         }
-        private float CalculateHeaderHeight101()
+        private float OrderDateClientSectionTop()
         {
 
             return 65; // Adjust height as needed
         }
-        private void CreateBodySection3(PdfWriter writer, Document doc)
+        private void CreateJobDescriptionSection(PdfWriter writer, Document doc)
         {
             // Create PdfPTable for the body section with two columns
             PdfPTable bodyTable = new PdfPTable(2);
@@ -916,17 +916,17 @@ namespace LiftingGear_Windows.ViewModels
 
 
             // Calculate the y-coordinate for the body section
-            float bodyYPos = doc.PageSize.Height - doc.TopMargin - CalculateHeaderHeight111() - 20;
+            float bodyYPos = doc.PageSize.Height - doc.TopMargin - JobDescriptionSectionTop() - 20;
 
             // Write the body table directly below the header
             bodyTable.WriteSelectedRows(0, -1, doc.LeftMargin, bodyYPos, writer.DirectContent);
         }
 
-        private float CalculateHeaderHeight111()
+        private float JobDescriptionSectionTop()
         {
             return 85; // Adjust height as needed
         }
-        private void CreateBodySection7(PdfWriter writer, Document doc)
+        private void CreateLocationSection(PdfWriter writer, Document doc)
         {
             // Create PdfPTable for the body section with two columns
             PdfPTable bodyTable = new PdfPTable(2);
@@ -950,22 +950,22 @@ namespace LiftingGear_Windows.ViewModels
 
 
             // Calculate the y-coordinate for the body section
-            float bodyYPos = doc.PageSize.Height - doc.TopMargin - CalculateHeaderHeight119() - 20;
+            float bodyYPos = doc.PageSize.Height - doc.TopMargin - LocationSectionTop() - 20;
 
             // Write the body table directly below the header
             bodyTable.WriteSelectedRows(0, -1, doc.LeftMargin, bodyYPos, writer.DirectContent);
         }
 
-        private float CalculateHeaderHeight119()
+        private float LocationSectionTop()
         {
             return 105; // Adjust height as needed
         }
-        private void CreateBodySection4(PdfWriter writer, Document doc)
+        private void CreateCommentsBoxSection(PdfWriter writer, Document doc)
         {
             //Table 4
 
 
-            float bodyYPos1 = doc.PageSize.Height - doc.TopMargin - CalculateHeaderHeight112() - 20;
+            float bodyYPos1 = doc.PageSize.Height - doc.TopMargin - CommentsBoxSectionTop() - 20;
 
             // Create a table with one cell that spans the entire page width
             PdfPTable table1 = new PdfPTable(1);
@@ -994,11 +994,11 @@ namespace LiftingGear_Windows.ViewModels
 
         }
 
-        private float CalculateHeaderHeight112()
+        private float CommentsBoxSectionTop()
         {
             return 645; // Adjust height as needed
         }
-        private void CreateBodySection5(PdfWriter writer, Document doc)
+        private void CreateCommentsSection(PdfWriter writer, Document doc)
         {
             // Create a table with two columns for the second body section
             PdfPTable table2 = new PdfPTable(2);
@@ -1018,12 +1018,12 @@ namespace LiftingGear_Windows.ViewModels
             table2.AddCell(bodyCell4);
 
             // Calculate the y-coordinate for the second body section
-            float bodyYPos2 = doc.PageSize.Height - doc.TopMargin - CalculateHeaderHeight113() - 20; // Position below the first body section
+            float bodyYPos2 = doc.PageSize.Height - doc.TopMargin - CommentsSectionTop() - 20; // Position below the first body section
 
             // Write the second table to the PDF below the first table
             table2.WriteSelectedRows(0, -1, doc.LeftMargin, bodyYPos2, writer.DirectContent);
         }
-        private float CalculateHeaderHeight113()
+        private float CommentsSectionTop()
         {
             return 626; // Adjust height as needed
         }
