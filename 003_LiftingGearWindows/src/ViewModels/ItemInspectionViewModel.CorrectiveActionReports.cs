@@ -407,19 +407,19 @@ namespace LiftingGear_Windows.ViewModels
                             }
                             else
                             {
-                                Header(writer, document, title);
-                                BodySection(writer, document, title, item);
-                                BodySection1(writer, document, title);
-                                BodySection2(writer, document, title, item);
-                                BodySection3(writer, document, title);
-                                BodySection4(writer, document, title);
-                                BodySection5(writer, document, title);
-                                BodySection6(writer, document, title);
-                                BodySection7(writer, document, title);
-                                BodySection8(writer, document, title);
-                                BodySection9(writer, document, title);
-                                BodySection10(writer, document, title);
-                                BodySection11(writer, document, title);
+                                ExaminationReportHeader(writer, document, title);
+                                CustomerSection(writer, document, title, item);
+                                InspectionTypeSection(writer, document, title);
+                                ItemTableSection(writer, document, title, item);
+                                ExaminedAccordanceSection(writer, document, title);
+                                MpiDetailsSection(writer, document, title);
+                                SecondMpiDetailsSection(writer, document, title);
+                                ExaminationIntervalSection(writer, document, title);
+                                ExaminationResultSection(writer, document, title);
+                                DefectIdentificationSection(writer, document, title);
+                                ImmediateDangerSection(writer, document, title);
+                                FutureDangerSection(writer, document, title);
+                                RepairAndTestParticularsSection(writer, document, title);
                             }
                             
                             // A page break is added only between items, so the last item does not

@@ -228,7 +228,7 @@ namespace LiftingGear_Windows.ViewModels
         /// cell and a right cell holding rig, job and client IDs. It then draws the report title
         /// block beneath. Both are positioned absolutely.
         /// </summary>
-        private void Header(PdfWriter writer, Document doc, string title)
+        private void ExaminationReportHeader(PdfWriter writer, Document doc, string title)
         {
             // Rig, job number and client come from the session detail. Their values are
             // concatenated into the text as returned.
@@ -332,14 +332,14 @@ namespace LiftingGear_Windows.ViewModels
         /// Draws the customer and inspection details box for one item. Work order, report and
         /// purchase order numbers are printed as empty underlined fields.
         /// </summary>
-        private void BodySection(PdfWriter writer, Document doc, string title, ItemInspectionDataModel data)
+        private void CustomerSection(PdfWriter writer, Document doc, string title, ItemInspectionDataModel data)
         {
             // Only Client is taken from the session here. Every other value comes from the item
             // passed in.
             FetchDataDetails fetchDataDetails = new FetchDataDetailsSession().GetDetail();
 
             // Calculate the y-position where the body cell should end
-            float headerY = doc.TopMargin - CalculateHeaderHeight() - 20;
+            float headerY = doc.TopMargin - CustomerSectionTop() - 20;
 
             // Create a PdfPTable with 1 column
             PdfPTable bodyTable = new PdfPTable(1);
@@ -404,7 +404,7 @@ namespace LiftingGear_Windows.ViewModels
         /// <summary>
         /// Offset in points for the details box.
         /// </summary>
-        private float CalculateHeaderHeight()
+        private float CustomerSectionTop()
         {
             return 90; // Adjust this value based on the height of your header
         }
@@ -412,10 +412,10 @@ namespace LiftingGear_Windows.ViewModels
         /// <summary>
         /// One-line "Type of Inspection" box. The value is always the literal "None".
         /// </summary>
-        private void BodySection1(PdfWriter writer, Document doc, string title)
+        private void InspectionTypeSection(PdfWriter writer, Document doc, string title)
         {
             // Calculate the y-position where the body cell should end
-            float headerY = doc.TopMargin - CalculateHeaderHeight1() - 20;
+            float headerY = doc.TopMargin - InspectionTypeSectionTop() - 20;
 
             // Create a PdfPTable with 1 column
             PdfPTable bodyTable = new PdfPTable(1);
@@ -462,7 +462,7 @@ namespace LiftingGear_Windows.ViewModels
             bodyTable.WriteSelectedRows(0, -1, doc.LeftMargin, doc.PageSize.Height - doc.TopMargin + headerY, writer.DirectContent);
         }
 
-        private float CalculateHeaderHeight1()
+        private float InspectionTypeSectionTop()
         {
             return 145; // Adjust this value based on the height of your header
         }
@@ -471,10 +471,10 @@ namespace LiftingGear_Windows.ViewModels
         /// Draws the five-column item row with a 20 pt header and a 100 pt data row. The top edge
         /// is at 842 - 72 - 100 - 20 = 650 pt on A4.
         /// </summary>
-        private void BodySection2(PdfWriter writer, Document doc, string title, ItemInspectionDataModel data)
+        private void ItemTableSection(PdfWriter writer, Document doc, string title, ItemInspectionDataModel data)
         {
             // Calculate the y-position where the body cell should end
-            float headerY = doc.PageSize.Height - doc.TopMargin - CalculateHeaderHeight2() - 20;
+            float headerY = doc.PageSize.Height - doc.TopMargin - ItemTableSectionTop() - 20;
             // Create a PdfPTable for the body
             PdfPTable bodyTable = new PdfPTable(5);
             // This is ignored for absolute drawing. The TotalWidth set before WriteSelectedRows
@@ -539,7 +539,7 @@ namespace LiftingGear_Windows.ViewModels
             bodyTable.WriteSelectedRows(0, -1, doc.LeftMargin, headerY, writer.DirectContent);
         }
 
-        private float CalculateHeaderHeight2()
+        private float ItemTableSectionTop()
         {
             return 100; // Adjust this value based on the height of your header
         }
@@ -548,10 +548,10 @@ namespace LiftingGear_Windows.ViewModels
         /// "Examined in accordance with" box. Its top edge is at 842 - 72 + (72 - 300 - 20) = 522
         /// pt on A4.
         /// </summary>
-        private void BodySection3(PdfWriter writer, Document doc, string title)
+        private void ExaminedAccordanceSection(PdfWriter writer, Document doc, string title)
         {
             // Calculate the y-position where the body cell should end
-            float headerY = doc.TopMargin - CalculateHeaderHeight3() - 20;
+            float headerY = doc.TopMargin - ExaminedAccordanceSectionTop() - 20;
 
             // Create a PdfPTable with 1 column
             PdfPTable bodyTable = new PdfPTable(1);
@@ -597,7 +597,7 @@ namespace LiftingGear_Windows.ViewModels
             bodyTable.WriteSelectedRows(0, -1, doc.LeftMargin, doc.PageSize.Height - doc.TopMargin + headerY, writer.DirectContent);
         }
 
-        private float CalculateHeaderHeight3()
+        private float ExaminedAccordanceSectionTop()
         {
             return 300; // Adjust this value based on the height of your header
         }
@@ -605,10 +605,10 @@ namespace LiftingGear_Windows.ViewModels
         /// <summary>
         /// MPI details box. Its top edge is at 842 - 72 + (72 - 340 - 20) = 482 pt on A4.
         /// </summary>
-        private void BodySection4(PdfWriter writer, Document doc, string title)
+        private void MpiDetailsSection(PdfWriter writer, Document doc, string title)
         {
             // Calculate the y-position where the body cell should end
-            float headerY = doc.TopMargin - CalculateHeaderHeight4() -20;
+            float headerY = doc.TopMargin - MpiDetailsSectionTop() -20;
 
             // Create a PdfPTable with 1 column
             PdfPTable bodyTable = new PdfPTable(1);
@@ -650,7 +650,7 @@ namespace LiftingGear_Windows.ViewModels
             bodyTable.WriteSelectedRows(0, -1, doc.LeftMargin, doc.PageSize.Height - doc.TopMargin + headerY, writer.DirectContent);
         }
 
-        private float CalculateHeaderHeight4()
+        private float MpiDetailsSectionTop()
         {
             return 340; // Adjust this value based on the height of your header
         }
@@ -659,10 +659,10 @@ namespace LiftingGear_Windows.ViewModels
         /// Second MPI box, drawn 40 pt below the previous one at 442 pt on A4. It uses the same
         /// five-cell row rule.
         /// </summary>
-        private void BodySection5(PdfWriter writer, Document doc, string title)
+        private void SecondMpiDetailsSection(PdfWriter writer, Document doc, string title)
         {
             // Calculate the y-position where the body cell should end
-            float headerY = doc.TopMargin - CalculateHeaderHeight5() - 20;
+            float headerY = doc.TopMargin - SecondMpiDetailsSectionTop() - 20;
 
             // Create a PdfPTable with 1 column
             PdfPTable bodyTable = new PdfPTable(1);
@@ -704,7 +704,7 @@ namespace LiftingGear_Windows.ViewModels
             bodyTable.WriteSelectedRows(0, -1, doc.LeftMargin, doc.PageSize.Height - doc.TopMargin + headerY, writer.DirectContent);
         }
 
-        private float CalculateHeaderHeight5()
+        private float SecondMpiDetailsSectionTop()
         {
             return 380; // Adjust this value based on the height of your header
         }

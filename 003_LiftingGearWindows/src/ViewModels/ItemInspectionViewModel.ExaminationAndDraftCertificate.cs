@@ -27,12 +27,12 @@
 
   public partial class ItemInspectionViewModel : BaseViewModel, IDisposable
   {
-    private void BodySection6(PdfWriter writer, Document doc, string title)
+    private void ExaminationIntervalSection(PdfWriter writer, Document doc, string title)
     {
       // The table's top edge lands at PageSize.Height - TopMargin + y, which is PageSize.Height -
       // 440 because the top margin cancels out. On an 842-point page that is 402 points above the
       // bottom edge.
-      var y = doc.TopMargin - CalculateHeaderHeight6() - 20;
+      var y = doc.TopMargin - ExaminationIntervalSectionTop() - 20;
       // Draws the first-examination and interval questions at a fixed position on the page.
       // Nothing flows past it, so every other section must stay clear of this band.
       PdfPTable mainTable = new PdfPTable(1);
@@ -125,24 +125,24 @@
     }
 
     /// <summary>
-    /// This is the distance in points from the top margin down to the start of section 6. It is the
-    /// same 420 that BodySectionNew uses, so those two sections occupy the same band.
+    /// This is the distance in points from the top margin down to the start of the examination interval section. It is the
+    /// same 420 that ExaminationIntervalYesNoSection uses, so those two sections occupy the same band.
     /// </summary>
-    private float CalculateHeaderHeight6()
+    private float ExaminationIntervalSectionTop()
     {
       return 420; 
     }
     /// <summary>
     /// This is an alternative layout for the same questions, with one row per question. It is drawn
-    /// at the same 420 offset as BodySection6, so it would overlap that section if both were called
+    /// at the same 420 offset as ExaminationIntervalSection, so it would overlap that section if both were called
     /// for one page.
     /// </summary>
-    private void BodySectionNew(PdfWriter writer, Document doc, string title)
+    private void ExaminationIntervalYesNoSection(PdfWriter writer, Document doc, string title)
     {
       // Set a smaller font size for the questions
       Font smallNormal = FontFactory.GetFont("Helvetica", 8);
 
-      var y = doc.TopMargin - CalculateHeaderHeightNew() - 20;
+      var y = doc.TopMargin - ExaminationIntervalYesNoSectionTop() - 20;
 
       // Create a new table for the body with a single column
       PdfPTable mainTable = new PdfPTable(1);
@@ -197,11 +197,11 @@
       };
       mainTable.AddCell(questionsCell);
 
-      // The top edge sits at PageSize.Height - 440, the same spot as BodySection6.
+      // The top edge sits at PageSize.Height - 440, the same spot as ExaminationIntervalSection.
       mainTable.WriteSelectedRows(0, -1, doc.LeftMargin, doc.PageSize.Height - doc.TopMargin + y, writer.DirectContent);
 
     }
-    private float CalculateHeaderHeightNew()
+    private float ExaminationIntervalYesNoSectionTop()
     {
       return 420;
     }
@@ -220,12 +220,12 @@
       };
       questionsTable.AddCell(questionCell);
     }
-    private void BodySection7(PdfWriter writer, Document doc, string title)
+    private void ExaminationResultSection(PdfWriter writer, Document doc, string title)
     {
       
-      // The top edge sits at PageSize.Height - 565. Sections 7 to 10 are 35 points apart and each
+      // The top edge sits at PageSize.Height - 565. The result, defect and two danger sections are 35 points apart and each
       // holds a 30-point row, which leaves a 5-point gap between boxes.
-      var y = doc.TopMargin - CalculateHeaderHeight7() -20;
+      var y = doc.TopMargin - ExaminationResultSectionTop() -20;
       PdfPTable mainTable = new PdfPTable(1);
       mainTable.TotalWidth = doc.PageSize.Width - doc.LeftMargin - doc.RightMargin;
 
@@ -237,7 +237,7 @@
         {
           PdfPCell cell = new PdfPCell(new Phrase(row[0], new Font(Font.FontFamily.TIMES_ROMAN, 8)));
           // The fixed height is what keeps this box inside its 35-point slot. Without it the row
-          // could grow into section 8.
+          // could grow into the defect identification section.
           cell.FixedHeight = 30;  // Mandatory to control the exact height
           cell.HorizontalAlignment = Element.ALIGN_LEFT;
           cell.VerticalAlignment = Element.ALIGN_MIDDLE;
@@ -246,17 +246,17 @@
       mainTable.WriteSelectedRows(0, -1, doc.LeftMargin, doc.PageSize.Height - doc.TopMargin + y, writer.DirectContent);
     }
     /// <summary>
-    /// This is the offset below the top margin for section 7.
+    /// This is the offset below the top margin for the examination result section.
     /// </summary>
-    private float CalculateHeaderHeight7()
+    private float ExaminationResultSectionTop()
     {
       return 545;
     }
-    private void BodySection8(PdfWriter writer, Document doc, string title)
+    private void DefectIdentificationSection(PdfWriter writer, Document doc, string title)
     {
      
-      // The top edge sits at PageSize.Height - 600, which is 35 points below section 7.
-      var y = doc.TopMargin - CalculateHeaderHeight8() - 20;
+      // The top edge sits at PageSize.Height - 600, which is 35 points below the examination result section.
+      var y = doc.TopMargin - DefectIdentificationSectionTop() - 20;
       PdfPTable mainTable = new PdfPTable(1);
       mainTable.TotalWidth = doc.PageSize.Width - doc.LeftMargin - doc.RightMargin;
 
@@ -281,17 +281,17 @@
       mainTable.WriteSelectedRows(0, -1, doc.LeftMargin, doc.PageSize.Height - doc.TopMargin + y, writer.DirectContent);
     }
     /// <summary>
-    /// This is the offset below the top margin for section 8.
+    /// This is the offset below the top margin for the defect identification section.
     /// </summary>
-    private float CalculateHeaderHeight8()
+    private float DefectIdentificationSectionTop()
     {
       return 580;
     }
-    private void BodySection9(PdfWriter writer, Document doc, string title)
+    private void ImmediateDangerSection(PdfWriter writer, Document doc, string title)
     {
      
       // The top edge sits at PageSize.Height - 635.
-      var y = doc.TopMargin - CalculateHeaderHeight9() - 20;
+      var y = doc.TopMargin - ImmediateDangerSectionTop() - 20;
       PdfPTable mainTable = new PdfPTable(1);
       mainTable.TotalWidth = doc.PageSize.Width - doc.LeftMargin - doc.RightMargin;
 
@@ -329,17 +329,17 @@
       mainTable.WriteSelectedRows(0, -1, doc.LeftMargin, doc.PageSize.Height - doc.TopMargin + y, writer.DirectContent);
     }
     /// <summary>
-    /// This is the offset below the top margin for section 9.
+    /// This is the offset below the top margin for the immediate danger section.
     /// </summary>
-    private float CalculateHeaderHeight9()
+    private float ImmediateDangerSectionTop()
     {
       return 615;
     }
-    private void BodySection10(PdfWriter writer, Document doc, string title)
+    private void FutureDangerSection(PdfWriter writer, Document doc, string title)
     {
       
       // The top edge sits at PageSize.Height - 670.
-      var y = doc.TopMargin - CalculateHeaderHeight10() - 20;
+      var y = doc.TopMargin - FutureDangerSectionTop() - 20;
       PdfPTable mainTable = new PdfPTable(1);
       mainTable.TotalWidth = doc.PageSize.Width - doc.LeftMargin - doc.RightMargin;
 
@@ -378,19 +378,19 @@
       mainTable.WriteSelectedRows(0, -1, doc.LeftMargin, doc.PageSize.Height - doc.TopMargin + y, writer.DirectContent);
     }
     /// <summary>
-    /// This is the offset below the top margin for section 10. Section 11 starts 40 points lower
+    /// This is the offset below the top margin for the future danger section. The repair and test particulars start 40 points lower
     /// rather than 35.
     /// </summary>
-    private float CalculateHeaderHeight10()
+    private float FutureDangerSectionTop()
     {
       return 650;
     }
-    private void BodySection11(PdfWriter writer, Document doc, string title)
+    private void RepairAndTestParticularsSection(PdfWriter writer, Document doc, string title)
     {
     
       // The top edge sits at PageSize.Height - 710. Together with the 120-point cell, the section
       // ends at PageSize.Height - 830, so it only fits if the bottom margin area allows it.
-      var y = doc.TopMargin - CalculateHeaderHeight11() - 20;
+      var y = doc.TopMargin - RepairAndTestParticularsSectionTop() - 20;
       PdfPTable mainTable = new PdfPTable(1);
       mainTable.TotalWidth = doc.PageSize.Width - doc.LeftMargin - doc.RightMargin;
       // The column widths are in a 2:1 ratio, so the left text takes two thirds of the width.
@@ -438,9 +438,9 @@
       mainTable.WriteSelectedRows(0, -1, doc.LeftMargin, doc.PageSize.Height - doc.TopMargin + y, writer.DirectContent);
     }
     /// <summary>
-    /// This is the offset below the top margin for section 11.
+    /// This is the offset below the top margin for the repair and test particulars section.
     /// </summary>
-    private float CalculateHeaderHeight11()
+    private float RepairAndTestParticularsSectionTop()
     {
       return 690;
     }
