@@ -389,13 +389,13 @@ namespace LiftingGear_Windows.ViewModels
                             // load test layout, and any other value selects the standard form.
                             if (SelectedSubCategory == 2)
                             {
-                                Header1(writer, document, title);
-                                BodySectionWithThreeColumns(writer, document, title, item);
-                                BodySectionWithTwoColumns(writer, document, title, item);
-                                BodySectionWithTwoColumns1(writer, document, title, item);
-                                BodySectionPdf(writer, document, title, item);
-                                BodySectionPdf1(writer, document, title, item);
-                                BodySectionWithTwoRows(writer, document, title);
+                                DraftCertificateHeader(writer, document, title);
+                                CertificateNoJobDateSection(writer, document, title, item);
+                                OwnerManufacturerSection(writer, document, title, item);
+                                PlaceAndStandardSection(writer, document, title, item);
+                                CertificateItemTable(writer, document, title, item);
+                                LoadTestStatusTable(writer, document, title, item);
+                                InspectorFooterSection(writer, document, title);
                             }
                             else if (SelectedSubCategory == 39)
                             {

@@ -447,7 +447,7 @@
     /// <summary>
     /// Draws the title box above the body. The fetched details are not used in this method.
     /// </summary>
-    private void Header1(PdfWriter writer, Document doc, string title)
+    private void DraftCertificateHeader(PdfWriter writer, Document doc, string title)
     {
       var fetchSession = new FetchDataDetailsSession();
       var fetchdata = fetchSession.GetDetail();
@@ -478,7 +478,7 @@
     /// Unlike the fixed sections, this uses doc.Add. Its position therefore depends on whatever
     /// flowed content was added before it.
     /// </summary>
-    private void BodySectionWithThreeColumns(PdfWriter writer, Document doc, string title, ItemInspectionDataModel data)
+    private void CertificateNoJobDateSection(PdfWriter writer, Document doc, string title, ItemInspectionDataModel data)
     {
       PdfPTable informationTable = new PdfPTable(1);
       // A width of 101 percent runs slightly past the margins, to line up with the outer borders
@@ -505,9 +505,9 @@
     }
     /// <summary>
     /// This section is placed by the flow layout through doc.Add, in the same way as
-    /// BodySectionWithThreeColumns.
+    /// CertificateNoJobDateSection.
     /// </summary>
-    private void BodySectionWithTwoColumns(PdfWriter writer, Document doc, string title,ItemInspectionDataModel data)
+    private void OwnerManufacturerSection(PdfWriter writer, Document doc, string title,ItemInspectionDataModel data)
     {
       var fetchSession = new FetchDataDetailsSession();
       var fetchdata = fetchSession.GetDetail();
@@ -546,7 +546,7 @@
     /// This is another flowed section, added after the owner and supplier row when it is called in
     /// that order.
     /// </summary>
-    private void BodySectionWithTwoColumns1(PdfWriter writer, Document doc, string title, ItemInspectionDataModel data)
+    private void PlaceAndStandardSection(PdfWriter writer, Document doc, string title, ItemInspectionDataModel data)
     {
       var fetchSession = new FetchDataDetailsSession();
       var fetchdata = fetchSession.GetDetail();
@@ -585,9 +585,9 @@
     /// sections, y already includes the page height here, so it is passed straight in as the top
     /// edge.
     /// </summary>
-    private void BodySectionPdf(PdfWriter writer, Document doc, string title,ItemInspectionDataModel data)
+    private void CertificateItemTable(PdfWriter writer, Document doc, string title,ItemInspectionDataModel data)
     {
-      var y = doc.PageSize.Height - doc.TopMargin- CalculateHeaderHeight20()-20;
+      var y = doc.PageSize.Height - doc.TopMargin- CertificateItemTableTop()-20;
       // Create table with 6 columns
       PdfPTable mainTable = new PdfPTable(6);
       mainTable.WidthPercentage = 100;
@@ -664,16 +664,16 @@
     /// This is the offset below the top margin for the item table. It leaves room for the 60-point
     /// title and a gap.
     /// </summary>
-    private float CalculateHeaderHeight20()
+    private float CertificateItemTableTop()
     {
       return 80;
     }
-    private void BodySectionPdf1(PdfWriter writer, Document doc, string title,ItemInspectionDataModel data)
+    private void LoadTestStatusTable(PdfWriter writer, Document doc, string title,ItemInspectionDataModel data)
     {
 
       // The load-test table starts at PageSize.Height - TopMargin - 225. That is 5 points below
       // the item table, which ends at 220.
-      var y = doc.PageSize.Height - doc.TopMargin - CalculateHeaderHeight22()-20;
+      var y = doc.PageSize.Height - doc.TopMargin - LoadTestStatusTableTop()-20;
       // Create table with 3 columns
       PdfPTable mainTable = new PdfPTable(3);
       mainTable.WidthPercentage = 100;
@@ -719,15 +719,15 @@
     /// <summary>
     /// This is the offset below the top margin for the load-test table.
     /// </summary>
-    private float CalculateHeaderHeight22()
+    private float LoadTestStatusTableTop()
     {
       return 205;
     }
-    private void BodySectionWithTwoRows(PdfWriter writer, Document doc, string title)
+    private void InspectorFooterSection(PdfWriter writer, Document doc, string title)
     {
       // The top edge sits at PageSize.Height - TopMargin - 355. That is 10 points below the
       // load-test table, which ends at 345.
-      var y = doc.PageSize.Height - doc.TopMargin - CalculateHeaderHeight21() - 20;
+      var y = doc.PageSize.Height - doc.TopMargin - InspectorFooterSectionTop() - 20;
       PdfPTable informationTable = new PdfPTable(1);
       informationTable.WidthPercentage = 100;
 
@@ -752,7 +752,7 @@
     /// <summary>
     /// This is the offset below the top margin for the inspector and footer block.
     /// </summary>
-    private float CalculateHeaderHeight21()
+    private float InspectorFooterSectionTop()
     {
       return 335;
     }
