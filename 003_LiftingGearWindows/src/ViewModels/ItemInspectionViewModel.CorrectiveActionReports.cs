@@ -28,7 +28,7 @@ namespace LiftingGear_Windows.ViewModels
 {
     public partial class ItemInspectionViewModel : BaseViewModel, IDisposable
     {
-        private void Header2(iTextSharp.text.pdf.PdfWriter writer, Document doc, string title)
+        private void LoadTestReportHeader(iTextSharp.text.pdf.PdfWriter writer, Document doc, string title)
         {
             FetchDataDetails FetchDataDetails = new FetchDataDetailsSession().GetDetail();
             PdfPTable header = new PdfPTable(1);
@@ -49,7 +49,7 @@ namespace LiftingGear_Windows.ViewModels
             // y = 842 - 72 + 40 = 810, so the row spans 810 down to 770.
             header.WriteSelectedRows(0, -1, doc.LeftMargin, doc.PageSize.Height - doc.TopMargin + header.TotalHeight, writer.DirectContent);
         }
-        private void BodySectionWithTwoColumns11(iTextSharp.text.pdf.PdfWriter writer, Document doc, string title, ItemInspectionDataModel data)
+        private void ProjectReportNestedSection(iTextSharp.text.pdf.PdfWriter writer, Document doc, string title, ItemInspectionDataModel data)
         {
             FetchDataDetails FetchDataDetails = new FetchDataDetailsSession().GetDetail();
             // Create a table with one column
@@ -78,7 +78,7 @@ namespace LiftingGear_Windows.ViewModels
             doc.Add(outerTable);
         }
 
-        private void CreatePdfTableWithSixRowsAndTwoCells(iTextSharp.text.pdf.PdfWriter writer, Document doc, string title, ItemInspectionDataModel data)
+        private void LoadTestProjectSection(iTextSharp.text.pdf.PdfWriter writer, Document doc, string title, ItemInspectionDataModel data)
         {
             FetchDataDetails FetchDataDetails = new FetchDataDetailsSession().GetDetail();
             // Create a table with 6 rows and 2 columns
@@ -103,11 +103,11 @@ namespace LiftingGear_Windows.ViewModels
             // Write the table to the document
             doc.Add(table);
         }
-        private void BodySectionPdf11(iTextSharp.text.pdf.PdfWriter writer, Document doc, string title, ItemInspectionDataModel data)
+        private void LoadTestItemTable(iTextSharp.text.pdf.PdfWriter writer, Document doc, string title, ItemInspectionDataModel data)
         {
             // This is an absolute y for the top of the load-test table, kept clear of the drawn
             // header plus a 20-point gap. On A4 it works out as 842 - 72 - 82 - 20 = 668.
-            float topMargin = doc.PageSize.Height - doc.TopMargin - CalculateHeaderHeight211() - 20;
+            float topMargin = doc.PageSize.Height - doc.TopMargin - LoadTestItemTableTop() - 20;
             var subheaderTable = new PdfPTable(5);
             subheaderTable.WidthPercentage = 100;
             float subheaderHeight = 20f; // New height for the header cells
@@ -178,15 +178,15 @@ namespace LiftingGear_Windows.ViewModels
         /// This is a fixed offset used only to place the load-test table. It is not measured from
         /// the header that was actually drawn.
         /// </summary>
-        private float CalculateHeaderHeight211()
+        private float LoadTestItemTableTop()
         {
             // Height of the top header
             return 82f;
         }
-        private void CreateBodySectionWithImages(Document doc, PdfWriter writer, ItemInspectionDataModel data)
+        private void LoadTestPicturesAndSignOffSection(Document doc, PdfWriter writer, ItemInspectionDataModel data)
         {
             // Calculate where to start writing the section
-            float topMargin = doc.PageSize.Height - doc.TopMargin - CalculateHeaderHeight212() - 20;
+            float topMargin = doc.PageSize.Height - doc.TopMargin - LoadTestPicturesAndSignOffSectionTop() - 20;
 
             // Create PdfPTable for the body section
             PdfPTable bodyTable = new PdfPTable(1);
@@ -348,7 +348,7 @@ namespace LiftingGear_Windows.ViewModels
         /// This is a fixed offset for the picture section, larger than the load-test table offset
         /// so the grid starts below that table's 20-point header row and 100-point content row.
         /// </summary>
-        private float CalculateHeaderHeight212()
+        private float LoadTestPicturesAndSignOffSectionTop()
         {
             // Height of the header
             return 200f;
@@ -399,10 +399,10 @@ namespace LiftingGear_Windows.ViewModels
                             }
                             else if (SelectedSubCategory == 39)
                             {
-                                Header2(writer, document, title);
-                                CreatePdfTableWithSixRowsAndTwoCells(writer, document, title, item);
-                                BodySectionPdf11(writer, document, title, item);
-                                CreateBodySectionWithImages(document, writer, item);
+                                LoadTestReportHeader(writer, document, title);
+                                LoadTestProjectSection(writer, document, title, item);
+                                LoadTestItemTable(writer, document, title, item);
+                                LoadTestPicturesAndSignOffSection(document, writer, item);
 
                             }
                             else
