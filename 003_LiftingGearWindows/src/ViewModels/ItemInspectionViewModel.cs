@@ -189,7 +189,7 @@ namespace LiftingGear_Windows.ViewModels
             DetailViewModel.CurrentItem = item;
             if (CurrentCategory == (int)ItemCategoryType.UltraThickness) DetailViewModel.LoadUTIReadingsForCurrentItem();
             if (CurrentCategory == (int)ItemCategoryType.TestAndVisual) DetailViewModel.LoadLinkedTestsForCurrentItem();
-            DetailViewModel.GetCurrentCategory();
+            DetailViewModel.LoadCurrentCategoryPhotos();
             DetailViewModel.LoadNDTAssetInventories();
             ChecklistViewModel = null;
         }

@@ -28,7 +28,7 @@ namespace LiftingGear_Windows
     }
 
     /// <summary>
-    /// Category ids whose photo slots GetCurrentCategory reloads. The code names no id for Pre Use,
+    /// Category ids whose photo slots LoadCurrentCategoryPhotos reloads. The code names no id for Pre Use,
     /// Post Use and R Shackle: they take ids no known category uses.
     /// </summary>
     public enum DefaultCategories

@@ -286,7 +286,7 @@ namespace LiftingGear_Windows.ViewModels.ItemInspection
             {
                 var affectedRows = new InspectionItemPictures()
                     .DeleteSync(new List<InspectionItemPicturesModel> { picObj });
-                GetCurrentCategory();
+                LoadCurrentCategoryPhotos();
                 if (affectedRows > 0)
                 {
                     DeleteLocalOnly(picObj.Id, true);
@@ -296,12 +296,12 @@ namespace LiftingGear_Windows.ViewModels.ItemInspection
             {
                 new InspectionItemPictures()
                     .MarkAsDeleted(picObj.PictureId);
-                GetCurrentCategory();
+                LoadCurrentCategoryPhotos();
             }
             else
             {
                 DeleteLocalOnly(picObj.Id, true);
-                GetCurrentCategory();
+                LoadCurrentCategoryPhotos();
             }
         }
     }

@@ -31,7 +31,7 @@ namespace LiftingGear_Windows.ViewModels.ItemInspection
         /// PostUse, RShackle and any unlisted value have no slots, so their slots are left
         /// unchanged. The list runs it when it opens an item on its tab.
         /// </summary>
-        public void GetCurrentCategory()
+        public void LoadCurrentCategoryPhotos()
         {         
             switch (this.CurrentCategory)
             {
@@ -347,7 +347,7 @@ namespace LiftingGear_Windows.ViewModels.ItemInspection
                     this.OnItemSynced?.Invoke(item, null);
 
                     // This reloads only the slots of the category currently selected.
-                    GetCurrentCategory();
+                    LoadCurrentCategoryPhotos();
                 }
             }
             catch (Exception ex)
