@@ -628,9 +628,9 @@ namespace LiftingGear_Windows.ViewModels
         /// Same as the grid handler but triggered directly. It only proceeds for rows whose
         /// Condition is exactly "Fail", and it does not check the open flag.
         /// </summary>
-        private void GetCorrectiveAction(object sender)
+        private void OpenCorrectiveActionIfFailed(object selectedItem)
         {
-            var item = sender as ItemInspectionDataModel;
+            var item = selectedItem as ItemInspectionDataModel;
             if (item == null) return;
             if (item.Condition != "Fail") return;
 

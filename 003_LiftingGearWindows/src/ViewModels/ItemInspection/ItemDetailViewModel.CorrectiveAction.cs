@@ -16,9 +16,9 @@ namespace LiftingGear_Windows.ViewModels.ItemInspection
 {
     public partial class ItemDetailViewModel : BaseViewModel
     {
-        private void GetCorrectiveAction(object sender)
+        private void ExecuteShowCorrectiveActionCommand(object obj)
         {
-            var item = sender as ItemInspectionDataModel;
+            var item = obj as ItemInspectionDataModel;
 
             if (item == null)
                 return;

@@ -473,7 +473,7 @@ namespace LiftingGear_Windows.ViewModels.ItemInspection
             RemoveCranePicCommand = new RelayCommand(ExecuteRemoveCranePicCommand);
             InsepctionUnitEddyCurrentAddCommand = new RelayCommand(ExecuteInsepctionUnitEddyCurrentAddCommand);
             InsepctionUnitUFIAddCommand = new RelayCommand(ExecuteInsepctionUnitUFIAddCommand);
-            ShowCorrectiveActionCommand = new RelayCommand(GetCorrectiveAction);
+            ShowCorrectiveActionCommand = new RelayCommand(ExecuteShowCorrectiveActionCommand);
             RemoveUTAssetCommand = new RelayCommand((object o) => ExecuteRemoveUTAsset(o as AssetInventoryModel));
             RemoveTransducerAssetCommand = new RelayCommand((object o) => ExecuteRemoveTransducerAsset(o as AssetInventoryModel));
             AddNewUTAssetCommand = new RelayCommand((_)=> ExecuteAddNewNDTAsset("UT"));
