@@ -322,7 +322,7 @@ namespace LiftingGear_Windows.ViewModels.ItemInspection
         public bool CanSave { get => _canSave; set => SetProperty(ref _canSave, value); }
         public CorrectiveActionsViewModel CAViewModel { get; set; }
         public ICommand SaveCommand { get; set; }
-        public ICommand SaveCommand2 { get; set; }
+        public ICommand SaveCurrentItemCommand { get; set; }
         public ICommand GridSaveCommand { get; set; }
         public ICommand MoveToTestCommand { get; set; }
         public ICommand MoveToVisualCommand { get; set; }
@@ -456,7 +456,7 @@ namespace LiftingGear_Windows.ViewModels.ItemInspection
             UTIReadingsCollection = new ObservableCollection<UTIReadingsModel>();
             CanSave = true;
             SaveCommand = new RelayCommand(ExecuteSaveCommand);
-            SaveCommand2 = new RelayCommand(ExecuteSaveCommand2);
+            SaveCurrentItemCommand = new RelayCommand(ExecuteSaveCurrentItemCommand);
             GridSaveCommand = new RelayCommand(ExecuteCraneMediaSaveCommand);
             MoveToTestCommand = new RelayCommand(ExecuteMoveToTestCommand);
             MoveToVisualCommand = new RelayCommand(ExecuteMoveToVisualCommand);
@@ -659,7 +659,7 @@ namespace LiftingGear_Windows.ViewModels.ItemInspection
             SaveItem(ItemForCurrentCategory());
         }
 
-        private void ExecuteSaveCommand2(object obj)
+        private void ExecuteSaveCurrentItemCommand(object obj)
         {
             SaveItem(CurrentItem);
         }
