@@ -85,8 +85,8 @@ namespace LiftingGear_Windows.ViewModels.ItemInspection
         private frmAddNewSuspectAreaPopup susAreaPopup = new frmAddNewSuspectAreaPopup();
         private frmAddEditLocation locationPopup = new frmAddEditLocation();
 
-        private Manufacturer manuDB = new Manufacturer();
-        private ItemType ITDB = new ItemType();
+        private Manufacturer manufacturerDAL = new Manufacturer();
+        private ItemType itemTypeDAL = new ItemType();
 
         #region Properties
 
@@ -380,8 +380,8 @@ namespace LiftingGear_Windows.ViewModels.ItemInspection
             AnomalyPhotos = new ObservableCollection<InspectionItemPicturesModel>();
 
             Photos = new PhotosDataModel();
-            manuDB = new Manufacturer();
-            ITDB = new ItemType();
+            manufacturerDAL = new Manufacturer();
+            itemTypeDAL = new ItemType();
             CurrentItem = new ItemInspectionDataModel();
 
             Manufacturers = new List<ManufacturerModel>();
