@@ -101,7 +101,7 @@ namespace LiftingGear_Windows.ViewModels
         private FetchSessionDAL _fetchSessionDAL = new FetchSessionDAL();
 
         #endregion
-        private DataProcessor dp = new DataProcessor();
+        private DataProcessor dataProcessor = new DataProcessor();
         /// <summary>
         /// Read in OnCompleted to choose between the refresh and fetch message and event. It must
         /// be set before DataProcessor starts.
@@ -214,10 +214,10 @@ namespace LiftingGear_Windows.ViewModels
 
             DisableControls = true;
             IsRefreshing = true;
-            dp = new DataProcessor();
-            dp.OnCompleted += OnCompleted;
-            dp.OnCancelled += OnCancelled;
-            dp.DefaultOrRefreshData();
+            dataProcessor = new DataProcessor();
+            dataProcessor.OnCompleted += OnCompleted;
+            dataProcessor.OnCancelled += OnCancelled;
+            dataProcessor.DefaultOrRefreshData();
         }
 
         public void FetchData()
@@ -300,10 +300,10 @@ namespace LiftingGear_Windows.ViewModels
 
             // A new processor is made on every run, so handlers from an earlier run are not
             // attached twice.
-            dp = new DataProcessor();
-            dp.OnCompleted += OnCompleted;
-            dp.OnCancelled += OnCancelled;
-            dp.FetchData();
+            dataProcessor = new DataProcessor();
+            dataProcessor.OnCompleted += OnCompleted;
+            dataProcessor.OnCancelled += OnCancelled;
+            dataProcessor.FetchData();
         }
 
         private bool EnsureInternetAvailableForFetch()
