@@ -40,7 +40,7 @@ namespace LiftingGear_Windows.Classes
 
             return orgLogoBytes;
         }
-        public static string GetOrganizationLogoUrl_old()
+        public static string GetOrganizationLogoUrl()
         {
             string orgLogoUrl = null;
 
