@@ -467,7 +467,7 @@ CREATE TABLE IF NOT EXISTS Pipe_Item_Inspections (
         /// Returns -1 on any error, including a null paramlist, and closes the shared connection
         /// whether or not the command succeeded.
         /// </summary>
-        public static int ExecuteSQLParameterizedV2(string sql, List<SQLiteParameter> paramlist)
+        public static int ExecuteSQLParameterizedCatchingErrors(string sql, List<SQLiteParameter> paramlist)
         {
             try
             {
@@ -509,8 +509,8 @@ CREATE TABLE IF NOT EXISTS Pipe_Item_Inspections (
         }
 
         /// <summary>
-        /// Unlike the V2 variant, errors propagate and leave the shared connection open; paramlist
-        /// must not be null.
+        /// Unlike ExecuteSQLParameterizedCatchingErrors, errors propagate and leave the shared
+        /// connection open; paramlist must not be null.
         /// </summary>
         public static int ExecuteSQLParameterized(string sql, List<SQLiteParameter> paramlist)
         {
