@@ -19,7 +19,7 @@ namespace LiftingGear_Windows.Strings
         /// <summary>
         /// Closing a MemoryStream still allows ToArray, so reading the bytes after Close is valid.
         /// </summary>
-        public static string Serializer<T>(T t)
+        public static string Serialize<T>(T t)
         {
             MemoryStream stream = new MemoryStream();
             System.Runtime.Serialization.Json.DataContractJsonSerializer jsonSerializer = new System.Runtime.Serialization.Json.DataContractJsonSerializer(typeof(T));
@@ -32,7 +32,7 @@ namespace LiftingGear_Windows.Strings
         /// </summary>
         public static T Clone<T>(T t)
         {
-            return Deserialize<T>(Serializer(t));
+            return Deserialize<T>(Serialize(t));
         }
     }
 }
