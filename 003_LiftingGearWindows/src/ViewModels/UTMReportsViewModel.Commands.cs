@@ -83,7 +83,7 @@ namespace LiftingGear_Windows.ViewModels
             // ---------------------------------------------------------
 
             // Attach Events
-            OnCompleted += UTMViewModel_OnCompleted;
+            OnCompleted += UTMReportsViewModel_OnCompleted;
 
             ItemsCollections = new ObservableCollection<UTMReportDataModel>();
 
@@ -1559,7 +1559,7 @@ namespace LiftingGear_Windows.ViewModels
             PanelsList.Add(new PanelModel() { PanelName = "" });
         }
 
-        private void UTMViewModel_OnCompleted(object sender, EventArgs e)
+        private void UTMReportsViewModel_OnCompleted(object sender, EventArgs e)
         {
             LoadData();
         }
