@@ -47,7 +47,7 @@ namespace LiftingGear_Windows.ViewModels
         private List<UTMReportDataModel> _originalList = new List<UTMReportDataModel>();
         private int _firstIndex;
         private int _lastIndex;
-        private int _totalRecordss;
+        private int _totalRecords;
         private int _pageIndex;
         private int _totalPages;
         private int _selectedTabIndex;
@@ -147,8 +147,8 @@ namespace LiftingGear_Windows.ViewModels
         }
         public int TotalRecords
         {
-            get { return _totalRecordss; }
-            set { SetProperty(ref _totalRecordss, value); }
+            get { return _totalRecords; }
+            set { SetProperty(ref _totalRecords, value); }
         }
 
         public int PageIndex
