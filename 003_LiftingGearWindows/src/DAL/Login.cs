@@ -46,14 +46,14 @@ namespace LiftingGear_Windows.DAL
         {
             try
             {
-                DORVERIX.Entities.SystemUser dt = null;
-                List<DORVERIX.Entities.SystemUser> lgy = Zentanor.RennoVo.SQLiteManager.SQLite.GetAll<DORVERIX.Entities.SystemUser>("Login");
-                if (lgy.Count > 0)
+                DORVERIX.Entities.SystemUser session = null;
+                List<DORVERIX.Entities.SystemUser> logins = Zentanor.RennoVo.SQLiteManager.SQLite.GetAll<DORVERIX.Entities.SystemUser>("Login");
+                if (logins.Count > 0)
                 {
-                    dt = lgy[0];
+                    session = logins[0];
                 }
 
-                return dt;
+                return session;
             }
             catch (Exception e)
             {
