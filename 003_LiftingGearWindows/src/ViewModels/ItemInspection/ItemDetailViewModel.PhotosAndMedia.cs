@@ -43,18 +43,18 @@ namespace LiftingGear_Windows.ViewModels.ItemInspection
                     // The item's picture list is reloaded before it is read, so the slots reflect
                     // pictures added or deleted since the last load.
                     this.CurrentTestVisualItem.GetPictures();
-                    var testVisualItemsCount = this.CurrentTestVisualItem.InspectionItemPictures;
+                    var testVisualPictures = this.CurrentTestVisualItem.InspectionItemPictures;
                     // Only four slots exist here. With six pictures, indexes 0 to 3 fill Pic1 to
                     // Pic4, and indexes 4 and 5 are not shown. With no pictures, every slot keeps
                     // its reset value.
-                    if (testVisualItemsCount.Count > 0)
-                        TestVisualPhotos.Pic1 = CommonMethods.GetBitmapImage(testVisualItemsCount[0].PicturePath);
-                    if (testVisualItemsCount.Count > 1)
-                        TestVisualPhotos.Pic2 = CommonMethods.GetBitmapImage(testVisualItemsCount[1].PicturePath);
-                    if (testVisualItemsCount.Count > 2)
-                        TestVisualPhotos.Pic3 = CommonMethods.GetBitmapImage(testVisualItemsCount[2].PicturePath);
-                    if (testVisualItemsCount.Count > 3)
-                        TestVisualPhotos.Pic4 = CommonMethods.GetBitmapImage(testVisualItemsCount[3].PicturePath);
+                    if (testVisualPictures.Count > 0)
+                        TestVisualPhotos.Pic1 = CommonMethods.GetBitmapImage(testVisualPictures[0].PicturePath);
+                    if (testVisualPictures.Count > 1)
+                        TestVisualPhotos.Pic2 = CommonMethods.GetBitmapImage(testVisualPictures[1].PicturePath);
+                    if (testVisualPictures.Count > 2)
+                        TestVisualPhotos.Pic3 = CommonMethods.GetBitmapImage(testVisualPictures[2].PicturePath);
+                    if (testVisualPictures.Count > 3)
+                        TestVisualPhotos.Pic4 = CommonMethods.GetBitmapImage(testVisualPictures[3].PicturePath);
                     break;
                 case (int)DefaultCategories.MPI:
                     MpiPhotos.Pic1 = CommonMethods.GetBitmapImage("");
@@ -67,26 +67,26 @@ namespace LiftingGear_Windows.ViewModels.ItemInspection
                     MpiPhotos.Pic8 = CommonMethods.GetBitmapImage("");
 
                     this.CurrentMpiItem.GetPictures();
-                    var mpiItemsCount = this.CurrentMpiItem.InspectionItemPictures;
+                    var mpiPictures = this.CurrentMpiItem.InspectionItemPictures;
                     // This category has eight slots. Index 0 goes to Pic1 and index 7 to Pic8, and
                     // a ninth picture or any later one is not shown. Each Count check guards its
                     // index, so a shorter list leaves the remaining slots at the reset value.
-                    if (mpiItemsCount.Count > 0)
-                        MpiPhotos.Pic1 = CommonMethods.GetBitmapImage(mpiItemsCount[0].PicturePath);
-                    if (mpiItemsCount.Count > 1)
-                        MpiPhotos.Pic2 = CommonMethods.GetBitmapImage(mpiItemsCount[1].PicturePath);
-                    if (mpiItemsCount.Count > 2)
-                        MpiPhotos.Pic3 = CommonMethods.GetBitmapImage(mpiItemsCount[2].PicturePath);
-                    if (mpiItemsCount.Count > 3)
-                        MpiPhotos.Pic4 = CommonMethods.GetBitmapImage(mpiItemsCount[3].PicturePath);
-                    if (mpiItemsCount.Count > 4)
-                        MpiPhotos.Pic5 = CommonMethods.GetBitmapImage(mpiItemsCount[4].PicturePath);
-                    if (mpiItemsCount.Count > 5)
-                        MpiPhotos.Pic6 = CommonMethods.GetBitmapImage(mpiItemsCount[5].PicturePath);
-                    if (mpiItemsCount.Count > 6)
-                        MpiPhotos.Pic7 = CommonMethods.GetBitmapImage(mpiItemsCount[6].PicturePath);
-                    if (mpiItemsCount.Count > 7)
-                        MpiPhotos.Pic8 = CommonMethods.GetBitmapImage(mpiItemsCount[7].PicturePath);
+                    if (mpiPictures.Count > 0)
+                        MpiPhotos.Pic1 = CommonMethods.GetBitmapImage(mpiPictures[0].PicturePath);
+                    if (mpiPictures.Count > 1)
+                        MpiPhotos.Pic2 = CommonMethods.GetBitmapImage(mpiPictures[1].PicturePath);
+                    if (mpiPictures.Count > 2)
+                        MpiPhotos.Pic3 = CommonMethods.GetBitmapImage(mpiPictures[2].PicturePath);
+                    if (mpiPictures.Count > 3)
+                        MpiPhotos.Pic4 = CommonMethods.GetBitmapImage(mpiPictures[3].PicturePath);
+                    if (mpiPictures.Count > 4)
+                        MpiPhotos.Pic5 = CommonMethods.GetBitmapImage(mpiPictures[4].PicturePath);
+                    if (mpiPictures.Count > 5)
+                        MpiPhotos.Pic6 = CommonMethods.GetBitmapImage(mpiPictures[5].PicturePath);
+                    if (mpiPictures.Count > 6)
+                        MpiPhotos.Pic7 = CommonMethods.GetBitmapImage(mpiPictures[6].PicturePath);
+                    if (mpiPictures.Count > 7)
+                        MpiPhotos.Pic8 = CommonMethods.GetBitmapImage(mpiPictures[7].PicturePath);
                     break;
                 case (int)DefaultCategories.DyePen:
                     DyePenPhotos.Pic1 = CommonMethods.GetBitmapImage("");
@@ -99,25 +99,25 @@ namespace LiftingGear_Windows.ViewModels.ItemInspection
                     DyePenPhotos.Pic8 = CommonMethods.GetBitmapImage("");
 
                     this.CurrentDyePenItem.GetPictures();
-                    var DyePenItemsCount = this.CurrentDyePenItem.InspectionItemPictures;
+                    var dyePenPictures = this.CurrentDyePenItem.InspectionItemPictures;
                     // Eight slots, filled by the same rule as MPI. With three pictures, Pic1 to
                     // Pic3 are filled and Pic4 to Pic8 keep the reset value.
-                    if (DyePenItemsCount.Count > 0)
-                        DyePenPhotos.Pic1 = CommonMethods.GetBitmapImage(DyePenItemsCount[0].PicturePath);
-                    if (DyePenItemsCount.Count > 1)
-                        DyePenPhotos.Pic2 = CommonMethods.GetBitmapImage(DyePenItemsCount[1].PicturePath);
-                    if (DyePenItemsCount.Count > 2)
-                        DyePenPhotos.Pic3 = CommonMethods.GetBitmapImage(DyePenItemsCount[2].PicturePath);
-                    if (DyePenItemsCount.Count > 3)
-                        DyePenPhotos.Pic4 = CommonMethods.GetBitmapImage(DyePenItemsCount[3].PicturePath);
-                    if (DyePenItemsCount.Count > 4)
-                        DyePenPhotos.Pic5 = CommonMethods.GetBitmapImage(DyePenItemsCount[4].PicturePath);
-                    if (DyePenItemsCount.Count > 5)
-                        DyePenPhotos.Pic6 = CommonMethods.GetBitmapImage(DyePenItemsCount[5].PicturePath);
-                    if (DyePenItemsCount.Count > 6)
-                        DyePenPhotos.Pic7 = CommonMethods.GetBitmapImage(DyePenItemsCount[6].PicturePath);
-                    if (DyePenItemsCount.Count > 7)
-                        DyePenPhotos.Pic8 = CommonMethods.GetBitmapImage(DyePenItemsCount[7].PicturePath);
+                    if (dyePenPictures.Count > 0)
+                        DyePenPhotos.Pic1 = CommonMethods.GetBitmapImage(dyePenPictures[0].PicturePath);
+                    if (dyePenPictures.Count > 1)
+                        DyePenPhotos.Pic2 = CommonMethods.GetBitmapImage(dyePenPictures[1].PicturePath);
+                    if (dyePenPictures.Count > 2)
+                        DyePenPhotos.Pic3 = CommonMethods.GetBitmapImage(dyePenPictures[2].PicturePath);
+                    if (dyePenPictures.Count > 3)
+                        DyePenPhotos.Pic4 = CommonMethods.GetBitmapImage(dyePenPictures[3].PicturePath);
+                    if (dyePenPictures.Count > 4)
+                        DyePenPhotos.Pic5 = CommonMethods.GetBitmapImage(dyePenPictures[4].PicturePath);
+                    if (dyePenPictures.Count > 5)
+                        DyePenPhotos.Pic6 = CommonMethods.GetBitmapImage(dyePenPictures[5].PicturePath);
+                    if (dyePenPictures.Count > 6)
+                        DyePenPhotos.Pic7 = CommonMethods.GetBitmapImage(dyePenPictures[6].PicturePath);
+                    if (dyePenPictures.Count > 7)
+                        DyePenPhotos.Pic8 = CommonMethods.GetBitmapImage(dyePenPictures[7].PicturePath);
                     break;
                 case (int)DefaultCategories.Visual:
                     VisualPhotos.Pic1 = CommonMethods.GetBitmapImage("");
@@ -126,17 +126,17 @@ namespace LiftingGear_Windows.ViewModels.ItemInspection
                     VisualPhotos.Pic4 = CommonMethods.GetBitmapImage("");
 
                     this.CurrentVisualItem.GetPictures();
-                    var VisualItemCount = this.CurrentVisualItem.InspectionItemPictures;
+                    var visualPictures = this.CurrentVisualItem.InspectionItemPictures;
                     // Visual has only four slots, even though several other categories have eight.
                     // Pictures from index 4 onward are not shown.
-                    if (VisualItemCount.Count > 0)
-                        VisualPhotos.Pic1 = CommonMethods.GetBitmapImage(VisualItemCount[0].PicturePath);
-                    if (VisualItemCount.Count > 1)
-                        VisualPhotos.Pic2 = CommonMethods.GetBitmapImage(VisualItemCount[1].PicturePath);
-                    if (VisualItemCount.Count > 2)
-                        VisualPhotos.Pic3 = CommonMethods.GetBitmapImage(VisualItemCount[2].PicturePath);
-                    if (VisualItemCount.Count > 3)
-                        VisualPhotos.Pic4 = CommonMethods.GetBitmapImage(VisualItemCount[3].PicturePath);
+                    if (visualPictures.Count > 0)
+                        VisualPhotos.Pic1 = CommonMethods.GetBitmapImage(visualPictures[0].PicturePath);
+                    if (visualPictures.Count > 1)
+                        VisualPhotos.Pic2 = CommonMethods.GetBitmapImage(visualPictures[1].PicturePath);
+                    if (visualPictures.Count > 2)
+                        VisualPhotos.Pic3 = CommonMethods.GetBitmapImage(visualPictures[2].PicturePath);
+                    if (visualPictures.Count > 3)
+                        VisualPhotos.Pic4 = CommonMethods.GetBitmapImage(visualPictures[3].PicturePath);
                     break;
                 case (int)DefaultCategories.EddyCurrent:
                     EddyCurrentPhotos.Pic1 = CommonMethods.GetBitmapImage("");
@@ -149,24 +149,24 @@ namespace LiftingGear_Windows.ViewModels.ItemInspection
                     EddyCurrentPhotos.Pic8 = CommonMethods.GetBitmapImage("");
 
                     this.CurrentEddyItem.GetPictures();
-                    var EddyItemCount = this.CurrentEddyItem.InspectionItemPictures;
+                    var eddyPictures = this.CurrentEddyItem.InspectionItemPictures;
                     // Eight slots, filled in list order. Pictures beyond the eighth have no slot.
-                    if (EddyItemCount.Count > 0)
-                        EddyCurrentPhotos.Pic1 = CommonMethods.GetBitmapImage(EddyItemCount[0].PicturePath);
-                    if (EddyItemCount.Count > 1)
-                        EddyCurrentPhotos.Pic2 = CommonMethods.GetBitmapImage(EddyItemCount[1].PicturePath);
-                    if (EddyItemCount.Count > 2)
-                        EddyCurrentPhotos.Pic3 = CommonMethods.GetBitmapImage(EddyItemCount[2].PicturePath);
-                    if (EddyItemCount.Count > 3)
-                        EddyCurrentPhotos.Pic4 = CommonMethods.GetBitmapImage(EddyItemCount[3].PicturePath);
-                    if (EddyItemCount.Count > 4)
-                        EddyCurrentPhotos.Pic5 = CommonMethods.GetBitmapImage(EddyItemCount[4].PicturePath);
-                    if (EddyItemCount.Count > 5)
-                        EddyCurrentPhotos.Pic6 = CommonMethods.GetBitmapImage(EddyItemCount[5].PicturePath);
-                    if (EddyItemCount.Count > 6)
-                        EddyCurrentPhotos.Pic7 = CommonMethods.GetBitmapImage(EddyItemCount[6].PicturePath);
-                    if (EddyItemCount.Count > 7)
-                        EddyCurrentPhotos.Pic8 = CommonMethods.GetBitmapImage(EddyItemCount[7].PicturePath);
+                    if (eddyPictures.Count > 0)
+                        EddyCurrentPhotos.Pic1 = CommonMethods.GetBitmapImage(eddyPictures[0].PicturePath);
+                    if (eddyPictures.Count > 1)
+                        EddyCurrentPhotos.Pic2 = CommonMethods.GetBitmapImage(eddyPictures[1].PicturePath);
+                    if (eddyPictures.Count > 2)
+                        EddyCurrentPhotos.Pic3 = CommonMethods.GetBitmapImage(eddyPictures[2].PicturePath);
+                    if (eddyPictures.Count > 3)
+                        EddyCurrentPhotos.Pic4 = CommonMethods.GetBitmapImage(eddyPictures[3].PicturePath);
+                    if (eddyPictures.Count > 4)
+                        EddyCurrentPhotos.Pic5 = CommonMethods.GetBitmapImage(eddyPictures[4].PicturePath);
+                    if (eddyPictures.Count > 5)
+                        EddyCurrentPhotos.Pic6 = CommonMethods.GetBitmapImage(eddyPictures[5].PicturePath);
+                    if (eddyPictures.Count > 6)
+                        EddyCurrentPhotos.Pic7 = CommonMethods.GetBitmapImage(eddyPictures[6].PicturePath);
+                    if (eddyPictures.Count > 7)
+                        EddyCurrentPhotos.Pic8 = CommonMethods.GetBitmapImage(eddyPictures[7].PicturePath);
                     break;
                 case (int)DefaultCategories.UltraSonic:
                     UltraSonicPhotos.Pic1 = CommonMethods.GetBitmapImage("");
@@ -179,24 +179,24 @@ namespace LiftingGear_Windows.ViewModels.ItemInspection
                     UltraSonicPhotos.Pic8 = CommonMethods.GetBitmapImage("");
 
                     this.CurrentUltraSonicItem.GetPictures();
-                    var UltraSonicCount = this.CurrentUltraSonicItem.InspectionItemPictures;
+                    var ultraSonicPictures = this.CurrentUltraSonicItem.InspectionItemPictures;
                     // Eight slots, filled in list order. Pictures beyond the eighth have no slot.
-                    if (UltraSonicCount.Count > 0)
-                        UltraSonicPhotos.Pic1 = CommonMethods.GetBitmapImage(UltraSonicCount[0].PicturePath);
-                    if (UltraSonicCount.Count > 1)
-                        UltraSonicPhotos.Pic2 = CommonMethods.GetBitmapImage(UltraSonicCount[1].PicturePath);
-                    if (UltraSonicCount.Count > 2)
-                        UltraSonicPhotos.Pic3 = CommonMethods.GetBitmapImage(UltraSonicCount[2].PicturePath);
-                    if (UltraSonicCount.Count > 3)
-                        UltraSonicPhotos.Pic4 = CommonMethods.GetBitmapImage(UltraSonicCount[3].PicturePath);
-                    if (UltraSonicCount.Count > 4)
-                        UltraSonicPhotos.Pic5 = CommonMethods.GetBitmapImage(UltraSonicCount[4].PicturePath);
-                    if (UltraSonicCount.Count > 5)
-                        UltraSonicPhotos.Pic6 = CommonMethods.GetBitmapImage(UltraSonicCount[5].PicturePath);
-                    if (UltraSonicCount.Count > 6)
-                        UltraSonicPhotos.Pic7 = CommonMethods.GetBitmapImage(UltraSonicCount[6].PicturePath);
-                    if (UltraSonicCount.Count > 7)
-                        UltraSonicPhotos.Pic8 = CommonMethods.GetBitmapImage(UltraSonicCount[7].PicturePath);
+                    if (ultraSonicPictures.Count > 0)
+                        UltraSonicPhotos.Pic1 = CommonMethods.GetBitmapImage(ultraSonicPictures[0].PicturePath);
+                    if (ultraSonicPictures.Count > 1)
+                        UltraSonicPhotos.Pic2 = CommonMethods.GetBitmapImage(ultraSonicPictures[1].PicturePath);
+                    if (ultraSonicPictures.Count > 2)
+                        UltraSonicPhotos.Pic3 = CommonMethods.GetBitmapImage(ultraSonicPictures[2].PicturePath);
+                    if (ultraSonicPictures.Count > 3)
+                        UltraSonicPhotos.Pic4 = CommonMethods.GetBitmapImage(ultraSonicPictures[3].PicturePath);
+                    if (ultraSonicPictures.Count > 4)
+                        UltraSonicPhotos.Pic5 = CommonMethods.GetBitmapImage(ultraSonicPictures[4].PicturePath);
+                    if (ultraSonicPictures.Count > 5)
+                        UltraSonicPhotos.Pic6 = CommonMethods.GetBitmapImage(ultraSonicPictures[5].PicturePath);
+                    if (ultraSonicPictures.Count > 6)
+                        UltraSonicPhotos.Pic7 = CommonMethods.GetBitmapImage(ultraSonicPictures[6].PicturePath);
+                    if (ultraSonicPictures.Count > 7)
+                        UltraSonicPhotos.Pic8 = CommonMethods.GetBitmapImage(ultraSonicPictures[7].PicturePath);
                     break;
                 case (int)DefaultCategories.UltraSonicReport:
                     UltraReportPhotos.Pic1 = CommonMethods.GetBitmapImage("");
@@ -209,24 +209,24 @@ namespace LiftingGear_Windows.ViewModels.ItemInspection
                     UltraReportPhotos.Pic8 = CommonMethods.GetBitmapImage("");
 
                     this.CurrentUltraReport.GetPictures();
-                    var UltraReportCount = this.CurrentUltraReport.InspectionItemPictures;
+                    var ultraReportPictures = this.CurrentUltraReport.InspectionItemPictures;
                     // Eight slots, filled in list order. Pictures beyond the eighth have no slot.
-                    if (UltraReportCount.Count > 0)
-                        UltraReportPhotos.Pic1 = CommonMethods.GetBitmapImage(UltraReportCount[0].PicturePath);
-                    if (UltraReportCount.Count > 1)
-                        UltraReportPhotos.Pic2 = CommonMethods.GetBitmapImage(UltraReportCount[1].PicturePath);
-                    if (UltraReportCount.Count > 2)
-                        UltraReportPhotos.Pic3 = CommonMethods.GetBitmapImage(UltraReportCount[2].PicturePath);
-                    if (UltraReportCount.Count > 3)
-                        UltraReportPhotos.Pic4 = CommonMethods.GetBitmapImage(UltraReportCount[3].PicturePath);
-                    if (UltraReportCount.Count > 4)
-                        UltraReportPhotos.Pic5 = CommonMethods.GetBitmapImage(UltraReportCount[4].PicturePath);
-                    if (UltraReportCount.Count > 5)
-                        UltraReportPhotos.Pic6 = CommonMethods.GetBitmapImage(UltraReportCount[5].PicturePath);
-                    if (UltraReportCount.Count > 6)
-                        UltraReportPhotos.Pic7 = CommonMethods.GetBitmapImage(UltraReportCount[6].PicturePath);
-                    if (UltraReportCount.Count > 7)
-                        UltraReportPhotos.Pic8 = CommonMethods.GetBitmapImage(UltraReportCount[7].PicturePath);
+                    if (ultraReportPictures.Count > 0)
+                        UltraReportPhotos.Pic1 = CommonMethods.GetBitmapImage(ultraReportPictures[0].PicturePath);
+                    if (ultraReportPictures.Count > 1)
+                        UltraReportPhotos.Pic2 = CommonMethods.GetBitmapImage(ultraReportPictures[1].PicturePath);
+                    if (ultraReportPictures.Count > 2)
+                        UltraReportPhotos.Pic3 = CommonMethods.GetBitmapImage(ultraReportPictures[2].PicturePath);
+                    if (ultraReportPictures.Count > 3)
+                        UltraReportPhotos.Pic4 = CommonMethods.GetBitmapImage(ultraReportPictures[3].PicturePath);
+                    if (ultraReportPictures.Count > 4)
+                        UltraReportPhotos.Pic5 = CommonMethods.GetBitmapImage(ultraReportPictures[4].PicturePath);
+                    if (ultraReportPictures.Count > 5)
+                        UltraReportPhotos.Pic6 = CommonMethods.GetBitmapImage(ultraReportPictures[5].PicturePath);
+                    if (ultraReportPictures.Count > 6)
+                        UltraReportPhotos.Pic7 = CommonMethods.GetBitmapImage(ultraReportPictures[6].PicturePath);
+                    if (ultraReportPictures.Count > 7)
+                        UltraReportPhotos.Pic8 = CommonMethods.GetBitmapImage(ultraReportPictures[7].PicturePath);
                     break;
                 case (int)DefaultCategories.UltraSonicThick:
                     UltraThickPhotos.Pic1 = CommonMethods.GetBitmapImage("");
@@ -239,24 +239,24 @@ namespace LiftingGear_Windows.ViewModels.ItemInspection
                     UltraThickPhotos.Pic8 = CommonMethods.GetBitmapImage("");
 
                     this.CurrentUltrThickItem.GetPictures();
-                    var UltraThickCount = this.CurrentUltrThickItem.InspectionItemPictures;
+                    var ultraThickPictures = this.CurrentUltrThickItem.InspectionItemPictures;
                     // Eight slots, filled in list order. Pictures beyond the eighth have no slot.
-                    if (UltraThickCount.Count > 0)
-                        UltraThickPhotos.Pic1 = CommonMethods.GetBitmapImage(UltraThickCount[0].PicturePath);
-                    if (UltraThickCount.Count > 1)
-                        UltraThickPhotos.Pic2 = CommonMethods.GetBitmapImage(UltraThickCount[1].PicturePath);
-                    if (UltraThickCount.Count > 2)
-                        UltraThickPhotos.Pic3 = CommonMethods.GetBitmapImage(UltraThickCount[2].PicturePath);
-                    if (UltraThickCount.Count > 3)
-                        UltraThickPhotos.Pic4 = CommonMethods.GetBitmapImage(UltraThickCount[3].PicturePath);
-                    if (UltraThickCount.Count > 4)
-                        UltraThickPhotos.Pic5 = CommonMethods.GetBitmapImage(UltraThickCount[4].PicturePath);
-                    if (UltraThickCount.Count > 5)
-                        UltraThickPhotos.Pic6 = CommonMethods.GetBitmapImage(UltraThickCount[5].PicturePath);
-                    if (UltraThickCount.Count > 6)
-                        UltraThickPhotos.Pic7 = CommonMethods.GetBitmapImage(UltraThickCount[6].PicturePath);
-                    if (UltraThickCount.Count > 7)
-                        UltraThickPhotos.Pic8 = CommonMethods.GetBitmapImage(UltraThickCount[7].PicturePath);
+                    if (ultraThickPictures.Count > 0)
+                        UltraThickPhotos.Pic1 = CommonMethods.GetBitmapImage(ultraThickPictures[0].PicturePath);
+                    if (ultraThickPictures.Count > 1)
+                        UltraThickPhotos.Pic2 = CommonMethods.GetBitmapImage(ultraThickPictures[1].PicturePath);
+                    if (ultraThickPictures.Count > 2)
+                        UltraThickPhotos.Pic3 = CommonMethods.GetBitmapImage(ultraThickPictures[2].PicturePath);
+                    if (ultraThickPictures.Count > 3)
+                        UltraThickPhotos.Pic4 = CommonMethods.GetBitmapImage(ultraThickPictures[3].PicturePath);
+                    if (ultraThickPictures.Count > 4)
+                        UltraThickPhotos.Pic5 = CommonMethods.GetBitmapImage(ultraThickPictures[4].PicturePath);
+                    if (ultraThickPictures.Count > 5)
+                        UltraThickPhotos.Pic6 = CommonMethods.GetBitmapImage(ultraThickPictures[5].PicturePath);
+                    if (ultraThickPictures.Count > 6)
+                        UltraThickPhotos.Pic7 = CommonMethods.GetBitmapImage(ultraThickPictures[6].PicturePath);
+                    if (ultraThickPictures.Count > 7)
+                        UltraThickPhotos.Pic8 = CommonMethods.GetBitmapImage(ultraThickPictures[7].PicturePath);
                     break;
                 case (int)DefaultCategories.Quarantined:
                     QuarantinePhotos.Pic1 = CommonMethods.GetBitmapImage("");
@@ -265,16 +265,16 @@ namespace LiftingGear_Windows.ViewModels.ItemInspection
                     QuarantinePhotos.Pic4 = CommonMethods.GetBitmapImage("");
 
                     this.CurrentQuarantineItem.GetPictures();
-                    var QuarantineItemCount = this.CurrentQuarantineItem.InspectionItemPictures;
+                    var quarantinePictures = this.CurrentQuarantineItem.InspectionItemPictures;
                     // Four slots, filled in list order. Later pictures are not shown.
-                    if (QuarantineItemCount.Count > 0)
-                        QuarantinePhotos.Pic1 = CommonMethods.GetBitmapImage(QuarantineItemCount[0].PicturePath);
-                    if (QuarantineItemCount.Count > 1)
-                        QuarantinePhotos.Pic2 = CommonMethods.GetBitmapImage(QuarantineItemCount[1].PicturePath);
-                    if (QuarantineItemCount.Count > 2)
-                        QuarantinePhotos.Pic3 = CommonMethods.GetBitmapImage(QuarantineItemCount[2].PicturePath);
-                    if (QuarantineItemCount.Count > 3)
-                        QuarantinePhotos.Pic4 = CommonMethods.GetBitmapImage(QuarantineItemCount[3].PicturePath);
+                    if (quarantinePictures.Count > 0)
+                        QuarantinePhotos.Pic1 = CommonMethods.GetBitmapImage(quarantinePictures[0].PicturePath);
+                    if (quarantinePictures.Count > 1)
+                        QuarantinePhotos.Pic2 = CommonMethods.GetBitmapImage(quarantinePictures[1].PicturePath);
+                    if (quarantinePictures.Count > 2)
+                        QuarantinePhotos.Pic3 = CommonMethods.GetBitmapImage(quarantinePictures[2].PicturePath);
+                    if (quarantinePictures.Count > 3)
+                        QuarantinePhotos.Pic4 = CommonMethods.GetBitmapImage(quarantinePictures[3].PicturePath);
                     break;
                 case (int)DefaultCategories.Rejected:
                     RejectedPhotos.Pic1 = CommonMethods.GetBitmapImage("");
@@ -283,16 +283,16 @@ namespace LiftingGear_Windows.ViewModels.ItemInspection
                     RejectedPhotos.Pic4 = CommonMethods.GetBitmapImage("");
 
                     this.CurrentRejectedItem.GetPictures();
-                    var RejectedItemCount = this.CurrentRejectedItem.InspectionItemPictures;
+                    var rejectedPictures = this.CurrentRejectedItem.InspectionItemPictures;
                     // Four slots, filled in list order. Later pictures are not shown.
-                    if (RejectedItemCount.Count > 0)
-                        RejectedPhotos.Pic1 = CommonMethods.GetBitmapImage(RejectedItemCount[0].PicturePath);
-                    if (RejectedItemCount.Count > 1)
-                        RejectedPhotos.Pic2 = CommonMethods.GetBitmapImage(RejectedItemCount[1].PicturePath);
-                    if (RejectedItemCount.Count > 2)
-                        RejectedPhotos.Pic3 = CommonMethods.GetBitmapImage(RejectedItemCount[2].PicturePath);
-                    if (RejectedItemCount.Count > 3)
-                        RejectedPhotos.Pic4 = CommonMethods.GetBitmapImage(RejectedItemCount[3].PicturePath);
+                    if (rejectedPictures.Count > 0)
+                        RejectedPhotos.Pic1 = CommonMethods.GetBitmapImage(rejectedPictures[0].PicturePath);
+                    if (rejectedPictures.Count > 1)
+                        RejectedPhotos.Pic2 = CommonMethods.GetBitmapImage(rejectedPictures[1].PicturePath);
+                    if (rejectedPictures.Count > 2)
+                        RejectedPhotos.Pic3 = CommonMethods.GetBitmapImage(rejectedPictures[2].PicturePath);
+                    if (rejectedPictures.Count > 3)
+                        RejectedPhotos.Pic4 = CommonMethods.GetBitmapImage(rejectedPictures[3].PicturePath);
                     break;
                 case (int)DefaultCategories.PreUse:
                     // PreUse writes into Photos and reads CurrentItem. This is the same list that
