@@ -616,8 +616,8 @@ namespace LiftingGear_Windows.ViewModels.ItemInspection
             Inspectors = new Inspector().Get(null).OrderBy(x => x.InspectorName).ToList();
             // Assignments are looked up by job number only. An inspector assigned more than once
             // appears once, because the filter runs over the inspector list.
-            List<JobInspectorModel> twe = new JobInspector().Get(new JobInspectorModel { JobNo = FetchDataParam.jobNo });
-            var assignedInspectors = twe.Select(x => x.InspectorId).ToList();
+            List<JobInspectorModel> jobInspectors = new JobInspector().Get(new JobInspectorModel { JobNo = FetchDataParam.jobNo });
+            var assignedInspectors = jobInspectors.Select(x => x.InspectorId).ToList();
             Inspectors = Inspectors.Where(i => assignedInspectors.Contains(i.InspectorId)).ToList();
 
             // These loaders run after all lists above exist, so they can fill or replace them.
