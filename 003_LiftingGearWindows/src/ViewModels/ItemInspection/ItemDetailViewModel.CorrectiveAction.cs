@@ -84,10 +84,10 @@ namespace LiftingGear_Windows.ViewModels.ItemInspection
 
                     if (CAViewModel.CurrentModel.CorActionModel.CriticalityId > 0)
                     {
-                        var sever = CAViewModel.CriticalityList.FirstOrDefault(x => x.Severity.CriticalityId == CAViewModel.CurrentModel.CorActionModel.CriticalityId);
-                        if (sever != null)
+                        var criticality = CAViewModel.CriticalityList.FirstOrDefault(x => x.Severity.CriticalityId == CAViewModel.CurrentModel.CorActionModel.CriticalityId);
+                        if (criticality != null)
                         {
-                            CAViewModel.SelectSeverity(sever.Severity);
+                            CAViewModel.SelectSeverity(criticality.Severity);
                         }
                     }
                     // All four slots are reset first, so no slot keeps an image from an item
@@ -169,10 +169,10 @@ namespace LiftingGear_Windows.ViewModels.ItemInspection
 
                 if (CAViewModel.CurrentModel.CorActionModel.CriticalityId > 0)
                 {
-                    var sever = CAViewModel.CriticalityList.FirstOrDefault(x => x.Severity.CriticalityId == CAViewModel.CurrentModel.CorActionModel.CriticalityId);
-                    if (sever != null)
+                    var criticality = CAViewModel.CriticalityList.FirstOrDefault(x => x.Severity.CriticalityId == CAViewModel.CurrentModel.CorActionModel.CriticalityId);
+                    if (criticality != null)
                     {
-                        CAViewModel.SelectSeverity(sever.Severity);
+                        CAViewModel.SelectSeverity(criticality.Severity);
                     }
                 }
                 CAViewModel.CurrentModel.Pic1 = CommonMethods.GetBitmapImage("", false);
@@ -180,11 +180,11 @@ namespace LiftingGear_Windows.ViewModels.ItemInspection
                 CAViewModel.CurrentModel.Pic3 = CommonMethods.GetBitmapImage("", false);
                 CAViewModel.CurrentModel.Pic4 = CommonMethods.GetBitmapImage("", false);
 
-                var pic2 = CAViewModel.CurrentModel.CorActionPictures;
-                if (pic2?.Count > 0) CAViewModel.CurrentModel.Pic1 = CommonMethods.GetBitmapImage(pic2[0].PicturePath, false);
-                if (pic2?.Count > 1) CAViewModel.CurrentModel.Pic2 = CommonMethods.GetBitmapImage(pic2[1].PicturePath, false);
-                if (pic2?.Count > 2) CAViewModel.CurrentModel.Pic3 = CommonMethods.GetBitmapImage(pic2[2].PicturePath, false);
-                if (pic2?.Count > 3) CAViewModel.CurrentModel.Pic4 = CommonMethods.GetBitmapImage(pic2[3].PicturePath, false);
+                var corActionPictures = CAViewModel.CurrentModel.CorActionPictures;
+                if (corActionPictures?.Count > 0) CAViewModel.CurrentModel.Pic1 = CommonMethods.GetBitmapImage(corActionPictures[0].PicturePath, false);
+                if (corActionPictures?.Count > 1) CAViewModel.CurrentModel.Pic2 = CommonMethods.GetBitmapImage(corActionPictures[1].PicturePath, false);
+                if (corActionPictures?.Count > 2) CAViewModel.CurrentModel.Pic3 = CommonMethods.GetBitmapImage(corActionPictures[2].PicturePath, false);
+                if (corActionPictures?.Count > 3) CAViewModel.CurrentModel.Pic4 = CommonMethods.GetBitmapImage(corActionPictures[3].PicturePath, false);
 
                 corActionScreen = new frmAddEditCorrectiveAction();
                 corActionScreen.DataContext = CAViewModel;
