@@ -269,11 +269,11 @@ namespace LiftingGear_Windows.ViewModels.ItemInspection
         private void ExecuteAddNewSOPCommand(object obj)
         {
             sopPopup = new Views.frmAddNewSOP();
-            ItemTypeModel itms = new ItemTypeModel();
+            ItemTypeModel itemType = new ItemTypeModel();
             switch (CurrentCategory)
             {
                 case 0: // General
-                    itms = SelectedItemType;
+                    itemType = SelectedItemType;
                     // When a category is selected, the switch makes the reload after
                     // saving use that category.
                     if (SelectedCategories != null && SelectedCategories.Count > 0)
@@ -281,12 +281,12 @@ namespace LiftingGear_Windows.ViewModels.ItemInspection
                     break;
                 case 1: // Test & Visual 
                     // A record whose ItemType is 0 passes its own Id as the ItemTypeID.
-                    itms = CurrentTestVisualItem.ItemType != 0 ?
+                    itemType = CurrentTestVisualItem.ItemType != 0 ?
                            ItemTypesTestVisual.FirstOrDefault(x => x.ItemTypeID == CurrentTestVisualItem.ItemType) :
                             new ItemTypeModel { ItemTypeID = CurrentTestVisualItem.Id }; ;
                     break;
             }
-            SOPViewModel _SOPViewModel = new SOPViewModel(itms, Models.FetchDataParam.jobNo.ToString());
+            SOPViewModel _SOPViewModel = new SOPViewModel(itemType, Models.FetchDataParam.jobNo.ToString());
             _SOPViewModel.OnCompleted += (s, e) =>
             {
                 // OnCompleted may be raised off the UI thread. Closing the window and rebinding
