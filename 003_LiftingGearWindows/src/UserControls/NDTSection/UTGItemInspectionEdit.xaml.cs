@@ -969,12 +969,12 @@ namespace LiftingGear_Windows.UserControls.NDTSection
         {
             if (ItemTypeComboBox.SelectedItem is not UTG_ItemTypes selected)
             {
-                var and = new Views.frmMessageBox();
-                and.Message = "Please select Item Type first.";
-                and.BoxTitle = "Inspection Management System";
-                and.SubmitText = "Ok, Got It";
-                and.CancelText = "";
-                and.ShowDialog();
+                var msgWindow = new Views.frmMessageBox();
+                msgWindow.Message = "Please select Item Type first.";
+                msgWindow.BoxTitle = "Inspection Management System";
+                msgWindow.SubmitText = "Ok, Got It";
+                msgWindow.CancelText = "";
+                msgWindow.ShowDialog();
                 return;
             }
 
