@@ -618,8 +618,8 @@ namespace LiftingGear_Windows.UserControls
         {
             try
             {
-                var newB = new UTG_Item_InspectionsResponse.UTG_Item_Inspections();
-                var editor = new NDTSection.UTGItemInspectionEdit(newB, false, true);
+                var newInspection = new UTG_Item_InspectionsResponse.UTG_Item_Inspections();
+                var editor = new NDTSection.UTGItemInspectionEdit(newInspection, false, true);
                 OpenUtgEditor(editor);
             }
             catch (Exception)
