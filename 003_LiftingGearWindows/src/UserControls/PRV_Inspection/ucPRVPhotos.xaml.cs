@@ -144,11 +144,11 @@ namespace LiftingGear_Windows.UserControls.PRV_Inspection
             if (button != null)
             {
                 string imageName = button.Tag as string;
-                ItemDetailViewModel ac = (ItemDetailViewModel)DataContext;
+                ItemDetailViewModel vm = (ItemDetailViewModel)DataContext;
                 // The button Tag carries the picture name that is passed to the remove command.
                 // The lists are then rebuilt from the model, because the command changes the model
                 // and not these collections.
-                ac.RemoveAnomalyPicCommand.Execute(imageName);
+                vm.RemoveAnomalyPicCommand.Execute(imageName);
                 RefreshImagesList();
             }
         }
