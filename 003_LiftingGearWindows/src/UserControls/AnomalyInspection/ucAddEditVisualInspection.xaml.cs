@@ -39,9 +39,9 @@ namespace LiftingGear_Windows.UserControls.AnomalyInspection
             if (e.Data.GetDataPresent(DataFormats.FileDrop))
             {
                 var f = (string[])e.Data.GetData(DataFormats.FileDrop);
-                var ii = Convert.ToInt32(i.Tag);
+                var index = Convert.ToInt32(i.Tag);
                 var c = (ItemDetailViewModel)this.DataContext;
-                c.DropPictures(ii, f);
+                c.DropPictures(index, f);
             }
         }
     }

@@ -40,9 +40,9 @@ namespace LiftingGear_Windows.UserControls.AuditActionTracker
             {
                 var f = (string[])e.Data.GetData(DataFormats.FileDrop);
                 // Tag must be numeric: the slot index selects which picture receives the files.
-                var ii = Convert.ToInt32(i.Tag);
+                var index = Convert.ToInt32(i.Tag);
                 var c = (CorrectiveActionsViewModel)this.DataContext;
-                c.DropPictures(ii, f);
+                c.DropPictures(index, f);
             }
         }
     }
