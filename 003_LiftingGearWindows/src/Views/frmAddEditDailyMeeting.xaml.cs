@@ -36,7 +36,7 @@ namespace LiftingGear_Windows.Views
             {
                 // DataContext must be a DailyMeetingsViewModel or null; any other type makes this
                 // cast throw on load.
-                var Vm1 = (DailyMeetingsViewModel)this.DataContext;
+                var vm = (DailyMeetingsViewModel)this.DataContext;
             }
         }
 

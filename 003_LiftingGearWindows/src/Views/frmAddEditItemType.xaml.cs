@@ -32,12 +32,12 @@ namespace LiftingGear_Windows.Views
             {
                 // DataContext must be an ItemTypeViewModel or null, otherwise this cast throws
                 // when the window loads.
-                var Vm1 = (ItemTypeViewModel)this.DataContext;
+                var vm = (ItemTypeViewModel)this.DataContext;
                 // CurrentModel may be null, so it is checked before its ID is read.
-                if(Vm1.CurrentModel != null)
+                if(vm.CurrentModel != null)
                 {
                     // Only an ID above zero passes; zero or negative IDs skip this branch.
-                    if(Vm1.CurrentModel.ItemTypeID > 0)
+                    if(vm.CurrentModel.ItemTypeID > 0)
                     {
                     }
                 }

@@ -36,11 +36,11 @@ namespace LiftingGear_Windows.Views
             {
                 // DataContext must be an ItemTypeManufacturerViewModel; any other type makes this
                 // cast throw.
-                var Vm1 = (ItemTypeManufacturerViewModel)this.DataContext;
+                var vm = (ItemTypeManufacturerViewModel)this.DataContext;
                 Chip ch = (Chip)sender;
                 // The chip's Tag holds the ID to remove; a non-numeric Tag throws here, and a null
                 // Tag is passed as 0.
-                Vm1.RemoveItemType(Convert.ToInt32(ch.Tag));
+                vm.RemoveItemType(Convert.ToInt32(ch.Tag));
             }
 
         }

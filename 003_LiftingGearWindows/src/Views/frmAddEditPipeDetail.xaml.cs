@@ -34,8 +34,8 @@ namespace LiftingGear_Windows.Views
         {
             if (this.DataContext != null)
             {
-                // The form is also opened for wells, with a WellViewModel; Vm1 is then null.
-                var Vm1 = this.DataContext as PipeDetailViewModel;
+                // The form is also opened for wells, with a WellViewModel; vm is then null.
+                var vm = this.DataContext as PipeDetailViewModel;
             }
         }
 

@@ -26,7 +26,7 @@ namespace LiftingGear_Windows.Views
             {
                 // DataContext must be a PipeItemInspectionToolViewModel or null, otherwise the
                 // cast throws when the window loads.
-                var Vm1 = (PipeItemInspectionToolViewModel)this.DataContext;
+                var vm = (PipeItemInspectionToolViewModel)this.DataContext;
             }
         }
 
