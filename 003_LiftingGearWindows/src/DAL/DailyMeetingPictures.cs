@@ -291,13 +291,13 @@ namespace LiftingGear_Windows.DAL
                                 isSync++;
 
                                 //Removing related errors/response if any
-                                var results2 = new SyncResult().GetAll();
+                                var storedSyncResults = new SyncResult().GetAll();
                                 // Rewrites the stored sync results, dropping only those for the
                                 // same entity with the same SyncId.
-                                results2 = results2
+                                storedSyncResults = storedSyncResults
                                            .Where(x => !(x.SyncId == result.SyncId && x.EntityName == result.EntityName))
                                            .ToList();
-                                new SyncResult().SaveAll(results2);
+                                new SyncResult().SaveAll(storedSyncResults);
 
                                 // After UpdateSyncResult records the server id in PictureId, the
                                 // paths are switched to the server's copies. That is why the

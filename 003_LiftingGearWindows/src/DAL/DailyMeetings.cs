@@ -185,11 +185,11 @@ namespace LiftingGear_Windows.DAL
                         isSync++;
 
                         //Removing related errors/response if any
-                        var results2 = new SyncResult().GetAll();
-                        results2 = results2
+                        var storedSyncResults = new SyncResult().GetAll();
+                        storedSyncResults = storedSyncResults
                                    .Where(x => !(x.SyncId == item.SyncId && x.EntityName == item.EntityName))
                                    .ToList();
-                        new SyncResult().SaveAll(results2);
+                        new SyncResult().SaveAll(storedSyncResults);
 
                         // Item rows that still point at the temporary SyncId are moved to the
                         // server id. Both ids must change together, or the items lose their

@@ -262,12 +262,12 @@ CREATE TABLE IF NOT EXISTS TestsPerformed (
                     {
                         syncCount++;
                         // Delete old sync
-                        var osync = new SyncResult().GetAll();
+                        var storedSyncResults = new SyncResult().GetAll();
                         // This keeps every entry except the one with the same EntityName and
                         // SyncId before SaveAll, so only the entry for the SyncId that just
                         // succeeded is dropped.
-                        osync = osync.Where(x => x.SyncId != item.SyncId || x.EntityName != item.EntityName).ToList();
-                        new SyncResult().SaveAll(osync);
+                        storedSyncResults = storedSyncResults.Where(x => x.SyncId != item.SyncId || x.EntityName != item.EntityName).ToList();
+                        new SyncResult().SaveAll(storedSyncResults);
 
                         // Update newly synced record with the returned TestId
                         int result = SQLite.UpdateSyncResult(TABLE_NAME, nameof(TestsPerformedModel.TestId), item.EntityId, item.SyncId);
@@ -275,8 +275,8 @@ CREATE TABLE IF NOT EXISTS TestsPerformed (
                         // Give the matching newly inserted item in this batch (TestId == 0) the returned TestId
                         foreach (var o in list)
                         {
-                            var ni = list.FirstOrDefault(x => x.SyncId == item.SyncId);
-                            if (ni == o && ni.TestId == 0) o.TestId = Convert.ToInt32(item.EntityId);
+                            var match = list.FirstOrDefault(x => x.SyncId == item.SyncId);
+                            if (match == o && match.TestId == 0) o.TestId = Convert.ToInt32(item.EntityId);
                         }
                     }
                 }
@@ -311,9 +311,9 @@ CREATE TABLE IF NOT EXISTS TestsPerformed (
                         syncCount++;
 
                         // Delete all unwanted sync
-                        var osync = new SyncResult().GetAll();
-                        osync = osync.Where(x => x.SyncId != item.SyncId || x.EntityName != item.EntityName).ToList();
-                        new SyncResult().SaveAll(osync);
+                        var storedSyncResults = new SyncResult().GetAll();
+                        storedSyncResults = storedSyncResults.Where(x => x.SyncId != item.SyncId || x.EntityName != item.EntityName).ToList();
+                        new SyncResult().SaveAll(storedSyncResults);
 
                         // The local row is removed only after the server confirms. It is matched
                         // by the server TestId returned as EntityId, not by LocalTestId.

@@ -221,9 +221,9 @@ namespace LiftingGear_Windows.DAL
                             syncCount += list.Count(x => x.LocalTimeSheetId.ToString() == item.SyncId);
 
                             // Delete old sync
-                            var osync = new SyncResult().GetAll();
-                            osync = osync.Where(x => !(x.SyncId == item.SyncId && x.EntityName == item.EntityName)).ToList();
-                            new SyncResult().SaveAll(osync);
+                            var storedSyncResults = new SyncResult().GetAll();
+                            storedSyncResults = storedSyncResults.Where(x => !(x.SyncId == item.SyncId && x.EntityName == item.EntityName)).ToList();
+                            new SyncResult().SaveAll(storedSyncResults);
 
                             // Update all records for this TimeSheet with the returned EntityId (TimeSheetAssetInventoryId)
                             string sql = "UPDATE TimeSheetAssetInventory SET TimeSheetAssetInventoryId = @entityId, IsUpdated = 0 WHERE LocalTimeSheetId = @syncId AND IsDeleted = 0 AND IsUpdated = 1";
@@ -276,9 +276,9 @@ namespace LiftingGear_Windows.DAL
                             syncCount++;
 
                             // Delete all unwanted sync
-                            var osync = new SyncResult().GetAll();
-                            osync = osync.Where(x => !(x.SyncId == response.SyncId && x.EntityName == response.EntityName)).ToList();
-                            new SyncResult().SaveAll(osync);
+                            var storedSyncResults = new SyncResult().GetAll();
+                            storedSyncResults = storedSyncResults.Where(x => !(x.SyncId == response.SyncId && x.EntityName == response.EntityName)).ToList();
+                            new SyncResult().SaveAll(storedSyncResults);
 
                             // Permanently remove the item from SQLite after a successful sync delete
                             string deleteSql = $"DELETE FROM {TABLE_NAME} WHERE LocalTimeSheetAssetInventoryId = {item.LocalTimeSheetAssetInventoryId};";

@@ -390,10 +390,10 @@ namespace LiftingGear_Windows.DAL
                         }
 
                         SyncResult sr = new SyncResult();
-                        List<SyncResult> results2 = sr.GetAll();
+                        List<SyncResult> storedSyncResults = sr.GetAll();
                         // Removes earlier saved results for this SyncId and entity type.
-                        results2 = results2.Where(x => !(x.SyncId == item.SyncId && x.EntityName == item.EntityName)).ToList();
-                        sr.SaveAll(results2);
+                        storedSyncResults = storedSyncResults.Where(x => !(x.SyncId == item.SyncId && x.EntityName == item.EntityName)).ToList();
+                        sr.SaveAll(storedSyncResults);
                         SQLiteManager.SQLite.UpdateSyncResult(TABLE_NAME, "ReportId", item.EntityId, item.SyncId);
                         // The server has the report now, so a later upload updates it instead of adding
                         // another (Sync sends a new report with ReportId 0).
@@ -568,9 +568,9 @@ namespace LiftingGear_Windows.DAL
                     {
                         count++;
                         SyncResult sr = new SyncResult();
-                        List<SyncResult> results2 = sr.GetAll();
-                        results2 = results2.Where(x => !(x.SyncId == item.SyncId && x.EntityName == item.EntityName)).ToList();
-                        sr.SaveAll(results2);
+                        List<SyncResult> storedSyncResults = sr.GetAll();
+                        storedSyncResults = storedSyncResults.Where(x => !(x.SyncId == item.SyncId && x.EntityName == item.EntityName)).ToList();
+                        sr.SaveAll(storedSyncResults);
                         var queryReport = "DELETE FROM  UTMReports where ReportId = @ReportId;";
                         int result2 = ExecuteParameterizedQuery(queryReport, new SQLiteParameter("@ReportId", item.EntityId));
                         var queryReading = "DELETE FROM  UTMReadings where ReportId = @ReportId;";
