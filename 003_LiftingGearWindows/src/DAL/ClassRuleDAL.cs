@@ -274,8 +274,8 @@ namespace LiftingGear_Windows.DAL
 
                         // SyncId holds the local rule id here, so this clears IsNew on the row
                         // that was just sent.
-                        string commandString1 = "UPDATE ClassRules SET IsNew = 0 WHERE LocalRuleId = @SyncId";
-                        ExecuteSyncUpdate(commandString1, item.SyncId);
+                        string clearIsNewCommand = "UPDATE ClassRules SET IsNew = 0 WHERE LocalRuleId = @SyncId";
+                        ExecuteSyncUpdate(clearIsNewCommand, item.SyncId);
                     }
 
 
