@@ -55,7 +55,7 @@ namespace LiftingGear_Windows.DAL
             {
                 model.SyncId = model.SyncId != null ? model.SyncId : model.Id.ToString();
                 model.IsUpdated = 1;
-                var exits = SQLite.Exists(TABLE_NAME, model.Id);
+                var exists = SQLite.Exists(TABLE_NAME, model.Id);
                 if (model.Id > 0)
                 {
                     var isSaved = SQLite.Update(TABLE_NAME, model);

@@ -167,7 +167,7 @@ namespace LiftingGear_Windows.DAL
                 model.IsUpdated = 1;
                 model.SubCategoryId = 63;
                 model.JobNo = FetchDataParam.jobNo;
-                bool exits = SQLiteManager.SQLite.Exists(TABLE_NAME, model.LocalUTMReportId);
+                bool exists = SQLiteManager.SQLite.Exists(TABLE_NAME, model.LocalUTMReportId);
                 if (model.LocalUTMReportId > 0)
                 {
                     object updatedID = SQLiteManager.SQLite.Update(TABLE_NAME, model);
