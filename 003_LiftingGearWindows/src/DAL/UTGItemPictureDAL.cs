@@ -267,17 +267,17 @@ namespace LiftingGear_Windows.DAL
         {
             try
             {
-                int mid = 0;
+                int itemMasterId = 0;
                 // A numeric inspection SyncId also identifies pictures by UTGItemMasterId; a
-                // non-numeric one leaves mid at 0 and that clause is omitted.
-                int.TryParse(inspectionSyncId, out mid);
+                // non-numeric one leaves itemMasterId at 0 and that clause is omitted.
+                int.TryParse(inspectionSyncId, out itemMasterId);
                 // Single quotes are doubled because the SyncId is placed inside a SQL string
                 // literal.
                 string safeSync = (inspectionSyncId ?? string.Empty).Replace("'", "''");
                 var where = "SELECT * FROM UTG_InspectionItem_Pictures WHERE IFNULL(IsDeleted,0) = 0 AND (" +
                             (utgInspectionId > 0 ? "UTGInspectionId = " + utgInspectionId + " OR " : "") +
                             "InspectionSyncId = '" + safeSync + "'" +
-                            (mid > 0 ? " OR UTGItemMasterId = " + mid : "") + ")";
+                            (itemMasterId > 0 ? " OR UTGItemMasterId = " + itemMasterId : "") + ")";
                 var result = SQLite.GetAll<UTGItemPictureModel>("", where);
                 return result ?? new List<UTGItemPictureModel>();
             }
@@ -292,20 +292,20 @@ namespace LiftingGear_Windows.DAL
         {
             try
             {
-                int mid = 0;
-                int.TryParse(inspection.SyncId, out mid);
+                int itemMasterId = 0;
+                int.TryParse(inspection.SyncId, out itemMasterId);
                 // Hard delete of every picture row for the inspection, including unsynced and
                 // soft-deleted ones.
                 string sql = "DELETE FROM UTG_InspectionItem_Pictures WHERE InspectionSyncId = @InspectionSyncId" +
                              (inspection.UTGInspectionId > 0 ? " OR UTGInspectionId = @UTGInspectionId" : "") +
-                             (mid > 0 ? " OR UTGItemMasterId = @UTGItemMasterId" : "");
+                             (itemMasterId > 0 ? " OR UTGItemMasterId = @UTGItemMasterId" : "");
                 // All three parameters are always supplied; the ones whose clause was omitted are
                 // not referenced.
                 return SQLiteHelper.ExecuteQuery(sql, false, false, new List<SQLiteParameter>
                 {
                     new SQLiteParameter("@InspectionSyncId", inspection.SyncId ?? string.Empty),
                     new SQLiteParameter("@UTGInspectionId", inspection.UTGInspectionId),
-                    new SQLiteParameter("@UTGItemMasterId", mid)
+                    new SQLiteParameter("@UTGItemMasterId", itemMasterId)
                 });
             }
             catch (Exception ex)
@@ -573,11 +573,11 @@ namespace LiftingGear_Windows.DAL
             if (inspection == null) return;
             model.UTGInspectionId = inspection.UTGInspectionId;
             model.InspectionSyncId = inspection.SyncId;
-            int mid;
+            int itemMasterId;
             // UTGItemMasterId is set only when the inspection SyncId is numeric; otherwise it
             // keeps its previous value.
-            if (int.TryParse(inspection.SyncId, out mid))
-                model.UTGItemMasterId = mid;
+            if (int.TryParse(inspection.SyncId, out itemMasterId))
+                model.UTGItemMasterId = itemMasterId;
         }
 
         /// <summary>
