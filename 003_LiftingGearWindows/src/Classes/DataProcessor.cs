@@ -93,7 +93,7 @@ namespace LiftingGear_Windows.Classes
         /// </summary>
         private void InformUI(string message, bool isSuccess)
         {
-            Application.Current.Dispatcher.Invoke((Action)delegate
+            Application.Current.Dispatcher.Invoke(delegate
             {
                 new Alerts().ShowNotification(message, isSuccess);
             });
@@ -110,7 +110,7 @@ namespace LiftingGear_Windows.Classes
         /// </summary>
         private void UpdateProgress(int progress, string statusText)
         {
-            Application.Current.Dispatcher.Invoke((Action)delegate
+            Application.Current.Dispatcher.Invoke(delegate
             {
                 if (progress > 100)
                 {
@@ -141,7 +141,7 @@ namespace LiftingGear_Windows.Classes
                 return;
             }
 
-            Application.Current.Dispatcher.Invoke((Action)delegate
+            Application.Current.Dispatcher.Invoke(delegate
             {
                 progressBar.StatusText = statusText;
             });
@@ -214,7 +214,7 @@ namespace LiftingGear_Windows.Classes
         /// </summary>
         private void CloseProgressBarSafely()
         {
-            Application.Current.Dispatcher.Invoke((Action)delegate
+            Application.Current.Dispatcher.Invoke(delegate
             {
                 try
                 {
@@ -240,7 +240,7 @@ namespace LiftingGear_Windows.Classes
 
             if (showMessage)
             {
-                Application.Current.Dispatcher.Invoke((Action)delegate
+                Application.Current.Dispatcher.Invoke(delegate
                 {
                     frmMessageBox messageBox = new frmMessageBox
                     {

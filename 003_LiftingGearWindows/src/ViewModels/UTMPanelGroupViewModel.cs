@@ -180,13 +180,13 @@ namespace LiftingGear_Windows.ViewModels
                     }
 
                     //Reloading the list
-                    Application.Current.Dispatcher.Invoke((Action)(() =>
+                    Application.Current.Dispatcher.Invoke(() =>
                     {
                         PanelGroupList =
                             new ObservableCollection<PanelGroupModel>(new PanelGroupDAL().Get(null).OrderBy(x => x.GroupName).ToList());
 
                         progressBar.ItemName = CurrentModel.GroupName;
-                    }));
+                    });
 
 
                     #endregion
@@ -204,7 +204,7 @@ namespace LiftingGear_Windows.ViewModels
 
                     if (_IsSyncedSuccessfully >= 2)
                     {
-                        Application.Current.Dispatcher.Invoke((Action)(() =>
+                        Application.Current.Dispatcher.Invoke(() =>
                         {
                             progressBar.Close();
 
@@ -215,11 +215,11 @@ namespace LiftingGear_Windows.ViewModels
                                 SubmitText = "Ok",
                                 CancelText = "Cancel"
                             }.ShowDialog();
-                        }));
+                        });
                     }
                     else
                     {
-                        Application.Current.Dispatcher.Invoke((Action)(() =>
+                        Application.Current.Dispatcher.Invoke(() =>
                         {
                             progressBar.Close();
 
@@ -230,7 +230,7 @@ namespace LiftingGear_Windows.ViewModels
                                 SubmitText = "Ok, Got It",
                                 CancelText = "Cancel"
                             }.ShowDialog();
-                        }));
+                        });
                     }
 
                     // The sender carries the result, true after a successful local save. It is
@@ -239,11 +239,11 @@ namespace LiftingGear_Windows.ViewModels
                 }
                 else
                 {
-                    Application.Current.Dispatcher.Invoke((Action)(() =>
+                    Application.Current.Dispatcher.Invoke(() =>
                     {
                         progressBar.Close();
                         new Alerts().ShowNotification("Failed to Save the record. Please See Exception Logs for recent activity", false);
-                    }));
+                    });
 
                     // Raised with false when the local save affected no rows.
                     OnCompleted?.Invoke(false, null);
