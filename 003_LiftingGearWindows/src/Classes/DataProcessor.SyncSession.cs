@@ -300,7 +300,7 @@ namespace LiftingGear_Windows.Classes
 
             int confirmedRecords = 0;
             int processedRecords = 0;
-            int batchCount = Convert.ToInt32(Math.Ceiling((double)records.Count / (double)batchSize));
+            int batchCount = Convert.ToInt32(Math.Ceiling((double)records.Count / batchSize));
 
             for (int batchIndex = 0; batchIndex < batchCount; batchIndex++)
             {

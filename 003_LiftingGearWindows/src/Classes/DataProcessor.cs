@@ -936,7 +936,7 @@ namespace LiftingGear_Windows.Classes
                 return 0;
             }
 
-            return (int)Math.Ceiling((double)totalRecords / (double)pageSize);
+            return (int)Math.Ceiling((double)totalRecords / pageSize);
         }
 
         /// <summary>
