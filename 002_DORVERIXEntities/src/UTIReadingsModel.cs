@@ -253,7 +253,7 @@ namespace DORVERIX.Entities
 
             // Null when all four readings are empty. That then clears both diminution values
             // below.
-            MinGaugedThickness = values.Any() ? values.Min() : (decimal?)null;
+            MinGaugedThickness = values.Any() ? values.Min() : null;
 
             if (MinGaugedThickness.HasValue && _minAllowedThickness.HasValue)
             {
@@ -264,7 +264,7 @@ namespace DORVERIX.Entities
                 // A zero allowed minimum would divide by zero, so the percent is left null while
                 // the value is still set. Rounded to 2 places: 1.8/8.0*100 = 22.50.
                 DiminutionPercent = _minAllowedThickness.Value == 0
-                    ? (decimal?)null
+                    ? null
                     : Math.Round((DiminutionValue.Value / _minAllowedThickness.Value) * 100, 2);
 
                 // A remark of exactly "NA" is kept as entered and never replaced by the computed

@@ -156,16 +156,16 @@ namespace DORVERIX.Entities
         [JsonProperty("IsPDF")]
         public bool? IsPDFFlag
         {
-            get { return _isPDF.HasValue ? _isPDF.Value != 0 : (bool?)null; }
+            get { return _isPDF.HasValue ? _isPDF.Value != 0 : null; }
             // Goes through the IsPDF setter so that both IsPDF and IsPDFFlag notify.
-            set { IsPDF = value.HasValue ? (value.Value ? 1 : 0) : (int?)null; }
+            set { IsPDF = value.HasValue ? (value.Value ? 1 : 0) : null; }
         }
 
         [JsonProperty("IsSketch")]
         public bool? IsSketchFlag
         {
-            get { return _isSketch.HasValue ? _isSketch.Value != 0 : (bool?)null; }
-            set { IsSketch = value.HasValue ? (value.Value ? 1 : 0) : (int?)null; }
+            get { return _isSketch.HasValue ? _isSketch.Value != 0 : null; }
+            set { IsSketch = value.HasValue ? (value.Value ? 1 : 0) : null; }
         }
 
         public string InspFiles

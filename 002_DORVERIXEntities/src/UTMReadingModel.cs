@@ -736,7 +736,7 @@ namespace DORVERIX.Entities
         private static decimal? Average(IEnumerable<decimal?> readings)
         {
             var taken = readings.Where(r => r.HasValue && r.Value > 0).Select(r => r.Value).ToList();
-            return taken.Any() ? Math.Round(taken.Average(), 2) : (decimal?)null;
+            return taken.Any() ? Math.Round(taken.Average(), 2) : null;
         }
 
         public void CalculateFields()
@@ -767,7 +767,7 @@ namespace DORVERIX.Entities
         {
             var group = PanelGroupId > 0 ? all.Where(r => r.PanelGroupId == PanelGroupId) : new[] { this };
             var values = group.Select(value).Where(v => v.HasValue).Select(v => v.Value).ToList();
-            return values.Any() ? Math.Round(values.Average(), 2) : (decimal?)null;
+            return values.Any() ? Math.Round(values.Average(), 2) : null;
         }
 
         #endregion

@@ -350,7 +350,7 @@ namespace LiftingGear_Windows.DAL
                     // A "0" standard id goes out as an empty string, and a zero manufacturer goes
                     // out as null instead of a reference to id 0.
                     item.StandardId = item.StandardId == "0" ? "" : item.StandardId;
-                    item.ManufacturerId = item.ManufacturerId == 0 ? (int?)null : item.ManufacturerId;
+                    item.ManufacturerId = item.ManufacturerId == 0 ? null : item.ManufacturerId;
                     item.CreatedBy = string.IsNullOrEmpty(item.CreatedBy) ? item.ModifiedBy : item.CreatedBy;
                     // Rows that never recorded creation fall back to the modification user and
                     // time, so the server always receives a creator and a creation date.

@@ -1615,8 +1615,8 @@ namespace LiftingGear_Windows.ViewModels
                         while (reader.Read())
                         {
                             var item = new DailyMeetingModel();
-                            item.MeetingDate = reader["MeetingDate"] == DBNull.Value ? (DateTime?)null : Convert.ToDateTime(reader["MeetingDate"]);
-                            item.PrjStartDate = reader["PrjStartDate"] == DBNull.Value ? (DateTime?)null : Convert.ToDateTime(reader["PrjStartDate"]);
+                            item.MeetingDate = reader["MeetingDate"] == DBNull.Value ? null : Convert.ToDateTime(reader["MeetingDate"]);
+                            item.PrjStartDate = reader["PrjStartDate"] == DBNull.Value ? null : Convert.ToDateTime(reader["PrjStartDate"]);
                             item.ProjectName = reader["ProjectName"]?.ToString();
                             item.Activity = reader["Activity"]?.ToString();
                             item.WorkScope = reader["WorkScope"]?.ToString();

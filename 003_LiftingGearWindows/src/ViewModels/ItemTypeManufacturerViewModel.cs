@@ -490,7 +490,7 @@ namespace LiftingGear_Windows.ViewModels
             {
                 // When editing, the manufacturer's own row is excluded, so saving it unchanged is
                 // not reported as a duplicate of itself.
-                int? excludeId = CurrentModel.Manufacturer.IsNew ? (int?)null : CurrentModel.Manufacturer.ManufactureId;
+                int? excludeId = CurrentModel.Manufacturer.IsNew ? null : CurrentModel.Manufacturer.ManufactureId;
                 bool exists = CheckIfExists(CurrentModel.Manufacturer.ManufactureName, item.ItemTypeID, excludeId);
                 if (exists)
                 {

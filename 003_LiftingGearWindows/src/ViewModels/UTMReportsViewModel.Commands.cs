@@ -1523,7 +1523,7 @@ namespace LiftingGear_Windows.ViewModels
             foreach (DataRow row in table.Rows)
             {
                 string name = Convert.ToString(row[0]).Trim();
-                decimal? Read(int i) => table.Columns.Count > i && decimal.TryParse(Convert.ToString(row[i]), out decimal d) ? d : (decimal?)null;
+                decimal? Read(int i) => table.Columns.Count > i && decimal.TryParse(Convert.ToString(row[i]), out decimal d) ? d : null;
                 var panel = new PanelModel()
                 {
                     PanelName = name,

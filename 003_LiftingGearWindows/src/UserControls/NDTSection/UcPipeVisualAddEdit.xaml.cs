@@ -740,7 +740,7 @@ namespace LiftingGear_Windows.UserControls.NDTSection
             // int.MaxValue (for example "3000000000") into null instead of throwing on the cast.
             return long.TryParse(Convert.ToString(combo.SelectedValue), out var id) && id > 0 && id <= int.MaxValue
                 ? (int)id
-                : (int?)null;
+                : null;
         }
 
         /// <summary>

@@ -68,17 +68,17 @@ namespace VelteVel.APIResponses
                     JobNo = inspectionRow["JobNo"] != System.DBNull.Value ? Convert.ToInt32(inspectionRow["JobNo"]) : 0,
                     InspectorId = inspectionRow["InspectorId"] != System.DBNull.Value ? Convert.ToInt32(inspectionRow["InspectorId"]) : 0,
                     ItemtypeId = inspectionRow["ItemtypeId"] != System.DBNull.Value ? Convert.ToInt32(inspectionRow["ItemtypeId"]) : 0,
-                    StandardId = inspectionRow["StandardId"] != System.DBNull.Value ? Convert.ToInt32(inspectionRow["StandardId"]) : (int?)null,
+                    StandardId = inspectionRow["StandardId"] != System.DBNull.Value ? Convert.ToInt32(inspectionRow["StandardId"]) : null,
                     LocationId = inspectionRow["LocationId"] != System.DBNull.Value ? Convert.ToInt32(inspectionRow["LocationId"]) : 0,
                     SubcategoryId = inspectionRow["SubcategoryId"] != System.DBNull.Value ? Convert.ToInt32(inspectionRow["SubcategoryId"]) : 0,
-                    ManufacturerId = inspectionRow["ManufacturerId"] != System.DBNull.Value ? Convert.ToInt32(inspectionRow["ManufacturerId"]) : (int?)null,
+                    ManufacturerId = inspectionRow["ManufacturerId"] != System.DBNull.Value ? Convert.ToInt32(inspectionRow["ManufacturerId"]) : null,
                     OperationalDataId = inspectionRow["OperationalDataId"] != System.DBNull.Value ? Convert.ToInt32(inspectionRow["OperationalDataId"]) : 0,
                     Revision = inspectionRow["Revision"] != System.DBNull.Value ? inspectionRow["Revision"].ToString() : string.Empty,
                     ExecutedService = inspectionRow["ExecutedService"] != System.DBNull.Value ? inspectionRow["ExecutedService"].ToString() : string.Empty,
                     Insp_Date = ReadDate(inspectionRow, "Inspect_Date", "InspectDate"),
-                    Next_Insp_Date = inspectionRow["Next_Insp_Date"] != System.DBNull.Value && !string.IsNullOrWhiteSpace(inspectionRow["Next_Insp_Date"].ToString()) ? Convert.ToDateTime(inspectionRow["Next_Insp_Date"]) : (DateTime?)null,
-                    Insp_Start_Date = inspectionRow["Inspect_Start_Date"] != System.DBNull.Value && !string.IsNullOrWhiteSpace(inspectionRow["Inspect_Start_Date"].ToString()) ? Convert.ToDateTime(inspectionRow["Inspect_Start_Date"]) : (DateTime?)null,
-                    Insp_End_Date = inspectionRow["Inspect_End_Date"] != System.DBNull.Value && !string.IsNullOrWhiteSpace(inspectionRow["Inspect_End_Date"].ToString()) ? Convert.ToDateTime(inspectionRow["Inspect_End_Date"]) : (DateTime?)null,
+                    Next_Insp_Date = inspectionRow["Next_Insp_Date"] != System.DBNull.Value && !string.IsNullOrWhiteSpace(inspectionRow["Next_Insp_Date"].ToString()) ? Convert.ToDateTime(inspectionRow["Next_Insp_Date"]) : null,
+                    Insp_Start_Date = inspectionRow["Inspect_Start_Date"] != System.DBNull.Value && !string.IsNullOrWhiteSpace(inspectionRow["Inspect_Start_Date"].ToString()) ? Convert.ToDateTime(inspectionRow["Inspect_Start_Date"]) : null,
+                    Insp_End_Date = inspectionRow["Inspect_End_Date"] != System.DBNull.Value && !string.IsNullOrWhiteSpace(inspectionRow["Inspect_End_Date"].ToString()) ? Convert.ToDateTime(inspectionRow["Inspect_End_Date"]) : null,
                     InspectLineSys = inspectionRow["InspectLineSys"] != System.DBNull.Value ? inspectionRow["InspectLineSys"].ToString() : string.Empty,
                     Wo = inspectionRow["Wo"] != System.DBNull.Value ? inspectionRow["Wo"].ToString() : string.Empty,
                     TypeAndTag = inspectionRow["TypeAndTag"] != System.DBNull.Value ? inspectionRow["TypeAndTag"].ToString() : string.Empty,
@@ -216,7 +216,7 @@ namespace VelteVel.APIResponses
         {
             return row.Table.Columns.Contains(column) && row[column] != System.DBNull.Value && !string.IsNullOrWhiteSpace(row[column].ToString())
                 ? Convert.ToDateTime(row[column])
-                : (DateTime?)null;
+                : null;
         }
 
         /// <summary>

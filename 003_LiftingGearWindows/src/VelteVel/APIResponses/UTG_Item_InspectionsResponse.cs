@@ -83,20 +83,20 @@ namespace VelteVel.APIResponses
                     JobNo = row["JobNo"] != DBNull.Value ? Convert.ToInt32(row["JobNo"]) : 0,
                     InspectorId = row["InspectorId"] != DBNull.Value ? Convert.ToInt32(row["InspectorId"]) : 0,
                     ItemtypeId = row["ItemtypeId"] != DBNull.Value ? Convert.ToInt32(row["ItemtypeId"]) : 0,
-                    StandardId = row["StandardId"] != DBNull.Value ? Convert.ToInt32(row["StandardId"]) : (int?)null,
+                    StandardId = row["StandardId"] != DBNull.Value ? Convert.ToInt32(row["StandardId"]) : null,
                     SubcategoryId = row["SubcategoryId"] != DBNull.Value ? Convert.ToInt32(row["SubcategoryId"]) : 0,
-                    CertId = row["CertId"] != DBNull.Value ? Convert.ToInt32(row["CertId"]) : (int?)0,
-                    LocationId = row["LocationId"] != DBNull.Value ? Convert.ToInt32(row["LocationId"]) : (int?)0,
-                    ManufacturerId = row["ManufacturerId"] != DBNull.Value ? Convert.ToInt32(row["ManufacturerId"]) : (int?)null,
+                    CertId = row["CertId"] != DBNull.Value ? Convert.ToInt32(row["CertId"]) : 0,
+                    LocationId = row["LocationId"] != DBNull.Value ? Convert.ToInt32(row["LocationId"]) : 0,
+                    ManufacturerId = row["ManufacturerId"] != DBNull.Value ? Convert.ToInt32(row["ManufacturerId"]) : null,
                     OperationalDataSyncId = row.Table.Columns.Contains("OperationalDataSyncId") && row["OperationalDataSyncId"] != DBNull.Value ? row["OperationalDataSyncId"].ToString() : null,
                     TypeAndTag = row["TypeAndTag"] != DBNull.Value ? row["TypeAndTag"].ToString() : null,
                     Transducer = row["Transducer"] != DBNull.Value ? row["Transducer"].ToString() : null,
-                    CalibrationDate = row["CalibrationDate"] != DBNull.Value && !string.IsNullOrWhiteSpace(row["CalibrationDate"].ToString()) ? Convert.ToDateTime(row["CalibrationDate"]) : (DateTime?)null,
+                    CalibrationDate = row["CalibrationDate"] != DBNull.Value && !string.IsNullOrWhiteSpace(row["CalibrationDate"].ToString()) ? Convert.ToDateTime(row["CalibrationDate"]) : null,
                     Insp_Date = ReadDate(row, "Inspect_Date", "InspectDate"),
-                    Next_Insp_Date = row["Next_Insp_Date"] != DBNull.Value && !string.IsNullOrWhiteSpace(row["Next_Insp_Date"].ToString()) ? Convert.ToDateTime(row["Next_Insp_Date"]) : (DateTime?)null,
-                    Insp_Start_Date = row["Inspect_Start_Date"] != DBNull.Value && !string.IsNullOrWhiteSpace(row["Inspect_Start_Date"].ToString()) ? Convert.ToDateTime(row["Inspect_Start_Date"]) : (DateTime?)null,
-                    Insp_End_Date = row["Inspect_End_Date"] != DBNull.Value && !string.IsNullOrWhiteSpace(row["Inspect_End_Date"].ToString()) ? Convert.ToDateTime(row["Inspect_End_Date"]) : (DateTime?)null,
-                    RevisionDate = row["RevisionDate"] != DBNull.Value && !string.IsNullOrWhiteSpace(row["RevisionDate"].ToString()) ? Convert.ToDateTime(row["RevisionDate"]) : (DateTime?)null,
+                    Next_Insp_Date = row["Next_Insp_Date"] != DBNull.Value && !string.IsNullOrWhiteSpace(row["Next_Insp_Date"].ToString()) ? Convert.ToDateTime(row["Next_Insp_Date"]) : null,
+                    Insp_Start_Date = row["Inspect_Start_Date"] != DBNull.Value && !string.IsNullOrWhiteSpace(row["Inspect_Start_Date"].ToString()) ? Convert.ToDateTime(row["Inspect_Start_Date"]) : null,
+                    Insp_End_Date = row["Inspect_End_Date"] != DBNull.Value && !string.IsNullOrWhiteSpace(row["Inspect_End_Date"].ToString()) ? Convert.ToDateTime(row["Inspect_End_Date"]) : null,
+                    RevisionDate = row["RevisionDate"] != DBNull.Value && !string.IsNullOrWhiteSpace(row["RevisionDate"].ToString()) ? Convert.ToDateTime(row["RevisionDate"]) : null,
                     CalibrationBlock = row["CalibrationBlock"] != DBNull.Value ? row["CalibrationBlock"].ToString() : null,
                     CalibrationValidity = row["CalibrationValidity"] != DBNull.Value ? row["CalibrationValidity"].ToString() : null,
                     RevisionReason = row["RevisionReason"] != DBNull.Value ? row["RevisionReason"].ToString() : null,
@@ -257,7 +257,7 @@ namespace VelteVel.APIResponses
         /// </summary>
         private static DateTime? DateOrNull(DataRow row, string column)
         {
-            return row.Table.Columns.Contains(column) && row[column] != DBNull.Value && !string.IsNullOrWhiteSpace(row[column].ToString()) ? Convert.ToDateTime(row[column]) : (DateTime?)null;
+            return row.Table.Columns.Contains(column) && row[column] != DBNull.Value && !string.IsNullOrWhiteSpace(row[column].ToString()) ? Convert.ToDateTime(row[column]) : null;
         }
 
         /// <summary>
@@ -266,7 +266,7 @@ namespace VelteVel.APIResponses
         /// </summary>
         private static int? IntOrNull(DataRow row, string column)
         {
-            return row.Table.Columns.Contains(column) && row[column] != DBNull.Value && !string.IsNullOrWhiteSpace(row[column].ToString()) ? Convert.ToInt32(row[column]) : (int?)null;
+            return row.Table.Columns.Contains(column) && row[column] != DBNull.Value && !string.IsNullOrWhiteSpace(row[column].ToString()) ? Convert.ToInt32(row[column]) : null;
         }
         /// <summary>
         /// Only ItemTypeName, ManufacturerName and StandardName raise PropertyChanged; all other

@@ -162,7 +162,7 @@ namespace LiftingGear_Windows.ViewModels.ItemInspection
             foreach (var reading in UTIReadingsCollection.Where(x => x.IsModified || x.LocalUTIReadingId <= 0))
             {
                 reading.LocalItemId = model.Id;
-                reading.ItemId = model.ItemId > 0 ? model.ItemId : (int?)null;
+                reading.ItemId = model.ItemId > 0 ? model.ItemId : null;
                 var utiItem = UTIItemsList?.FirstOrDefault(u => u.LocalUTIItemId == reading.LocalUTIItemId);
                 if (utiItem != null && utiItem.UTIItemId > 0) reading.UTIItemId = utiItem.UTIItemId;
                 if (dal.InsertUpdate(reading) > 0) reading.IsModified = false;
@@ -215,7 +215,7 @@ namespace LiftingGear_Windows.ViewModels.ItemInspection
                     rd.LocalUTIItemId = matchedItem.LocalUTIItemId;
                     // A server id of 0 is stored as null so an unsynced item is not treated as id
                     // 0.
-                    rd.UTIItemId = matchedItem.UTIItemId > 0 ? matchedItem.UTIItemId : (int?)null;
+                    rd.UTIItemId = matchedItem.UTIItemId > 0 ? matchedItem.UTIItemId : null;
                 }
 
                 rd.Recalculate(false);

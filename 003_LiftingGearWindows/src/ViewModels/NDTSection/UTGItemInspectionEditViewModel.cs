@@ -656,7 +656,7 @@ namespace LiftingGear_Windows.ViewModels.NDTSection
 
         private static DateTime? BlankDate(DateTime? value)
         {
-            return value == null || value == DateTime.MinValue ? (DateTime?)null : value;
+            return value == null || value == DateTime.MinValue ? null : value;
         }
 
         /// <summary>
