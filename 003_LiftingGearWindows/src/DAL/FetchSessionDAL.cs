@@ -507,7 +507,7 @@ namespace LiftingGear_Windows.DAL
                 new SQLiteParameter("@Id", sessionId),
                 new SQLiteParameter("@Status", status),
                 new SQLiteParameter("@UpdatedOn", now),
-                new SQLiteParameter("@CompletedOn", status == "Completed" ? now : (object)DBNull.Value),
+                new SQLiteParameter("@CompletedOn", status == "Completed" ? now : DBNull.Value),
                 new SQLiteParameter("@ErrorMessage", errorMessage ?? (object)DBNull.Value)
             };
 

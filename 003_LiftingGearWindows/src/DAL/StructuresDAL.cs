@@ -258,15 +258,15 @@ namespace LiftingGear_Windows.DAL
                         SQLite.UpdateSyncResult(TABLE_NAME, "StructureId", item.EntityId, item.SyncId);
 
                         string Query = "UPDATE UTMReports SET StructureId = @EntityId WHERE LocalStructureId = @SyncId";
-                        var QResult = ExecuteNonQuery(Query, new SQLiteParameter("@EntityId", item.EntityId), new SQLiteParameter("@SyncId", (object)item.SyncId));
+                        var QResult = ExecuteNonQuery(Query, new SQLiteParameter("@EntityId", item.EntityId), new SQLiteParameter("@SyncId", item.SyncId));
                         string Query2 = "UPDATE Structures SET IsNew = 0 WHERE LocalStructureId = @SyncId";
-                        var QResult2 = ExecuteNonQuery(Query2, new SQLiteParameter("@SyncId", (object)item.SyncId));
+                        var QResult2 = ExecuteNonQuery(Query2, new SQLiteParameter("@SyncId", item.SyncId));
                         string Query3 = "UPDATE PanelGroups SET StructureId = @EntityId WHERE LocalStructureId = @SyncId";
-                        var QResult3 = ExecuteNonQuery(Query3, new SQLiteParameter("@EntityId", item.EntityId), new SQLiteParameter("@SyncId", (object)item.SyncId));
+                        var QResult3 = ExecuteNonQuery(Query3, new SQLiteParameter("@EntityId", item.EntityId), new SQLiteParameter("@SyncId", item.SyncId));
                         string Query4 = "UPDATE Panels SET StructureId = @EntityId WHERE LocalStructureId = @SyncId";
-                        var QResult4 = ExecuteNonQuery(Query4, new SQLiteParameter("@EntityId", item.EntityId), new SQLiteParameter("@SyncId", (object)item.SyncId));
+                        var QResult4 = ExecuteNonQuery(Query4, new SQLiteParameter("@EntityId", item.EntityId), new SQLiteParameter("@SyncId", item.SyncId));
                         string Query6 = "UPDATE ClassRules SET StructureId = @EntityId WHERE LocalStructureId = @SyncId";
-                        var QResult6 = ExecuteNonQuery(Query6, new SQLiteParameter("@EntityId", item.EntityId), new SQLiteParameter("@SyncId", (object)item.SyncId));
+                        var QResult6 = ExecuteNonQuery(Query6, new SQLiteParameter("@EntityId", item.EntityId), new SQLiteParameter("@SyncId", item.SyncId));
                     }
                 }
             }

@@ -318,7 +318,7 @@ CREATE TABLE IF NOT EXISTS TestsPerformed (
                         // The local row is removed only after the server confirms. It is matched
                         // by the server TestId returned as EntityId, not by LocalTestId.
                         string sql = "DELETE FROM TestsPerformed where TestId = @id;";
-                        var parameters = new List<SQLiteParameter> { new SQLiteParameter("@id", (object)item.EntityId) };
+                        var parameters = new List<SQLiteParameter> { new SQLiteParameter("@id", item.EntityId) };
                         int result = SQLiteHelper.ExecuteQuery(sql, false, true, parameters);
                     }
                 }

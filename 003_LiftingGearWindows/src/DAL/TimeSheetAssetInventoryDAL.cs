@@ -232,8 +232,8 @@ namespace LiftingGear_Windows.DAL
                             // SyncDelete.
                             var parameters = new List<SQLiteParameter>
                             {
-                                new SQLiteParameter("@entityId", (object)item.EntityId),
-                                new SQLiteParameter("@syncId", (object)item.SyncId)
+                                new SQLiteParameter("@entityId", item.EntityId),
+                                new SQLiteParameter("@syncId", item.SyncId)
                             };
                             SQLiteHelper.ExecuteQuery(sql, false, true, parameters);
                         }

@@ -237,7 +237,7 @@ namespace LiftingGear_Windows.DAL
 
                         SQLite.UpdateSyncResult(TABLE_NAME, "ReadingId", item.EntityId, item.SyncId);
                         string Query = "UPDATE UTMReadings SET IsNew = 0 WHERE LocalReadingId = @SyncId";
-                        var QResult = ExecuteNonQuery(Query, new SQLiteParameter("@SyncId", (object)item.SyncId));
+                        var QResult = ExecuteNonQuery(Query, new SQLiteParameter("@SyncId", item.SyncId));
                     }
                 }
             }
