@@ -486,8 +486,8 @@ namespace LiftingGear_Windows.Classes
 
             // Uses the smaller of the two scale factors so the whole image fits inside size with
             // its aspect ratio kept. Example: 800x600 into 400x400 scales by 0.5 to 400x300.
-            nPercentW = ((float)size.Width / (float)sourceWidth);
-            nPercentH = ((float)size.Height / (float)sourceHeight);
+            nPercentW = ((float)size.Width / sourceWidth);
+            nPercentH = ((float)size.Height / sourceHeight);
 
             if (nPercentH < nPercentW)
                 nPercent = nPercentH;
@@ -500,13 +500,13 @@ namespace LiftingGear_Windows.Classes
             // Scale factors are truncated, so a tiny target can give zero width or height and
             // Bitmap then throws; the caller owns and must dispose the returned image.
             Bitmap b = new Bitmap(destWidth, destHeight);
-            Graphics g = Graphics.FromImage((System.Drawing.Image)b);
+            Graphics g = Graphics.FromImage(b);
             g.InterpolationMode = InterpolationMode.HighQualityBicubic;
 
             g.DrawImage(imgToResize, 0, 0, destWidth, destHeight);
             g.Dispose();
 
-            return (System.Drawing.Image)b;
+            return b;
         }
     
 

@@ -58,7 +58,7 @@ namespace LiftingGear_Windows.DAL
                 }
                 else
                 {
-                    model.Id = (int)SQLite.Insert<CategoryTypeModel>(TABLE_NAME, model, true);
+                    model.Id = SQLite.Insert<CategoryTypeModel>(TABLE_NAME, model, true);
                     // Counts 1 only when the insert returned a positive row id.
                     result = model.Id > 0 ? ++result : result;
                 }

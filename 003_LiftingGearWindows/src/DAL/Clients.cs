@@ -73,7 +73,7 @@ namespace LiftingGear_Windows.DAL
                     // changes its creation audit.
                     model.CreatedOn = DateTime.Now;
                     model.CreatedBy = model.CreatedBy != null ? model.CreatedBy : GetLoginParameter.UserId;
-                    model.Id = (int)SQLite.Insert<ManufacturerModel>(TABLE_NAME, model, true);
+                    model.Id = SQLite.Insert<ManufacturerModel>(TABLE_NAME, model, true);
                     result = model.Id > 0 ? ++result : result;
                 }
             }

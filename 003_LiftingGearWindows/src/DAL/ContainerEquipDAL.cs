@@ -80,7 +80,7 @@ namespace LiftingGear_Windows.DAL
                     model.CreatedBy = model.CreatedBy ?? GetLoginParameter.UserId;
 
                     // ✅ SQLite.Insert returns LocalContainerEquipmentId (Id value)
-                    model.LocalContainerEquipmentId = (int)SQLite.Insert<ContainerEquipmentModel>(TABLE_NAME, model, true);
+                    model.LocalContainerEquipmentId = SQLite.Insert<ContainerEquipmentModel>(TABLE_NAME, model, true);
 
                     // A positive LocalContainerEquipmentId from the insert counts as one saved
                     // row.

@@ -36,17 +36,17 @@ namespace LiftingGear_Windows.DAL
                 {
                     // The item master is looked up through InspectionItem first. Only when that
                     // finds nothing does it fall back to a direct query on ItemMaster.
-                    InspectionItemModel itemMaster = ((IEnumerable<InspectionItemModel>)new InspectionItem().Get(new InspectionItemModel
+                    InspectionItemModel itemMaster = new InspectionItem().Get(new InspectionItemModel
                     {
                         ItemId = item.ItemId
-                    })).FirstOrDefault();
+                    }).FirstOrDefault();
                     if (itemMaster != null)
                     {
                         item.ItemMasterId = itemMaster.Id;
                     }
                     else
                     {
-                        itemMaster = ((IEnumerable<InspectionItemModel>)SQLite.GetAll<InspectionItemModel>("", $"SELECT * FROM ItemMaster WHERE ItemId = {item.ItemId} LIMIT 1")).FirstOrDefault();
+                        itemMaster = SQLite.GetAll<InspectionItemModel>("", $"SELECT * FROM ItemMaster WHERE ItemId = {item.ItemId} LIMIT 1").FirstOrDefault();
                         // With no matching master row, ItemMasterId is set to 0 rather than left
                         // as it was.
                         item.ItemMasterId = (itemMaster?.Id ?? 0);

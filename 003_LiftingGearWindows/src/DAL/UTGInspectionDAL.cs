@@ -50,7 +50,7 @@ namespace LiftingGear_Windows.DAL
                 }
                 else
                 {
-                    model.LocalUTGInspectionId = (int)SQLite.Insert(TABLE_NAME, model, true);
+                    model.LocalUTGInspectionId = SQLite.Insert(TABLE_NAME, model, true);
                     effected = model.LocalUTGInspectionId > 0 ? 1 : 0;
                 }
 

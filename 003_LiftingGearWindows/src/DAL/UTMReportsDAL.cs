@@ -219,7 +219,7 @@ namespace LiftingGear_Windows.DAL
                 string message = ex.Message;
                 CommonMethods.LogError(message, "UTMReportsUTMInspectionDAL.Get()");
             }
-            return (List<UTMReportModel>)list;
+            return list;
         }
 
         /// <summary>
@@ -473,7 +473,7 @@ namespace LiftingGear_Windows.DAL
                 }
 
                 // HTTP failure
-                if (!((IRestResponse)response).IsSuccessful)
+                if (!response.IsSuccessful)
                 {
                     results.Add(new SyncResult
                     {

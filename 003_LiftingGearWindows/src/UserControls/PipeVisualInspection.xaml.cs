@@ -257,7 +257,7 @@ namespace LiftingGear_Windows.UserControls
         private static DateTime? InspectionDay(DateTime? value)
         {
             // DateTime.MinValue counts as "no date", the same as null.
-            return value == null || value == DateTime.MinValue ? null : value.Value.Date as DateTime?;
+            return value == null || value == DateTime.MinValue ? null : value.Value.Date;
         }
 
         private static bool Contains(string value, string search)

@@ -324,7 +324,7 @@ namespace LiftingGear_Windows.ViewModels
                 // Fetch corrective actions on background thread
                 var coractions = new CorrectiveActions()
                     .Get(null)
-                    .Where(y => y.Status == (int)CorrectiveActionStatus.Open)
+                    .Where(y => y.Status == CorrectiveActionStatus.Open)
                     .OrderBy(x => x.CriticalityId)
                     .Take(5)
                     .ToList();
@@ -380,7 +380,7 @@ namespace LiftingGear_Windows.ViewModels
 
                 //Get Corrective Actions
                 var coractions = new CorrectiveActions().Get(null)
-                  .Where(y => y.Status == (int)CorrectiveActionStatus.Open)
+                  .Where(y => y.Status == CorrectiveActionStatus.Open)
                   .OrderBy(x => x.CriticalityId).Take(5).ToList();
 
                  var categories = new Category().Get(null).OrderBy(x => x.CategoryId).ToList();

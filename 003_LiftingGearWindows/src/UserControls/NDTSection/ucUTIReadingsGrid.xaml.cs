@@ -167,7 +167,7 @@ namespace LiftingGear_Windows.UserControls.NDTSection
             // This cast throws OverflowException for NaN, infinity or values outside the decimal
             // range.
             if (v is double) return (decimal)(double)v;
-            if (v is int) return (decimal)(int)v;
+            if (v is int) return (int)v;
 
             decimal d;
             // Parsed with the thread's current culture, so the decimal separator accepted depends

@@ -406,7 +406,7 @@ namespace LiftingGear_Windows.UserControls.UTM
                     // re-entered.
                     if (grid != null && grid.Children.Count == 2)
                     {
-                        int currentChildIndex = grid.Children.IndexOf(textBox as UIElement);
+                        int currentChildIndex = grid.Children.IndexOf(textBox);
                         // From the first box of a pair, focus stays inside the same cell on the
                         // second box, with no CurrentCell change.
                         if (currentChildIndex == 0) // Currently in the first textbox, move to the second
