@@ -476,7 +476,7 @@ namespace LiftingGear_Windows.ViewModels
                     // The ratio is 1 over the factor, rounded to one decimal. At 1.1 that is
                     // 0.909, printed as "1:0.9". A zero factor prints "-" instead of dividing by
                     // zero.
-                    AddLoadRow("Ratio:", $"{(pctSafe == 0m ? "-" : $"1:{(decimal)Math.Round(1 / pctSafe, 1)}")}");
+                    AddLoadRow("Ratio:", $"{(pctSafe == 0m ? "-" : $"1:{Math.Round(1 / pctSafe, 1)}")}");
                     AddLoadRow("Serial No:", test.SerialNo ?? "-");
 
                     // Rounded to three decimals. A zero proof load, which follows from an unparsed
@@ -489,8 +489,8 @@ namespace LiftingGear_Windows.ViewModels
 
                     // A null minmm compares unequal to 0, so only a parsed value of exactly zero
                     // prints "-".
-                    AddLoadRow("2c Min Break at mm:", minmm == 0m ? "-" : $"{(decimal)Math.Round(minmm.Value, 4)}     mm");
-                    AddLoadRow("Min Break (DYNA) KG:", minDYNADS == 0m ? "-" : $"{(decimal)Math.Round(minDYNADS.Value, 3)}   kg");
+                    AddLoadRow("2c Min Break at mm:", minmm == 0m ? "-" : $"{Math.Round(minmm.Value, 4)}     mm");
+                    AddLoadRow("Min Break (DYNA) KG:", minDYNADS == 0m ? "-" : $"{Math.Round(minDYNADS.Value, 3)}   kg");
                     AddLoadRow("Date:", test.InspectDate ?? "-");
 
                     PdfPCell containerCell = new PdfPCell(loadTestTable)
