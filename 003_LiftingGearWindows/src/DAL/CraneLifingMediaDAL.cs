@@ -51,7 +51,6 @@ namespace LiftingGear_Windows.DAL
             }
             catch (Exception ee)
             {
-                var aa = ee.Message;
                 CommonMethods.LogError(ee.Message, "CraneLiftingMediaCraneLifingMediaDAL.BulkInsertUpdate()");
             }
             return result;
@@ -99,7 +98,6 @@ namespace LiftingGear_Windows.DAL
             }
             catch (Exception ee)
             {
-                var aa = ee.Message;
                 CommonMethods.LogError(ee.Message, "CraneLiftingMediaUTMReadingsDAL.InsertUpdate()");
             }
             return result;
@@ -130,7 +128,6 @@ namespace LiftingGear_Windows.DAL
             }
             catch (Exception ee)
             {
-                var aa = ee.Message;
                 CommonMethods.LogError(ee.Message, "CraneLiftingMediaCraneLifingMediaDAL.Get()");
             }
             return result;
@@ -150,7 +147,6 @@ namespace LiftingGear_Windows.DAL
             }
             catch (Exception ee)
             {
-                var aa = ee.Message;
                 CommonMethods.LogError(ee.Message, "CraneLiftingMediaStructuresDAL.Get()");
             }
             // Any count above zero becomes true.
@@ -175,7 +171,6 @@ namespace LiftingGear_Windows.DAL
             }
             catch (Exception ee)
             {
-                var aa = ee.Message;
                 CommonMethods.LogError(ee.Message, "CraneLiftingMediaUTMReadingsDAL.Get()");
             }
             return result;
@@ -191,7 +186,6 @@ namespace LiftingGear_Windows.DAL
             }
             catch (Exception ee)
             {
-                var aa = ee.Message;
                 CommonMethods.LogError(ee.Message, "CraneLiftingMedia.Fetch()");
             }
             return result;
@@ -232,7 +226,6 @@ namespace LiftingGear_Windows.DAL
             }
             catch (Exception ee)
             {
-                var aa = ee.Message;
                 CommonMethods.LogError(ee.Message, "CraneLiftingMedia.Sync()");
                 result = 0;
             }

@@ -29,7 +29,6 @@ namespace LiftingGear_Windows.DAL
             }
             catch (Exception ee)
             {
-                var aa = ee.Message;
                 CommonMethods.LogError(ee.Message, "Criticality.BulkInsertUpdate()");
             }
             return result;
@@ -59,7 +58,6 @@ namespace LiftingGear_Windows.DAL
             }
             catch (Exception ee)
             {
-                var aa = ee.Message;
                 CommonMethods.LogError(ee.Message, "Criticality.InsertUpdate()");
             }
             return result;
@@ -79,7 +77,6 @@ namespace LiftingGear_Windows.DAL
             }
             catch (Exception ee)
             {
-                var aa = ee.Message;
                 CommonMethods.LogError(ee.Message, "Criticality.Get()");
             }
             return result;
@@ -107,7 +104,6 @@ namespace LiftingGear_Windows.DAL
             }
             catch (Exception ee)
             {
-                var aa = ee.Message;
                 CommonMethods.LogError(ee.Message, "Criticality.Fetch()");
             }
             return result;

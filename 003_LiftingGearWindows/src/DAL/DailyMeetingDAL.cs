@@ -136,7 +136,6 @@ namespace LiftingGear_Windows.DAL
             }
             catch (Exception ee)
             {
-                var aa = ee.Message;
                 CommonMethods.LogError(ee.Message, "DailyMeeting.Sync()");
                 result = -1;
             }
@@ -206,7 +205,6 @@ namespace LiftingGear_Windows.DAL
             }
             catch (Exception ee)
             {
-                var aa = ee.Message;
                 CommonMethods.LogError(ee.Message, "DailyMeeting.Get()");
             }
             return result;
