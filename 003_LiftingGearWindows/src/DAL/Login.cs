@@ -55,9 +55,8 @@ namespace LiftingGear_Windows.DAL
 
                 return session;
             }
-            catch (Exception e)
+            catch (Exception)
             {
-                string error = e.Message;
                 return null;
             }
         }
@@ -99,9 +98,8 @@ namespace LiftingGear_Windows.DAL
                     user = d;
                 }
             }
-            catch (Exception e)
+            catch (Exception)
             {
-                string err = e.Message;
                 return user;
             }
             return user;

@@ -277,8 +277,6 @@ namespace LiftingGear_Windows.DAL
                     }
                 }
 
-                string result1 = resultList.ToString();
-
             }
             catch (Exception ex)
             {

@@ -63,10 +63,9 @@ namespace LiftingGear_Windows.Views
                         Top = dpi.Y - this.ActualHeight - 30;
                     }
                 }
-                catch (Exception ex)
+                catch (Exception)
                 {
                     // Any failure here leaves the window at its default position.
-                    var Message = ex.Message;
                 }
             }));
         }
