@@ -16,20 +16,10 @@ namespace LiftingGear_Windows.UserControls
         }
 
         /// <summary>
-        /// The brushes come from the control's own resources; "as" leaves a brush null when its key
-        /// holds some other type.
+        /// Named by the XAML Loaded attribute; there is nothing to do on load.
         /// </summary>
         private void UserControl_Loaded(object sender, RoutedEventArgs e)
         {
-            ResourceDictionaryCollection myRessources = new ResourceDictionaryCollection();
-
-            #region InitialColor
-            var Brush1 = this.Resources["Brush1"] as SolidColorBrush;
-            var Brush2 = this.Resources["Brush2"] as SolidColorBrush;
-            var Brush3 = this.Resources["Brush3"] as SolidColorBrush;
-            var Brush4 = this.Resources["Brush4"] as SolidColorBrush;
-
-            #endregion
         }
 
         /// <summary>

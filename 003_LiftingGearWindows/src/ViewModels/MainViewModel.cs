@@ -453,7 +453,6 @@ namespace LiftingGear_Windows.ViewModels
         public void OnMenuClick(object obj)
         {
             ListBoxItem menuItem = (ListBoxItem)obj;
-            string menuCaption = menuItem.Content.ToString();
         }
 
         /// <summary>

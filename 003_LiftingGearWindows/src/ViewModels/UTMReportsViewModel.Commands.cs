@@ -248,7 +248,6 @@ namespace LiftingGear_Windows.ViewModels
 
                 Directory.CreateDirectory(localFolder);
 
-                string uniqueFileName = $"{Guid.NewGuid()}{ext}";
                 // The copy keeps the original file name. Picking a different file with the same
                 // name overwrites the earlier copy in the same folder, because File.Copy is called
                 // with overwrite set to true.
@@ -257,7 +256,6 @@ namespace LiftingGear_Windows.ViewModels
                 File.Copy(sourcePath, destinationPath, true);
 
                 byte[] bytes = File.ReadAllBytes(sourcePath);
-                string serverPath = Convert.ToBase64String(bytes);
 
                 // ✅ Save local path for Grid display
                 CurrentModel.PlanPath = destinationPath;
@@ -317,13 +315,11 @@ namespace LiftingGear_Windows.ViewModels
 
                 Directory.CreateDirectory(localFolder);
 
-                string uniqueFileName = $"{Guid.NewGuid()}{ext}";
                 string destinationPath = Path.Combine(localFolder, fileName);
 
                 File.Copy(sourcePath, destinationPath, true);
 
                 byte[] bytes = File.ReadAllBytes(sourcePath);
-                string serverPath = Convert.ToBase64String(bytes);
 
                 // ✅ Save local path for Grid display
                 CurrentModel.ClassFilePath = destinationPath;
@@ -581,13 +577,11 @@ namespace LiftingGear_Windows.ViewModels
 
                 Directory.CreateDirectory(localFolder);
 
-                string uniqueFileName = $"{Guid.NewGuid()}{ext}";
                 string destinationPath = Path.Combine(localFolder, fileName);
 
                 File.Copy(sourcePath, destinationPath, true);
 
                 byte[] bytes = File.ReadAllBytes(sourcePath);
-                string serverPath = Convert.ToBase64String(bytes);
 
                 // ✅ Save local path for Grid display
                 CurrentModel.PlanPath = destinationPath;
@@ -642,13 +636,11 @@ namespace LiftingGear_Windows.ViewModels
                 Directory.CreateDirectory(localFolder);
                 
 
-                string uniqueFileName = $"{Guid.NewGuid()}{ext}";
                 string destinationPath = Path.Combine(localFolder, fileName);
 
                 File.Copy(sourcePath, destinationPath, true);
 
                 byte[] bytes = File.ReadAllBytes(sourcePath);
-                string serverPath = Convert.ToBase64String(bytes);
 
 
                 // ✅ Save local path for Grid display
