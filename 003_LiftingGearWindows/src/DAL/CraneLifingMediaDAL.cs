@@ -178,7 +178,6 @@ namespace LiftingGear_Windows.DAL
 
         public BulkCraneMediaListResponse Fetch(int pagenumber = 1, int maxrecords = 10000)
         {
-            var pageNumber = (int)1;
             var result = new BulkCraneMediaListResponse() { CraneLiftingMediaList = new List<CraneLiftingMediaModel>() };
             try
             {

@@ -88,7 +88,6 @@ namespace LiftingGear_Windows.DAL
         /// </summary>
         public CriticalityListResponse Fetch(int pagenumber = 1, int maxrecords = 100)
         {
-            var pageNumber = (int)1;
             var result = new CriticalityListResponse() { CriticalityList = new List<CriticalityModel>() };
             try
             {

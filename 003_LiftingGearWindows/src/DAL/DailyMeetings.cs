@@ -134,7 +134,6 @@ namespace LiftingGear_Windows.DAL
         /// </summary>
         public SuspectAreaListResponse Fetch(int pagenumber = 1, int maxrecords = 10000)
         {
-            var currentRecords = 1;
             var taggedRecords = new SuspectAreaListResponse { suspectAreaList = new List<SuspectAreaModel>() };
             try
             {

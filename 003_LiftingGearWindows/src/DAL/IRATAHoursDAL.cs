@@ -167,7 +167,6 @@ namespace LiftingGear_Windows.DAL
         /// <returns>false if faiels</returns>
         public IRATAHoursListResponse Fetch(int inspectorId)
         {
-            int page = 1;
             // Starts as an empty list, so a failed fetch still returns a usable object.
             IRATAHoursListResponse response = new IRATAHoursListResponse { InspIRATAExpList = new List<IRATAHoursModel>() };
             try

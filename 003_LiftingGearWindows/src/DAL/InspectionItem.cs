@@ -306,7 +306,6 @@ namespace LiftingGear_Windows.DAL
         /// </summary>
         public BulkItemsListResponse Fetch(int rigId, int jobNo, int pagenumber = 1, int maxrecords = 10000)
         {
-            int rowsEffected = 1;
             BulkItemsListResponse backlog = new BulkItemsListResponse() { InspectionItems = new List<BulkItemResponse>() };
             try
             {

@@ -150,7 +150,6 @@ namespace LiftingGear_Windows.DAL
         /// </summary>
         public InspectionPromptListResponse Fetch(int pagenumber = 1, int maxrecords = 10000)
         {
-            int num = 1;
             InspectionPromptListResponse inspectionPromptListResponse = new InspectionPromptListResponse
             {
                 InspectionPromptList = new List<InspectionPromptRequestModel>()

@@ -111,7 +111,6 @@ namespace LiftingGear_Windows.DAL
         /// </summary>
         public InspectionResultOptionListResponse Fetch(int pagenumber = 1, int maxrecords = 10000)
         {
-            int num = 1;
             InspectionResultOptionListResponse inspectionResultOptionListResponse = new InspectionResultOptionListResponse
             {
                 InspectionPromptResultOptForMobileList = new List<InspectionResultOptionModel>()

@@ -159,7 +159,6 @@ namespace LiftingGear_Windows.DAL
         /// <returns>false if faiels</returns>
         public InternalRigLocationListResponse Fetch(int rigId)
         {
-            int page = 1;
             // Starts as an empty list, so callers get an empty result rather than null when the
             // request fails or throws.
             InternalRigLocationListResponse response = new InternalRigLocationListResponse { InternalRigLocationList = new List<InternalRigLocationModel>() };

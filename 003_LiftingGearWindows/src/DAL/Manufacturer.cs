@@ -118,7 +118,6 @@ namespace LiftingGear_Windows.DAL
         public ApiManager.Response.ManufacturerListResponse Fetch(int pagenumber = 1, int maxrecords = 10000, int manufacturerId = 0
             , string orderBy = "ManufactureId", string sortingMethod = "ASC")
         {
-            int pageNumber = 1;
             ApiManager.Response.ManufacturerListResponse list = new ApiManager.Response.ManufacturerListResponse()
             {
                 ManufactureList = new List<ManufacturerModel>()

@@ -198,7 +198,6 @@ namespace LiftingGear_Windows.DAL
         /// </summary>
         public BulkPanelListResponse Fetch()
         {
-            var res = 1;
             var resp = new BulkPanelListResponse();
             resp.PanelList = new List<PanelListResponse>();
             try

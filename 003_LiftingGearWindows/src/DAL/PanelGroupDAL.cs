@@ -167,7 +167,6 @@ namespace LiftingGear_Windows.DAL
         /// </summary>
         public BulkPanelGroupListResponse Fetch()
         {
-            var res = 1;
             var resp = new BulkPanelGroupListResponse();
             resp.PanelGroupList = new List<PanelGroupResponse>();
             try

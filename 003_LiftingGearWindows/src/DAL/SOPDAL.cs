@@ -110,7 +110,6 @@ namespace LiftingGear_Windows.DAL
         /// </summary>
         public SOPListResponse Fetch(int jobNo)
         {
-            int PageIndex = 1;
             var list = new SOPListResponse() { sopList = new List<SOPModel>() };
             try
             {

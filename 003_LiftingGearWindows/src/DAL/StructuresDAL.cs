@@ -184,7 +184,6 @@ namespace LiftingGear_Windows.DAL
         /// </summary>
         public BulkStructuresResponse Fetch(int jobNo)
         {
-            var result = 1;
             var response = new BulkStructuresResponse { StructureList = new List<BulkStructureResponse>() };
             try
             {

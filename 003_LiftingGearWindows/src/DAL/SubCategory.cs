@@ -106,7 +106,6 @@ namespace LiftingGear_Windows.DAL
         /// </summary>
         public SubCategoryListResponse Fetch(int pagenumber = 1, int maxrecords = 10000)
         {
-            int PageIndex = 1;
             var list = new SubCategoryListResponse() { SubCategoryList = new List<SubCategoryModel>() };
             try
             {

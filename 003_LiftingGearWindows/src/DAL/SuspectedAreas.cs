@@ -107,7 +107,6 @@ namespace LiftingGear_Windows.DAL
         /// </summary>
         public SuspectAreaListResponse Fetch(int pagenumber = 1, int maxrecords = 10000)
         {
-            int PageIndex = 1;
             var list = new SuspectAreaListResponse() { suspectAreaList = new List<SuspectAreaModel>() };
             try
             {

@@ -168,7 +168,6 @@ namespace LiftingGear_Windows.DAL
         /// </summary>
         public BulkUTMReadingsListResponse Fetch()
         {
-            var result = 1;
             var response = new BulkUTMReadingsListResponse { UTMReadingList = new List<BulkUTMReadingResponse>() };
             try
             {

@@ -122,7 +122,6 @@ namespace LiftingGear_Windows.DAL
         /// </summary>
         public WellListResponse Fetch(int rigId, int pagenumber = 1, int maxrecords = 10000)
         {
-            int newpageno = 1;
             WellListResponse wellListResponse = new WellListResponse() { WellList = new List<WellModel>() };
             try
             {

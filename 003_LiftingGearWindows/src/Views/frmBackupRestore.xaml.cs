@@ -73,7 +73,7 @@ namespace LiftingGear_Windows.Views
                 {
                     var RESTORE_FILE = txtRestorePath.Text;
                     var ORIGINAL_FILE = Globals.BASE_DIR + "LGIdb.db";
-                    bool DataSaved = false;
+                    bool DataSaved;
                     try
                     {
                         // A copy of the current database is kept beside it, with seconds in its

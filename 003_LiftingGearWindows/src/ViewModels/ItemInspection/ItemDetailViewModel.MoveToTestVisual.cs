@@ -55,7 +55,6 @@ namespace LiftingGear_Windows.ViewModels.ItemInspection
             // thread.
             Task.Factory.StartNew(() =>
             {
-                bool result = false;
                 try
                 {                
                     // If no sub-category has this name, FirstOrDefault yields null and reading Id
@@ -93,7 +92,6 @@ namespace LiftingGear_Windows.ViewModels.ItemInspection
                         // even when the sync later fails; UI work in handlers must go through the
                         // Dispatcher.
                         OnItemSaved?.Invoke(item, null);
-                            result = true;
                             var synresult = db.Sync(new List<InspectionItemModel>() { item }, false);
                             // A sync count below 1 leaves the item saved locally; the user is only
                             // told to sync later, and OnCompleted is not raised.
@@ -155,7 +153,6 @@ namespace LiftingGear_Windows.ViewModels.ItemInspection
                         }
                         else
                         {
-                            result = false;
                             Application.Current.Dispatcher.Invoke(() =>
                             {
                                 progressBar.Close();
@@ -174,7 +171,6 @@ namespace LiftingGear_Windows.ViewModels.ItemInspection
                 {
                     // Any exception from the lookup, save or sync ends here, with the progress
                     // window closed and the exception text shown.
-                    result = false;
                     Application.Current.Dispatcher.Invoke(() =>
                     {
                         progressBar.Close();
@@ -219,7 +215,6 @@ namespace LiftingGear_Windows.ViewModels.ItemInspection
             progressBar.Start();
             Task.Factory.StartNew(() =>
             {
-                bool result = false;
                 try
                 {                    
                     // Must match the visual register's sub-category name exactly, or the lookup
@@ -244,7 +239,6 @@ namespace LiftingGear_Windows.ViewModels.ItemInspection
                         // Raised on the background thread before the sync, so it also fires when
                         // the sync fails.
                         OnItemSaved?.Invoke(item, null);
-                            result = true;
                             var synresult = db.Sync(new List<InspectionItemModel>() { item }, false);
                             if (synresult >= 1)
                             {
@@ -295,7 +289,6 @@ namespace LiftingGear_Windows.ViewModels.ItemInspection
                         }
                         else
                         {
-                            result = false;
                             Application.Current.Dispatcher.Invoke(() =>
                             {
                                 progressBar.Close();
@@ -312,7 +305,6 @@ namespace LiftingGear_Windows.ViewModels.ItemInspection
                 }
                 catch (Exception ex)
                 {
-                    result = false;
                     Application.Current.Dispatcher.Invoke(() =>
                     {
                         progressBar.Close();
