@@ -297,7 +297,7 @@ namespace LiftingGear_Windows.Classes
 
                 return lstLogs;
             }
-            catch (Exception ex)
+            catch (Exception)
             {
                 return new List<ErrorLog>();
             }
@@ -524,7 +524,7 @@ namespace LiftingGear_Windows.Classes
                 File.WriteAllText(Globals.SettingsFilePath, settingsData);
                 return true;
             }
-            catch (Exception ex)
+            catch (Exception)
             {
                 return false;
             }
@@ -538,7 +538,7 @@ namespace LiftingGear_Windows.Classes
                 AppSettings settingsData = JsonConvert.DeserializeObject<AppSettings>(getSettings);
                 return settingsData;
             }
-            catch (Exception ex)
+            catch (Exception)
             {
                 // Returns null when the file is missing or unreadable, so callers must check for
                 // null before use.

@@ -27,7 +27,7 @@ namespace LiftingGear_Windows.Classes
                 }
 
             }
-            catch (Exception ex)
+            catch (Exception)
             {
                 return false;
             }

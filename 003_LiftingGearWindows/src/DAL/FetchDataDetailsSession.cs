@@ -33,7 +33,7 @@ namespace LiftingGear_Windows.DAL
                                                                              ([rigId],[jobNo],[clientId])
                                                                  VALUES(@rigId, @jobNo, @clientId) ", false, true, parameters);
                 }
-                catch (Exception e)
+                catch (Exception)
                 {
                     // Any failure is reported as -1.
                     return -1;
@@ -65,7 +65,7 @@ namespace LiftingGear_Windows.DAL
 
                 }
             }
-            catch (Exception el)
+            catch (Exception)
             {
             }
         }
@@ -130,7 +130,7 @@ namespace LiftingGear_Windows.DAL
 
                 }
             }
-            catch (Exception el)
+            catch (Exception)
             {
             }
 

@@ -68,7 +68,7 @@ namespace LiftingGear_Windows.DAL
                 bool yes = Zentanor.RennoVo.SQLiteManager.SQLite.Exists("Login");
                 return yes;
             }
-            catch (Exception e)
+            catch (Exception)
             {
                 return false;
             }

@@ -139,7 +139,7 @@ namespace LiftingGear_Windows.DAL
                 }
 
             }
-            catch (Exception ex)
+            catch (Exception)
             {
             }
             return rigListResponse;

@@ -136,7 +136,7 @@ namespace LiftingGear_Windows.DAL
                     wellListResponse = res;
                 }
             }
-            catch (Exception ex)
+            catch (Exception)
             {
             }
             return wellListResponse;
