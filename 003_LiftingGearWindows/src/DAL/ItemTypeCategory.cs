@@ -94,15 +94,13 @@ namespace LiftingGear_Windows.DAL
 
         public int Delete(ItemTypeCategoryModel model)
         {
-            int Result = SQLite.Delete(model);
-            return Result;
+            return SQLite.Delete(model);
         } 
         
         public int DeleteAll(int itemtypeid)
         {
             // Deletes every category row for the given item type.
-            int Result = SQLite.Delete(TABLE_NAME,"ItemtypeId",itemtypeid.ToString());
-            return Result;
+            return SQLite.Delete(TABLE_NAME,"ItemtypeId",itemtypeid.ToString());
         }
 
 

@@ -98,8 +98,7 @@ namespace LiftingGear_Windows.DAL
 
         public int Delete(int id)
         {
-            int Result = SQLite.Delete(new ItemTypeManufacturerModel { Id = id });
-            return Result;
+            return SQLite.Delete(new ItemTypeManufacturerModel { Id = id });
         }   
         public int Delete(int itemtypeid,int manid)
         {

@@ -65,8 +65,7 @@ namespace LiftingGear_Windows.DAL
         {
             try
             {
-                bool yes = Zentanor.RennoVo.SQLiteManager.SQLite.Exists("Login");
-                return yes;
+                return Zentanor.RennoVo.SQLiteManager.SQLite.Exists("Login");
             }
             catch (Exception)
             {

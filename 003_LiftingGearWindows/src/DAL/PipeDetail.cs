@@ -125,8 +125,7 @@ namespace LiftingGear_Windows.DAL
         public int Delete(int id)
         {
             // Deletes by PipeDetailId, the server-side key, rather than by the local Id.
-            var isSuccess = SQLite.Delete(new PipeDetailModel { PipeDetailId = id });
-            return isSuccess;
+            return SQLite.Delete(new PipeDetailModel { PipeDetailId = id });
         }
 
         /// <summary>

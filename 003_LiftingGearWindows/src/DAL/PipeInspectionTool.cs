@@ -118,8 +118,7 @@ namespace LiftingGear_Windows.DAL
         public int Delete(int id)
         {
             // Deletes by InspectionToolId, not by the local Id.
-            var isSuccess = SQLite.Delete(new PipeInspectionToolModel { InspectionToolId = id });
-            return isSuccess;
+            return SQLite.Delete(new PipeInspectionToolModel { InspectionToolId = id });
         }
 
         /// <summary>

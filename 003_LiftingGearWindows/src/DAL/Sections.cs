@@ -111,8 +111,7 @@ namespace LiftingGear_Windows.DAL
             // A soft delete: the row stays and is flagged, and InsertUpdate also marks it as
             // changed so the delete is uploaded.
             model.IsDeleted = 1;
-            var isSuccess = InsertUpdate(model);
-            return isSuccess;
+            return InsertUpdate(model);
         }
 
         public List<SectionModel> Get(SectionModel model = null)

@@ -105,8 +105,7 @@ namespace LiftingGear_Windows.DAL
         public int Delete(UTMInspectionModel model)
         {
             model.IsDeleted = 1;
-            var isDeleted = InsertUpdate(model);
-            return isDeleted;
+            return InsertUpdate(model);
         }
 
         /// <summary>
