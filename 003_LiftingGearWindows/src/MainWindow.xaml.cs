@@ -207,7 +207,7 @@ namespace LiftingGear_Windows
             else if (item == miContainerItems)
                 OpenContentScreen(new UserControls.ucContainerItems { DataContext = ItemsOf(x => x.CategoryId == 1051) });
             else if (item == miRopeAccess)
-                OpenContentScreen(new UserControls.ucRopeAccess { DataContext = ItemsOf(x => x.CategoryId == 1049) });
+                OpenContentScreen(new UserControls.ucRopeAccess { DataContext = ItemsOf(x => x.CategoryId == (int)ItemCategoryType.RopeAccess) });
             else if (item == miCraneItems)
                 OpenContentScreen(new UserControls.CraneInspection.ucCraneItems { DataContext = ItemsOf(x => Named(x, "Crane")) });
             else if (item == miWinchItems)

@@ -54,7 +54,7 @@ namespace LiftingGear_Windows.UserControls.NDTSection
                 var vm = this.DataContext as ItemDetailViewModel;
                 if (vm != null)
                 {
-                    vm.CurrentCategory = 1050;
+                    vm.CurrentCategory = (int)ItemCategoryType.UltraSonic;
                 }
 
             }

@@ -148,35 +148,35 @@ namespace LiftingGear_Windows.ViewModels.ItemInspection
             // falls back to any selected type, which may belong to a different category.
             switch (CurrentCategory)
             {
-                case 1: // Test & Visual
+                case (int)ItemCategoryType.TestAndVisual: // Test & Visual
                     return FirstSelected(
                         SelectedItemTypeTestVisual,
                         ItemTypeFromId(CurrentTestVisualItem == null ? 0 : CurrentTestVisualItem.ItemType, ItemTypesTestVisual));
-                case 2: // MPI
+                case (int)ItemCategoryType.MagneticParticle: // MPI
                     return FirstSelected(
                         SelectedItemTypeMPI,
                         ItemTypeFromId(CurrentMpiItem == null ? 0 : CurrentMpiItem.ItemType, ItemTypesMPI));
-                case 3: // Dye Pen
+                case (int)ItemCategoryType.DyePenetrant: // Dye Pen
                     return FirstSelected(
                         SelectedItemTypeDyePen,
                         ItemTypeFromId(CurrentDyePenItem == null ? 0 : CurrentDyePenItem.ItemType, ItemTypesDyePen));
-                case 4: // Visual
+                case (int)ItemCategoryType.Visual: // Visual
                     return FirstSelected(
                         SelectedVisualItemType,
                         ItemTypeFromId(CurrentVisualItem == null ? 0 : CurrentVisualItem.ItemType, ItemTypesVisual));
-                case 5: // Eddy Current
+                case (int)ItemCategoryType.ElectromagneticConductivity: // Eddy Current
                     return FirstSelected(
                         SelectedItemTypeEddyCurrent,
                         ItemTypeFromId(CurrentEddyItem == null ? 0 : CurrentEddyItem.ItemType, ItemTypesEddyCurrent));
-                case 7: // Quarantine
+                case (int)ItemCategoryType.Quarantine: // Quarantine
                     return FirstSelected(
                         SelectedItemTypeQuarantine,
                         ItemTypeFromId(CurrentQuarantineItem == null ? 0 : CurrentQuarantineItem.ItemType, ItemTypesQuarantine));
-                case 8: // Rejected
+                case (int)ItemCategoryType.Rejected: // Rejected
                     return FirstSelected(
                         SelectedItemTypeRejected,
                         ItemTypeFromId(CurrentRejectedItem == null ? 0 : CurrentRejectedItem.ItemType, ItemTypesRejected));
-                case 1050: // UltraSonic
+                case (int)ItemCategoryType.UltraSonic: // UltraSonic
                     return FirstSelected(
                         SelectedUltraSonicItemType,
                         ItemTypeFromId(CurrentUltraSonicItem == null ? 0 : CurrentUltraSonicItem.ItemType, ItemTypesUltraSonic));
@@ -184,16 +184,16 @@ namespace LiftingGear_Windows.ViewModels.ItemInspection
                     return FirstSelected(
                         SelectedItemType,
                         ItemTypeFromId(CurrentItem == null ? 0 : CurrentItem.ItemType, _itemTypes));
-                case 1052: // Ultra Report
+                case (int)ItemCategoryType.UltraReport: // Ultra Report
                     return FirstSelected(
                         SelectedItemTypeUltraReport,
                         ItemTypeFromId(CurrentUltraReport == null ? 0 : CurrentUltraReport.ItemType, ItemTypesUltraReport));
-                case 1053: // Ultra Thick
+                case (int)ItemCategoryType.UltraThickness: // Ultra Thick
                     return FirstSelected(
                         SelectedItemTypeUltraThick,
                         ItemTypeFromId(CurrentUltrThickItem == null ? 0 : CurrentUltrThickItem.ItemType, ItemTypesUltraThick));
                 case 1037: // AnomalyVisual
-                case 1049: // Rope Access
+                case (int)ItemCategoryType.RopeAccess: // Rope Access
                     return FirstSelected(
                         SelectedItemType,
                         ItemTypeFromId(CurrentItem == null ? 0 : CurrentItem.ItemType, ItemTypes));
@@ -279,7 +279,7 @@ namespace LiftingGear_Windows.ViewModels.ItemInspection
                     if (SelectedCategories != null && SelectedCategories.Count > 0)
                         CurrentCategory = SelectedCategories.FirstOrDefault().CategoryId;
                     break;
-                case 1: // Test & Visual 
+                case (int)ItemCategoryType.TestAndVisual: // Test & Visual 
                     // A record whose ItemType is 0 passes its own Id as the ItemTypeID.
                     itemType = CurrentTestVisualItem.ItemType != 0 ?
                            ItemTypesTestVisual.FirstOrDefault(x => x.ItemTypeID == CurrentTestVisualItem.ItemType) :
@@ -320,7 +320,7 @@ namespace LiftingGear_Windows.ViewModels.ItemInspection
             }
             switch (CurrentCategory)
             {
-                case 1: // Test & Visual
+                case (int)ItemCategoryType.TestAndVisual: // Test & Visual
                     // The backing list and the displayed list come from two separate queries, so
                     // they are distinct List instances with the same content.
                     _allStandardsListTestVisual = (from li in new DAL.Standards().Get(new StandardModel { ItemtypeID = SelectedItemTypeTestVisual.ItemTypeID != 0 ? SelectedItemTypeTestVisual.ItemTypeID : SelectedItemTypeTestVisual.Id })
@@ -330,22 +330,22 @@ namespace LiftingGear_Windows.ViewModels.ItemInspection
                                            orderby li.CreatedOn descending
                                            select li).ToList();
                     break;
-                case 2: // MPI
+                case (int)ItemCategoryType.MagneticParticle: // MPI
                     StandardsMPI = (from li in new DAL.Standards().Get(new StandardModel { ItemtypeID = SelectedItemTypeMPI.ItemTypeID != 0 ? SelectedItemTypeMPI.ItemTypeID : SelectedItemTypeMPI.Id })
                                     orderby li.CreatedOn descending
                                     select li).ToList();
                     break;
-                case 3: // Dye Pen
+                case (int)ItemCategoryType.DyePenetrant: // Dye Pen
                     StandardsDyePen = (from li in new DAL.Standards().Get(new StandardModel { ItemtypeID = SelectedItemTypeDyePen.ItemTypeID != 0 ? SelectedItemTypeDyePen.ItemTypeID : SelectedItemTypeDyePen.Id })
                                        orderby li.CreatedOn descending
                                        select li).ToList();
                     break;
-                case 4: // Visual
+                case (int)ItemCategoryType.Visual: // Visual
                     StandardsVisual = (from li in new DAL.Standards().Get(new StandardModel { ItemtypeID = SelectedVisualItemType.ItemTypeID != 0 ? SelectedVisualItemType.ItemTypeID : SelectedVisualItemType.Id })
                                        orderby li.CreatedOn descending       
                                        select li).ToList();
                     break;
-                case 1050: // UltraSonic
+                case (int)ItemCategoryType.UltraSonic: // UltraSonic
                     StandardsUltraSonic = (from li in new DAL.Standards().Get(new StandardModel { ItemtypeID = SelectedUltraSonicItemType.ItemTypeID != 0 ? SelectedUltraSonicItemType.ItemTypeID : SelectedUltraSonicItemType.Id })
                                            orderby li.CreatedOn descending
                                            select li).ToList();
@@ -358,28 +358,28 @@ namespace LiftingGear_Windows.ViewModels.ItemInspection
                                           select li).ToList();
                     break;
 
-                case 1052: // Ultra Report
+                case (int)ItemCategoryType.UltraReport: // Ultra Report
                     StandardsUltraReport = (from li in new DAL.Standards().Get(new StandardModel { ItemtypeID = SelectedItemTypeUltraReport.ItemTypeID != 0 ? SelectedItemTypeUltraReport.ItemTypeID : SelectedItemTypeUltraReport.Id })
                                             orderby li.CreatedOn descending
                                             select li).ToList();
                     break;
 
-                case 1053: // Ultra Thick
+                case (int)ItemCategoryType.UltraThickness: // Ultra Thick
                     StandardsUltraThick = (from li in new DAL.Standards().Get(new StandardModel { ItemtypeID = SelectedItemTypeUltraThick.ItemTypeID != 0 ? SelectedItemTypeUltraThick.ItemTypeID : SelectedItemTypeUltraThick.Id })
                                            orderby li.CreatedOn descending
                                            select li).ToList();
                     break;
-                case 5: // Eddy Current
+                case (int)ItemCategoryType.ElectromagneticConductivity: // Eddy Current
                     StandardsEddyCurrent = (from li in new DAL.Standards().Get(new StandardModel { ItemtypeID = SelectedItemTypeEddyCurrent.ItemTypeID != 0 ? SelectedItemTypeEddyCurrent.ItemTypeID : SelectedItemTypeEddyCurrent.Id })
                                             orderby li.CreatedOn descending
                                             select li).ToList();
                     break;
-                case 7: // Quarantine
+                case (int)ItemCategoryType.Quarantine: // Quarantine
                     StandardsQuarantine = (from li in new DAL.Standards().Get(new StandardModel { ItemtypeID = SelectedItemTypeQuarantine.ItemTypeID != 0 ? SelectedItemTypeQuarantine.ItemTypeID : SelectedItemTypeQuarantine.Id })
                                            orderby li.CreatedOn descending
                                            select li).ToList();
                     break;
-                case 8: // Rejected
+                case (int)ItemCategoryType.Rejected: // Rejected
                     StandardsRejected = (from li in new DAL.Standards().Get(new StandardModel { ItemtypeID = SelectedItemTypeRejected.ItemTypeID != 0 ? SelectedItemTypeRejected.ItemTypeID : SelectedItemTypeRejected.Id })
                                          orderby li.CreatedOn descending
                                          select li).ToList();
@@ -393,7 +393,7 @@ namespace LiftingGear_Windows.ViewModels.ItemInspection
                                               orderby li.CreatedOn descending
                                               select li).ToList();
                     break;
-                case 1049: // Rope Access
+                case (int)ItemCategoryType.RopeAccess: // Rope Access
                     if (SelectedItemType == null)
                         break;
                     StandardsRopeAccess = (from li in new DAL.Standards().Get(new StandardModel { ItemtypeID = SelectedItemType.ItemTypeID != 0 ? SelectedItemType.ItemTypeID : SelectedItemType.Id })
@@ -412,7 +412,7 @@ namespace LiftingGear_Windows.ViewModels.ItemInspection
         {
             switch (CurrentCategory)
             {
-                case 1: // Test & Visual 
+                case (int)ItemCategoryType.TestAndVisual: // Test & Visual 
                     SOPs = (from li in new DAL.SOPDAL().Get(new SOPModel { ItemtypeId = SelectedItemTypeTestVisual.ItemTypeID != 0 ? SelectedItemTypeTestVisual.ItemTypeID : SelectedItemTypeTestVisual.Id })
                             orderby li.CreatedOn descending                            
                             select li).ToList();
@@ -516,28 +516,28 @@ namespace LiftingGear_Windows.ViewModels.ItemInspection
             // Report, Ultra Thick, AnomalyVisual and Rope Access keep their current lists.
             switch (CurrentCategory)
             {
-                case 1: // Test & Visual
+                case (int)ItemCategoryType.TestAndVisual: // Test & Visual
                     InspectionUnitsTestVisual = FetchLatestValue(CurrentCategory);
                     break;
-                case 2: // MPI
+                case (int)ItemCategoryType.MagneticParticle: // MPI
                     InspectionUnitsMPI = FetchLatestValue(CurrentCategory);
                     break;
-                case 3: // Dye Pen
+                case (int)ItemCategoryType.DyePenetrant: // Dye Pen
                     InspectionUnitsDyePen = FetchLatestValue(CurrentCategory);
                     break;
-                case 4: // Visual
+                case (int)ItemCategoryType.Visual: // Visual
                     InspectionUnitsVisual = FetchLatestValue(CurrentCategory);
                     break;
-                case 1050: // UltraSonic
+                case (int)ItemCategoryType.UltraSonic: // UltraSonic
                     InspectionUnitsUltraSonic = FetchLatestValue(CurrentCategory);
                     break;
-                case 5: // Eddy Current
+                case (int)ItemCategoryType.ElectromagneticConductivity: // Eddy Current
                     InspectionUnitsEddyCurrent = FetchLatestValue(CurrentCategory);
                     break;
-                case 7: // Quarantine
+                case (int)ItemCategoryType.Quarantine: // Quarantine
                     InspectionUnitsQuarantine = FetchLatestValue(CurrentCategory);
                     break;
-                case 8: // Rejected
+                case (int)ItemCategoryType.Rejected: // Rejected
                     InspectionUnitsRejected = FetchLatestValue(CurrentCategory);
                     break;
             }

@@ -25,7 +25,7 @@ namespace LiftingGear_Windows.ViewModels.ItemInspection
 
             // The form opens for category 7, for an empty condition, or for a condition of exactly
             // "Fail". Any other condition returns here.
-            if (!(item.CategoryId == 7 || string.IsNullOrEmpty(item.Condition))
+            if (!(item.CategoryId == (int)ItemCategoryType.Quarantine || string.IsNullOrEmpty(item.Condition))
                 && item.Condition != "Fail")
                 return;
 
@@ -79,7 +79,7 @@ namespace LiftingGear_Windows.ViewModels.ItemInspection
 
                     // This must run before CopyTo, because the copied Item is a snapshot of
                     // CurrentItem.
-                    if (CurrentCategory == 1049) CurrentItem.SubCategoryId = 78;
+                    if (CurrentCategory == (int)ItemCategoryType.RopeAccess) CurrentItem.SubCategoryId = 78;
                     CAViewModel.CurrentModel.Item = CurrentItem.CopyTo<InspectionItemModel>();
 
                     if (CAViewModel.CurrentModel.CorActionModel.CriticalityId > 0)
@@ -164,7 +164,7 @@ namespace LiftingGear_Windows.ViewModels.ItemInspection
                     corActionScreen.Close();
                 };
 
-                if (CurrentCategory == 1049) CurrentItem.SubCategoryId = 78;
+                if (CurrentCategory == (int)ItemCategoryType.RopeAccess) CurrentItem.SubCategoryId = 78;
                 CAViewModel.CurrentModel.Item = CurrentItem.CopyTo<InspectionItemModel>();
 
                 if (CAViewModel.CurrentModel.CorActionModel.CriticalityId > 0)
