@@ -488,7 +488,7 @@ namespace LiftingGear_Windows.ViewModels
                         // Any other category leaves ItemTypes as it was.
                         switch (CurrentCategory)
                         {
-                            case 1049: // KIT_BOXES
+                            case (int)ItemCategoryType.RopeAccess: // KIT_BOXES
                                 var itemTypeList = SQLite.GetAll<ItemTypeModel>("", "select * from itemtype where itemtypeid in (select itemtypeid from itemtypecategory where categoryid in (" + CurrentCategory.ToString() + ")) order by name");
 
                                 // Clearing and refilling keeps the same ObservableCollection
