@@ -30,7 +30,7 @@ namespace LiftingGear_Windows.Classes
             RememberSketchMarks();
             var sketchMarks = _sketchMarksBeforeClear;
 
-            var response = new DAL.UTGInspectionDAL(71)
+            var response = new DAL.UTGInspectionDAL((int)UTGDataSources.UTG)
                 .Fetch(RigId, JobNumber);
 
             // A null response becomes an empty list, so both subcategories below are still cleared
@@ -40,11 +40,11 @@ namespace LiftingGear_Windows.Classes
             // Every subcategory other than 73 goes to the subcategory 71 store, not only rows with
             // SubcategoryId 71.
             var utgInspections = allInspections
-                .Where(row => row.SubcategoryId != 73)
+                .Where(row => row.SubcategoryId != (int)UTGDataSources.Piping)
                 .ToList();
 
             var pipingVisualInspections = allInspections
-                .Where(row => row.SubcategoryId == 73)
+                .Where(row => row.SubcategoryId == (int)UTGDataSources.Piping)
                 .ToList();
 
             foreach (var row in utgInspections.Concat(pipingVisualInspections))
@@ -53,7 +53,7 @@ namespace LiftingGear_Windows.Classes
             var reloadInsertedRows = 0;
 
             var utgDal =
-                new DAL.UTGInspectionDAL(71);
+                new DAL.UTGInspectionDAL((int)UTGDataSources.UTG);
 
             utgDal.Clear();
 
@@ -61,7 +61,7 @@ namespace LiftingGear_Windows.Classes
                 reloadInsertedRows += utgDal.BulkInsertUpdate(utgInspections);
 
             var pipingDal =
-                new DAL.UTGInspectionDAL(73);
+                new DAL.UTGInspectionDAL((int)UTGDataSources.Piping);
 
             pipingDal.Clear();
 

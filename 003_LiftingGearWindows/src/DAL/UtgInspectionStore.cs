@@ -508,29 +508,29 @@ WHERE UTGInspectionId = @UTGInspectionId";
         {
             // Each pair carries the server id as Key and the SyncId as Value, the order
             // SoftDeleteInspectionsAsync reads them in.
-            await SoftDeleteInspectionsAsync(items.Select(item => new KeyValuePair<int, object>(item.UTGInspectionId, item.SyncId)), 71, modifiedBy);
+            await SoftDeleteInspectionsAsync(items.Select(item => new KeyValuePair<int, object>(item.UTGInspectionId, item.SyncId)), UTGInspectionDAL.UTGSubcategoryId, modifiedBy);
         }
 
         public static async Task SoftDeletePipingAsync(IEnumerable<VelteVel.APIResponses.PipeVisual_Inspection_Response.Pipe_Visual_Inspections> items, object modifiedBy)
         {
-            await SoftDeleteInspectionsAsync(items.Select(item => new KeyValuePair<int, object>(item.UTGInspectionId, item.SyncId)), 73, modifiedBy);
+            await SoftDeleteInspectionsAsync(items.Select(item => new KeyValuePair<int, object>(item.UTGInspectionId, item.SyncId)), UTGInspectionDAL.PipingSubcategoryId, modifiedBy);
         }
 
         public static async Task RemoveSoftDeletedUtgAsync(IEnumerable<UTG_Item_Inspections> items)
         {
-            await RemoveSoftDeletedInspectionsAsync(items.Select(item => item.SyncId), 71);
+            await RemoveSoftDeletedInspectionsAsync(items.Select(item => item.SyncId), UTGInspectionDAL.UTGSubcategoryId);
         }
 
         public static async Task RemoveSoftDeletedPipingAsync(IEnumerable<VelteVel.APIResponses.PipeVisual_Inspection_Response.Pipe_Visual_Inspections> items)
         {
-            await RemoveSoftDeletedInspectionsAsync(items.Select(item => item.SyncId), 73);
+            await RemoveSoftDeletedInspectionsAsync(items.Select(item => item.SyncId), UTGInspectionDAL.PipingSubcategoryId);
         }
 
         private static async Task SoftDeleteInspectionsAsync(IEnumerable<KeyValuePair<int, object>> items, int subCategoryId, object modifiedBy)
         {
             // Any subCategoryId other than 73 uses the 71 statement. A row is matched by server id
             // or by SyncId. SyncStatus is reset so the deletion goes up on the next sync.
-            string inspectionSql = subCategoryId == 73
+            string inspectionSql = subCategoryId == UTGInspectionDAL.PipingSubcategoryId
                 ? @"UPDATE UTGInspections 
                                      SET IsDeleted = 1, 
                                          ModifiedOn = @ModifiedOn,
@@ -588,7 +588,7 @@ WHERE UTGInspectionId = @UTGInspectionId";
         {
             // Only rows already flagged IsDeleted = 1 are removed, so a row that was never
             // soft-deleted survives. Pictures and measurements are not touched here.
-            string deleteQuery = subCategoryId == 73
+            string deleteQuery = subCategoryId == UTGInspectionDAL.PipingSubcategoryId
                                             ? "DELETE FROM UTGInspections WHERE SyncId = @SyncId AND IsDeleted = 1 AND SubCategoryId = 73"
                                             : "DELETE FROM UTGInspections WHERE SyncId = @SyncId AND IsDeleted = 1 AND SubCategoryId = 71";
 

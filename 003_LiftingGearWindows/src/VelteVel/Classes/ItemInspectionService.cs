@@ -48,8 +48,8 @@ namespace VelteVel.Classes
 
             // Bucket by SubcategoryId: Piping rows (73) go to the Piping
             // payload, everything else to the UTG payload.
-            var utgRows = allRows.Where(r => r.SubcategoryId != 73).ToList();
-            var pipingRows = allRows.Where(r => r.SubcategoryId == 73).ToList();
+            var utgRows = allRows.Where(r => r.SubcategoryId != UTGInspectionDAL.PipingSubcategoryId).ToList();
+            var pipingRows = allRows.Where(r => r.SubcategoryId == UTGInspectionDAL.PipingSubcategoryId).ToList();
 
             // Marks must be applied before the inserts below so they are stored with the pictures.
             foreach (var row in utgRows.Concat(pipingRows))

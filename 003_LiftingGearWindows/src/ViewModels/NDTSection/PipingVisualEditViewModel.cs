@@ -159,7 +159,7 @@ namespace LiftingGear_Windows.ViewModels.NDTSection
             row.ModifiedBy = userId;
             row.CreatedOn = DateTime.Now;
             row.ModifiedOn = DateTime.Now;
-            row.SubcategoryId = 73;
+            row.SubcategoryId = UTGInspectionDAL.PipingSubcategoryId;
             row.JobNo = jobNo;
         }
         /// <summary>
@@ -381,7 +381,7 @@ namespace LiftingGear_Windows.ViewModels.NDTSection
                 ItemtypeId = row.ItemtypeId,
                 StandardId = row.StandardId,
                 LocationId = row.LocationId,
-                SubcategoryId = 73,
+                SubcategoryId = UTGInspectionDAL.PipingSubcategoryId,
                 ManufacturerId = row.ManufacturerId,
                 OperationalDataId = row.OperationalDataId,
                 Revision = row.Revision,

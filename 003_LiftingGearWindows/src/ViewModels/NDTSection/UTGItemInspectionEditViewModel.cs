@@ -744,7 +744,7 @@ namespace LiftingGear_Windows.ViewModels.NDTSection
             row.UTGInspectionId = 0;
             row.CreatedBy = userId;
             row.ModifiedBy = userId;
-            row.SubcategoryId = 71;
+            row.SubcategoryId = UTGInspectionDAL.UTGSubcategoryId;
             row.JobNo = jobNo;
         }
 
@@ -813,7 +813,7 @@ namespace LiftingGear_Windows.ViewModels.NDTSection
                 ItemtypeId = row.ItemtypeId,
                 StandardId = row.StandardId,
                 LocationId = row.LocationId,
-                SubcategoryId = 71,
+                SubcategoryId = UTGInspectionDAL.UTGSubcategoryId,
                 ManufacturerId = row.ManufacturerId,
                 TypeAndTag = row.TypeAndTag,
                 Transducer = row.Transducer,
