@@ -31,7 +31,7 @@ namespace LiftingGear_Windows.Classes
             return logoBytes;
         }
 
-        public static string GetOrganizationLogoUrl_old()
+        public static string GetOrganizationLogoUrl()
         {
             string logoUrl = null;
             string query = "SELECT OrganiztionLogo1URL FROM OrganizationSetting LIMIT 1";

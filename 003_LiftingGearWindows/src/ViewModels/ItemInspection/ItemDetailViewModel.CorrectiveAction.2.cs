@@ -314,7 +314,7 @@ namespace LiftingGear_Windows.ViewModels.ItemInspection
                 // DeleteSync returns a positive count. If not, the row stays and only the photo
                 // slots are refreshed.
                 var response = new InspectionItemPictures().DeleteSync(new List<InspectionItemPicturesModel> { pic });
-                GetCurrentCategory();
+                LoadCurrentCategoryPhotos();
                 if (response > 0)
                 {
                     DeleteLocalOnly(pic.Id);
@@ -328,12 +328,12 @@ namespace LiftingGear_Windows.ViewModels.ItemInspection
                 if (pic.PictureId > 0)
                 {
                     new InspectionItemPictures().MarkAsDeleted(pic.PictureId);
-                    GetCurrentCategory();
+                    LoadCurrentCategoryPhotos();
                 }
                 else
                 {
                     DeleteLocalOnly(pic.Id);
-                    GetCurrentCategory();
+                    LoadCurrentCategoryPhotos();
                 }
             }
         }
@@ -343,7 +343,7 @@ namespace LiftingGear_Windows.ViewModels.ItemInspection
         /// with eight slots clear and fill eight, and the others fill four. Extra pictures beyond
         /// the slot count are not shown.
         /// </summary>
-        private void GetCurrentCategory()
+        private void LoadCurrentCategoryPhotos()
         {
             switch (CurrentCategory)
             {
@@ -586,7 +586,7 @@ namespace LiftingGear_Windows.ViewModels.ItemInspection
                         new InspectionItemPictures().Delete(pictureId);
                     }
                     OnItemSynced?.Invoke(item, null);
-                    GetCurrentCategory();
+                    LoadCurrentCategoryPhotos();
 
                 }
             }

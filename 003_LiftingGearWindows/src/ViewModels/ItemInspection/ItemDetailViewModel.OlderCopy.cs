@@ -103,8 +103,8 @@ namespace LiftingGear_Windows.ViewModels.ItemInspection
         {
             AnomalyPhotos = new ObservableCollection<InspectionItemPicturesModel>();
             Photos = new PhotosDataModel();
-            manuDB = new DAL.Manufacturer();
-            ITDB = new DAL.ItemType();
+            manufacturerDAL = new DAL.Manufacturer();
+            itemTypeDAL = new DAL.ItemType();
             CurrentItem = new ItemInspectionDataModel();
             Manufacturers = new List<ManufacturerModel>();
             SuspectAreas = new List<SuspectAreaModel>();
@@ -167,7 +167,7 @@ namespace LiftingGear_Windows.ViewModels.ItemInspection
             // throws.
             CanSave = true;
             SaveCommand = new RelayCommand(ExecuteSaveCommand);
-            SaveCommand2 = new RelayCommand(ExecuteSaveCommand2);
+            SaveCurrentItemCommand = new RelayCommand(ExecuteSaveCurrentItemCommand);
             GridSaveCommand = new RelayCommand(ExecuteCraneMediaSaveCommand);
             MoveToTestCommand = new RelayCommand(ExecuteMoveToTestCommand);
             MoveToVisualCommand = new RelayCommand(ExecuteMoveToVisualCommand);
@@ -185,7 +185,7 @@ namespace LiftingGear_Windows.ViewModels.ItemInspection
             RemoveCranePicCommand = new RelayCommand(ExecuteRemoveCranePicCommand);
             InsepctionUnitEddyCurrentAddCommand = new RelayCommand(ExecuteInsepctionUnitEddyCurrentAddCommand);
             InsepctionUnitUFIAddCommand = new RelayCommand(ExecuteInsepctionUnitUFIAddCommand);
-            ShowCorrectiveActionCommand = new RelayCommand(GetCorrectiveAction);
+            ShowCorrectiveActionCommand = new RelayCommand(ExecuteShowCorrectiveActionCommand);
             RemoveUTAssetCommand = new RelayCommand(o => ExecuteRemoveUTAsset(o as AssetInventoryModel));
             RemoveTransducerAssetCommand = new RelayCommand(o => ExecuteRemoveTransducerAsset(o as AssetInventoryModel));
 
@@ -339,7 +339,7 @@ namespace LiftingGear_Windows.ViewModels.ItemInspection
             SuspectAreas = new DAL.SuspectedAreas().Get(null);
 
         }
-        private void GetCorrectiveAction(object sender)
+        private void ExecuteShowCorrectiveActionCommand(object sender)
         {
             var item = sender as ItemInspectionDataModel;
             if (item is null)
@@ -381,8 +381,8 @@ namespace LiftingGear_Windows.ViewModels.ItemInspection
         /// These fields already have initial values, and the constructor assigns them again with
         /// new instances, so the first instances are discarded.
         /// </summary>
-        private DAL.Manufacturer manuDB = new DAL.Manufacturer();
-        private DAL.ItemType ITDB = new DAL.ItemType();
+        private DAL.Manufacturer manufacturerDAL = new DAL.Manufacturer();
+        private DAL.ItemType itemTypeDAL = new DAL.ItemType();
 
     }
 }
