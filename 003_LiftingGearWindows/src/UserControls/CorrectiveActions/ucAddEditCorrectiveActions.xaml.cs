@@ -38,9 +38,9 @@ namespace LiftingGear_Windows.UserControls.CorrectiveActions
                 var f = (string[])e.Data.GetData(DataFormats.FileDrop);
                 // The slot index comes from the Tag of the image that received the drop, so each
                 // image fills its own slot.
-                var ii = Convert.ToInt32(i.Tag);
+                var index = Convert.ToInt32(i.Tag);
                 var c = (CorrectiveActionsViewModel)this.DataContext;
-                c.DropPictures(ii, f);
+                c.DropPictures(index, f);
             }
         }
 

@@ -44,9 +44,9 @@ namespace LiftingGear_Windows.UserControls.ItemInspection
             {
                 string[] files = (string[])e.Data.GetData(DataFormats.FileDrop);
 
-                var indx = Convert.ToInt32(img.Tag);
+                var index = Convert.ToInt32(img.Tag);
                 var vm = (ItemDetailViewModel)DataContext;
-                vm.DropPictures(indx,files);
+                vm.DropPictures(index,files);
             }
 
         }
