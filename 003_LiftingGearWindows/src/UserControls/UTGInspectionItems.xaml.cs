@@ -664,7 +664,7 @@ namespace LiftingGear_Windows.UserControls
                 // Run database operations on a background thread
                 bool deleted = await Task.Run(() =>
                 {
-                    var dal = new UTGInspectionDAL(71);
+                    var dal = new UTGInspectionDAL(UTGInspectionDAL.UTGSubcategoryId);
                     return dal.DeleteOnServer(inspectionIds);
                 });
 

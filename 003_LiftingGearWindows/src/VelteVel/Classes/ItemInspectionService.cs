@@ -38,7 +38,7 @@ namespace VelteVel.Classes
             var pictures = new UTGItemPictureDAL();
             UTGItemPictureDAL.SketchMarks sketchMarks = pictures.ReadSketchMarks();
 
-            var inspDAL = new UTGInspectionDAL(71);
+            var inspDAL = new UTGInspectionDAL(UTGInspectionDAL.UTGSubcategoryId);
             var fetched = inspDAL.Fetch(rigId, jobNo);
             // A null result becomes an empty list, so both sections are still cleared and the
             // sketch file is still removed when nothing is pending.
@@ -57,12 +57,12 @@ namespace VelteVel.Classes
 
             // Each row set gets its section template: UTG rows = 71,
             // piping rows = 73.
-            var utg = new UTGInspectionDAL(71);
+            var utg = new UTGInspectionDAL(UTGInspectionDAL.UTGSubcategoryId);
             // Clear runs even when this bucket is empty; only the insert is skipped.
             utg.Clear();
             if (utgRows.Count > 0) Number += utg.BulkInsertUpdate(utgRows);
 
-            var piping = new UTGInspectionDAL(73);
+            var piping = new UTGInspectionDAL(UTGInspectionDAL.PipingSubcategoryId);
             piping.Clear();
             if (pipingRows.Count > 0) Number += piping.BulkInsertUpdate(pipingRows);
 
@@ -84,7 +84,7 @@ namespace VelteVel.Classes
             {
                 // SyncPending runs on the thread pool. The await resumes on the caller's context,
                 // so the dialog opens on the UI thread when called from it.
-                string error = await Task.Run(() => new UTGInspectionDAL(71).SyncPending());
+                string error = await Task.Run(() => new UTGInspectionDAL(UTGInspectionDAL.UTGSubcategoryId).SyncPending());
 
                 if (!string.IsNullOrWhiteSpace(error))
                 {
@@ -113,7 +113,7 @@ namespace VelteVel.Classes
             try
             {
                 // 73 selects the Piping section template.
-                string error = await Task.Run(() => new UTGInspectionDAL(73).SyncPending());
+                string error = await Task.Run(() => new UTGInspectionDAL(UTGInspectionDAL.PipingSubcategoryId).SyncPending());
 
                 if (!string.IsNullOrWhiteSpace(error))
                 {

@@ -258,7 +258,7 @@ namespace LiftingGear_Windows.ViewModels.NDTSection
                 UTGInspectionModel model = ToInspectionModel(row);
                 // SyncItems is synchronous, so it runs in Task.Run to keep the calling thread
                 // free.
-                List<SyncResult> responseObject = await Task.Run(() => new UTGInspectionDAL(73).SyncItems(new List<UTGInspectionModel> { model }, false));
+                List<SyncResult> responseObject = await Task.Run(() => new UTGInspectionDAL(UTGInspectionDAL.PipingSubcategoryId).SyncItems(new List<UTGInspectionModel> { model }, false));
                 if (responseObject != null && responseObject.Count > 0 && !responseObject[0].ErrorOccured)
                 {
                     SyncResult well = responseObject[0];

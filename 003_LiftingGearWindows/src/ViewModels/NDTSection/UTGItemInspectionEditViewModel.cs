@@ -772,7 +772,7 @@ namespace LiftingGear_Windows.ViewModels.NDTSection
             try
             {
                 var model = ToInspectionModel(row);
-                var responseObject = await Task.Run(() => new UTGInspectionDAL(71).SyncItems(new List<UTGInspectionModel> { model }, false));
+                var responseObject = await Task.Run(() => new UTGInspectionDAL(UTGInspectionDAL.UTGSubcategoryId).SyncItems(new List<UTGInspectionModel> { model }, false));
                 if (responseObject != null && responseObject.Count > 0 && !responseObject[0].ErrorOccured)
                 {
                     var well = responseObject[0];

@@ -25,7 +25,7 @@ namespace LiftingGear_Windows.ViewModels.NDTSection
         /// With syncedOnly true only rows marked 'SYNCED' are counted, so the difference from the
         /// false result is the number of rows not yet synced.
         /// </summary>
-        public int CountUtg(bool syncedOnly) => CountSubcategory(71, syncedOnly);
+        public int CountUtg(bool syncedOnly) => CountSubcategory(UTGInspectionDAL.UTGSubcategoryId, syncedOnly);
 
         public bool HasUnsyncedPiping()
         {
@@ -33,7 +33,7 @@ namespace LiftingGear_Windows.ViewModels.NDTSection
             return value != null && value != DBNull.Value && long.TryParse(value.ToString(), out long count) && count > 0;
         }
 
-        public int CountPiping(bool syncedOnly) => CountSubcategory(73, syncedOnly);
+        public int CountPiping(bool syncedOnly) => CountSubcategory(UTGInspectionDAL.PipingSubcategoryId, syncedOnly);
 
         /// <summary>
         /// A null syncId is matched as an empty string. Returns an empty string when no Piping row
@@ -211,7 +211,7 @@ namespace LiftingGear_Windows.ViewModels.NDTSection
 
         public bool DeletePipingOnServer(List<int> inspectionIds)
         {
-            var dal = new LiftingGear_Windows.DAL.UTGInspectionDAL(73);
+            var dal = new LiftingGear_Windows.DAL.UTGInspectionDAL(LiftingGear_Windows.DAL.UTGInspectionDAL.PipingSubcategoryId);
             return dal.DeleteOnServer(inspectionIds);
         }
 
