@@ -160,15 +160,17 @@ namespace LiftingGear_Windows.UserControls.customcontrols
             {
                 if (comboBox.SelectedItem != null || !string.IsNullOrEmpty(comboBox.Text))
                 {
+                    // Resetting to 0 rather than null keeps a non-null value here, so anything
+                    // bound to MySelectedValue sees zero after a backspace clear. It is reset
+                    // before the item, so the dependent refresh sees the cleared value.
+                    this.MySelectedValue = 0;
+
                     // Clear everything
                     comboBox.SelectedItem = null;
                     comboBox.Text = string.Empty;
 
                     // Clear the custom bindings
                     this.MySelectedItem = null;
-                    // Resetting to 0 rather than null keeps a non-null value here, so anything
-                    // bound to MySelectedValue sees zero after a backspace clear.
-                    this.MySelectedValue = 0;
 
                     // Reset the list
                     comboBox.ItemsSource = _originalItemsSource;

@@ -174,13 +174,14 @@ namespace LiftingGear_Windows.UserControls.CustomControls
             if (e.Key == Key.Back)
             {
                 // Backspace clears the whole text and selection at once, not one character. It
-                // passes through untouched when there is nothing to clear.
+                // passes through untouched when there is nothing to clear. The value is reset
+                // before the item, so the dependent refresh sees the cleared value.
                 if (comboBox.SelectedItem != null || !string.IsNullOrEmpty(comboBox.Text))
                 {
+                    MySelectedValue = 0;
                     comboBox.SelectedItem = null;
                     comboBox.Text = string.Empty;
                     MySelectedItem = null;
-                    MySelectedValue = 0;
                     comboBox.ItemsSource = _originalItemsSource;
                     // Stops the default Backspace handling from acting on the text that was just
                     // emptied.
