@@ -37,12 +37,12 @@ namespace LiftingGear_Windows.UserControls.PRV_Inspection
         {
             if (this.DataContext is ItemDetailViewModel vm)
             {
-                // When the item has no picture list, the collections keep their previous contents
-                // and are not cleared.
+                // The collections are emptied even when the item has no picture list, so no
+                // pictures carry over from the previous item.
+                Photos.Clear();
+                SketchPhotos.Clear();
                 if (vm.CurrentItem?.InspectionItemPictures != null)
                 {
-                    Photos.Clear();
-                    SketchPhotos.Clear();
                     foreach (var item in vm.CurrentItem.InspectionItemPictures)
                     {
                         if (!item.IsSketch)
