@@ -51,13 +51,13 @@ namespace LiftingGear_Windows.UserControls.PressureGuage
             // Any other DataContext, including null, leaves both lists as they were.
             if (!(DataContext is ItemDetailViewModel viewModel)) return;
 
-            // Clear and populate the observable collections
+            // Clear and populate the observable collections. Both lists are emptied before they
+            // are refilled, also for an item with no picture list, so switching items never
+            // carries pictures over from the previous item.
+            Photos.Clear();
+            SketchPhotos.Clear();
             if (viewModel.CurrentItem?.InspectionItemPictures != null)
             {
-                // Both lists are emptied before they are refilled, so switching items never
-                // carries pictures over from the previous item.
-                Photos.Clear();
-                SketchPhotos.Clear();
                 foreach (var item in viewModel.CurrentItem.InspectionItemPictures)
                 {
                     if (!item.IsSketch)
