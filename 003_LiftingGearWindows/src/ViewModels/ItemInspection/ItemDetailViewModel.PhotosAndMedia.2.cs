@@ -221,8 +221,8 @@ namespace LiftingGear_Windows.ViewModels.ItemInspection
 
                     // In the ALL screen CurrentCategory is switched to the first selected category
                     // here, before the popup opens. SetManufacturersList therefore later fills the
-                    // list for that category, not for ALL. The call throws if nothing is selected.
-                    CurrentCategory = SelectedCategories.FirstOrDefault().CategoryId;
+                    // list for that category, not for ALL. With nothing selected it stays as it is.
+                    CurrentCategory = SelectedCategories?.FirstOrDefault()?.CategoryId ?? CurrentCategory;
                     break;
                 case (int)ItemCategories.Test_Visual:
                     // Item is added from Test Visual
