@@ -447,8 +447,10 @@ namespace LiftingGear_Windows.ViewModels.ItemInspection
                     ManufacturersListUltraSonic = SQLite.GetAll<ManufacturerModel>("", sql);
                     break;
                 // Unlike the per-category lists, this case loads into the shared Manufacturers
-                // list, and it reads SelectedItemType directly without checking it for null.
+                // list. With no SelectedItemType it leaves the list as it is.
                 case (int)ItemCategories.EddyCurrentReport:
+                    if (SelectedItemType == null)
+                        break;
                     sql = @" select ManufactureId, manufacturename || '(' || address || ')' as ManufactureName, Address, ItemtypeId, SyncId, IsUpdated, IsDeleted, Id from manufacturer where (ManufactureId != 0 and ManufactureId in (select manufacturerid from item_type_manufacturer where itemtypeid = " + SelectedItemType.ItemTypeID + "))or (ManufactureId = 0 and Id in \r\n              (select LocalManId \r\n               from item_type_manufacturer \r\n               where itemtypeid = '" + SelectedItemType.ItemTypeID.ToString() + "'))";
                     Manufacturers = SQLite.GetAll<ManufacturerModel>("", sql);
                     break;
