@@ -28,11 +28,11 @@ namespace LiftingGear_Windows.ViewModels.ItemInspection
             {
 
                 // For TestVisual, this also changes CurrentCategory to the first selected
-                // category. SetStandardsList then refreshes that category's list. This throws if
-                // SelectedCategories is empty.
+                // category. SetStandardsList then refreshes that category's list. With nothing
+                // selected it stays as it is.
                 case (int)Categories.TestVisual:
                     itemType = SelectedItemType;
-                    CurrentCategory = SelectedCategories.FirstOrDefault().CategoryId;
+                    CurrentCategory = SelectedCategories?.FirstOrDefault()?.CategoryId ?? CurrentCategory;
                     break;
 
                 case (int)Categories.TestVisualEquipment:
@@ -183,7 +183,7 @@ namespace LiftingGear_Windows.ViewModels.ItemInspection
 
                 case (int)Categories.TestVisual:
                     itemType = SelectedItemType;
-                    CurrentCategory = SelectedCategories.FirstOrDefault().CategoryId;
+                    CurrentCategory = SelectedCategories?.FirstOrDefault()?.CategoryId ?? CurrentCategory;
                     break;
 
                 case (int)Categories.TestVisualEquipment:
