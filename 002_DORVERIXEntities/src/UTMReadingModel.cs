@@ -730,8 +730,7 @@ namespace DORVERIX.Entities
         }
 
         /// <summary>
-        /// Average of the readings above 0; a stored reading that was left blank is read back as
-        /// 0 and is not counted.
+        /// Average of the readings above 0; a reading left blank is not counted.
         /// </summary>
         private static decimal? Average(IEnumerable<decimal?> readings)
         {

@@ -107,6 +107,20 @@ namespace LiftingGear.Tests
         }
 
         [Fact]
+        public void ReadingsLeftBlankAreReopenedBlank()
+        {
+            var vm = NewViewModel();
+            vm.AddReadingRow(Row(SavedPanel("P1"), "9.5"));
+            Assert.Null(vm.SaveReport());
+
+            var report = Assert.Single(new UTMReportsDAL().Get(new UTMReportModel { JobNo = 1 }));
+            var shown = Assert.Single(vm.GetPanelUTMData(0, 0, 0, report.LocalUTMReportId)).ReadingModel;
+            Assert.Equal(9.5m, shown.Thickness1);
+            Assert.Null(shown.Thickness2);
+            Assert.Null(shown.Thickness40Text);
+        }
+
+        [Fact]
         public void SaveRefusesANonDecimalReadingAMissingStructureOrLocation()
         {
             var vm = NewViewModel();

@@ -302,8 +302,8 @@ namespace LiftingGear_Windows.DAL
     };
             var Result = SQLiteHelper.ExecuteTable(query, false, parameters, Connections.GetSqliteConnection());
 
-            // Null columns are read as 0; SyncId and Status come back as empty text when they are
-            // DBNull. Returns null when no row matches.
+            // Null readings stay null and other null columns are read as 0; SyncId and Status come
+            // back as empty text when they are DBNull. Returns null when no row matches.
             if (Result.Rows.Count > 0)
             {
                 var row = Result.Rows[0];
@@ -313,16 +313,16 @@ namespace LiftingGear_Windows.DAL
                     ReadingId = row["ReadingId"] != DBNull.Value ? Convert.ToInt32(row["ReadingId"]) : 0,
                     PanelId = row["PanelId"] != DBNull.Value ? Convert.ToInt32(row["PanelId"]) : 0,
                     ReportId = row["ReportId"] != DBNull.Value ? Convert.ToInt32(row["ReportId"]) : 0,
-                    Thickness1 = row["Thickness1"] != DBNull.Value ? Convert.ToDecimal(row["Thickness1"]) : 0,
-                    Thickness2 = row["Thickness2"] != DBNull.Value ? Convert.ToDecimal(row["Thickness2"]) : 0,
-                    Thickness3 = row["Thickness3"] != DBNull.Value ? Convert.ToDecimal(row["Thickness3"]) : 0,
-                    Thickness4 = row["Thickness4"] != DBNull.Value ? Convert.ToDecimal(row["Thickness4"]) : 0,
-                    Thickness5 = row["Thickness5"] != DBNull.Value ? Convert.ToDecimal(row["Thickness5"]) : 0,
-                    Thickness6 = row["Thickness6"] != DBNull.Value ? Convert.ToDecimal(row["Thickness6"]) : 0,
-                    Thickness7 = row["Thickness7"] != DBNull.Value ? Convert.ToDecimal(row["Thickness7"]) : 0,
-                    Thickness8 = row["Thickness8"] != DBNull.Value ? Convert.ToDecimal(row["Thickness8"]) : 0,
-                    Thickness9 = row["Thickness9"] != DBNull.Value ? Convert.ToDecimal(row["Thickness9"]) : 0,
-                    Thickness10 = row["Thickness10"] != DBNull.Value ? Convert.ToDecimal(row["Thickness10"]) : 0,
+                    Thickness1 = row["Thickness1"] != DBNull.Value ? Convert.ToDecimal(row["Thickness1"]) : (decimal?)null,
+                    Thickness2 = row["Thickness2"] != DBNull.Value ? Convert.ToDecimal(row["Thickness2"]) : (decimal?)null,
+                    Thickness3 = row["Thickness3"] != DBNull.Value ? Convert.ToDecimal(row["Thickness3"]) : (decimal?)null,
+                    Thickness4 = row["Thickness4"] != DBNull.Value ? Convert.ToDecimal(row["Thickness4"]) : (decimal?)null,
+                    Thickness5 = row["Thickness5"] != DBNull.Value ? Convert.ToDecimal(row["Thickness5"]) : (decimal?)null,
+                    Thickness6 = row["Thickness6"] != DBNull.Value ? Convert.ToDecimal(row["Thickness6"]) : (decimal?)null,
+                    Thickness7 = row["Thickness7"] != DBNull.Value ? Convert.ToDecimal(row["Thickness7"]) : (decimal?)null,
+                    Thickness8 = row["Thickness8"] != DBNull.Value ? Convert.ToDecimal(row["Thickness8"]) : (decimal?)null,
+                    Thickness9 = row["Thickness9"] != DBNull.Value ? Convert.ToDecimal(row["Thickness9"]) : (decimal?)null,
+                    Thickness10 = row["Thickness10"] != DBNull.Value ? Convert.ToDecimal(row["Thickness10"]) : (decimal?)null,
                     SyncId = row["SyncId"]?.ToString(),
                     LimitThickness = row["LimitThickness"] != DBNull.Value ? Convert.ToDecimal(row["LimitThickness"]) : 0,
                     AverageThickness = row["AverageThickness"] != DBNull.Value ? Convert.ToDecimal(row["AverageThickness"]) : 0,
