@@ -124,7 +124,7 @@ namespace LiftingGear_Windows.ViewModels
                 foreach (string row in rows)
                 {
                     // Split columns by TAB
-                    string[] columns = row.Split(new[] { '\t' }, StringSplitOptions.RemoveEmptyEntries).Select(c => c.Trim()).ToArray();
+                    string[] columns = row.Split(new[] { '\t' }, StringSplitOptions.None).Select(c => c.Trim()).ToArray();
                     
                     // Expect at least 3 columns: PanelName, As Built Web, Reassessment Web
                     if (columns.Length < 3) continue;
