@@ -492,7 +492,7 @@ namespace LiftingGear_Windows.ViewModels
                             {
                                 rec.SyncId = rec.LocalPanelId.ToString();
                                 rec.PanelId = GetPanelIDMax() + 1;
-                                rec.LocalStructureId = SelectedStructure.LocalStructureId;
+                                rec.LocalStructureId = SelectedStructure?.LocalStructureId ?? 0;
                                 rec.IsNew = true;
                                 db.InsertUpdate(rec);
                             }
