@@ -672,10 +672,10 @@ namespace LiftingGear_Windows.ViewModels
 
 
 
-                // The search match ignores case and only looks at ExaminedPart. A null
-                // ExaminedPart would throw here.
+                // The search match ignores case and only looks at ExaminedPart; a report without
+                // one does not match.
                 if (!string.IsNullOrWhiteSpace(query))
-                    ItemsList = ItemsList.Where(x => x.ExaminedPart.ToLower().Contains(query.ToLower())).ToList();
+                    ItemsList = ItemsList.Where(x => (x.ExaminedPart ?? string.Empty).ToLower().Contains(query.ToLower())).ToList();
 
                 // Items are sorted newest first by id, and both collections are filled in this
                 // order.

@@ -579,7 +579,7 @@ namespace LiftingGear_Windows.ViewModels
                 {
                     where += " AND (ItemSerialNumber LIKE '%" + value + "%' OR ClassRuleName LIKE '%" + value + "%' OR StructureName LIKE '%" + value + "%' OR LocationName LIKE '%" + value + "%' ";
 
-                    LoadData("");
+                    LoadData(value);
                 }
             }
         }
