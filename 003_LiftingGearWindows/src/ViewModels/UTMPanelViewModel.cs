@@ -485,10 +485,9 @@ namespace LiftingGear_Windows.ViewModels
                         int result = db.InsertUpdate(rec);
                         if (result > 0)
                         {
-                            // This condition reads CurrentModel, not rec. When it holds, each
-                            // pasted row gets its local id as its SyncId and a new PanelId, and is
-                            // written again.
-                            if (string.IsNullOrEmpty(CurrentModel.SyncId) || CurrentModel.SyncId == "0")
+                            // A pasted row without a SyncId gets its local id as its SyncId and a
+                            // new PanelId, and is written again.
+                            if (string.IsNullOrEmpty(rec.SyncId) || rec.SyncId == "0")
                             {
                                 rec.SyncId = rec.LocalPanelId.ToString();
                                 rec.PanelId = GetPanelIDMax() + 1;
