@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using System.Runtime.CompilerServices;
 using System.Text;
 using iTextSharp.text;
 using iTextSharp.text.pdf;
@@ -91,6 +92,23 @@ namespace LiftingGear.Tests
             Assert.Contains("JOB-0042", text);
             Assert.Contains("TIR-1 N/A N/A N/A N/A N/A N/A N/A Pass", text);
             Assert.Contains("TIR-2 N/A N/A N/A N/A N/A N/A N/A Fail", text);
+        }
+
+        [Fact]
+        public void CheckboxCellShowsTheTickWhenCheckedAndTheCrossWhenNot()
+        {
+            // The icons are copied beside the program, as the other yes/no cells read them.
+            var vm = (ItemInspectionViewModel)RuntimeHelpers.GetUninitializedObject(typeof(ItemInspectionViewModel));
+            var add = typeof(ItemInspectionViewModel).GetMethod("AddCheckboxToCell", BindingFlags.NonPublic | BindingFlags.Instance);
+            string Icon(bool isChecked)
+            {
+                var cell = new PdfPCell();
+                add.Invoke(vm, new object[] { cell, isChecked, "Yes", FontFactory.GetFont("Helvetica", 9) });
+                return Path.GetFileName(((Phrase)cell.CompositeElements[0]).Chunks.Cast<Chunk>().First().GetImage().Url.LocalPath);
+            }
+
+            Assert.Equal("check.png", Icon(true));
+            Assert.Equal("crosscheck.png", Icon(false));
         }
     }
 }

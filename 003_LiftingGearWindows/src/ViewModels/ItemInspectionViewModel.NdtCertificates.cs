@@ -1298,8 +1298,8 @@ namespace LiftingGear_Windows.ViewModels
             
 
             string imagePath = isChecked
-        ? Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Assets", "crosscheck.png")
-        : Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Assets", "check.png");
+        ? Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Assets", "check.png")
+        : Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Assets", "crosscheck.png");
 
             if (File.Exists(imagePath))
             {
