@@ -539,8 +539,8 @@ namespace LiftingGear_Windows.ViewModels
 
 
         /// <summary>
-        /// Leaving with modified IRATA rows asks first: Save saves them and leaves, while closing
-        /// the box with the other choice stays on the screen.
+        /// Leaving with modified IRATA rows asks first: Save saves them and leaves, while Discard
+        /// (or closing the box) reloads the stored rows, dropping the edits, and leaves.
         /// </summary>
         private async void ExecuteBackCommand(object obj)
         {
@@ -562,7 +562,7 @@ namespace LiftingGear_Windows.ViewModels
                     // finished.
                     ExecuteSaveIRATACommand(null);
                 }
-                else { return; }
+                else { LoadIRATAHours(InspectorId); }
             }
 
             OnBackPressed?.Invoke(null, null);
