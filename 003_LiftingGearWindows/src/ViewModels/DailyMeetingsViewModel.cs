@@ -1183,7 +1183,8 @@ namespace LiftingGear_Windows.ViewModels
             // and reused on every page.
             var report = items.First();
 
-            // Team members of the job
+            // Team members of the job, gathered afresh so an earlier export's rows are not kept
+            report.Inspectors = new List<InspectorInfo>();
             List<int> inspectorIds = GetInspectorIdsByJobId(report.JobId);
             foreach (int inspectorId in inspectorIds)
             {
