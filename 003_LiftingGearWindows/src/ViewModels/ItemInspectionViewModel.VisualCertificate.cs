@@ -28,6 +28,14 @@ namespace LiftingGear_Windows.ViewModels
         /// </summary>
         private async void ExecuteAddVisualpdf(object obj)
         {
+            // A date filter that leaves no record gives a document with no pages, which fails to
+            // close; the message is the other writers' own.
+            if (ApplyDateFilterToList(OriginalList).Count == 0)
+            {
+                MessageBox.Show("No Data Found.");
+                return;
+            }
+
             // The timestamp goes down to milliseconds, so the suggested file names differ between
             // runs, for example "..._2024-01-05_143012345.pdf" style stamps.
             string timestamp = DateTime.Now.ToString("yyyy-MM-dd_HHmmssfff");
