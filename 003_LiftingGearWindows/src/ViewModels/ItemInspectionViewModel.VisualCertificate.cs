@@ -81,7 +81,7 @@ namespace LiftingGear_Windows.ViewModels
 
             // Building the document runs off the UI thread. Anything that touches WPF objects from
             // inside this block must go through the Dispatcher.
-            await Task.Run(() =>
+            Task build = Task.Run(() =>
             {
                 // The logo is decoded once and the same Image is added to every page.
                 Image logoImg = null;
@@ -663,6 +663,29 @@ namespace LiftingGear_Windows.ViewModels
                     });
                 }
             });
+            try
+            {
+                await build;
+            }
+            catch (Exception ex)
+            {
+                // Any failure while building, such as an unreadable signature image, still closes
+                // the document, releasing the file, and the progress window.
+                try
+                {
+                    if (doc.IsOpen())
+                    {
+                        doc.Close();
+                    }
+                }
+                catch
+                {
+                    try { writer.Close(); } catch { }
+                }
+                progressBar.Close();
+                MessageBox.Show("Error while exporting data: " + ex.Message, "Error");
+                return;
+            }
 
             // Closing the document after the task finishes writes the trailer and releases the
             // file. The file is not valid until this runs.
