@@ -509,12 +509,8 @@ namespace LiftingGear_Windows.Classes
 
                 try
                 {
-                    // Rigs, jobs and clients are cleared before any fetch. If a fetch throws, the
-                    // catch only closes the bar and shows the message, and the tables stay empty.
-                    var r = new Rigs().Clear();
-                    var j = new Jobs().Clear();
-                    var c = new Clients().Clear();
-
+                    // Rigs, jobs and clients are each cleared only once their fresh list has
+                    // arrived, so a failed fetch keeps the rows already stored.
 
                     // Each phase adds m / 2, which is 16 through integer division. The six steps
                     // reach 96, not 100, before the bar is closed.
@@ -526,6 +522,7 @@ namespace LiftingGear_Windows.Classes
 
                     if (rigsResponse.Rigs != null && rigsResponse.Rigs.Count > 0)
                     {
+                        var r = new Rigs().Clear();
                         var rigsInserted = new Rigs().BulkInsertUpdate(rigsResponse.Rigs);
                         App.Current.Dispatcher.Invoke((Action)delegate
                         {
@@ -540,6 +537,7 @@ namespace LiftingGear_Windows.Classes
                     UpdateProgress(p);
                     if (jobsResponse.Jobs.Count > 0)
                     {
+                        var j = new Jobs().Clear();
                         var jobsInserted = new Jobs().BulkInsertUpdate(jobsResponse.Jobs);
                         App.Current.Dispatcher.Invoke((Action)delegate
                         {
@@ -554,6 +552,7 @@ namespace LiftingGear_Windows.Classes
                     UpdateProgress(p);
                     if (clientsResponse.Clients.Count > 0)
                     {
+                        var c = new Clients().Clear();
                         var clientsInserted = new Clients().BulkInsertUpdate(clientsResponse.Clients);
                         App.Current.Dispatcher.Invoke((Action)delegate
                         {

@@ -405,12 +405,8 @@ namespace LiftingGear_Windows.Classes
 
                 try
                 {
-                    // Local rigs, jobs and clients are cleared before any fetch. A failure later
-                    // in the run leaves them empty or partial until the next refresh.
-                    new LiftingGear_Windows.DAL.Rigs().Clear();
-                    new LiftingGear_Windows.DAL.Jobs().Clear();
-                    new LiftingGear_Windows.DAL.Clients().Clear();
-
+                    // Local rigs, jobs and clients are each cleared only once their fresh list has
+                    // arrived, so a failed fetch keeps the rows already stored.
                     int total = 33;
                     int completed = 0;
 
@@ -423,6 +419,7 @@ namespace LiftingGear_Windows.Classes
 
                     if (rigs.Rigs != null && rigs.Rigs.Count > 0)
                     {
+                        new LiftingGear_Windows.DAL.Rigs().Clear();
                         var affectedRows = new LiftingGear_Windows.DAL.Rigs().BulkInsertUpdate(rigs.Rigs);
 
                         Application.Current.Dispatcher.Invoke(delegate
@@ -438,6 +435,7 @@ namespace LiftingGear_Windows.Classes
                     UpdateProgress(completed);
                     if (jobs.Jobs.Count > 0)
                     {
+                        new LiftingGear_Windows.DAL.Jobs().Clear();
                         var affectedRows = new Jobs().BulkInsertUpdate(jobs.Jobs);
                         Application.Current.Dispatcher.Invoke(delegate
                         {
@@ -451,6 +449,7 @@ namespace LiftingGear_Windows.Classes
                     UpdateProgress(completed);
                     if (clients.Clients.Count > 0)
                     {
+                        new LiftingGear_Windows.DAL.Clients().Clear();
                         var affectedRows = new Clients().BulkInsertUpdate(clients.Clients);
                         Application.Current.Dispatcher.Invoke(delegate
                         {
