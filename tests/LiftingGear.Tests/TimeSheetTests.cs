@@ -116,6 +116,24 @@ namespace LiftingGear.Tests
         }
 
         [Fact]
+        public void FetchedSheetsWithoutASyncIdKeepTheirOwnServerIdsWhenEditedAndSynced()
+        {
+            // Two sheets the server holds without a SyncId, fetched as DataProcessor.Fetch stores them.
+            new TimeSheetDAL().Sync(new List<TimeSheetModel> { Sheet("2026-05-11"), Sheet("2026-05-12") });
+            var fetched = new TimeSheetDAL().Fetch(1).TimeSheetList.Where(x => x.Date == "2026-05-11" || x.Date == "2026-05-12").ToList();
+            Assert.Equal(2, new TimeSheetDAL().BulkInsertUpdate(fetched));
+
+            foreach (var sheet in new TimeSheetDAL().Get())
+            {
+                sheet.ToTime = "18:00";
+                new TimeSheetDAL().InsertUpdate(sheet);
+            }
+            Sync();
+
+            Assert.Equal(fetched.Select(x => x.TimeSheetId).OrderBy(x => x), new TimeSheetDAL().Get().Select(x => x.TimeSheetId).OrderBy(x => x));
+        }
+
+        [Fact]
         public void AConsumableAssetFromTheUnitDialogIsSavedAndGetsItsServerId()
         {
             var vm = new AssetInventoryViewModel(false, "Consumable");

@@ -36,9 +36,10 @@ namespace LiftingGear_Windows.DAL
             {              
                 foreach (var model in list)
                 {
-                    // Only SyncId is defaulted here. Unlike the other bulk saves, audit fields are
+                    // Only SyncId is defaulted here, to the server IRATAExpId, as the local id is
+                    // not sent and is still 0. Unlike the other bulk saves, audit fields are
                     // stored exactly as they are given.
-                    model.SyncId = model.SyncId != null ? model.SyncId : model.LocalIRATAExpId.ToString();
+                    model.SyncId = model.SyncId != null ? model.SyncId : model.IRATAExpId.ToString();
                 }
                 result = SQLite.BulkInsert(TABLE_NAME, list);
             }

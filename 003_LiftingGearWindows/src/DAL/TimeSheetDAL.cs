@@ -23,9 +23,9 @@ namespace LiftingGear_Windows.DAL
             {
                 foreach (var item in list)
                 {
-                    // A record without a SyncId uses its LocalId, so an item with LocalId 0 goes
-                    // in with SyncId "0".
-                    item.SyncId = item.SyncId != null ? item.SyncId : item.LocalId.ToString();
+                    // A fetched record without a SyncId uses its server TimeSheetId, as its
+                    // LocalId is not sent and is still 0 here.
+                    item.SyncId = item.SyncId != null ? item.SyncId : item.TimeSheetId.ToString();
                   
                 }
 
