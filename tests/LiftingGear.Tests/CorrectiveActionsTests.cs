@@ -100,6 +100,21 @@ namespace LiftingGear.Tests
             Assert.All(pending, p => Assert.Equal(serverId, p.CarID));
         }
 
+        [Fact]
+        public void FetchedPicturesAreStoredWhenOneOfThemHasNoLocalAction()
+        {
+            var action = new CorrectiveActionsModel { carID = 801, ItemID = 501, LocalItemId = jobItem.Id, CriticalityId = 1, Status = 1 };
+            new CorrectiveActions().InsertUpdate(action);
+
+            // As DataProcessor stores a fetched page's action pictures.
+            Assert.Equal(2, new CorrectiveActionsPictures().BulkInsertUpdate(new List<CorrectiveActionsPicturesModel>
+            {
+                new CorrectiveActionsPicturesModel { CarPicID = 901, CarID = 801 },
+                new CorrectiveActionsPicturesModel { CarPicID = 902, CarID = 899 }
+            }));
+            Assert.Equal(901, new CorrectiveActionsPictures().Get(new CorrectiveActionsPicturesModel { LocalCarId = action.Id }).Single().CarPicID);
+        }
+
         /// <summary>
         /// The audit screens hand in ItemTypeViewModel.CategoryTypeListForAudit, whose constructor
         /// makes a window; here the audit category type is handed in from its table.

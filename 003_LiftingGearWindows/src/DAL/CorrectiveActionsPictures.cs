@@ -28,14 +28,13 @@ namespace LiftingGear_Windows.DAL
             {
                 foreach (var item in list)
                 {
-                    // The parent action must already be stored locally. If no action matches
-                    // CarID, FirstOrDefault returns null and the exception aborts the whole batch,
-                    // so nothing is inserted and 0 is returned.
-                    item.LocalCarId = new CorrectiveActions().Get(new CorrectiveActionsModel() { carID = item.CarID }).FirstOrDefault().Id;
+                    // The parent action is looked up among the stored ones. A picture whose action
+                    // is not stored locally is kept with LocalCarId 0.
+                    item.LocalCarId = new CorrectiveActions().Get(new CorrectiveActionsModel() { carID = item.CarID }).FirstOrDefault()?.Id ?? 0;
                     item.ModifiedBy = item.ModifiedBy != null ? item.ModifiedBy : GetLoginParameter.UserId;
                     item.SyncId = item.SyncId != null ? item.SyncId : item.Id.ToString();
                     // The server delivers images as base64, which are decoded into the blob
-                    // column. Invalid base64 throws and also aborts the whole batch.
+                    // column. Invalid base64 throws and aborts the whole batch.
                     item.CarImageBinary = item.ImageBase64 != null ? Convert.FromBase64String(item.ImageBase64) : null;
                     item.CreatedBy = item.CreatedBy != null ? item.CreatedBy : GetLoginParameter.UserId;
                 }

@@ -26,9 +26,9 @@ namespace LiftingGear_Windows.DAL
             {
                 foreach (var item in list)
                 {
-                    // Resolves the local ItemMaster id from ItemId; throws if no item matches, and
-                    // the catch then aborts the whole batch with 0 inserted.
-                    item.ItemMasterId = new InspectionItem().Get(new InspectionItemModel() { ItemId = item.ItemId }).FirstOrDefault().Id;
+                    // Resolves the local ItemMaster id from ItemId; a result whose item is not
+                    // stored locally is kept with ItemMasterId 0.
+                    item.ItemMasterId = new InspectionItem().Get(new InspectionItemModel() { ItemId = item.ItemId }).FirstOrDefault()?.Id ?? 0;
                     item.ModifiedBy = item.ModifiedBy != null ? item.ModifiedBy : Models.GetLoginParameter.UserId;
                     if (item.ModifiedOn == default(DateTime))
                     {
