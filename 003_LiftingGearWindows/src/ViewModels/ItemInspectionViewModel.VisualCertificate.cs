@@ -533,9 +533,11 @@ namespace LiftingGear_Windows.ViewModels
                         Border = 15
                     });
                     // "NO" radio button
-                    immediateDangerTable.AddCell(MakeCheckCell("NO", false));
-                    // The NO and YES boxes use fixed values and do not depend on the record.
-                    immediateDangerTable.AddCell(MakeCheckCell("YES", true));
+                    // The record holds no danger answer: with no defect listed the answer is NO,
+                    // and a listed defect keeps YES.
+                    bool hasDefect = !string.IsNullOrWhiteSpace(rec.Defects);
+                    immediateDangerTable.AddCell(MakeCheckCell("NO", !hasDefect));
+                    immediateDangerTable.AddCell(MakeCheckCell("YES", hasDefect));
                     immediateDangerTable.AddCell(new PdfPCell(new Phrase("", normal))
                     {
                         Border = 15
@@ -556,8 +558,8 @@ namespace LiftingGear_Windows.ViewModels
                         Border = 15
                     });
 
-                    dangerousDateTable.AddCell(MakeCheckCell("NO", false));
-                    dangerousDateTable.AddCell(MakeCheckCell("YES", true));
+                    dangerousDateTable.AddCell(MakeCheckCell("NO", !hasDefect));
+                    dangerousDateTable.AddCell(MakeCheckCell("YES", hasDefect));
                     dangerousDateTable.AddCell(new PdfPCell(new Phrase("By:", smallNormal))
                     {
                         Border = 15
