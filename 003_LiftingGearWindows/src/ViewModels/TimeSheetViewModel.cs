@@ -783,6 +783,16 @@ namespace LiftingGear_Windows.ViewModels
                         });
                     }
                 }
+                catch (Exception ex)
+                {
+                    // A failing database write still closes the progress window and says so.
+                    CommonMethods.LogError(ex.Message, "TimeSheetViewModel.ExecuteSaveCommand", false);
+                    Application.Current.Dispatcher.Invoke(() =>
+                    {
+                        progressBar.Close();
+                        ShowMessage("Time Sheet Not Saved Properly. Try Again Later\n" + ex.Message);
+                    });
+                }
                 finally
                 {
                     // CanSave is set back on the UI thread even when the loop throws. This
@@ -899,7 +909,19 @@ namespace LiftingGear_Windows.ViewModels
                         msgBox.ShowDialog();
                     });
                 }
-            });
+            }).ContinueWith(t => Application.Current.Dispatcher.Invoke(() =>
+            {
+                // A failing local delete still closes the progress window and says so.
+                CommonMethods.LogError(t.Exception.InnerException.Message, "TimeSheetViewModel.ExecuteDeleteCommand", false);
+                progressBar.Close();
+                new frmMessageBox()
+                {
+                    Message = "Process Failed. Try Again Later\n" + t.Exception.InnerException.Message,
+                    BoxTitle = "Inspection Management System",
+                    SubmitText = "Ok, Got It",
+                    CancelText = "Cancel"
+                }.ShowDialog();
+            }), TaskContinuationOptions.OnlyOnFaulted);
         }
 
         private void ExecuteApplyDateFilter(object obj)
