@@ -267,31 +267,34 @@ namespace LiftingGear_Windows.ViewModels
                         mainLayoutTable.AddCell(new PdfPCell() { Border = PdfPCell.NO_BORDER, Rowspan = 2 });
                     }
 
+                    // The logo holds column 5 of this row, so it takes four cells.
                     mainLayoutTable.AddCell(CreateCell("", smallNormal));
                     mainLayoutTable.AddCell(rowLabelCell("Certificate Number:"));
                     mainLayoutTable.AddCell(CreateCell(test.TestCertNum ?? "-", valueFont));
+                    mainLayoutTable.AddCell(new PdfPCell() { Border = PdfPCell.NO_BORDER });
 
                     mainLayoutTable.AddCell(CreateCell("", smallNormal));
                     mainLayoutTable.AddCell(rowLabelCell("Last Inspected By:"));
                     mainLayoutTable.AddCell(CreateCell("[InspName]", valueFont));
+                    mainLayoutTable.AddCell(new PdfPCell() { Border = PdfPCell.NO_BORDER, Colspan = 2 });
 
                     mainLayoutTable.AddCell(CreateCell("", smallNormal));
                     mainLayoutTable.AddCell(CreateCell("", smallNormal));
                     mainLayoutTable.AddCell(rowLabelCell("Inspection Date:"));
-                    mainLayoutTable.AddCell(CreateCell(string.Format("{0:d MMMM yyyy}", DateTime.Now), valueFont));
+                    // A stored date that does not parse prints "-".
+                    mainLayoutTable.AddCell(CreateCell(DateTime.TryParse(test.InspectDate, out DateTime inspectedOn) ? string.Format("{0:d MMMM yyyy}", inspectedOn) : "-", valueFont));
+                    mainLayoutTable.AddCell(new PdfPCell() { Border = PdfPCell.NO_BORDER });
 
                     mainLayoutTable.AddCell(CreateCell("  Client:", labelFont));
                     mainLayoutTable.AddCell(CreateCell("[Client Name]", valueFont));
                     mainLayoutTable.AddCell(CreateCell("  Job:", labelFont));
-                    mainLayoutTable.AddCell(CreateCell(test.SWLUnit ?? "[Job Reference]", valueFont));
-                    mainLayoutTable.AddCell(new PdfPCell());
+                    mainLayoutTable.AddCell(CreateCell(test.JobNo ?? "[Job Reference]", valueFont));
                     mainLayoutTable.AddCell(new PdfPCell());
 
                     mainLayoutTable.AddCell(CreateCell("  Location:", labelFont));
                     mainLayoutTable.AddCell(CreateCell(test.LocationName ?? "-", valueFont));
                     mainLayoutTable.AddCell(CreateCell("  Model No:", labelFont));
                     mainLayoutTable.AddCell(CreateCell(test.Description ?? "-", valueFont));
-                    mainLayoutTable.AddCell(new PdfPCell());
                     mainLayoutTable.AddCell(new PdfPCell());
 
                     mainLayoutTable.AddCell(CreateCell("  Equipment Description:", smallBold));
@@ -314,7 +317,8 @@ namespace LiftingGear_Windows.ViewModels
                     mainLayoutTable.AddCell(CreateCell(test.ManufactureName ?? "-", smallNormal));
                     mainLayoutTable.AddCell(new PdfPCell() { Border = PdfPCell.NO_BORDER });
 
-                    // Spans two columns next to a one-column standard cell, with no left label.
+                    // Spans two columns next to a one-column standard cell, with no left label; a
+                    // blank two-column cell ends the row.
                     PdfPCell certNoVal = new PdfPCell(new Phrase(
                         (string.IsNullOrEmpty(test.TestCertNum) || test.TestCertNum == "Unknown")
                         ? "--"
@@ -334,6 +338,7 @@ namespace LiftingGear_Windows.ViewModels
                     };
                     mainLayoutTable.AddCell(certNoVal);
                     mainLayoutTable.AddCell(standardVal);
+                    mainLayoutTable.AddCell(new PdfPCell() { Border = PdfPCell.NO_BORDER, Colspan = 2 });
 
                     string drawingRef = "N/A";
                     if (!string.IsNullOrEmpty(test.SerialNo) && !string.IsNullOrEmpty(test.StandardName))
