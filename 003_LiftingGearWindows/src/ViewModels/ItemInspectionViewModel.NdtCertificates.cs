@@ -176,6 +176,13 @@ namespace LiftingGear_Windows.ViewModels
         /// </summary>
         private async void ExecuteAddTestPdf(object obj)
         {
+            // A document with no pages cannot be closed, so an empty list stops here.
+            if (OriginalList == null || OriginalList.Count == 0)
+            {
+                MessageBox.Show("No Data Found.");
+                return;
+            }
+
             SaveFileDialog dlg = new SaveFileDialog
             {
                 Filter = "PDF (*.pdf)|*.pdf",
@@ -643,24 +650,27 @@ namespace LiftingGear_Windows.ViewModels
                     // The last row holds three of the ten cells; an incomplete row is not written.
                     contactTable.CompleteRow();
 
+                    // A relative path, so it resolves against the current working directory
+                    // rather than the executable folder used for the other assets.
+                    string indicationsPath = "Assets/indications.png";
+                    // A new page is started only when the indications image is there, and never
+                    // for the first item, before the item's header table. Items without that
+                    // image file continue on the same page.
+                    if (File.Exists(indicationsPath))
+                    {
+                        if (!isFirstItem)
+                            doc.NewPage();
+                        else
+                            isFirstItem = false;
+                    }
+
                     doc.Add(contactTable);
 
 
                     try
                     {
-                        // A relative path, so it resolves against the current working directory
-                        // rather than the executable folder used for the other assets.
-                        string indicationsPath = "Assets/indications.png";
                         if (File.Exists(indicationsPath))
                         {
-                            // A new page is started only before the indications image, and never
-                            // for the first item. Items without that image file continue on the
-                            // same page.
-                            if (!isFirstItem)
-                                doc.NewPage();
-                            else
-                                isFirstItem = false;
-
                             var indicationsImg = Image.GetInstance(indicationsPath);
                             // An absolute position places the image at fixed page coordinates. It
                             // does not push later content down, which is why line breaks follow.
