@@ -625,6 +625,13 @@ namespace LiftingGear_Windows.ViewModels
             if (list != null)
             {
                 model = list.FirstOrDefault();
+                // A picture added and not yet saved has no stored row, so it is only taken off
+                // the form.
+                if (model == null)
+                {
+                    CurrentModel.DailyMeetingPictures.Remove(CurrentModel.DailyMeetingPictures.FirstOrDefault(x => x.PicturePath == picturePath));
+                    return;
+                }
                 int Status = new DailyMeetingPictures().DeleteSync(new List<DailyMeetingPicturesModel>() { model });
                 if (Status > 0)
                 {
