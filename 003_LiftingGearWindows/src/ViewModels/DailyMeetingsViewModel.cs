@@ -183,6 +183,7 @@ namespace LiftingGear_Windows.ViewModels
         private int _totalPages;
         private PagedData _currentPage;
         private string _keyword;
+        private int _loadCount;
 
         public string Message { get; set; }
 
@@ -418,6 +419,9 @@ namespace LiftingGear_Windows.ViewModels
             ItemsList = new List<DailyMeetingModel>();
             ShowLoader = true;
             Message = "Loading Daily Meetings...";
+            // Only the latest load shows its rows, so a slower earlier one (typing quickly in the
+            // search box) cannot overwrite them.
+            int load = ++_loadCount;
 
             try
             {
@@ -429,7 +433,7 @@ namespace LiftingGear_Windows.ViewModels
                 WHERE ISDELETED = 0
                 ORDER BY CreatedOn DESC";
 
-                    ItemsList = SQLiteManager.SQLite.GetAll<DailyMeetingModel>("", query);
+                    var items = SQLiteManager.SQLite.GetAll<DailyMeetingModel>("", query);
 
                     // Keyword filter
                     if (!string.IsNullOrWhiteSpace(keyword))
@@ -437,7 +441,7 @@ namespace LiftingGear_Windows.ViewModels
                         // Both sides are lowercased so the keyword match ignores case; null text
                         // fields count as empty.
                         keyword = keyword.ToLower();
-                        ItemsList = ItemsList
+                        items = items
                             .Where(x =>
                                 (x.ProjectName ?? "").ToLower().Contains(keyword) ||
                                 (x.Activity ?? "").ToLower().Contains(keyword) ||
@@ -449,13 +453,13 @@ namespace LiftingGear_Windows.ViewModels
                     // DATE FILTER
                     if (DateFilter != null && DateFilter.IsFilterActive)
                     {
-                        ItemsList = ItemsList
+                        items = items
                             .Where(x => DateFilter.Matches(x.MeetingDate?.ToString()))
                             .ToList();
                     }
 
                     // Assign pictures
-                    foreach (var item in ItemsList)
+                    foreach (var item in items)
                     {
                         var picDal = new DailyMeetingPictures();
                         // Saved-to-server meetings are looked up by server id, and meetings not
@@ -469,8 +473,11 @@ namespace LiftingGear_Windows.ViewModels
                             : new ObservableCollection<DailyMeetingPicturesModel>();
                     }
 
-                    return ItemsList;
+                    return items;
                 });
+                if (load != _loadCount)
+                    return;
+                ItemsList = list;
 
                 // Dispatcher update — handle refreshing same items correctly
                 await System.Windows.Application.Current.Dispatcher.InvokeAsync(() =>
