@@ -447,12 +447,12 @@ namespace LiftingGear_Windows.ViewModels
             }
 
             // A name that already exists is treated in two ways. While editing a stored item type
-            // (CurrentModel.ItemTypeID > 0), the save takes over the existing row's identity and
-            // updates it. Otherwise a stored match blocks the save, so no second row with the same
-            // name is created.
+            // (CurrentModel.ItemTypeID > 0) whose own row holds the name, the save takes over that
+            // row's identity and updates it. Otherwise a stored match blocks the save, so no second
+            // row with the same name is created and no other item type is overwritten.
             var existing = db.GetExistingItemType(PopupModel.ItemType.Name);
 
-            if (existing != null && existing.Id > 0 && CurrentModel.ItemTypeID > 0)
+            if (existing != null && existing.Id > 0 && CurrentModel.ItemTypeID > 0 && existing.Id == CurrentModel.Id)
             {
 
                 PopupModel.ItemType.ItemTypeID = existing.ItemTypeID;
