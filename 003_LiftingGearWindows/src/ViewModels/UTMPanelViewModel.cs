@@ -88,6 +88,7 @@ namespace LiftingGear_Windows.ViewModels
             BackCommand = new RelayCommand(ExecuteBackCommand);
             PasteCommand = new RelayCommand(ExecutePaste);
             SavePastedCommand = new RelayCommand(ExecuteSavePastedPanels);
+            AddNewPanelGroupCommand = new RelayCommand(ExecuteAddNewPanelGroupCommand);
             db = new PanelDAL();
             PanelsList = new ObservableCollection<PanelModel>();
             PanelsCollection = new ObservableCollection<PanelDataModel>();
