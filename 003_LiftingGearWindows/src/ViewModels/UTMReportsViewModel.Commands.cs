@@ -573,7 +573,8 @@ namespace LiftingGear_Windows.ViewModels
                     Environment.GetFolderPath(Environment.SpecialFolder.Personal),
                     "Tank",
                     "StructureFiles",
-                    CurrentModel.SyncId);
+                    // An unsaved item has no SyncId; its files are in its "SFile_" folder.
+                    string.IsNullOrWhiteSpace(CurrentModel.SyncId) ? "SFile_" + CurrentModel.SubFolderId : CurrentModel.SyncId);
 
                 Directory.CreateDirectory(localFolder);
 
@@ -631,7 +632,7 @@ namespace LiftingGear_Windows.ViewModels
                     Environment.GetFolderPath(Environment.SpecialFolder.Personal),
                     "Tank",
                     "StructureFiles",
-                    CurrentModel.SyncId);
+                    string.IsNullOrWhiteSpace(CurrentModel.SyncId) ? "SFile_" + CurrentModel.SubFolderId : CurrentModel.SyncId);
 
                 Directory.CreateDirectory(localFolder);
                 
