@@ -836,10 +836,9 @@ namespace LiftingGear_Windows.ViewModels
                         tempModel.ReliefSizeF = GetSafeProp(properties[2].Columns, offset - 1);
 
                         // Safe Column Loop
-                        int dynamicColumnIndex = 0;
-                        // dynamicColumnIndex starts at 0, but acceptableValues already holds three
-                        // fixed names. For i = 41 the name is therefore acceptableValues[0],
-                        // "Discharge Pipe", and not the column header at index 41.
+                        // acceptableValues holds the three fixed names first, so the name of the
+                        // column at index 41 is acceptableValues[3].
+                        int dynamicColumnIndex = 3;
                         for (int i = offset; i < properties[0].Columns.Count; i++)
                         {
                             // We pass the index 'i' (41, 42, 43...) directly
